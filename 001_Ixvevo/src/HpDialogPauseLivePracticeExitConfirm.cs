@@ -1,0 +1,58 @@
+using UnityEngine;
+
+using UnityEngine.UI;
+
+/// <summary>
+/// Practice confirm: here "no" resumes play, because there is no pause dialog beneath to return to.
+/// </summary>
+public class HpDialogPauseLivePracticeExitConfirm : HpDialogPauseLiveExitConfirm
+{
+    /// <summary>
+    /// This hides the base Start, so the live-type message selection never runs and the prefab text
+    /// is kept.
+    /// </summary>
+    void Start()
+    {
+        _ErrorCheck();
+
+        btnRetire.enabled = true;
+        btnNo.enabled = true;
+
+
+        mbrButtonList.Add(btnRetire);
+        btnRetire.OnClickUp(() =>
+        {
+            OrRhythmView.Exit();
+        });
+
+
+        mbrButtonList.Add(btnNo);
+        btnNo.OnClickUp(OnClose);
+    }
+
+    void Update()
+    {
+        if (Input.GetKeyDown(KeyCode.Escape))
+        {
+            OnClose();
+        }
+
+        // for fullscreen mode.
+        //----------------------------------------------------------------
+        if (false == mbrUpdatedOnce)
+        {
+            mbrUpdatedOnce = true;
+
+            // 外部で保持し続けることは可能だが、ここで取るのが最も安全.
+            Canvas pCvs = OrRhythmView.GetCanvas();
+
+            mbrButtonList.ForEach((e) => { e.OverrideCanvasBruteForce(pCvs); });
+        }
+    }
+
+    void OnClose()
+    {
+        OrRhythmView.Resume();
+        selfDialog.CloseDialog();
+    }
+}

@@ -1,0 +1,7 @@
+public class HpLocalizeServiceWithManager : HpLocalizeService
+{
+    public HpLocalizeMessage GetMessage(string pLocalizationCode)
+    {
+        return HpLocalizeManager.GetMessage(pLocalizationCode);
+    }
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Dramaリクエスト.
+/// </summary>
+public class HpRequestDrama
+{
+	// キャラクターID.
+	public int charaId = 1;
+}

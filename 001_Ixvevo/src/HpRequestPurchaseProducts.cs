@@ -1,0 +1,7 @@
+public class HpRequestPurchaseProducts
+{
+	/// <summary>
+	/// メンテナンスチェックをスキップ.
+	/// </summary>
+	public bool skip_iap_maintenance = true;
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// メモリアルカード解放リクエスト.
+/// </summary>
+public class HpRequestReleaseMemorialCard
+{
+	/// <summary>
+	/// メモリアルID.
+	/// </summary>
+	public int memorialCardId;
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Array stays null if absent.
+/// </summary>
+[System.Serializable]
+public class HpResponseMemorialCards
+{
+	public HpResponseMemorialCard[] memorialCards;
+}

@@ -1,0 +1,9 @@
+using System;
+
+/// ==========================================
+/// ResponseMiniLiveStartクラス群
+/// ==========================================
+[Serializable]
+public class HpResponseMiniLiveStart
+{
+}

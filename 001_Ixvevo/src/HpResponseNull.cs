@@ -1,0 +1,7 @@
+using System;
+
+// null情報。
+[Serializable]
+public class HpResponseNull
+{
+}

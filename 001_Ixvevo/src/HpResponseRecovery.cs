@@ -1,0 +1,7 @@
+/// <summary>
+/// Response to stamina recovery, carrying the updated user balances.
+/// </summary>
+public class HpResponseRecovery
+{
+	public HpResponseRecoveryUserData user;
+}

@@ -1,0 +1,11 @@
+/// <summary>
+/// Holds only a deck id.
+/// </summary>
+public class HpUserDecksId
+{
+    public ulong id;
+
+    public HpUserDecksId()
+    {
+    }
+}

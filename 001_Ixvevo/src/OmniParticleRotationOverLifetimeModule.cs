@@ -1,0 +1,13 @@
+/// <summary>
+/// Rotation on each axis, each defaulting to a constant 0.
+/// </summary>
+public class OmniParticleRotationOverLifetimeModule  {
+    public bool enabled;
+    public OmniParticleMinMaxCurve x = new OmniParticleMinMaxCurve(0.0f);
+    public OmniParticleMinMaxCurve y = new OmniParticleMinMaxCurve(0.0f);
+    public OmniParticleMinMaxCurve z = new OmniParticleMinMaxCurve(0.0f);
+
+    public OmniParticleRotationOverLifetimeModule() {
+        // empty
+    }
+}
