@@ -32,9 +32,7 @@ namespace Daybreak.AssetBundleSystem {
        *********************************************/
         public AssetHandle(string assetBundlePath)
         {
-            // The dictionary uses the default struct equality, not AssetKeyComparer, so name-only
-            // keys from Get match only entries whose type is null.
-            AssetDict = new Dictionary<AssetKey, UnityEngine.Object>();
+            AssetDict = new Dictionary<AssetKey, UnityEngine.Object>(AssetKeyComparer.Default);
             Dependencies = new List<AssetHandle>();
             References = new List<AssetHandle>();
 
@@ -119,6 +117,13 @@ namespace Daybreak.AssetBundleSystem {
             UnityEngine.Object ret;
             AssetDict.TryGetValue(AssetKey.Create(name), out ret);
             return ret;
+        }
+
+        public T Get<T>(string name) where T : UnityEngine.Object
+        {
+            UnityEngine.Object ret;
+            AssetDict.TryGetValue(AssetKey.Create(name, typeof(T)), out ret);
+            return ret as T;
         }
 
 
