@@ -1,6 +1,5 @@
 using UnityEngine;
 using BestHTTP;
-using GameDef;
 
 /// <summary>
 /// Contract for one server API request that can be retried, cancelled and queried for its result,

@@ -33,6 +33,6 @@ public class HpAPICacheSaikoLive : HpAPICacheTableBase
 	{
 		// Any count above zero means recommended; duplicate ids make no difference.
 		int result = mbrSaikoLiveRecommendCharaIds.Count(pId => pId == sCharaID);
-		return (result > 0) ? HpDef.eSAIKO_LIVE_CONDITION.RECOMMEND : HpDef.eSAIKO_LIVE_CONDITION.UNKNOWN;
+		return (result > 0) ? HpDef.eSAIKO_LIVE_CONDITION.GOOD : HpDef.eSAIKO_LIVE_CONDITION.NONE;
 	}
 }

@@ -203,13 +203,13 @@ public class HpAPIManager : MonoBehaviour
 
     public static void ReqAPI<T>(
         HpAPIDef.eAPITYPE eApiType,
-        Action<T> cbOnSuccess,
-        object pRequestClass = null,
-        Func<HpAPIError, bool> cbOnError = null,
+        Action<T> onResponse,
+        object request = null,
+        Func<HpAPIError, bool> onErrorAtReq = null,
         Dictionary<string, string> pHeaderDic = null)
     {
         // API用のキャッシュを作成し更新
-        HpAPICacheSingle cacheSingle = HpAPICacheSingle.Create(eApiType, cbOnSuccess, pRequestClass, cbOnError, pHeaderDic);
+        HpAPICacheSingle cacheSingle = HpAPICacheSingle.Create(eApiType, onResponse, request, onErrorAtReq, pHeaderDic);
         I.mbrCaches.Add(cacheSingle);
 
         // A key-refresh request never queues another key refresh in front of itself.

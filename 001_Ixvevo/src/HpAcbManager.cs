@@ -1377,7 +1377,7 @@ public class HpAcbManager : MonoBehaviour
     /// </summary>
     private byte[] ReadStreamingAsset(string pStreamingPath)
     {
-        if(HpDef.GetSelfPlatform() == RuntimePlatform.OSXEditor)
+        if(Application.platform == RuntimePlatform.OSXEditor)
         {
             WWW www = new WWW(pStreamingPath);
             while (www.isDone == false)

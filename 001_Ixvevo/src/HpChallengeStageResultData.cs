@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Serializable;
 
 using UnityEngine;
 using UnityEngine.UI;

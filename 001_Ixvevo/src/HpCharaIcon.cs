@@ -12,7 +12,7 @@ public class HpCharaIcon : MonoBehaviour
     // pParent : 作成時に呼ぶオブジェクトのParent
     // pMstChara : 対象キャラクターのマスタ情報
     // pCallback : 終了時に呼ぶメソッド
-    public static void LoadAsync(Transform pParent, HpMasterCharacter pMstChara, System.Action<HpCharaIcon> pCallback)
+    public static void LoadAsync(Transform pParent, HpMasterCharacter pMstChara, System.Action<HpCharaIcon> pCallback = null)
     {
         LoadPrefab((GameObject pPrefab) =>
         {

@@ -157,7 +157,7 @@ public class HpCharagekiAudio
     // pFullFolderPath    :   フルパス。
     // bAppendExisting    :   既に保持済のデータを保持するか
     //
-    public void LoadFromDirectory(string pFullFolderPath, bool bAppendExisting)
+    public void LoadFromDirectory(string pFullFolderPath, bool bAppendExisting = true)
     {
         if (!bAppendExisting)
         {

@@ -311,7 +311,7 @@ public class HpCycleChallengeStageDataSet : HpChallengeStageDataSet
 		Dictionary<long, HpMotivation>	sMotivationDictionary = new Dictionary<long, HpMotivation>();
 		for( int i = 0; i < this.motivationList.Count; ++i )
 		{
-			sMotivationDictionary.Add( sUserDeck.GetCard(i).id, this.motivationList[i] );
+			sMotivationDictionary.Add( (long)sUserDeck.GetCard(i).id, this.motivationList[i] );
 		}
 		HpEventStageEffectParam sEventStageEffArg = new HpCycleEventStageEffectParam( pResponse, sMotivationDictionary, this.stageType );
 		if( cbReceive != null )

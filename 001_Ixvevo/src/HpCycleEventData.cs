@@ -111,7 +111,7 @@ public class HpCycleEventData : HpEventData
 	public float GetPerformanceCoeffient( HpUserCard pUserCard, HpDef.eEVENT_STAGE_TYPE eStageType )
 	{
 		var tList = new List<HpMasterCyclePerformanceCoefficients> ();
-		if ( eStageType == HpDef.eEVENT_STAGE_TYPE.CHALLENGE_RANKING_STAGE) {
+		if ( eStageType == HpDef.eEVENT_STAGE_TYPE.CHALLENGE_STAGE) {
 			tList = mbrChallengePerformanceCoefficients;
 		} 
 		else if ( eStageType == HpDef.eEVENT_STAGE_TYPE.ENCORE_STAGE ) {
@@ -134,7 +134,7 @@ public class HpCycleEventData : HpEventData
 	{
 		HpDeckParam tParam = new HpDeckParam();
 
-		List<HpUserCard> tCards = pDeck.GetCards();
+		HpUserCard[] tCards = pDeck.GetCards();
 		foreach ( HpUserCard pCard in tCards ) {
 			int tSpecialCoefficientsSum = GetEventSpecial( pCard );
 			float rCoefficient = HpDef.CalcEventSpecialEffectCoefficient( tSpecialCoefficientsSum );
@@ -492,7 +492,7 @@ public class HpCycleEventData : HpEventData
 		// Rows whose targetType matches none of the three stage types are dropped.
 		for (int i = 0; i < tDataList.Count; i++) {
 			if (tDataList [i].targetType 
-				== (int)HpDef.eEVENT_STAGE_TYPE.CHALLENGE_RANKING_STAGE) 
+				== (int)HpDef.eEVENT_STAGE_TYPE.CHALLENGE_STAGE) 
 			{
 				mbrChallengePerformanceCoefficients.Add (tDataList [i]);
 			} 

@@ -1,7 +1,5 @@
 using UnityEngine;
-using System.Collections.Generic;using HpDefinitionAudio;
-using HpDefinitionAPI;
-using HpDefinition;
+using System.Collections.Generic;
 
 /// <summary>
 /// Fills a centered list with the icons of a five-member deck.

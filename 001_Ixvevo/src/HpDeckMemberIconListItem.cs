@@ -1,7 +1,5 @@
 using UnityEngine;
-using System.Collections.Generic;using HpDefinitionAudio;
-using HpDefinitionAPI;
-using HpDefinition;
+using System.Collections.Generic;
 
 /// <summary>
 /// One deck member slot: a motivation gauge below a medium face icon.

@@ -507,7 +507,7 @@ public partial class HpDef
 		return costume;
 	}
 
-	public static HpMasterCardCostume GetCardCostumeFromMasterCard( HpMasterCard masterCard, eCHANGE_STATE changeState ) {
+	public static HpMasterCardCostume GetCardCostumeFromMasterCard( HpMasterCard masterCard, eCHANGE_STATE changeState = eCHANGE_STATE.NOT_CHANGE ) {
 
 		// マスターカードID割り出し.
 		int nMasterCardId = 0;
@@ -960,7 +960,7 @@ public partial class HpDef
     /// SP演出効果を計算しスコアを算出する
     /// </summary>
     public static int CalculationPerformanceScore( int sPerformanceEffectId, HpUserCard pPerfUserCard, HpUserCard[] pUserCards,
-                                                   float fMotivation = 0, eLIVE_TYPE eLive = eLIVE_TYPE.NONE, int sEventId = -1 )
+                                                   float fMotivation = 0, eLIVE_TYPE eLive = eLIVE_TYPE.STANDARD, int sEventId = -1 )
     {
         var masterPerformanceEffect = HpDef.FindPerformanceEffect( sPerformanceEffectId );
         // The master type string must exist in performanceTypeDict; the dictionary indexer throws

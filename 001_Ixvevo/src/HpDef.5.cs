@@ -417,7 +417,7 @@ public partial class HpDef
 	{
 		switch (eType)
 		{
-			case HpDef.eLIVE_TYPE.MAIN:
+			case HpDef.eLIVE_TYPE.STANDARD:
 				return "main";
 
 			case HpDef.eLIVE_TYPE.SAIKO_LIVE:

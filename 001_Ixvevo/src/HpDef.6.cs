@@ -56,6 +56,7 @@ public partial class HpDef
 	{
 		NOT_CHANGE = 1,
 		CHANGE = 2,
+		NORMAL = NOT_CHANGE,
 	}
 	
 	public enum eCHARAGEKI
@@ -301,6 +302,8 @@ public partial class HpDef
 		ENCORE_STAGE,        //!< アンコールステージ
 		EVENT_STAGE,         //!< イベントステージ
 		PARTY_LIVE,          //!< パーティーライブ
+		NORMAL_STAGE = CHALLENGE_STAGE,
+		NONE = -1,
 	}
 	
 	public enum eEVENT_STATUS
@@ -446,6 +449,7 @@ public partial class HpDef
 		MARATHON_EVENT, //!< マラソンイベントライブ
 		CYCLE_EVENT,    //!< 周回イベントライブ
 		CYCLE_EVENT_AUTO,    //!< 周回イベントライブ自動プレイ．
+		TRAINING,
 	}
 	
 	public enum eLOADING_TIPS_TYPE
@@ -876,7 +880,7 @@ public partial class HpDef
 
 			// With no response, motivation comes from locally saved idol models, keyed by card id.
 			// ToDictionary throws if two idols share a card id.
-			return pIdolModelList.ToDictionary(idol => idol.GetUserCard().cardId, idol => idol.GetMotivation().Get( false ));
+			return pIdolModelList.ToDictionary(idol => idol.GetUserCard().cardId, idol => (float)idol.GetMotivation().Get( false ));
 		}
 		else
 		{

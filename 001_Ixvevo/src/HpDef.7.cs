@@ -1,9 +1,6 @@
 using Ixvevo;
 using UnityEngine;
 
-// できればnamespaceは使いたくない
-using Hp.Def;   // HPの定数はこれに移行していく
-using Hp.Utility;
 
 public partial class HpDef
 {

@@ -157,7 +157,7 @@ public class HpDialogBeginnerMissionDetail : MonoBehaviour {
                 HpLoadingManager.HideLoading(HpLoadingManager.eLOADTYPE.DIALOG);
             });
         });
-        HpUIManager.ReqDialog(cancelPack.eDialog, null, isModal: true);
+        HpUIManager.ReqDialog(cancelPack.eDialog, null, true);
     }
 
     #endregion

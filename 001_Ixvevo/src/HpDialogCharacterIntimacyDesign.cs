@@ -1,4 +1,3 @@
-using Alterix.Dalbenex.Data;
 using System;
 using System.Collections.Generic;
 using System.Linq;

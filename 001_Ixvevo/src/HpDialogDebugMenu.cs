@@ -1,5 +1,5 @@
-using OlDef;
-using OrDef;
+using static OlDef;
+using static OrDef;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -181,7 +181,7 @@ public class HpDialogFriendRequest : MonoBehaviour
 		// Requires pFriendDetail.friendship to be non-null.
 		SetRequestParam( eRequestType, pFriendDetail.id, pFriendDetail.name, pFriendDetail.friendship.id );
 	}
-	public static void SetRequestParam( eREQUEST_TYPE eRequestType, uint sRequestUserId, string pRequestUserName, ulong lFriendshipId )
+	public static void SetRequestParam( eREQUEST_TYPE eRequestType, uint sRequestUserId, string pRequestUserName, ulong lFriendshipId = 0 )
 	{
 		s_requestType	= eRequestType;
 		s_requestUserId	= sRequestUserId;

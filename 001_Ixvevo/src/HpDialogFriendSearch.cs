@@ -1,9 +1,6 @@
-using HpChildScreens;
-using HpSupport.HpEnum;
 
 using UnityEngine;
 using UnityEngine.UI;
-using HpSmoothID;
 
 /// <summary>
 /// Dialog that shows and copies your own user ID and looks up another player by numeric ID.

@@ -1,5 +1,3 @@
-using HpSmoothID;
-using HpSupport.HpEnum;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -127,7 +125,7 @@ public class HpDialogFullScreenImage : MonoBehaviour {
     public static void SetFullScreenImage(HpMasterCard masterCard, bool isChanged)
     {
         // 引数から必要な情報を収集
-        HpDialogFullScreenImage.s_mbrDisplayCostume = HpDef.GetCardCostumeFromMasterCard(masterCard, isChanged ? HpDef.eCHANGE_STATE.AFTER : HpDef.eCHANGE_STATE.BEFORE);
+        HpDialogFullScreenImage.s_mbrDisplayCostume = HpDef.GetCardCostumeFromMasterCard(masterCard, isChanged ? HpDef.eCHANGE_STATE.CHANGE : HpDef.eCHANGE_STATE.NOT_CHANGE);
         HpDialogFullScreenImage.s_mbrMasterCard                     = masterCard;
         HpDialogFullScreenImage.s_mbrMasterCharater                 = masterCard.GetMasterCharacter();
         HpDialogFullScreenImage.s_mbrUseGenericBG                   = masterCard.rarity <= c_GENERIC_GB_RARITY;

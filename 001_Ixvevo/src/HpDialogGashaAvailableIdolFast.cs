@@ -310,7 +310,7 @@ public class HpDialogGashaAvailableIdolFast : MonoBehaviour
 
 	public static Sprite GetCardThumbnail(HpMasterCard masterCard)
 	{
-		return I.mbrCardSprites[masterCard.keyId];
+		return I.mbrCardSprites[(int)masterCard.keyId];
 	}
 
 	//------------------------------

@@ -1,4 +1,3 @@
-using HpSupport.HpEnum;
 
 using UnityEngine;
 using UnityEngine.UI;

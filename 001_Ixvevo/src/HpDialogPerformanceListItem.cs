@@ -37,7 +37,7 @@ public class HpDialogPerformanceListItem : MonoBehaviour
 	public void SetItemData(HpPerformanceSet pPerformanceSet)
 	{
 		HpMasterCard masterCardByCardID = HpDef.GetMasterCardByCardID(pPerformanceSet.userCard.cardId);
-		idolNameText.text = masterCardByCardID.GetFormattedOneLinedName(useBasicColor: false);
+		idolNameText.text = masterCardByCardID.GetFormattedOneLinedName(pPerformanceSet.userCard.isChanged);
 		performanceNameText.text = pPerformanceSet.performance.name;
 		// Either effect id may match no effect; a missing one leaves its slot as an empty string
 		// rather than throwing.
@@ -57,8 +57,8 @@ public class HpDialogPerformanceListItem : MonoBehaviour
 		performanceDescriptionText.text = string.Format(performanceDescriptionFormat, empty, empty2);
 		HpFaceIcon hpFaceIcon = HpFaceIcon.LoadFaceIconXS(faceIconParent);
 		hpFaceIcon.SetCardData(pPerformanceSet.userCard);
-		hpFaceIcon.SetLimitBreakIconActive(active: false);
-		hpFaceIcon.SetRarityIconActive(active: false);
+		hpFaceIcon.SetLimitBreakIconActive(false);
+		hpFaceIcon.SetRarityIconActive(false);
 		// The rarity value indexes raritySprites directly, so the array must hold an entry for
 		// every rarity that can occur.
 		cardRarityImage.sprite = raritySprites[masterCardByCardID.rarity];

@@ -478,7 +478,7 @@ public class HpDialogPresentBox : MonoBehaviour
 			// and save it.
 			if (HpDef.SearchItemMajorTypeEnum(pRes.receivedItems[i].itemType) == HpDef.eMAJOR_ITEM.MEDAL)
 			{
-				HpLocalDataManager.Set("NEW_MEDAL_ACHIEVED", value: true, "MYPAGE_NEW_BATCH_FLAGS");
+				HpLocalDataManager.Set("NEW_MEDAL_ACHIEVED", true, "MYPAGE_NEW_BATCH_FLAGS");
 				HpLocalDataManager.Save("MYPAGE_NEW_BATCH_FLAGS");
 				break;
 			}

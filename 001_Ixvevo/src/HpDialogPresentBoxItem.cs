@@ -67,7 +67,7 @@ public class HpDialogPresentBoxItem : MonoBehaviour
 		{
 			mbrItemThumbnail.UpdateItem(pPresentData.itemId, pPresentData.itemType);
 		}
-		string itemName = HpDef.GetItemName(pPresentData.itemId, pPresentData.itemType, isOneLine: true);
+		string itemName = HpDef.GetItemName(pPresentData.itemId, pPresentData.itemType, bReturnOneLine: true);
 		string arg = string.Format(HpLocalizeManager.GetMessage("common/count").message, pPresentData.quantity);
 		itemNameText.text = itemName + arg;
 		presentedReasonText.text = pPresentData.message;

@@ -228,7 +228,7 @@ public class HpDialogPresentBoxReceivedBase : MonoBehaviour {
         // For each new character, the highest-rarity received card is shown. First() throws if no
         // received card maps to that character, which cannot happen because the IDs came from
         // these same cards.
-        int sMvpCardId = sCoreList.Select((pCard) => {
+        int sMvpCardId = (int)sCoreList.Select((pCard) => {
           return new HpUserCard(pCard).GetMasterCard();
         }).Where((pCard) => {
           return pCard.characterId == mbrNewCharacterIds[i];

@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using dordalio_pbs_VA2;
-using dordalio_pbs_VA2.Messages;
 using System;
 
 /// <summary>

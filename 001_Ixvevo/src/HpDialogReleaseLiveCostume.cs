@@ -1,7 +1,6 @@
 #region USING
 using UnityEngine;
 using UnityEngine.UI;
-using DeskCardManager;
 
 #endregion USING
 
@@ -69,7 +68,7 @@ public class HpDialogReleaseLiveCostume : MonoBehaviour
         else V_CARD_NAME.text = card.GetFormattedOneLinedName(s_USER_CARD.isChanged);
 
         HpFaceIcon faceObj = HpFaceIcon.LoadFaceIconXS(faceIconParent);
-        faceObj.SetCardData(s_USER_CARD, setDressedStatusActive: false);
+        faceObj.SetCardData(s_USER_CARD);
         faceObj.SetRarityIconActive(false);
         // Shrinks the extra-small face icon to 0.6 of its size for this dialog.
         faceObj.SetScale(c_ICON_SIZE);

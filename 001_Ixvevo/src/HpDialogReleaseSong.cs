@@ -156,7 +156,7 @@ public class HpDialogReleaseSong : MonoBehaviour
         // Indexed by s_SONGID, so SetInputParam must have run before Awake's loading starts.
         this.mbrMasterSong = HpMasterManager.GetMasterData<HpMasterSong>()[s_SONGID];
         // The cache holds the full-size jacket, and Unload on destroy releases it.
-        this.mbrSpriteCache = new HpSpriteCache( this.mbrMasterSong.jacketImagePath, isPersist: true );
+        this.mbrSpriteCache = new HpSpriteCache( this.mbrMasterSong.jacketImagePath, true );
         this.mbrSpriteCache.GetAsync( ( pSprite )=>
         {
             // ダイアログオブジェクトが破棄されていなければジャケットを保持.

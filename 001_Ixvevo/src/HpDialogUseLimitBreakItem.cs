@@ -398,7 +398,7 @@ public class HpDialogUseLimitBreakItem : MonoBehaviour
         //限界突破演出
         HpLimitBreakAnimation limitBreakAnimation = HpLimitBreakAnimation.Create(HpUIManager.GetCurrentScreen().transform);
         limitBreakAnimation.AddLimitBreakDatas(limitBreakCard);
-        limitBreakAnimation.InitAnimation(isFadeIn: false, complete: cbAfterShowEffect);
+        limitBreakAnimation.InitAnimation(false, cbAfterShowEffect);
 
         //演出が再生される場合はアニメーションを再生
         if (limitBreakAnimation.IsAnimation())

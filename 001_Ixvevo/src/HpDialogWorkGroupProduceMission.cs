@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using OrDef;
+using static OrDef;
 
 /// <summary>
 /// Lists production missions set beforehand through SetMissionData; Start assumes the list is not

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-using OrDef;
+using static OrDef;
 
 /// <summary>
 /// Mission row that shows only the mission's description on top of the base item.

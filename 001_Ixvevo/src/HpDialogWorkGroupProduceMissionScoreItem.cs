@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-using OrDef;
+using static OrDef;
 
 /// <summary>
 /// Mission row for a song score target: song title, difficulty and required score.

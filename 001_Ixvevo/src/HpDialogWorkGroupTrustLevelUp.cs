@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
-using OrDef;
+using static OrDef;
 
 /// <summary>
 /// Notice listing the characters whose trust just reached the level set by SetTrustLevel.

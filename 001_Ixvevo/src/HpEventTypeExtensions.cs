@@ -1,4 +1,4 @@
-using OrDef;
+using static OrDef;
 
 /// <summary>
 /// Maps event types to quest types.

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Log = HpDebug.Debug;
+using Log = HpDebug;
 
 public class HpGrowthBeatInitializer : MonoBehaviour {
 

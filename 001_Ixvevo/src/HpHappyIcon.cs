@@ -26,7 +26,7 @@ public class HpHappyIcon : MonoBehaviour
 	/// sIndex selects a clip by the order the Animation component enumerates its states;
 	/// out-of-range indexes are ignored.
 	/// </summary>
-	public void PlayIcon(int sIndex)
+	public void PlayIcon(int sIndex = 0)
 	{
 		if (mbrAnimStates != null && mbrAnimStates.Count > sIndex)
 		{

@@ -1,4 +1,3 @@
-using Hp.Utility;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -20,7 +20,7 @@ public class HpIdolDataSet
 
     private HpDef.eSAIKO_LIVE_CONDITION mbrCondition = HpDef.eSAIKO_LIVE_CONDITION.NONE;
 
-    private HpDef.eCARD_STATUS mbrStatusType = HpDef.eCARD_STATUS.CURRENT;
+    private HpDef.eCARD_STATUS mbrStatusType = HpDef.eCARD_STATUS.STANDARD;
 
     /// <summary>
     /// -1 means no formation position; AddBindComponent treats only values above 0 as an active
@@ -59,7 +59,7 @@ public class HpIdolDataSet
         mbrMaster = cMasterCards[pUserCard.cardId];
 
         // Chooses which stat set the Vo/Da/Vi getters read for this whole entry.
-        mbrStatusType = bIsMarathonEdit ? HpDef.eCARD_STATUS.SIMULATION_MARATHON : HpDef.eCARD_STATUS.CURRENT;
+        mbrStatusType = bIsMarathonEdit ? HpDef.eCARD_STATUS.EVENT : HpDef.eCARD_STATUS.STANDARD;
 
         mbrCondition = HpAPICacheData.GetSaikoLiveCache().GetConditionByCharaID(GetCharacterID());
 

@@ -412,7 +412,7 @@ public class HpLoadingManager : MonoBehaviour
 	/// </summary>
 	/// <param name="progressNow"></param>
 	/// <param name="progressMax"></param>
-	public static void SetProgress( float progressNow, float progressMax )
+	public static void SetProgress( float progressNow, float progressMax = 1.0f )
 	{
 		// A zero or negative max is reported as complete (1 of 1) to keep a zero divisor out of
 		// the percentage.

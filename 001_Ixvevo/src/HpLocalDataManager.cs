@@ -56,7 +56,7 @@ public class HpLocalDataManager
     //////////////////////////////////////////////////////////
 
     #region UserClass
-    public static void SaveUserClass(object pInClass, string pNamespace)
+    public static void SaveUserClass<T>(T pInClass, string pNamespace)
     {
         CreateInstance();
 
@@ -228,7 +228,7 @@ public class HpLocalDataManager
     /// With bBruteForce true the namespace is read from disk again, and any unsaved in-memory
     /// changes are thrown away.
     /// </summary>
-    public static void Load(bool bBruteForce, string pNamespace = "")
+    public static void Load(bool bBruteForce = true, string pNamespace = "")
     {
         CreateInstance();
 

@@ -303,7 +303,7 @@ public class HpMarathonChallengeStageDataSet : HpChallengeStageDataSet
         Dictionary<long, HpMotivation> mbrMotivationDict = new Dictionary<long, HpMotivation>();
         for (int i = 0; i < motivationList.Count; ++i)
         {
-            mbrMotivationDict.Add(mbrUserDeck.GetCard(i).id, motivationList[i]);
+            mbrMotivationDict.Add((long)mbrUserDeck.GetCard(i).id, motivationList[i]);
         }
         HpEventStageEffectParam mbrMarathonEffectParam = new HpMaratonEventStageEffectParam(pResponse, mbrMotivationDict, stageType);
 

@@ -144,7 +144,7 @@ public class HpMasterCard : HpMasterData
         return (nickname + GetCharacterName(bIsChanged));
     }
 
-    public string[] GetSplitNames(bool bIsChanged)
+    public string[] GetSplitNames(bool bIsChanged = false)
     {
         return new string[] { nickname, GetCharacterName(bIsChanged) };
     }

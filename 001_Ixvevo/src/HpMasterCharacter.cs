@@ -103,7 +103,7 @@ public class HpMasterCharacter : HpMasterData
 		if(isValid == false)
 		{
 			string spriteAssetPath = GenerateSpriteAssetPath(spriteType);
-			cache = new HpSpriteCache( spriteAssetPath , isNonsharedMaterial:true );
+			cache = new HpSpriteCache( spriteAssetPath , true );
 			
 			if(isLoadingSprite == false)
 			{

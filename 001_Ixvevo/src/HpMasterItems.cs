@@ -95,7 +95,7 @@ public class HpMasterItems : HpMasterData
 		// has no effect once the cache exists.
 		if(mbrCachedThumbnail == null)
 		{
-			mbrCachedThumbnail = new HpSpriteCache(imagePath , isNonsharedMaterial:true);
+			mbrCachedThumbnail = new HpSpriteCache(imagePath , true);
 		}
 		mbrCachedThumbnail.GetAsync(cbLoadCompeleted);
 	}

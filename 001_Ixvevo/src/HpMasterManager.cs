@@ -424,10 +424,10 @@ public class HpMasterManager : MonoBehaviour {
 		I.mbrMasterTables[(int)HpDef.eMASTERTABLE.MAIN_QUEST] = new Dictionary<int, HpMasterMainQuest>();
 		I.mbrMasterTables[(int)HpDef.eMASTERTABLE.MAIN_QUEST_CONDITION_MISSION] = new Dictionary<int, HpMasterMainQuestConditionMission>();
 		I.mbrMasterTables[(int)HpDef.eMASTERTABLE.MAIN_QUEST_CONDITION_MISSION_REWARD_ITEM] = new Dictionary<int, HpMasterMainQuestConditionMissionRewardItem>();
-		I.mbrMasterTables[(int)HpDef.eMASTERTABLE.MAIN_QUEST_MOTIVATION] = new Dictionary<int, HpMasterMainQuestMotivation>();
+		I.mbrMasterTables[(int)HpDef.eMASTERTABLE.MAIN_QUEST_MOTIVATIONS] = new Dictionary<int, HpMasterMainQuestMotivation>();
 		I.mbrMasterTables[(int)HpDef.eMASTERTABLE.MAIN_QUEST_RELEASE_CONDITION] = new Dictionary<int, HpMasterMainQuestReleaseCondition>();
 		I.mbrMasterTables[(int)HpDef.eMASTERTABLE.MAIN_QUEST_REQUIRING_SONG] = new Dictionary<int, HpMasterMainQuestRequiringSong>();
-		I.mbrMasterTables[(int)HpDef.eMASTERTABLE.MAIN_QUEST_WORK] = new Dictionary<int, HpMasterMainQuestWork>();
+		I.mbrMasterTables[(int)HpDef.eMASTERTABLE.MAIN_QUEST_WORKS] = new Dictionary<int, HpMasterMainQuestWork>();
 
 		I.mbrMasterTables[(int)HpDef.eMASTERTABLE.MARATHON_CHARACTER_WORDS] = new Dictionary<int, HpMasterMarathonCharacterWords>();
 		I.mbrMasterTables[(int)HpDef.eMASTERTABLE.MARATHON_POINTS] = new Dictionary<int, HpMasterMarathonPoints>();
@@ -445,8 +445,8 @@ public class HpMasterManager : MonoBehaviour {
 		I.mbrMasterTables[(int)HpDef.eMASTERTABLE.MARATHON_LEVELS] = new Dictionary<int, HpMasterMarathonLevel>();
 		I.mbrMasterTables[(int)HpDef.eMASTERTABLE.MARATHON_BOOSTS] = new Dictionary<int, HpMasterMarathonBoosts>();
 		I.mbrMasterTables[(int)HpDef.eMASTERTABLE.MARATHON_QUESTS] = new Dictionary<int, HpMasterMarathonQuest>();
-		I.mbrMasterTables[(int)HpDef.eMASTERTABLE.MARATHON_QUESTS_MOTIVATION] = new Dictionary<int, HpMasterMarathonQuestMotivation>();
-		I.mbrMasterTables[(int)HpDef.eMASTERTABLE.MARATHON_QUESTS_WORK] = new Dictionary<int, HpMasterMarathonQuestWork>();
+		I.mbrMasterTables[(int)HpDef.eMASTERTABLE.MARATHON_QUEST_MOTIVATIONS] = new Dictionary<int, HpMasterMarathonQuestMotivation>();
+		I.mbrMasterTables[(int)HpDef.eMASTERTABLE.MARATHON_QUEST_WORKS] = new Dictionary<int, HpMasterMarathonQuestWork>();
 		I.mbrMasterTables[(int)HpDef.eMASTERTABLE.MARATHON_REQUIRING_SONGS] = new Dictionary<int, HpMasterMarathonRequiringSongs>();
 		I.mbrMasterTables[(int)HpDef.eMASTERTABLE.MEMORIAL_CARD] = new Dictionary<int, HpMasterMemorialCard>();
 		I.mbrMasterTables[(int)HpDef.eMASTERTABLE.MEMORIAL_CARD_CATEGORY] = new Dictionary<int, HpMasterMemorialCardCategory>();
@@ -478,8 +478,8 @@ public class HpMasterManager : MonoBehaviour {
 		I.mbrMasterTables[(int)HpDef.eMASTERTABLE.CYCLE_LEVELS] = new Dictionary<int, HpMasterCycleLevel>();
 		I.mbrMasterTables[(int)HpDef.eMASTERTABLE.CYCLE_BOOSTS] = new Dictionary<int, HpMasterCycleBoosts>();
 		I.mbrMasterTables[(int)HpDef.eMASTERTABLE.CYCLE_QUESTS] = new Dictionary<int, HpMasterCycleQuest>();
-		I.mbrMasterTables[(int)HpDef.eMASTERTABLE.CYCLE_QUESTS_MOTIVATION] = new Dictionary<int, HpMasterCycleQuestMotivation>();
-		I.mbrMasterTables[(int)HpDef.eMASTERTABLE.CYCLE_QUESTS_WORK] = new Dictionary<int, HpMasterCycleQuestWork>();
+		I.mbrMasterTables[(int)HpDef.eMASTERTABLE.CYCLE_QUEST_MOTIVATIONS] = new Dictionary<int, HpMasterCycleQuestMotivation>();
+		I.mbrMasterTables[(int)HpDef.eMASTERTABLE.CYCLE_QUEST_WORKS] = new Dictionary<int, HpMasterCycleQuestWork>();
 		I.mbrMasterTables[(int)HpDef.eMASTERTABLE.CYCLE_REQUIRING_SONGS] = new Dictionary<int, HpMasterCycleRequiringSongs>();
 		I.mbrMasterTables[(int)HpDef.eMASTERTABLE.EXCHANGE_CATEGORIES] = new Dictionary<int, HpMasterExchangeCategories>();
 		I.mbrMasterTables[(int)HpDef.eMASTERTABLE.EXCHANGE_LISTS] = new Dictionary<int, HpMasterExchangeLists>();
@@ -497,7 +497,7 @@ public class HpMasterManager : MonoBehaviour {
 		I.mbrMasterTables[(int)HpDef.eMASTERTABLE.DRAMA] = new Dictionary<int, HpMasterDrama> ();
 		I.mbrMasterTables[(int)HpDef.eMASTERTABLE.DRAMA_CHARACTER] = new Dictionary<int, HpMasterDramaCharacters> ();
 		I.mbrMasterTables[(int)HpDef.eMASTERTABLE.DRAMA_ASSETS] = new Dictionary<int, HpMasterDramaAssets> ();
-		I.mbrMasterTables[(int)HpDef.eMASTERTABLE.LIMIT_BREAKING_CONDITION] = new Dictionary<int, HpMasterLimitBreakingCondition> ();
+		I.mbrMasterTables[(int)HpDef.eMASTERTABLE.LIMIT_BREAKING_CONDITIONS] = new Dictionary<int, HpMasterLimitBreakingCondition> ();
 		I.mbrMasterTables[(int)HpDef.eMASTERTABLE.LIVE] = new Dictionary<int, HpMasterLive> ();
 		I.mbrMasterTables[(int)HpDef.eMASTERTABLE.LIVE_STAGE] = new Dictionary<int, HpMasterLiveStage> ();
 		I.mbrMasterTables[(int)HpDef.eMASTERTABLE.LIVE_STAGE_DECO] = new Dictionary<int, HpMasterLiveStageDeco> ();

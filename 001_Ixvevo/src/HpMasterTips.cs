@@ -1,4 +1,4 @@
-using Log = HpDebug.Debug;
+using Log = HpDebug;
 using System.Diagnostics;
 
 /// <summary>

@@ -3,7 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
-using Log = HpDebug.Debug;
+using Log = HpDebug;
 
 /// <summary>
 /// <para>ユニットマスタ.</para>

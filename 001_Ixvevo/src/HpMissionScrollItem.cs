@@ -116,7 +116,7 @@ public class HpMissionScrollItem : MonoBehaviour
 			float sMaskWidth = songTitleTicker.GetComponent<RectTransform>().sizeDelta.x;
 			// The ticker only scrolls when the title is wider than its mask; shorter titles stay
 			// still.
-			HpTicker.eTickerMode pMode = ( sMaskWidth < songTitleText.preferredWidth ) ? HpTicker.eTickerMode.NORMAL : HpTicker.eTickerMode.STOP;
+			HpTicker.eTickerMode pMode = ( sMaskWidth < songTitleText.preferredWidth ) ? HpTicker.eTickerMode.Moving : HpTicker.eTickerMode.Still;
 
 			// Tickerを動かすのかどうか指定
 			songTitleTicker.SetTickerMode( pMode );

@@ -28,7 +28,7 @@ public class HpMotivation
 		return Mathf.Min(sMotivation / 100f, 1f);
 	}
 	
-	public Int32 Get(Boolean bClamp)
+	public Int32 Get(Boolean bClamp = false)
 	{
 		if (bClamp)
 		{

@@ -1,4 +1,4 @@
-using OrDef;
+using static OrDef;
 using UnityEngine;
 
 /// <summary>

@@ -18,7 +18,7 @@ public static class HpOmniLiveRestarter
 
         // ToDictionary throws on a duplicate cardId, so the saved idol models must hold each card
         // only once.
-        var idolMotivationDict = idols.ToDictionary(idol => idol.GetUserCard().cardId, idol => idol.GetMotivation().Get(false));
+        var idolMotivationDict = idols.ToDictionary(idol => idol.GetUserCard().cardId, idol => (float)idol.GetMotivation().Get(false));
 
         var george = HpScreenWorkGroup.LoadKizunaModelsByLocal();
 
@@ -152,7 +152,7 @@ public static class HpOmniLiveRestarter
 
         var idols = HpScreenWorkGroup.LoadIdolModelsByLocal();
 
-        var idolMotivationDict = idols.ToDictionary(idol => idol.GetUserCard().cardId, idol => idol.GetMotivation().Get(false));
+        var idolMotivationDict = idols.ToDictionary(idol => idol.GetUserCard().cardId, idol => (float)idol.GetMotivation().Get(false));
 
         var george = HpScreenWorkGroup.LoadKizunaModelsByLocal();
 

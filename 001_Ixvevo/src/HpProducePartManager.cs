@@ -71,7 +71,7 @@ public class HpProducePartManager {
 	/// With bClear true, every earned item, the catch-all category included, goes into the user's
 	/// items before the session is dropped.
 	/// </summary>
-	public static void EndProduce( bool bClear ) {
+	public static void EndProduce( bool bClear = false ) {
 		var tmpManager = CurrentQuest();
 		if ( tmpManager == null ) {
 			return;

@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.Purchasing;
-using Log = HpDebug.Debug;
+using Log = HpDebug;
 using System;
 using System.Collections.Generic;
 using System.Linq;

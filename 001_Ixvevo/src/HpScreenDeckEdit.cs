@@ -445,7 +445,7 @@ public class HpScreenDeckEdit : MonoBehaviour
             param.decks.Add(sub);
         }
 
-        param.status = (int)HpTutorialManager.eTUTORIAL.DECK_EDIT;
+        param.status = (int)HpTutorialManager.eTUTORIAL.UNIT_EDIT;
 
         HpLoadingManager.ShowLoading(HpLoadingManager.eLOADTYPE.DIALOG);
 

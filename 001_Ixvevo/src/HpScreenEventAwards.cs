@@ -40,7 +40,7 @@ public class HpScreenEventAwards : MonoBehaviour
             HpUIAudioPlayer.eBGM_TYPE.EVENT,
             gameObject.name,
             HpAcbManager.eBGM_CUE_ID.BGM9008_PRODUCTION,
-            isLoop: true);
+            bIsLoop: true);
 
         //演出開始
         effectManager.Play(() =>
@@ -94,7 +94,7 @@ public class HpScreenEventAwards : MonoBehaviour
             HpAPIManager.ReqAPI<HpResponseMarathonAwards>(
                 HpAPIDef.eAPITYPE.MARATHON_AWARDS,
                 CbOnEventAwardsApiSuccess,
-                pBody: marathonReq);
+                request: marathonReq);
         }
         else if (s_EVENT_TYPE == eEVENT_TYPE.CYCLE)
         {
@@ -104,7 +104,7 @@ public class HpScreenEventAwards : MonoBehaviour
             HpAPIManager.ReqAPI<HpResponseCycleAwards>(
                 HpAPIDef.eAPITYPE.CYCLE_AWARDS,
                 CbOnCycleAwardsApiSuccess,
-                pBody: cycleReq);
+                request: cycleReq);
         }
     }
 

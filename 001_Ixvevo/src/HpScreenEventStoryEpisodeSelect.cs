@@ -3,7 +3,6 @@ using System;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using HpHttpUtils;
 using System.Collections.Generic;
 
 public class HpScreenEventStoryEpisodeSelect : MonoBehaviour {

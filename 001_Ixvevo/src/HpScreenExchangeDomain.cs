@@ -411,7 +411,7 @@ public class HpScreenExchangeDomain
             });
             // An empty back-key handler leaves ok as the only way out of the dialog.
             HpDialogCommonWindowBase.SetOnPressBackKey(delegate { });
-            HpUIManager.ReqDialog(HpDef.eDIALOGPATHTYPE.ERROR_MESSAGE_WINDOW, bCollider: false);
+            HpUIManager.ReqDialog(HpDef.eDIALOGPATHTYPE.ERROR_MESSAGE_WINDOW, null, false);
            
             return true;
         }

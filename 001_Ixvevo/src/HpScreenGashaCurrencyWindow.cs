@@ -20,7 +20,7 @@ public class HpScreenGashaCurrencyWindow : MonoBehaviour
 	// --------------
 	// Public Method.
 	// --------------
-	public void SetCurrencyAsGem(bool isPaidOnly)
+	public void SetCurrencyAsGem(bool isPaidOnly = false)
 	{
 		gemRootObj.SetActive(true);
 		iconImage.sprite = HpScreenGasha.I.GetItemSprite(HpScreenGashaCurrencyData.eCURRENCY_TYPE.TYPE_POINT, (int)HpResponseUserDataPointData.eID.FREE_GEM);

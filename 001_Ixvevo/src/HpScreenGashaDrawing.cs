@@ -2,10 +2,9 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using HpAPIDef;
-using HpMasterManagerDef;
-using HpAnimPlayer;
-using HpAcbManager;
+using static HpAPIDef;
+using static HpAnimPlayer;
+using static HpAcbManager;
 
 /// <summary>
 /// ガシャ演出

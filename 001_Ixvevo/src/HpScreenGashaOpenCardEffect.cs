@@ -2,8 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using HpMasterManagerDef;
-using HpAcbManager;
+using static HpAcbManager;
 
 /// <summary>
 /// カードオープン演出を取り扱うクラス

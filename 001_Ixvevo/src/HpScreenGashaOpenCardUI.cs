@@ -69,7 +69,7 @@ public class HpScreenGashaOpenCardUI : MonoBehaviour
 		HpMasterCard card = HpMasterManager.GetMasterDataCard()[cardItem.cardId];
 		HpDef.eRARITY eRarity = (HpDef.eRARITY)card.rarity;
 		HpDef.eCHARATYPE eCharaType = (HpDef.eCHARATYPE)card.FindElement();
-		HpDef.eCHANGE_STATE eChangeState = (cardItem.IsChangeOnly()) ? HpDef.eCHANGE_STATE.CHANGE_AFTER : HpDef.eCHANGE_STATE.CHANGE_BEFORE;
+		HpDef.eCHANGE_STATE eChangeState = (cardItem.IsChangeOnly()) ? HpDef.eCHANGE_STATE.CHANGE : HpDef.eCHANGE_STATE.NOT_CHANGE;
 
 		HpMasterCharacter character = HpMasterManager.GetMasterDataCharacter()[card.characterId];
 
@@ -331,7 +331,7 @@ public class HpScreenGashaOpenCardUI : MonoBehaviour
 
 		// This must match the change state worked out in InitializeUI so that the flavour text and
 		// the artwork come from the same costume.
-		HpDef.eCHANGE_STATE changeState = (isChanged) ? HpDef.eCHANGE_STATE.CHANGE_AFTER : HpDef.eCHANGE_STATE.CHANGE_BEFORE;
+		HpDef.eCHANGE_STATE changeState = (isChanged) ? HpDef.eCHANGE_STATE.CHANGE : HpDef.eCHANGE_STATE.NOT_CHANGE;
 		if (isNewCaracter)
 		{
 			foreach (HpJpnPhenationText text in characterFlavorText)

@@ -58,7 +58,7 @@ public class HpScreenGashaTutorial : HpScreenTutorialBase
         {
             // チュートリアルガシャの抽選
             HpRequestTutorialUpdate req = new HpRequestTutorialUpdate();
-            req.status = (int)HpTutorialManager.eTUTORIAL.GASHA;
+            req.status = (int)HpTutorialManager.eTUTORIAL.OTHER_IDOL_SCOUT;
 
             HpLoadingManager.ShowLoading(HpLoadingManager.eLOADTYPE.DIALOG);
 

@@ -109,9 +109,9 @@ public class HpScreenIdolFileDomain
         HpScreenStoryGroup.SetInputParam
         (
             HpScreenStoryGroup.eSTORYTYPE.IDOL_MEMORY_LIST,
-            bIsIdolFile: false,
-            bIsCallSourceIdolFile: true,
-            iCharacterId: (int)pCharacter.keyId
+            bBackToProduce: false,
+            bBackToIdolFile: true,
+            sIdolFileCharaId: (int)pCharacter.keyId
         );
 
 

@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using System.Linq;
 using SonicBloom.Koreo;
 using DG.Tweening;
-using HpHttpRequest;
 using BestHTTP;
 
 /// <summary>

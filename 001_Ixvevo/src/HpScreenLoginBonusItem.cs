@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using HpHttpRequest;
 
 /// <summary>
 /// One stamp-card cell: item icon, quantity, received stamp and the next-item light.

@@ -1,9 +1,7 @@
 using UnityEngine;
 using System.Linq;
 using System;
-using System.Collections.Generic;using HpDefinitionAudio;
-using HpDefinitionAPI;
-using HpDefinition;
+using System.Collections.Generic;
 using UnityEngine.UI;
 
 /// <summary>

@@ -1,7 +1,5 @@
 using UnityEngine;
-using System.Collections.Generic;using HpDefinitionAudio;
-using HpDefinitionAPI;
-using HpDefinition;
+using System.Collections.Generic;
 
 //マラソンイベントとオリライ状況確認で使われる、ステージキャラの歓声を表示する画面
 public class HpScreenMarathonEventStage : MonoBehaviour
@@ -133,7 +131,7 @@ public class HpScreenMarathonEventStage : MonoBehaviour
         // the deck.
         for (int i = 0; i < s_MotivationList.Count; i++)
         {
-            motivationList.Add(deck.GetCard(i).id, s_MotivationList[i]);
+            motivationList.Add((long)deck.GetCard(i).id, s_MotivationList[i]);
         }
 
         //ステージ演出ビューを生成

@@ -123,9 +123,9 @@ public class HpScreenMedalSetting : MonoBehaviour
 	}
 
 	/// 編集用設定画面上で使用しているメダルかどうか
-	public bool HasConfiguredBadge(HpMasterMedals medal)
+	public bool HasConfiguredBadge(HpMasterMedals medalId)
 	{
-		return mbrConfiguredBadgeDict[(int)medal.keyId];
+		return mbrConfiguredBadgeDict[(int)medalId.keyId];
 	}
 
 	/// 取得済みのメダルかどうかの判定

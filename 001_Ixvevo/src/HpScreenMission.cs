@@ -1,4 +1,3 @@
-using MedalIdolDef;
 using SimpleJSON;
 using System.Linq;
 using System.Collections.Generic;

@@ -1504,9 +1504,9 @@ public class HpScreenMyPage : MonoBehaviour {
                 };
 
                 HpDialogLiveResume.SetCodes(pDialogTitleCode, pDialogTextCode);
-                HpDialogCommonWindowBase.SetOnPressBackKey( cbPress: pCancel );
-                HpDialogLiveResume.SetOnCloseClicked      ( cbClick: pCancel );
-                HpDialogCommonWindowBase.SetOnPopDownEnd  ( cbEnd: pLastCancel );
+                HpDialogCommonWindowBase.SetOnPressBackKey( pCancel );
+                HpDialogLiveResume.SetOnCloseClicked      ( pCancel );
+                HpDialogCommonWindowBase.SetOnPopDownEnd  ( pLastCancel );
                 HpDialogCommonWindowBase.AddButton(false, "live/stop_btn", pCancel);
                 HpDialogCommonWindowBase.AddButton(true, "live/restart_btn", pDoRestart);
 

@@ -420,8 +420,8 @@ public class HpScreenMyPageSerif : MonoBehaviour
 		this.mbrAudioSource = HpUIAudioPlayer.PlayVoice(
 			this.mbrCutinData.characterWord.fileName, 
 			this.mbrCutinData.characterWord.cueName,
-			isLoop:false, startMilliSecond:0, duration:0,
-			easeType: HpAnimPlayer.eEASETYPE.EASE_OUT);
+			bIsMultiVoice:false, lStartTime:0, fFadeTime:0,
+			eEaseType: HpAnimPlayer.eEASETYPE.EASE_OUT);
 
 		// Marks the voice as playing even when HpUIAudioPlayer returns null; Update then cannot
 		// end it, so only the not-loaded wait path or a later call clears it.

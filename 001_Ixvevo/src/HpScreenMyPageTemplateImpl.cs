@@ -1,4 +1,3 @@
-using MedalIdolDef;
 using UnityEngine;
 using UnityEngine.UI;
 

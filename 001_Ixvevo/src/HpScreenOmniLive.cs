@@ -5,10 +5,6 @@ using System.Linq;
 
 using UnityEngine;
 
-using OperationLive;
-using OmniRhythm;
-using CodeUtils;
-using HappyAssetBundle;
 
 /// <summary>
 /// メドレーライブ画面専用スクリプト クラス
@@ -518,10 +514,10 @@ public class HpScreenOmniLive : MonoBehaviour
         //API：DeliverdAssetBundleForLive：Start
         if (mbrPreFlow == ePRE_FLOW.REQ_API_ASSET)
         {
-            int iUserId = HpDef.GetUserID();                                        //プレイヤーID
+            uint iUserId = HpDef.GetUserID();                                       //プレイヤーID
             int iSongId = (int)HpDef.FindMasterLiveBySongId((int)mbrOmniLiveParam.pCurrentSong.keyId).keyId;   //楽曲ID
             int iStageId = mbrStageAssetId;                                         //会場
-            int iDeckId = mbrOmniLiveParam.pUserDeck.id;                            //デッキ
+            ulong iDeckId = mbrOmniLiveParam.pUserDeck.id;                          //デッキ
             int iKizunaId = mbrKizunaPerformId;                                     //絆
             int iKizunaLevel = mbrKizunaLevel;                                      //レベル
             int iOptional = mbrOptionalAssetId;                                     //特設ライブ

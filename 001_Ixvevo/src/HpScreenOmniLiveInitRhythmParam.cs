@@ -18,7 +18,7 @@ public class HpScreenOmniLiveInitRhythmParam
   /// Rank arguments are shifted down one step when stored: the B minimum becomes the C threshold, A
   /// becomes B, S becomes A and SS becomes S.
   /// </summary>
-  public static OmniRhythmParam BindRhythmParam(HpDef.eLIVE_TYPE eLiveType, HpLocalDataLiveSetting pLiveSetting, AssetBundle pAssetBundle, HpUserDeck pUserDeck, Dictionary<int, float> pMotivationDic, int sKizunaPerformId, int sKizunaLevel, int sMusicId, OrDef.eDIFFICULTY eDifficulty, int sRankBMinScore, int sRankAMinScore, int sRankSMinScore, int sRankSsMinScore, int sBaseScore, HpUserCard pGuestCard, bool bIsFriend, System.Action cbOnExit, OmniLiveParam_Intro pInfoIntro, OtAssetBundleIntro pOtAssetBundleIntro, int sEventId, bool bMovieMode, bool bShowLyrics)
+  public static OmniRhythmParam BindRhythmParam(HpDef.eLIVE_TYPE eLiveType, HpLocalDataLiveSetting pLiveSetting, AssetBundle pAssetBundle, HpUserDeck pUserDeck, Dictionary<int, float> pMotivationDic, int sKizunaPerformId, int sKizunaLevel, int sMusicId, OrDef.eDIFFICULTY eDifficulty, int sRankBMinScore, int sRankAMinScore, int sRankSMinScore, int sRankSsMinScore, int sBaseScore, HpUserCard pGuestCard, bool bIsFriend, System.Action cbOnExit, OmniLiveParam_Intro pInfoIntro = null, OtAssetBundleIntro pOtAssetBundleIntro = null, int sEventId = 0, bool bMovieMode = false, bool bShowLyrics = false)
   {
     OmniRhythmParam omniRhythmParam = new OmniRhythmParam();
     omniRhythmParam.bMovieMode = bMovieMode;

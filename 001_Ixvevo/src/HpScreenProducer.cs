@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Linq;
-using dordalio_pbs_VA2;
-using dordalio_pbs_VA2.Messages;
 using static HpDef;
 
 /// <summary>

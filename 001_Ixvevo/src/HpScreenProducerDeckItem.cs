@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-using dordalio_pbs_VA2;
-using dordalio_pbs_VA2.Messages;
 
 /// <summary>
 /// One slot of the deck list. Its data is read from the current HpScreenProducer instance, which

@@ -134,7 +134,7 @@ public class HpScreenRewardListMultiRewardItem : HpScreenRewardListRewardItemBas
 		}
 
 		HpDialogRewardItemListWindow.SetParam(aRewardTitle, aRewardDescription);
-		HpUIManager.ReqDialog(HpDef.eDIALOGPATHTYPE.REWARD_ITEM_LIST_WINDOW, null, isOnBackKey: true);
+		HpUIManager.ReqDialog(HpDef.eDIALOGPATHTYPE.REWARD_ITEM_LIST_WINDOW, null, true);
 	}
 
 	/// <summary>

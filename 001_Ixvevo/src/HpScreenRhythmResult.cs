@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using OrDef;
+using static OrDef;
 
 public class HpScreenRhythmResult : MonoBehaviour
 {

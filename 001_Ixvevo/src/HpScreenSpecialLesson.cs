@@ -1134,7 +1134,7 @@ public class HpScreenSpecialLesson : MonoBehaviour {
             // IDOL_STORY state selects the first tutorial lesson API, and any other state selects
             // the second.
             tRequest.status     = (int)tTutorial+1;
-            HpAPIDef.eAPITYPE tAPIType = (tTutorial == HpTutorialManager.eTUTORIAL.IDOL_STORY ? HpAPIDef.eAPITYPE.TUTORIAL_DO_SP_LESSON_1 : HpAPIDef.eAPITYPE.TUTORIAL_DO_SP_LESSON_2 );
+            HpAPIDef.eAPITYPE tAPIType = (tTutorial == HpTutorialManager.eTUTORIAL.IDOL_STORY ? HpAPIDef.eAPITYPE.TUTORIAL_SP_LESSON_FIRST : HpAPIDef.eAPITYPE.TUTORIAL_SP_LESSON_SECOND );
             HpAPIManager.ReqAPI<HpResponseTutorialDoSpLesson>( tAPIType, cbResponseDoSpLesson, tRequest );
         }
         else

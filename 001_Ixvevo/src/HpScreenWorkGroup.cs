@@ -1,6 +1,5 @@
 using System.Linq;
 using System.Collections.Generic;
-using MelreTor.UIElement;
 using UnityEngine;
 using UnityEngine.UI;
 using System;

@@ -42,8 +42,8 @@ public class HpScrollMedalGridItem : MonoBehaviour
 
         medalImage.sprite = HpScreenMedalSetting.I.GetMedalImageFromMasterMedal(mbrMedal);
         mbrDialogParam =
-            new OpenMedalDialogParam(arg_selectedIndex: thisItem.itemIndex,
-                                     dialogName: HpLocalizeManager.GetMessage("medal/dialog_title").message, medal: mbrMedal);
+            new OpenMedalDialogParam(thisItem.itemIndex,
+                                     HpLocalizeManager.GetMessage("medal/dialog_title").message, mbrMedal, OpenMedalDialogParam.ButtonDisplayType.DISPLAY_SELECT_BUTTON);
 
         if (HpScreenMedalSetting.I.CheckMedalAchieved(mbrMedal.keyId))
         {

@@ -1,4 +1,4 @@
-using OrDef;
+using static OrDef;
 
 /// <summary>
 /// One difficulty of a song: master data plus the player's result for it.

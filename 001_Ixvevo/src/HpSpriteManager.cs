@@ -54,8 +54,8 @@ public class HpSpriteManager : MonoBehaviour
     public static int RequestSprite(
         string spriteUrl,
         Action<Sprite> cbOnSuccess,
-        string screenName,
-        string directoryName,
+        string screenName = "",
+        string directoryName = "",
         bool enableVersionControl = false,
         SpriteMeshType spriteMeshType = SpriteMeshType.FullRect,
         TextureWrapMode textureWrapMode = TextureWrapMode.Clamp
@@ -76,8 +76,8 @@ public class HpSpriteManager : MonoBehaviour
     public static int RequestSprites(
         List<string> spriteUrl,
         Action<List<Sprite>> cbOnSuccess,
-        string screenName,
-        string directoryName,
+        string screenName = "",
+        string directoryName = "",
         bool enableVersionControl = false,
         SpriteMeshType spriteMeshType = SpriteMeshType.FullRect,
         TextureWrapMode textureWrapMode = TextureWrapMode.Clamp

@@ -58,7 +58,7 @@ public class HpSpriteManagerHelper
     public int RequestSprites(
             List<string> spriteUrlList,
             Action<List<Sprite>> cbOnSuccess,
-            string name,
+            string name = "",
             bool userVersionCheck = false
             )
     {

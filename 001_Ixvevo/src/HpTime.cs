@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
-using Hp.Utility;
 
 /// <summary>
 /// Estimates the current server time from the last server time seen plus the real time elapsed

@@ -225,7 +225,7 @@ public class HpTutorialManager : MonoBehaviour
 		UpdateTutorialStatue(state.isTutee, state.status);
 	}
 
-	public void UpdateTutorialStatue(bool isTutee, int status)
+	public void UpdateTutorialStatue(bool isTutee, int status = 0)
 	{
 		if(ignoreUpdateTutorialState)
 		{

@@ -447,7 +447,7 @@ public class HpUIAudioPlayer : MonoBehaviour
 	/// キャラクタのシステムボイスを取得する
 	/// </summary>
 	/// <param name="sMasterCharacterId">対象のキャラクタマスタID</param>
-	public static void RequestSystemVoice( int sMasterCharacterId, System.Action pCallback, string pScreenName )
+	public static void RequestSystemVoice( int sMasterCharacterId, System.Action pCallback, string pScreenName = "" )
 	{
 		string pPath = string.Format( HpDef.s_PATH_VOICE_DATA, sMasterCharacterId );
 		string pName = string.Format( pPath + c_SYSTEM_VOICE_FORMAT, sMasterCharacterId );
@@ -490,7 +490,7 @@ public class HpUIAudioPlayer : MonoBehaviour
 	/// ライブボイスを要求する
 	/// </summary>
 	/// <param name="sMasterCharacterId">対象のキャラクタマスタID</param>
-	public static void RequestLiveVoice( int sMasterCharacterId, System.Action pCallback, string pScreenName )
+	public static void RequestLiveVoice( int sMasterCharacterId, System.Action pCallback, string pScreenName = "" )
 	{
 		string pPath = string.Format( HpDef.s_PATH_VOICE_DATA, sMasterCharacterId );
 		string pName = string.Format( pPath + c_LIVE_VOICE_FORMAT, sMasterCharacterId );
@@ -822,7 +822,7 @@ public class HpUIAudioPlayer : MonoBehaviour
 	/// </summary>
 	/// <param name="pAcbName">ACBパス</param>
 	/// <param name="pCueName">Cue名</param>
-	public static HpAudioSource PlayVoice( string pAcbName, string pCueName, bool bIsMultiVoice, long lStartTime = 0, float fFadeTime = 0f, HpAnimPlayer.eEASETYPE eEaseType = HpAnimPlayer.eEASETYPE.EASE_OUT, float fEaseVal = 1f )
+	public static HpAudioSource PlayVoice( string pAcbName, string pCueName, bool bIsMultiVoice = false, long lStartTime = 0, float fFadeTime = 0f, HpAnimPlayer.eEASETYPE eEaseType = HpAnimPlayer.eEASETYPE.EASE_OUT, float fEaseVal = 1f )
 	{
 		HpAudioAcb pAudioAcb = HpAcbManager.GetVoiceAudioAcb( pAcbName );
 		if ( pAudioAcb != null )

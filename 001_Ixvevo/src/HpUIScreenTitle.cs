@@ -2,7 +2,7 @@ using System;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
-using HpDef;
+using static HpDef;
 
 /// <summary>
 /// スクリーンタイトルのUI view

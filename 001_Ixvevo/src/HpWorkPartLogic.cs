@@ -206,7 +206,7 @@ public class HpWorkPartLogic
 	/// <summary>
 	/// Bond and trust gains are cleared first so only this week's pairs and soloists get any.
 	/// </summary>
-	public void CalcAndSetNextParameters(HpWorkPartWorkModel pSelectedWork, Boolean bSimulate)
+	public void CalcAndSetNextParameters(HpWorkPartWorkModel pSelectedWork, Boolean isSimulation)
 	{
 		ResetKizunaModels();
 		ResetTrust();
@@ -220,7 +220,7 @@ public class HpWorkPartLogic
 				// bonus 15 + duet 5 gives 110.
 				int motivation = idol.GetMotivation().Get(false);
 				motivation += mbrMstMotivation.basePoint;
-				eSELECTED_IDOL_RESULT result = JudgeResultType(idol, bSimulate);
+				eSELECTED_IDOL_RESULT result = JudgeResultType(idol, isSimulation);
 				if (result == eSELECTED_IDOL_RESULT.MATCHED_AND_FEELING_SPECAIL)
 				{
 					motivation += mbrMstMotivation.onMatchedSpecialFeeling;

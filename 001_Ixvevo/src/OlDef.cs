@@ -48,7 +48,11 @@ public class OlDef
 		BACKSCREEN = 3,
 		ORDER_LIGHT = 4,
 		CYALUME = 5,
-		MAX = 6
+		MAX = 6,
+		BASE = STANDARD,
+		NORMAL_LIGHT = LIGHT,
+		UVANIM = UV_ANIM,
+		SCREEN = BACKSCREEN
 	}
 
 	public static string s_RENDERTARGET_LAYERNAME = "Water";

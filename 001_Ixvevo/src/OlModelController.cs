@@ -553,8 +553,8 @@ public class OlModelController : MonoBehaviour
             {
                 m_pAnimation.AddClip(pClip_FACIAL, true);
 
-                GameObject pFacialBone = OlDef.GameObjectFind(m_pAnimation.gameObject, pFacialBone);
-                m_pFacialBone = (pFacialBone != null) ? pFacialBone.transform : null;
+                GameObject pFacialBoneObj = OlDef.GameObjectFind(m_pAnimation.gameObject, pFacialBone);
+                m_pFacialBone = (pFacialBoneObj != null) ? pFacialBoneObj.transform : null;
             }
 
             // 自動再生するクリップのみ

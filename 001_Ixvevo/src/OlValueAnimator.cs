@@ -11,7 +11,15 @@ public class OlValueAnimator
 	public enum eEASETYPE
 	{
 		EASE_IN = 0,
-		EASE_OUT = 1
+		EASE_OUT = 1,
+		EASE_IN_OUT = 2,
+		LINEAR = 3,
+		EASEIN = EASE_IN,
+		EASEINOUT = EASE_IN_OUT,
+		OLEASEINOUT = EASE_IN_OUT,
+		QUART_INOUT = EASE_IN_OUT,
+		QUART_OUT = EASE_OUT,
+		OLEASELINEAR = LINEAR
 	}
 
 	private float m_fTimeNow;
@@ -68,6 +76,15 @@ public class OlValueAnimator
 		if (eType == eEASETYPE.EASE_IN)
 		{
 			return Mathf.Pow(num2 / fTimeDuration, num);
+		}
+		if (eType == eEASETYPE.LINEAR)
+		{
+			return num2 / fTimeDuration;
+		}
+		if (eType == eEASETYPE.EASE_IN_OUT)
+		{
+			float t = num2 / fTimeDuration;
+			return (t < 0.5f) ? 0.5f * Mathf.Pow(2f * t, num) : 1f - 0.5f * Mathf.Pow(2f - 2f * t, num);
 		}
 		return 1f - Mathf.Pow(1f - num2 / fTimeDuration, num);
 	}

@@ -2800,7 +2800,7 @@ public class OmniRhythmManager : MonoBehaviour
         pTheModel.eDifficulty = pParam.eDifficulty;
 
         //ライブ区分を適用
-        pTheModel.eLiveType = (OrDef.eLIVE_TYPE)((int)OrDef.eLIVE_TYPE.Main + pParam.sLiveType);
+        pTheModel.eLiveType = (OrDef.eLIVE_TYPE)((int)OrDef.eLIVE_TYPE.STANDARD + pParam.sLiveType);
 
         pTheModel.pCardParamList = pParam.pCardParamList;
 

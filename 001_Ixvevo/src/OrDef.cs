@@ -86,7 +86,8 @@ public class OrDef
         STANDARD = 0,
         SAIKO_LIVE,
         MARATHON_EVENT,
-        CYCLE_EVENT
+        CYCLE_EVENT,
+        SCENARIO
     }
 
     public enum eRHYTHM_ON_OFF_FLAG : int

@@ -437,7 +437,7 @@ public class OrQte : MonoBehaviour {
 
         pNowInputList.ForEach( ( e ) => {
             // ホールド開始判定
-            if ( e.eTapInputType == OrDef.eTAP_INPUT_TYPE.BEGIN || ( e.eTapInputType >= OrDef.eTAP_INPUT_TYPE.HOLD_FIRST && e.eTapInputType <= OrDef.eTAP_INPUT_TYPE.HOLD_END ) ) {
+            if ( e.eTapInputType == OrDef.eTAP_INPUT_TYPE.BEGIN || ( e.eTapInputType >= OrDef.eTAP_INPUT_TYPE.HOLDING && e.eTapInputType <= OrDef.eTAP_INPUT_TYPE.HOLDING_FLICK_RIGHT ) ) {
                 // Only the first hold is taken: once m_fHoldBeginTime is set, later touches never
                 // replace the tracked finger.
                 if ( m_fHoldBeginTime <= 0.0f ) {
@@ -448,10 +448,10 @@ public class OrQte : MonoBehaviour {
             }
             // ホールド終了判定
             if ( e.sFingerID == m_sFingerID ) {
-                if ( e.eTapInputType >= OrDef.eTAP_INPUT_TYPE.HOLD_FIRST && e.eTapInputType <= OrDef.eTAP_INPUT_TYPE.HOLD_END ) {
+                if ( e.eTapInputType >= OrDef.eTAP_INPUT_TYPE.HOLDING && e.eTapInputType <= OrDef.eTAP_INPUT_TYPE.HOLDING_FLICK_RIGHT ) {
                     m_bHolding = true;
                 }
-                if ( e.eTapInputType >= OrDef.eTAP_INPUT_TYPE.SLIDE_L && e.eTapInputType <= OrDef.eTAP_INPUT_TYPE.SLIDE_D ) {
+                if ( e.eTapInputType >= OrDef.eTAP_INPUT_TYPE.END_FLICK_UP && e.eTapInputType <= OrDef.eTAP_INPUT_TYPE.END_FLICK_RIGHT ) {
                     bHoldEnd = true;
                 }
             }

@@ -178,7 +178,7 @@ public class OrTapInput
                 {
                     // 縦方向
                     OrTapInputData tNowTapData = new OrTapInputData();
-                    tNowTapData.eTapInputType = tFlickVec.y < 0.0f ? OrDef.eTAP_INPUT_TYPE.HOLD_SLIDE_DOWN : OrDef.eTAP_INPUT_TYPE.HOLD_SLIDE_UP;
+                    tNowTapData.eTapInputType = tFlickVec.y < 0.0f ? OrDef.eTAP_INPUT_TYPE.HOLDING_FLICK_DOWN : OrDef.eTAP_INPUT_TYPE.HOLDING_FLICK_UP;
                     tNowTapData.lTapBeginSample = tTapSampleBegin;
                     tNowTapData.sFingerID = tTouch.fingerId;
                     pInputPool.Add(tNowTapData);
@@ -192,7 +192,7 @@ public class OrTapInput
                 {
                     // 横方向
                     OrTapInputData tNowTapData = new OrTapInputData();
-                    tNowTapData.eTapInputType = tFlickVec.x < 0.0f ? OrDef.eTAP_INPUT_TYPE.HOLD_SLIDE_LEFT : OrDef.eTAP_INPUT_TYPE.HOLD_SLIDE_RIGHT;
+                    tNowTapData.eTapInputType = tFlickVec.x < 0.0f ? OrDef.eTAP_INPUT_TYPE.HOLDING_FLICK_LEFT : OrDef.eTAP_INPUT_TYPE.HOLDING_FLICK_RIGHT;
                     tNowTapData.lTapBeginSample = tTapSampleBegin;
                     tNowTapData.sFingerID = tTouch.fingerId;
                     pInputPool.Add(tNowTapData);
@@ -228,7 +228,7 @@ public class OrTapInput
                 {
                     // 縦方向
                     OrTapInputData tNowTapData = new OrTapInputData();
-                    tNowTapData.eTapInputType = tFlickVec.y < 0.0f ? OrDef.eTAP_INPUT_TYPE.END_SLIDE_DOWN : OrDef.eTAP_INPUT_TYPE.END_SLIDE_UP;
+                    tNowTapData.eTapInputType = tFlickVec.y < 0.0f ? OrDef.eTAP_INPUT_TYPE.END_FLICK_DOWN : OrDef.eTAP_INPUT_TYPE.END_FLICK_UP;
                     tNowTapData.lTapBeginSample = tTapSampleBegin;
                     tNowTapData.sFingerID = tTouch.fingerId;
                     pInputPool.Add(tNowTapData);
@@ -242,7 +242,7 @@ public class OrTapInput
                 {
                     // 横方向
                     OrTapInputData tNowTapData = new OrTapInputData();
-                    tNowTapData.eTapInputType = tFlickVec.x < 0.0f ? OrDef.eTAP_INPUT_TYPE.END_SLIDE_LEFT : OrDef.eTAP_INPUT_TYPE.END_SLIDE_RIGHT ;
+                    tNowTapData.eTapInputType = tFlickVec.x < 0.0f ? OrDef.eTAP_INPUT_TYPE.END_FLICK_LEFT : OrDef.eTAP_INPUT_TYPE.END_FLICK_RIGHT ;
                     tNowTapData.lTapBeginSample = tTapSampleBegin;
                     tNowTapData.sFingerID = tTouch.fingerId;
                     pInputPool.Add(tNowTapData);
@@ -383,7 +383,7 @@ public class OrTapInput
                 {
                     // 縦方向
                     OrTapInputData tNowTapData = new OrTapInputData();
-                    tNowTapData.eTapInputType = tFlickVec.y < 0.0f ? OrDef.eTAP_INPUT_TYPE.HOLD_SLIDE_DOWN : OrDef.eTAP_INPUT_TYPE.HOLD_SLIDE_UP;
+                    tNowTapData.eTapInputType = tFlickVec.y < 0.0f ? OrDef.eTAP_INPUT_TYPE.HOLDING_FLICK_DOWN : OrDef.eTAP_INPUT_TYPE.HOLDING_FLICK_UP;
                     tNowTapData.lTapBeginSample = tTapSampleBegin;
                     tNowTapData.sFingerID = tFingerId;
                     pInputPool.Add(tNowTapData);
@@ -397,7 +397,7 @@ public class OrTapInput
                 {
                     // 横方向
                     OrTapInputData tNowTapData = new OrTapInputData();
-                    tNowTapData.eTapInputType = tFlickVec.x < 0.0f ? OrDef.eTAP_INPUT_TYPE.HOLD_SLIDE_LEFT : OrDef.eTAP_INPUT_TYPE.HOLD_SLIDE_RIGHT;
+                    tNowTapData.eTapInputType = tFlickVec.x < 0.0f ? OrDef.eTAP_INPUT_TYPE.HOLDING_FLICK_LEFT : OrDef.eTAP_INPUT_TYPE.HOLDING_FLICK_RIGHT;
                     tNowTapData.lTapBeginSample = tTapSampleBegin;
                     tNowTapData.sFingerID = tFingerId;
                     pInputPool.Add(tNowTapData);
@@ -432,7 +432,7 @@ public class OrTapInput
                 {
                     // 縦方向
                     OrTapInputData tNowTapData = new OrTapInputData();
-                    tNowTapData.eTapInputType = tFlickVec.y < 0.0f ? OrDef.eTAP_INPUT_TYPE.END_SLIDE_DOWN : OrDef.eTAP_INPUT_TYPE.END_SLIDE_UP;
+                    tNowTapData.eTapInputType = tFlickVec.y < 0.0f ? OrDef.eTAP_INPUT_TYPE.END_FLICK_DOWN : OrDef.eTAP_INPUT_TYPE.END_FLICK_UP;
                     tNowTapData.lTapBeginSample = tTapSampleBegin;
                     tNowTapData.sFingerID = tFingerId;
                     pInputPool.Add(tNowTapData);
@@ -446,7 +446,7 @@ public class OrTapInput
                 {
                     // 横方向
                     OrTapInputData tNowTapData = new OrTapInputData();
-                    tNowTapData.eTapInputType = tFlickVec.x < 0.0f ? OrDef.eTAP_INPUT_TYPE.END_SLIDE_LEFT : OrDef.eTAP_INPUT_TYPE.END_SLIDE_RIGHT;
+                    tNowTapData.eTapInputType = tFlickVec.x < 0.0f ? OrDef.eTAP_INPUT_TYPE.END_FLICK_LEFT : OrDef.eTAP_INPUT_TYPE.END_FLICK_RIGHT;
                     tNowTapData.lTapBeginSample = tTapSampleBegin;
                     tNowTapData.sFingerID = tFingerId;
                     pInputPool.Add(tNowTapData);

@@ -204,7 +204,7 @@ public class OrUiCard : MonoBehaviour
 
         // イベントの種類によってモチベーション非表示にする.
 
-		if( pModel.eLiveType != OrDef.eLIVE_TYPE.NORMAL && pModel.eLiveType != OrDef.eLIVE_TYPE.CYCLE_EVENT )
+		if( pModel.eLiveType != OrDef.eLIVE_TYPE.STANDARD && pModel.eLiveType != OrDef.eLIVE_TYPE.CYCLE_EVENT )
 		{
 			pMotivation200.SetActive(false);
 			pMotivationText.gameObject.SetActive(false);

@@ -1,7 +1,5 @@
 using UnityEngine;
-using System.Collections.Generic;using HpDefinitionAudio;
-using HpDefinitionAPI;
-using HpDefinition;
+using System.Collections.Generic;
 
 /// <summary>
 /// Live settings opened from the marathon event live top, so that screens reached from the settings

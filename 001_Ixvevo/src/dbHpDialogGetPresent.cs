@@ -1,13 +1,10 @@
 using System;
 using System.Collections.Generic;
 
-using HpSupport.HpEnum;
 
 using UnityEngine;
 using UnityEngine.UI;
 
-using PvpResponse;
-using PvpRequest;
 
 /// <summary>
 /// Dialog listing received rewards. Callers queue text, items and a close callback through the
