@@ -157,7 +157,7 @@ public class HpScreenMarathonEventStage : MonoBehaviour
         {
             //リザルト画面へ遷移
             HpUIAudioPlayer.StopSe(0f, HpAnimPlayer.eEASETYPE.EASE_IN, 1f);
-            HpUIAudioPlayer.PlaySe(HpAcbManager.eSE_CUE_ID.UI_PUSH_001, ease : HpAnimPlayer.eEASETYPE.EASE_OUT, ease_time : 1f);
+            HpUIAudioPlayer.PlaySe(HpAcbManager.eSE_CUE_ID.UI_PUSH_001, eEaseType : HpAnimPlayer.eEASETYPE.EASE_OUT, fEaseVal : 1f);
             HpScreenMarathonEventStageResultGroup.SetInputParam(mbrAPIResponse, mbrMissionResponse, s_QuestId, s_DeckIndex);
             HpUIManager.ReqScreen(HpDef.eSCREENPATHTYPE.MARATHON_EVENT_STAGE_RESULT, HpLoadingManager.eLOADTYPE.SCREEN_SHORT);
             return;

@@ -356,7 +356,7 @@ public class HpScreenWorkGroupSelectWork : HpScreenWorkGroupBase {
 
 		// The window is shown only while appeal time remains; a remaining count is set only when
 		// it is at least 1.
-		if(!cRemainingAppealTime.IsRemaining()){
+		if(!HpDef.IsRemaining(cRemainingAppealTime)){
 			return;
 		}
 

@@ -10,10 +10,12 @@ namespace UnityEngine
         // A renderer starts with a material of its own, as one from an authored prefab would have one.
         [SerializeField] Material[] m_Materials = { new Material(Shader.Find("Standard")) { name = "Default-Material" } };
         [SerializeField] string m_SortingLayerName = "Default";
+        [SerializeField] int m_SortingOrder;
         readonly HashSet<Material> m_Instances = new HashSet<Material>();
 
         public bool enabled { get => m_Enabled; set => m_Enabled = value; }
         public string sortingLayerName { get => m_SortingLayerName; set => m_SortingLayerName = value ?? "Default"; }
+        public int sortingOrder { get => m_SortingOrder; set => m_SortingOrder = value; }
 
         /// <summary>No camera draws here, so a renderer counts as seen while it is switched on in an active object.</summary>
         public bool isVisible => m_Enabled && gameObject != null && gameObject.activeInHierarchy;

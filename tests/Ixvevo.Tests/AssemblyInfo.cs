@@ -1,0 +1,2 @@
+// The engine stand-in's frame loop is one global loop: tests run one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]

@@ -1,0 +1,97 @@
+using System;
+using System.IO;
+using Daybreak.AssetBundleSystem;
+using UnityEngine;
+using Xunit;
+
+namespace Ixvevo.Tests
+{
+    public class AssetBundleManagerTests : IDisposable
+    {
+        const string HashA = "0123456789abcdef0123456789abcdef";
+        const string HashB = "fedcba9876543210fedcba9876543210";
+        readonly TestFolder folder = new TestFolder();
+
+        public AssetBundleManagerTests()
+        {
+            AssetBundleDef.AssetBuildLocationType = AssetBundleLocationType.Network;
+            AssetBundleDef.BaseURL = new Uri(Path.Combine(folder.Root, "bundles")).AbsoluteUri;
+            folder.WriteBundle("bundles/android", ("AssetBundleManifest",
+                "chara/idol " + HashA + " common/shader\ncommon/shader " + HashB + "\nchara/missing " + HashB + "\n"));
+            folder.WriteBundle("bundles/chara/idol", ("profile.txt", "Hinata"));
+            folder.WriteBundle("bundles/common/shader", ("toon.txt", "shader"));
+        }
+
+        public void Dispose() => folder.Dispose();
+
+        /// <summary>Starts the manager as the game does and waits for its first manifest.</summary>
+        static AssetBundleManager StartManager()
+        {
+            new GameObject("AssetBundleManager").AddComponent<AssetBundleManager>();
+            Assert.True(Engine.RunUntil(() => AssetBundleManager.I.Initialized, 600));
+            return AssetBundleManager.I;
+        }
+
+        [Fact]
+        public void LoadsABundleWithItsDependencyAfterTheManifest()
+        {
+            var manager = StartManager();
+            bool updated = false;
+            manager.UpdateAssetBundleManifest(() => updated = true);
+            Assert.True(Engine.RunUntil(() => updated, 600));
+            Assert.Equal(new[] { "common/shader" }, AssetBundleDef.Manifest.GetAllDependencies("chara/idol"));
+
+            AssetHandle loaded = null;
+            var handle = AssetBundleManager.LoadAsync("Chara/Idol", h => loaded = h);
+            Assert.True(Engine.RunUntil(() => loaded != null, 600));
+
+            Assert.Same(handle, loaded);
+            Assert.Equal(AssetBundleLoadStatus.Complete, loaded.Status);
+            Assert.Equal("Hinata", loaded.Get<TextAsset>("profile").text);
+            Assert.True(loaded.Contains("profile"));
+            var dependency = Assert.Single(loaded.Dependencies);
+            Assert.Equal("common/shader", dependency.AssetBundlePath);
+            Assert.Equal(AssetBundleLoadStatus.AssetBundleLoaded, dependency.Status);
+        }
+
+        [Fact]
+        public void ReleaseUnloadsTheBundleAndTheDependencyItHeld()
+        {
+            StartManager();
+            AssetHandle loaded = null;
+            AssetBundleManager.LoadAsync("chara/idol", h => loaded = h);
+            Assert.True(Engine.RunUntil(() => loaded != null, 600));
+            var dependency = loaded.Dependencies[0];
+
+            AssetBundleManager.Release(loaded);
+
+            Assert.Equal(AssetBundleLoadStatus.Unloaded, loaded.Status);
+            Assert.Equal(AssetBundleLoadStatus.Unloaded, dependency.Status);
+            Assert.Null(loaded.Get("profile"));
+        }
+
+        [Fact]
+        public void AMissingBundleRaisesTheNetworkErrorAndLeavesTheHandleInError()
+        {
+            StartManager();
+            AssetBundleErrorInfo error = null;
+            bool completed = false;
+            Action<AssetBundleErrorInfo> onError = e => error = e;
+            AssetBundleManager.OnNetworkError += onError;
+            try
+            {
+                var handle = AssetBundleManager.LoadAsync("chara/missing", h => completed = true);
+                Assert.True(Engine.RunUntil(() => error != null, 600));
+
+                Assert.Same(handle, error.TheHandle);
+                Assert.Equal(AssetBundleLoadStatus.Error, handle.Status);
+                Engine.Step(5);
+                Assert.False(completed);
+            }
+            finally
+            {
+                AssetBundleManager.OnNetworkError -= onError;
+            }
+        }
+    }
+}
