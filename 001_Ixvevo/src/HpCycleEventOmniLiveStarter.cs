@@ -29,7 +29,7 @@ public class HpCycleEventOmniLiveStarter : HpOmniLiveStarter
       HpLocalDataManager.Save("CYCLE_LIVE_TOP");
       pCallbackOnSuccess(pResponse);
       HpUserData.GetUserDataCommon().SetStatusPoints(pResponse.user);
-    }), (HpRequestBase) pData, (System.Action) null, (System.Action<HpException>) null);
+    }), pData);
   }
 
   protected override void ProcessLiveForceQuit()

@@ -854,6 +854,7 @@ public partial class HpDef
         { "Song", eMAJOR_ITEM.SONG },
         { "MemorialCard", eMAJOR_ITEM.MEMORIAL_CARD },
         { "Medal", eMAJOR_ITEM.MEDAL },
+        { "Kit", eMAJOR_ITEM.KIT },
     };
 
     // 報酬タイプの文字列と対応する定数の連想配列.

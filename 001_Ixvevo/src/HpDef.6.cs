@@ -296,6 +296,14 @@ public partial class HpDef
 		TEST_DIALOG_002,
 	};
 	
+	/// <summary>
+	/// ガシャ排出カードの演出種別。0 は演出なし、0 より大きい値は反転演出.
+	/// </summary>
+	public enum eEFFECT_TYPE
+	{
+		NONE = 0,	// 演出なし
+	}
+
 	public enum eEVENT_STAGE_TYPE
 	{
 		CHALLENGE_STAGE = 0, //!< チャレンジステージ
@@ -384,6 +392,14 @@ public partial class HpDef
 		LIVE_COSTUME = 80000,
 	}
 	
+	/// <summary>
+	/// キット(eMAJOR_ITEM.KIT)のアイテムID.
+	/// </summary>
+	public enum eKIT_ITEM_ID
+	{
+		SPECIALLESSON_CHANGECOSTUME = 1,	// スペシャルレッスンの衣装替え
+	}
+
 	public enum eLANGUAGE
 	{
 		JA
@@ -469,6 +485,8 @@ public partial class HpDef
 		SONG,		// 曲解除
 		MEMORIAL_CARD,	// 素敵なメモリカード解除
 		MEDAL,		// メダル解除
+		KIT,		// キット
+		NONE = -1,	// 未設定
 	}
 
 	public enum eMARATHON_STAGE_STATUS
@@ -707,6 +725,19 @@ public partial class HpDef
 		WINDOWS,
 	}
 	
+	/// <summary>
+	/// ポイント返信の pointId。ePOINT_TYPE と同じ番号に、スタミナ(AP)を加えたもの.
+	/// </summary>
+	public enum ePOINT
+	{
+		STONE = 1,
+		MONEY = 2,
+		PRODUCE_POINT = 3,
+		STONE_FREE = 4,
+		STONE_PAID = 5,
+		AP = 6,
+	}
+
 	/// <summary>
 	/// Values start at 1, so 0 is not a valid point type.
 	/// </summary>

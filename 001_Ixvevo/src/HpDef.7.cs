@@ -118,6 +118,7 @@ public partial class HpDef
 		CHARAGEKI_MAKER,
 		BLANK,
 		OMNI_DEBUG,
+		NONE = -1,
 	};
 
 	/// <summary>

@@ -297,11 +297,11 @@ public class HpDialogGashaAvailableIdolFast : MonoBehaviour
 		// Elements not listed fall back to frame 0, the same frame as PASSION.
 		int	spriteIndex	= 0;
 
-		switch(masterCard.FindElement())
+		switch((HpDef.eCHARATYPE)masterCard.FindElement())
 		{
-		case HpAPIDef.eELEMENT.PASSION:		spriteIndex	= 0;	break;
-		case HpAPIDef.eELEMENT.COOL:	spriteIndex	= 1;	break;
-		case HpAPIDef.eELEMENT.HAPPY:		spriteIndex = 2;	break;
+		case HpDef.eCHARATYPE.PHYSICAL:		spriteIndex	= 0;	break;
+		case HpDef.eCHARATYPE.MENTAL:	spriteIndex	= 1;	break;
+		case HpDef.eCHARATYPE.INTELLI:		spriteIndex = 2;	break;
 		}
 		return I.frameSprites[spriteIndex];
 	}

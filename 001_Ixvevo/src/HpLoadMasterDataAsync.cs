@@ -52,7 +52,7 @@ public class HpLoadMasterDataAsync : MonoBehaviour
         }
         else
         {
-            HpDef.DebugLog("Please call HpLoadMasterDataAsync.LoadAsync from Scene that has HpLoadMasterDataAsync instance.");
+            HpDebug.Log("Please call HpLoadMasterDataAsync.LoadAsync from Scene that has HpLoadMasterDataAsync instance.");
         }
     }
 
@@ -151,7 +151,7 @@ public class HpLoadMasterDataAsync : MonoBehaviour
         }
         else
         {
-            HpDef.DebugLog("No file->" + pFilePath);
+            HpDebug.Log("No file->" + pFilePath);
         }
     }
 

@@ -14,7 +14,7 @@ public class HpMVOmniLiveStarter : HpOmniLiveStarter
     HpRequestMVStarting pData = new HpRequestMVStarting();
     pData.deckId = omniLiveParam.pUserDeck.id;
     pData.songId = (int) omniLiveParam.pCurrentSong.keyId;
-    HpAPIManager.ReqAPI<HpResponseLiveStarting>(HpAPIDef.eAPITYPE.MV_STARTING, pCallbackOnSuccess, (HpRequestBase) pData, (System.Action) null, (System.Action<HpException>) null);
+    HpAPIManager.ReqAPI<HpResponseLiveStarting>(HpAPIDef.eAPITYPE.MV_STARTING, pCallbackOnSuccess, pData);
   }
 
   protected override void cbOnBeforeBindRhyhtmParam(HpRhythmParamBinder pBinder)

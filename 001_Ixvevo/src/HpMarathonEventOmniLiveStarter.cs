@@ -17,7 +17,7 @@ public class HpMarathonEventOmniLiveStarter : HpOmniLiveStarter
     pData.marathonId = this.mbrMarathonId;
     pData.songDifficultyId = this.FindSongDifficultyId();
     pData.deckId = this.GetOmniLiveParam().pUserDeck.id;
-    HpAPIManager.ReqAPI<HpResponseLiveStarting>(HpAPIDef.eAPITYPE.MARATHON_EVENT_LIVE_STARTING, pCallbackOnSuccess, (HpRequestBase) pData, (System.Action) null, (System.Action<HpException>) null);
+    HpAPIManager.ReqAPI<HpResponseLiveStarting>(HpAPIDef.eAPITYPE.MARATHON_EVENT_LIVE_STARTING, pCallbackOnSuccess, pData);
   }
 
   protected override void ProcessLiveForceQuit()
@@ -31,6 +31,6 @@ public class HpMarathonEventOmniLiveStarter : HpOmniLiveStarter
     {
       HpLoadingManager.HideLoading(HpLoadingManager.eLOADTYPE.SCREEN);
       HpUIManager.ReqScreen(HpDef.eSCREENPATHTYPE.MARATHON_TOP, HpLoadingManager.eLOADTYPE.SCREEN_SHORT);
-    }), (HpRequestBase) pData, (System.Action) null, (System.Action<HpException>) null);
+    }), pData);
   }
 }

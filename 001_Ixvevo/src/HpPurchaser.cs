@@ -150,13 +150,13 @@ public class HpPurchaser : MonoBehaviour, IStoreListener
 		switch (pReason )
 		{
 			case InitializationFailureReason.AppNotKnown:
-				HpDef.Debug_Log("iap init failure: AppNotKnown");
+				HpDebug.Log("iap init failure: AppNotKnown");
 				break;
 			case InitializationFailureReason.NoProductsAvailable:
-				HpDef.Debug_Log("iap init failure: NoProductsAvailable");
+				HpDebug.Log("iap init failure: NoProductsAvailable");
 				break;
 			case InitializationFailureReason.PurchasingUnavailable:
-				HpDef.Debug_Log("iap init failure: PurchasingUnavailable");
+				HpDebug.Log("iap init failure: PurchasingUnavailable");
 				break;
 		}
 
@@ -193,13 +193,13 @@ public class HpPurchaser : MonoBehaviour, IStoreListener
 	{
 		// Empty receipt is invalid
 		if( String.IsNullOrEmpty(pProduct.receipt) ) {
-			HpDef.Debug_Log( "[HpPurchaserImpl][ValidateWithGoogle] Invalid Product[No receipt]" );
+			HpDebug.Log( "[HpPurchaserImpl][ValidateWithGoogle] Invalid Product[No receipt]" );
 			return false;
 		}
 
 		// Empty transactionID is invalid
 		if( String.IsNullOrEmpty(pProduct.transactionID) ) {
-			HpDef.Debug_Log( "[HpPurchaserImpl][ValidateWithGoogle] Invalid Product[transactionID is null]" );
+			HpDebug.Log( "[HpPurchaserImpl][ValidateWithGoogle] Invalid Product[transactionID is null]" );
 			return false;
 		}
 
@@ -277,14 +277,14 @@ public class HpPurchaser : MonoBehaviour, IStoreListener
 		// ストアが初期化できなかったら処理終了
 		//
 		if( !IsInitialized() ) {
-			HpDef.Debug_Log( "[HpPurchaserImpl][BuyProductID] Store Not Initialized" );
+			HpDebug.Log( "[HpPurchaserImpl][BuyProductID] Store Not Initialized" );
 			return false;
 		}
 
 		// 購入前にインターネット接続チェック
 		if (!HpDef.HasNetworkConnection())
 		{
-			HpDef.Debug_Log( "[HpPurchaserImpl][BuyProductID] Not Network Connected" );
+			HpDebug.Log( "[HpPurchaserImpl][BuyProductID] Not Network Connected" );
 			return false;
 		}
 
@@ -304,7 +304,7 @@ public class HpPurchaser : MonoBehaviour, IStoreListener
 		}
 
 
-		HpDef.Debug_Log( "[HpPurchaserImpl][BuyProductID] Undefined Product[" + pProductID + "]" );
+		HpDebug.Log( "[HpPurchaserImpl][BuyProductID] Undefined Product[" + pProductID + "]" );
 		return false;
 	}
 
@@ -322,14 +322,14 @@ public class HpPurchaser : MonoBehaviour, IStoreListener
 		// ストアが初期化できなかったら処理終了
 		//
 		if( !IsInitialized() ) {
-			HpDef.Debug_Log( "[HpPurchaserImpl][BuyProductID] Store Not Initialized" );
+			HpDebug.Log( "[HpPurchaserImpl][BuyProductID] Store Not Initialized" );
 			return false;
 		}
 
 		// 購入前にインターネット接続チェック
 		if (!HpDef.HasNetworkConnection())
 		{
-			HpDef.Debug_Log("[HpPurchaserImpl][BuyProductID] Not Network Connected");
+			HpDebug.Log("[HpPurchaserImpl][BuyProductID] Not Network Connected");
 			return false;
 		}
 

@@ -571,7 +571,7 @@ public static class HpQuestTypeExtensions
         // キャンセル可能かとか、平常時状態のパターンで呼んでね。
 
         // プロデュースパートで毎回何かできるとき。
-        if (eScene == HpDef.eCANCEL_WORK_SCENE.IDLE)
+        if (eScene == HpDef.eCANCEL_WORK_SCENE.PRODUCE_SELECT)
         {
             // In IDLE there is no dialog for NORMAL, so a NORMAL quest gets the default pack.
             if (eQuestType.IsMarathon())

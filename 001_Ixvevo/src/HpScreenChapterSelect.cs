@@ -69,7 +69,7 @@ public class HpScreenChapterSelect : MonoBehaviour
 
     public void OnDestroy()
     {
-        HpLocalDataManager.Unload(HpLocalDataManager.eUNLOAD_GROUP.PRODUCE);
+        HpLocalDataManager.Unload("PRODUCE");
         I = null;
     }
 
@@ -129,7 +129,7 @@ public class HpScreenChapterSelect : MonoBehaviour
         {
             // Outside the tutorial the saved unit id is used, falling back to the last chapter's
             // id when nothing has been saved.
-            sInitUnitId = HpLocalDataManager.Get<int>(HpLocalDataManager.eSAVE_KEY.UNIT_ID, (int)mbrMasterChapters.Last().keyId, HpLocalDataManager.eUNLOAD_GROUP.PRODUCE);
+            sInitUnitId = HpLocalDataManager.Get<int>("UNIT_ID", (int)mbrMasterChapters.Last().keyId, "PRODUCE");
         }
 
         // If the saved id no longer matches a listed chapter, the scroll position is left where it

@@ -270,7 +270,7 @@ public class HpScreenCycleEvent : MonoBehaviour
         eventPeriodText.text = string.Format(_sPeriodBase, _sEndAt);
 
         //アピールタイムの表示
-        HpResponseEventAppealTime _pTime = _pDetail.appealTime;
+        HpResponseEventLimitedAppealTime _pTime = _pDetail.appealTime;
         if(_pTime != null)
         {
             DateTime _dtAppealEndAt = HpDef.ConvertUnixTimeToLocalTime(_pTime.endAt);
@@ -352,15 +352,15 @@ public class HpScreenCycleEvent : MonoBehaviour
         //対象IDで分類する
         for(int i = 0; i < _pDataList.Count; ++i)
         {
-            if(_pDataList[i].targetType == HpMasterCyclePerformanceCoefficients.eTargetType.CHALLENGE)
+            if(_pDataList[i].targetType == (int)HpDef.eEVENT_STAGE_TYPE.CHALLENGE_STAGE)
             {
                 s_ChallengePerformanceCoefficients.Add(_pDataList[i]);
             }
-            else if(_pDataList[i].targetType == HpMasterCyclePerformanceCoefficients.eTargetType.ENCORE)
+            else if(_pDataList[i].targetType == (int)HpDef.eEVENT_STAGE_TYPE.ENCORE_STAGE)
             {
                 s_EncorePerformanceCoefficients.Add(_pDataList[i]);
             }
-            else if(_pDataList[i].targetType == HpMasterCyclePerformanceCoefficients.eTargetType.EVENT)
+            else if(_pDataList[i].targetType == (int)HpDef.eEVENT_STAGE_TYPE.EVENT_STAGE)
             {
                 s_EventPerformanceCoefficients.Add(_pDataList[i]);
             }

@@ -593,7 +593,7 @@ public class HpScreenDeckEdit : MonoBehaviour
 
                 HpDef.eSAIKO_LIVE_CONDITION eCondition = pCache.GetConditionByCharaID(pFixedMasterCard.characterId);
 
-                if (eCondition == HpDef.eSAIKO_LIVE_CONDITION.EQUIPPING)
+                if (eCondition == HpDef.eSAIKO_LIVE_CONDITION.GOOD)
                 {
                     countEquipping += 1;
                 }

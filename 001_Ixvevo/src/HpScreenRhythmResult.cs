@@ -346,17 +346,17 @@ public class HpScreenRhythmResult : MonoBehaviour
 			// 達成条件あり
 			if ( mbrLiveEndingParam.questResult.clearedConditionMissionIds.Count > 0 )
 			{
-				switchListItem.SwitchScreen(HpDef.eSCREEN_LIST_INDEX.CLEAR_MISSION);
+				switchListItem.SwitchScreen((int)HpScreenRhythmResultGroup.eSCREEN_INDEX.RHYTHM_RESULT_MISSION);
 			}
 			else
 			{
 				HpAPICacheData.GetQuestsCache().AddIds( mbrLiveEndingParam.questResult.clearedQuestId, mbrLiveEndingParam.questResult.clearedConditionMissionIds );
-				switchListItem.SwitchScreen(HpDef.eSCREEN_LIST_INDEX.SHORTCUT_MENU);
+				switchListItem.SwitchScreen((int)HpScreenRhythmResultGroup.eSCREEN_INDEX.RHYTHM_RESULT_GET_EXP);
 			}
 		}
 		else if( mbrLiveParams.IsSaikoLive() )
 		{
-			switchListItem.SwitchScreen(HpDef.eSCREEN_LIST_INDEX.SHORTCUT_MENU);
+			switchListItem.SwitchScreen((int)HpScreenRhythmResultGroup.eSCREEN_INDEX.RHYTHM_RESULT_GET_EXP);
 		}
 		else if( mbrLiveParams.IsEventLive() )
 		{
@@ -374,7 +374,7 @@ public class HpScreenRhythmResult : MonoBehaviour
 				HpScreenMarathonAppealTime.SetInputParam(HpDef.eSCREENPATHTYPE.MARATHON_TOP, appealTimeDetail, spseudoAppealTimeDetail, HpDef.eEVENT_STAGE_TYPE.EVENT_STAGE);
 			}
 
-			switchListItem.SwitchScreen(HpDef.eSCREEN_LIST_INDEX.SHORTCUT_MENU);
+			switchListItem.SwitchScreen((int)HpScreenRhythmResultGroup.eSCREEN_INDEX.RHYTHM_RESULT_GET_EXP);
 		}
 		else if( mbrLiveParams.IsEitherCycleLive() )
 		{
@@ -392,7 +392,7 @@ public class HpScreenRhythmResult : MonoBehaviour
 				HpScreenEventLimitedAppealTime.SetInputParam(data);
 			}
 
-			switchListItem.SwitchScreen(HpDef.eSCREEN_LIST_INDEX.MARATHON_TOP);
+			switchListItem.SwitchScreen((int)HpScreenRhythmResultGroup.eSCREEN_INDEX.RHYTHM_RESULT_PARTY);
 		}
 	}
 

@@ -188,7 +188,7 @@ public class HpScreenRhythmResultParty : MonoBehaviour {
 			UnityEngine.GameObject.Destroy(this.mbrItemThumbnail.gameObject);
 		}
 
-		if (pNextRewardSet.rewardType == HpDef.eREWARD_TYPE.FIXED_REWARD) {
+		if (pNextRewardSet.rewardType == HpDef.eREWARD_TYPE.POINT_REWARD) {
 			this.mbrItemThumbnail = HpItemThumbnail.Load(this.nextRewardTransform, pNextRewardSet.itemId, pNextRewardSet.itemType, null);
 		} else {
 			// Rewards that are not fixed show a placeholder icon instead of the item.

@@ -460,7 +460,7 @@ public class HpScreenSpecialLesson : MonoBehaviour {
         List<HpMasterSpLessonCellCond> pMstSpLessonsCellConds = HpDef.FindCellConditionsList(sCellCondSetId);
         foreach (HpMasterSpLessonCellCond pCellCond in pMstSpLessonsCellConds)
         {
-            if (pCellCond.GetCellConditionsType() == HpDef.eSP_LESSESON_CELL_CONDITIONS.LEVEL) // レベル
+            if (pCellCond.GetCellConditionsType() == HpDef.eCELL_COND_TYPE.LEVEL) // レベル
             {
                 if (s_TargetCard.level >= pCellCond.requiringValue)
                 {

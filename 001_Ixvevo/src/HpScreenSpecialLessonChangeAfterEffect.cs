@@ -105,7 +105,7 @@ public class HpScreenSpecialLessonChangeAfterEffect
 		// parts.
 		idolNameText.text = targetMasterCard.GetSplitNames(true)[1];
 
-		HpCard_Costume cardCostume = HpDef.GetCardCostumeFromMasterCard(targetMasterCard, HpDef.eCHANGE_STATE.CHANGE);
+		HpMasterCardCostume cardCostume = HpDef.GetCardCostumeFromMasterCard(targetMasterCard, HpDef.eCHANGE_STATE.CHANGE);
 		flavorText.text = cardCostume.flavorText;
 
 		// Cards below rarity 2 show the character sprite on a shared card background; the others

@@ -174,7 +174,7 @@ public class HpScreenWorkGroup : MonoBehaviour
 		// チュートリアル対応
 		if (HpTutorialManager.IsInTutorial())
 		{
-			pRequest.status = (int)HpTutorialManager.eTUTORIAL.WORK_END;
+			pRequest.status = (int)HpTutorialManager.eTUTORIAL.IN_PRODUCE;
 		}
 
 		return pRequest;

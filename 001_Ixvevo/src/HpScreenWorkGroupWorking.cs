@@ -577,7 +577,7 @@ public class HpScreenWorkGroupWorking : HpScreenWorkGroupBase
 		if (pResponse.rewards.Count > 0)
 		{
 			HpDef.eMAJOR_ITEM itemType = HpDef.SearchItemMajorTypeEnum(pResponse.rewards[0].itemType);
-			if (itemType == HpDef.eMAJOR_ITEM.SPIRITUAL_ITEM)
+			if (itemType == HpDef.eMAJOR_ITEM.ITEM)
 			{
 				mbrResponseReward = pResponse.rewards[0];
 				// The indexer throws if the item id is not in the master data.

@@ -519,6 +519,33 @@ public class HpScrollLoop : MonoBehaviour
   }
 
   /// <summary>
+  /// Bounds of the ScrollRect's rect in its own local space, the space of
+  /// HpScrollItem.GetPosInContentSpace; this object's rect when no ScrollRect is set.
+  /// </summary>
+  public void GetScrollableArea( out Vector2 vMinArea, out Vector2 vMaxArea )
+  {
+    vMinArea               = new Vector2();
+    vMaxArea               = new Vector2();
+
+    RectTransform pRect    = ( theScrollRect != null ) ? theScrollRect.GetComponent<RectTransform>() : GetComponent<RectTransform>();
+    if( pRect == null )
+      return;
+
+    pRect.GetLocalCorners( cache_AreaVerts );
+
+    vMinArea               = cache_AreaVerts[0];
+    vMaxArea               = cache_AreaVerts[0];
+
+    for( int i = 1; i < cache_AreaVerts.Length ; i++ )
+    {
+      vMinArea.x           = Mathf.Min( vMinArea.x, cache_AreaVerts[i].x );
+      vMinArea.y           = Mathf.Min( vMinArea.y, cache_AreaVerts[i].y );
+      vMaxArea.x           = Mathf.Max( vMaxArea.x, cache_AreaVerts[i].x );
+      vMaxArea.y           = Mathf.Max( vMaxArea.y, cache_AreaVerts[i].y );
+    }
+  }
+
+  /// <summary>
   /// World-space bounds of this object's rect from its four corners; z stays 0 and both corners
   /// stay zero when the RectTransform is not cached yet (before Start).
   /// </summary>

@@ -172,6 +172,34 @@ public partial class HpSimpleList : MonoBehaviour
   }
 
   /// <summary>
+  /// Bounds of this object's rect in its own local space, the space the items are placed in; both
+  /// corners are zero with no RectTransform.
+  /// </summary>
+  void GetScrollableArea( out Vector2 vMinArea, out Vector2 vMaxArea )
+  {
+    vMinArea               = new Vector2();
+    vMaxArea               = new Vector2();
+
+    RectTransform pThisRect= transform.GetComponent<RectTransform>();
+    if( pThisRect == null )
+      return;
+
+    Vector3[] vCorners     = new Vector3[4];
+    pThisRect.GetLocalCorners( vCorners );
+
+    vMinArea               = vCorners[0];
+    vMaxArea               = vCorners[0];
+
+    for( int i = 1; i < vCorners.Length ; i++ )
+    {
+      vMinArea.x           = Mathf.Min( vMinArea.x, vCorners[i].x );
+      vMinArea.y           = Mathf.Min( vMinArea.y, vCorners[i].y );
+      vMaxArea.x           = Mathf.Max( vMaxArea.x, vCorners[i].x );
+      vMaxArea.y           = Mathf.Max( vMaxArea.y, vCorners[i].y );
+    }
+  }
+
+  /// <summary>
   /// Rebuilt on every call from this object's world corners; z stays 0, and with no RectTransform
   /// both corners are zero.
   /// </summary>

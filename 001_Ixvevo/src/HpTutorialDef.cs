@@ -16,7 +16,7 @@ public class HpTutorialDef
     /// <summary>
     /// レッスンから取らに戻るため、チュートリアル進行サーバー状態値改竄先状態.
     /// </summary>
-    private const HpTutorialManager.eTUTORIAL c_eReturnPointState = HpTutorialManager.eTUTORIAL.TEST_MOVELIVE2;
+    private const HpTutorialManager.eTUTORIAL c_eReturnPointState = HpTutorialManager.eTUTORIAL.LIVE_PRACTICE;
     /// <summary>
     /// Tutorial states in which the server regards the tutorial quest as under way.
     /// </summary>

@@ -51,7 +51,7 @@ public class HpUserCard
 
         cardId = pMasterCardId;
 
-        HpMasterData mLoader = HpServiceLocator.GetOrCreateInstance().pMasterDataService;
+        HpMasterDataService mLoader = HpServiceLocator.GetOrCreateInstance().pMasterDataService;
         Dictionary<int, HpMasterCard> tmpCards = mLoader.GetMasterData<HpMasterCard>();
         // Throws if the id is missing from the master card table.
         mbrCacheMasterCard = tmpCards[cardId];
@@ -66,7 +66,7 @@ public class HpUserCard
 
         cardId     = pMasterCardId;
 
-        HpMasterData mLoader = HpServiceLocator.GetOrCreateInstance().pMasterDataService;
+        HpMasterDataService mLoader = HpServiceLocator.GetOrCreateInstance().pMasterDataService;
         Dictionary<int, HpMasterCard> tmpCards = mLoader.GetMasterData<HpMasterCard>();
         mbrCacheMasterCard = tmpCards[cardId];
 

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 /// <summary>
 /// Holds a sprite list set in the Inspector; this class has no behaviour of its own.
 /// </summary>
-public class OrUiNoteTexBundler : MonoBehaviour
+public partial class OrUiNoteTexBundler : MonoBehaviour
 {
     //----------------
     // 公開.

@@ -1,0 +1,7 @@
+/// <summary>
+/// スプライトの読み込み.
+/// </summary>
+public interface HpSpriteService
+{
+	HpSpriteCache RequestSpriteCache(string imagePath, bool enableVersionControl = true);
+}
