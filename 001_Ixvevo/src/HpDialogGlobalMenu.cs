@@ -11,7 +11,7 @@ using UnityEngine;
 /// </summary>
 public class HpDialogGlobalMenu : MonoBehaviour
 {
-	[SerializeField] private HpDialog	thisDialog;
+	private HpDialog					thisDialog;
 	[SerializeField] private HpButtonEX	buttonClose;
 	[SerializeField] private HpButtonEX	buttonMyPage;
 	[SerializeField] private HpButtonEX	buttonProduce;
@@ -38,6 +38,7 @@ public class HpDialogGlobalMenu : MonoBehaviour
 
 	private void Awake()
 	{
+		thisDialog = GetComponent<HpDialog>();
 		// The hook belongs to this opening only; a menu opened without one must not reuse it.
 		mbrOnBeforeChangeScreen = s_ON_BEFORE_CHANGE_SCREEN;
 		s_ON_BEFORE_CHANGE_SCREEN = null;

@@ -8,7 +8,7 @@ using UnityEngine.UI;
 /// </summary>
 public class HpDialogIdolChange : MonoBehaviour
 {
-	public HpDialog		thisDialog;
+	private HpDialog	thisDialog;
 	public HpButtonEX	buttonDecide;
 	public HpButtonEX	buttonCancel;
 	public Transform	faceIconParentBefore;
@@ -33,6 +33,7 @@ public class HpDialogIdolChange : MonoBehaviour
 
 	public void Awake()
 	{
+		thisDialog = GetComponent<HpDialog>();
 		I = this;
 	}
 

@@ -8,7 +8,7 @@ using UnityEngine.UI;
 /// </summary>
 public class HpDialogIdolMemoryReward : MonoBehaviour
 {
-	public HpDialog		thisDialog;
+	private HpDialog	thisDialog;
 	public Transform	itemParent;
 	public Text			itemText;
 	public HpButtonEX	okButton;
@@ -19,6 +19,7 @@ public class HpDialogIdolMemoryReward : MonoBehaviour
 
 	public void Awake()
 	{
+		thisDialog = GetComponent<HpDialog>();
 		I = this;
 	}
 

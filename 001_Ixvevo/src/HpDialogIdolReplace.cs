@@ -9,7 +9,7 @@ using UnityEngine.UI;
 /// </summary>
 public class HpDialogIdolReplace : MonoBehaviour
 {
-	public HpDialog		thisDialog;
+	private HpDialog	thisDialog;
 	public HpButtonEX	buttonDecide;
 	public HpButtonEX	buttonCancel;
 	public Transform	faceIconParentBefore;
@@ -29,6 +29,7 @@ public class HpDialogIdolReplace : MonoBehaviour
 
 	public void Awake()
 	{
+		thisDialog = GetComponent<HpDialog>();
 		I = this;
 	}
 

@@ -9,7 +9,7 @@ public class HpDialogIdolScoutAnnouncements : MonoBehaviour
 {
 	private const string c_ANNOUNCEMENT_URL = "announcements/";
 
-	public HpDialog			selfDialog;
+	private HpDialog		selfDialog;
 	public HpWebViewObject	detailAnnouncement;
 	public HpButtonEX		closeBtn;
 	public HpButtonEX		availableIdolBtn;
@@ -20,6 +20,7 @@ public class HpDialogIdolScoutAnnouncements : MonoBehaviour
 
 	private void Awake()
 	{
+		selfDialog = GetComponent<HpDialog>();
 		mbrParam = s_INPUT_PARAM;
 		s_INPUT_PARAM = null;
 	}

@@ -8,7 +8,7 @@ using UnityEngine.UI;
 /// </summary>
 public class HpDialogImage : MonoBehaviour
 {
-	public HpDialog		dialogComponent;
+	private HpDialog	dialogComponent;
 	public Text			titleText;
 	public Image		image;
 	public HpButtonEX	closeButton;
@@ -21,6 +21,7 @@ public class HpDialogImage : MonoBehaviour
 
 	private void Awake()
 	{
+		dialogComponent = GetComponent<HpDialog>();
 		mbrTitle = s_TITLE;
 		mbrSpriteCache = new HpSpriteCache(s_ASSET_PATH, true);
 		s_TITLE = string.Empty;

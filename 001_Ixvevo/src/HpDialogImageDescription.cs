@@ -11,6 +11,10 @@ using UnityEngine.UI;
 /// </summary>
 public class HpDialogImageDescription : MonoBehaviour
 {
+	/// <summary>
+	/// The HpDialog on this root, which HpUIManager.ReqDialog drives; taken in Awake.
+	/// </summary>
+	[System.NonSerialized]
 	public HpDialog		dialogComponent;
 	public Image		descriptionImage;
 	public Text			descriptionText;
@@ -40,6 +44,7 @@ public class HpDialogImageDescription : MonoBehaviour
 
 	private void Awake()
 	{
+		dialogComponent = GetComponent<HpDialog>();
 		I = this;
 
 		// The master's descriptions are taken over from the static request, which is cleared so the
