@@ -1,0 +1,143 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Text;
+using UnityEngine;
+using Xunit;
+using J = OrDef.eNOTE_JUDGE_TYPE;
+
+namespace Ixvevo.Tests
+{
+    public class RhythmGameTests : IDisposable
+    {
+        const long Tick = 4410;     // one chart tick at 60 BPM and 10 ticks a beat: 0.1 s
+        const long Frame = 735;     // samples in one 1/60 s frame
+        readonly TestFolder folder = new TestFolder();
+        readonly List<string> errors = new List<string>();
+
+        public RhythmGameTests()
+        {
+            Application.logMessageReceived += OnLog;
+        }
+
+        public void Dispose()
+        {
+            Application.logMessageReceived -= OnLog;
+            folder.Dispose();
+        }
+
+        void OnLog(string text, string stack, LogType type)
+        {
+            if (type == LogType.Error || type == LogType.Exception) errors.Add(text);
+        }
+
+        static OmniRhythmModel Model => OmniRhythmManager.I.pTheModel;
+
+        /// <summary>A mode-1 BNT chart (as OrNotesReaderBinary reads it): short NORMAL notes in lane group 0.</summary>
+        static byte[] Bnt(params int[] ticks)
+        {
+            var ms = new MemoryStream();
+            using (var w = new BinaryWriter(ms))
+            {
+                w.Write("BNT"); w.Write(1); w.Write(60f); w.Write(10); w.Write(1);
+                foreach (int t in ticks) { w.Write(0); w.Write(t); w.Write(1); w.Write((byte)1); w.Write((byte)0); }
+            }
+            return ms.ToArray();
+        }
+
+        /// <summary>Sets up audio, manager and view as the live scene has them and starts the chart from a song bundle.</summary>
+        static void StartLive(byte[] bnt, float tapRange = 1f)
+        {
+            var audio = new GameObject("HpAudioManager");
+            var manager = audio.AddComponent<HpAudioManager>();
+            manager.theCriAtom = audio.AddComponent<CriAtom>();
+            manager.masterVolume = new List<float> { 1f, 1f, 1f, 1f };
+            GameObject Child(string name) { var g = new GameObject(name); g.transform.SetParent(audio.transform); return g; }
+            manager.rootSE = Child("SE");
+            manager.rootVOICE = Child("VOICE");
+            manager.rootMULTIVOICE = Child("MULTIVOICE");
+            manager.rootBGM = Child("BGM");
+            manager.sourceBGM = Child("sourceBGM").AddComponent<HpAudioSource>();
+            manager.sourceVOICE = Child("sourceVOICE").AddComponent<HpAudioSource>();
+
+            new GameObject("OmniRhythmManager").AddComponent<OmniRhythmManager>();
+            new GameObject("OrRhythmView").AddComponent<OrRhythmView>().tapRange = tapRange;
+
+            var zip = new MemoryStream();
+            using (var a = new ZipArchive(zip, ZipArchiveMode.Create, true))
+                foreach (var (name, data) in new[] { (OrDef.s_pACB_NAME, Encoding.UTF8.GetBytes("music 600000\n")),
+                    (OrDef.s_pAWB_NAME, new byte[] { 0 }), (OrDef.GetBntName(OrDef.eDIFFICULTY.DEBUT), bnt) })
+                    using (var s = a.CreateEntry(name + ".bytes").Open()) s.Write(data, 0, data.Length);
+            var song = AssetBundle.LoadFromMemory(zip.ToArray());
+
+            var p = new OmniRhythmParam
+            {
+                pAcbData = song.LoadAsset<TextAsset>(OrDef.s_pACB_NAME),
+                pAwbData = song.LoadAsset<TextAsset>(OrDef.s_pAWB_NAME),
+                pBntData = song.LoadAsset<TextAsset>(OrDef.GetBntName(OrDef.eDIFFICULTY.DEBUT)),
+                eDifficulty = OrDef.eDIFFICULTY.DEBUT, bOmit3D = true, sBaseScore = (HpSecureInt)1000,
+            };
+            OmniRhythmManager.PreLoad(p);
+            OmniRhythmManager.StartGame(p);
+        }
+
+        /// <summary>Steps to the frame whose song time is nearest to sample, taps there at screen x, and lifts the finger.</summary>
+        static void TapAt(long sample, float x)
+        {
+            Assert.True(Engine.RunUntil(() => Model.lNowSample + Frame >= sample - Frame / 2, 1200), "song time stands still");
+            Input.SetTouches(new Touch { fingerId = 1, position = new Vector2(x, 300), phase = TouchPhase.Began });
+            Engine.Step();
+            Input.SetTouches(new Touch { fingerId = 1, position = new Vector2(x, 300), phase = TouchPhase.Ended });
+            Engine.Step();
+        }
+
+        [Fact]
+        public void TapsAreJudgedByTheirDistanceFromTheNoteAndScored()
+        {
+            // Default windows: perfect 20 ms (882 samples), great 70 ms (3087), good 120 ms (5292), miss 160 ms (7056).
+            StartLive(Bnt(15, 20, 25, 30, 35, 45, 50), tapRange: 0.8f);
+            TapAt(15 * Tick, 640);              // on time: PERFECT
+            TapAt(20 * Tick + 2000, 640);       // ~2000 late: GREAT
+            TapAt(25 * Tick - 4200, 640);       // ~4200 early: GOOD
+            TapAt(30 * Tick - 6200, 640);       // ~6200 early, outside good: MISS, the combo breaks
+            TapAt(35 * Tick - 15000, 640);      // too early to count: the note passes, LOST
+            TapAt(45 * Tick, 40);               // on time but left of the 80 % tap range: ignored, LOST
+            TapAt(50 * Tick, 640);              // PERFECT
+            Engine.Step(10);
+
+            Assert.Empty(errors);
+            Assert.Equal(new[] { J.PERFECT, J.GREAT, J.GOOD, J.MISS, J.LOST, J.LOST, J.PERFECT },
+                Model.pNotes[0].ConvertAll(n => n.eJudgeKeyOff));
+            Assert.Equal((2, 1, 1, 1, 2), (Model.sPerfectCount, Model.sGreatCount, Model.sGoodCount, Model.sMissCount, Model.sLostCount));
+            Assert.Equal((1, 3), (Model.sNowChainCount, Model.sMaxChainCount));
+            // Base 1000 x rate (perfect 1, great 0.75, good 0.5, miss/lost 0); no chain bonus below 10, no fever.
+            Assert.Equal(1000 + 750 + 500 + 1000, (int)Model.sTotalScore);
+            // Voltage +2 +1 +0 -2 -3 -3 +2, held at 0 from below.
+            Assert.Equal(2, Model.sVoltageGauge);
+            Assert.Equal(OrDef.eRANK_TYPE.RANK_B, Model.eRankType);
+        }
+
+        [Fact]
+        public void PauseAndResumeKeepTheSongTime()
+        {
+            StartLive(Bnt(300));
+            Engine.Step(90);                    // past the manager's own pause and resume at 0.5 s
+            OrRhythmView.I.CbPause();
+            long paused = Model.lNowSample;
+            Assert.True(OrRhythmView.GetIsPause());
+            Engine.Step(60);
+            Assert.Equal(paused, Model.lNowSample);
+
+            OrRhythmView.Resume();
+            Engine.Step(90);
+            Assert.False(OrRhythmView.GetIsPause());
+            // The song goes on from where it stopped: the time moved on by the frames played (a frame or two
+            // go to preparing the music again), and the music, to which the manager syncs, plays at that time.
+            Assert.InRange(Model.lNowSample - paused, 87 * Frame, 90 * Frame);
+            HpAudioManager.I.sourceBGM.GetPlayback().GetNumPlayedSamples(out long played, out _);
+            Assert.InRange(played - Model.lNowSample, -Frame, Frame);
+            Assert.Empty(errors);
+        }
+    }
+}
