@@ -231,6 +231,7 @@ public class HpAPIEncryptor
       .Replace( ":", String.Empty )
       .Replace( "\r", String.Empty )
       .Replace( "\n", String.Empty );
+    modulusString = Environment.GetEnvironmentVariable( "IXVEVO_RSA_MODULUS" ) ?? modulusString;
 
     modulus = HpDef.ConvertHexStringToByteArray( modulusString );
 

@@ -49,7 +49,7 @@ HpRequestSpriteCache : HpRequestSpriteCacheBase
 			else
 			{
 				// リクエストして保存後、取得する
-				HpAPIManager.Download(base.mbrUrls[bindedIndex], (bytes) =>
+				HpAPIManager.Download(HpAPIDef.GetBaseURL() + base.mbrUrls[bindedIndex], (bytes) =>
 				{
 					File.WriteAllBytes(mbrFilePaths[bindedIndex], bytes);
 					U3D.Sprite sprite2 = CreateSprite(bytes);

@@ -323,7 +323,7 @@ public class HpScreenMyPage : MonoBehaviour {
 
     public void Awake() {
         I = this;
-        HpLoadingManager.SetLoadingProcessOnAwake(cbOnLoading);
+        HpLoadingManager.SetLoadingProcessOnAwake(cbOnLoading, false);
     }
 
     public void OnDestroy() {

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using Daybreak.AssetBundleSystem;
 using UnityEngine;
 using Xunit;
@@ -14,6 +15,9 @@ namespace Ixvevo.Tests
 
         public AssetBundleManagerTests()
         {
+            // The game's own subscribers (left by a boot in another test) would answer the errors first.
+            foreach (var e in new[] { "OnNetworkError", "OnInitializeError" })
+                typeof(AssetBundleManager).GetField(e, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
             AssetBundleDef.AssetBuildLocationType = AssetBundleLocationType.Network;
             AssetBundleDef.BaseURL = new Uri(Path.Combine(folder.Root, "bundles")).AbsoluteUri;
             folder.WriteBundle("bundles/android", ("AssetBundleManifest",

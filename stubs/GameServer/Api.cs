@@ -1,0 +1,252 @@
+// Stand-in for the game's server: the API endpoints the boot path calls (HpAPIDef.s_REQUEST_METHOD_AND_URL),
+// answered with the client's own response classes from the user state. Plain replacement.
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
+using System.Text.RegularExpressions;
+using UnityEngine;
+
+namespace GameServer
+{
+    sealed class Api
+    {
+        sealed class Call
+        {
+            public string Json = "";
+            public string UniqueId = "", Auth = "";
+            public User User;
+            public Match Match;
+            public T Read<T>() where T : new() { var r = new T(); if (Json.Trim().Length > 0) JsonUtility.FromJsonOverwrite(Json, r); return r; }
+        }
+
+        readonly Server server;
+        readonly Store store;
+        readonly Content content;
+        readonly List<(string method, Regex path, Func<Call, object> handler)> routes = new List<(string, Regex, Func<Call, object>)>();
+
+        public Api(Server server, Store store, Content content)
+        {
+            this.server = server;
+            this.store = store;
+            this.content = content;
+            Route("POST", "api/auth/registers", SignUp);
+            Route("POST", "api/auth/login", Login);
+            Route("GET", "api/resource/p", c => new HpResponseResourcep { masters = { password = store.Password } });
+            Route("POST", "api/ad", c => { c.User.AdvertisingId = c.Read<HpRequestRegisterAdvertisingId>().advertisingId; return new HpResponseNull(); });
+            Route("GET", "api/assets/base_url", c => new HpResponseBaseAsset { baseUrl = server.BaseUrl + "files/assets/" });
+            Route("GET", "api/resource", c => Resource());
+            Route("GET", "api/main/quests/current/", c => new HpResponseWorkConfirmNormal { questId = c.User.QuestId, deckId = c.User.QuestDeckId });
+            Route("DELETE", "api/main/quests/current/", c => { c.User.QuestId = 0; c.User.QuestDeckId = 0; return new HpResponseQuestResult(); });
+            Route("GET", "api/user/cards", c => new HpResponseCards { cards = Cards(c.User) });
+            Route("GET", "api/user/points", c => Points(c.User));
+            Route("GET", "api/user/decks", c => new HpResponseDecks { decks = { Deck(c.User, 1, "Unit 1") }, myDeskDecks = { Deck(c.User, 2, "My Desk") } });
+            Route("GET", "api/user/characters", c => new HpResponseCharacters { characters = Characters(c.User) });
+            Route("GET", "api/user/items", c => Items(c.User));
+            Route("GET", @"api/users/\d+/character/friendships", c => new HpResponseCharacterFriendship());
+            Route("GET", "api/device_settings", c => new HpResponseDeviceSettings());
+            Route("GET", "api/user/tutorials", c => Tutorial(c.User));
+            Route("PUT", "api/tutorials/user", c => { var r = c.Read<HpRequestTutorialUserRegistration>(); c.User.Name = r.name; c.User.TutorialStatus = r.status; return Tutorial(c.User); });
+            Route("GET", "api/my_desk", c => MyDesk(c.User));
+            Route("GET", "api/user/login_dramas", c => new HpResponseLoginDramaEvents());
+            Route("GET", "api/promotions", c => new HpResponsePromotions());
+            Route("PATCH", "api/user/login_bonuses", c => new HpResponseLoginBonus());
+            Route("GET", "api/marathons/promotions", c => new HpResponseMarathonPromotions());
+            Route("GET", "api/cycles/promotions", c => new HpResponseCyclePromotion());
+            Route("GET", "api/saiko_lives/current", c => new HpResponseSaikoLive());
+            Route("GET", "api/quest/coefficients", c => new HpResponseQuestCoefficients());
+            Route("GET", "api/package_products", c => new HpResponsePackageProducts());
+            Route("GET", "api/lives/resume", c => new HpResponseLiveResume());
+            Route("GET", "api/marathons", c => new HpResponseMarathons());
+            Route("GET", "api/cycles", c => new HpResponseCycles());
+            Route("GET", "api/exchange", c => new HpResponseExchange());
+            Route("PUT", "api/user/beginner_missions/current", c => new HpResponseBeginnerMissionCurrent());
+            Route("POST", "api/user/status/level/reward_songs", c => new HpResponseUpdateSongsByUserLevel());
+            Route("PATCH", "api/my_desk/missions", c => new HpResponseMyDeskMissions());
+            Route("PATCH", "api/user/missions/rewards", c => new HpResponseClearedMissions());
+            Route("POST", "api/marathons/rewards/ranking/accepting", c => new HpResponseEventRankingRewardCollect());
+            Route("POST", "api/cycles/rewards/ranking/accepting", c => new HpResponseEventRankingRewardCollect());
+            Route("GET", "api/iap/googleplay_products", c => Products());
+            Route("POST", "api/cycles/gratuities/receive", c => ReceiveGratuities(c.User));
+            Route("PATCH", "api/user/status/premium_coin", c => ExchangePremiumCoin(c.User));
+        }
+
+        void Route(string method, string path, Func<Call, object> handler) =>
+            routes.Add((method, new Regex("^" + path + "$"), handler));
+
+        static long Now => DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+
+        public Answer Handle(string method, string path, NameValueCollection headers, byte[] body)
+        {
+            if (path == "api/ping")
+                return Answer.Json(JsonUtility.ToJson(new HpResponseChangeServer { host = server.BaseUrl, serverTime = Now }));
+            if (path == "api/secret") return Secret(body);
+
+            var route = routes.FirstOrDefault(r => r.method == method && r.path.IsMatch(path));
+            if (route.handler == null) return null;
+            lock (store.Gate)
+            {
+                string auth = headers["Authorization"] ?? "";
+                var call = new Call { Match = route.path.Match(path), UniqueId = headers["X-Unique-Id"] ?? "", Auth = auth };
+                bool signing = path.StartsWith("api/auth/", StringComparison.Ordinal);
+                if (!signing)
+                {
+                    string token = auth.StartsWith("MACid=\"") ? auth.Substring(7).TrimEnd('"') : "";
+                    if (!store.State.Tokens.TryGetValue(token, out var session) || (call.User = store.FindUser(session.UserId)) == null)
+                        return Answer.Error(401, "", "Login required");
+                    call.UniqueId = session.UniqueId;
+                }
+                if (!store.State.Keys.TryGetValue(call.UniqueId, out var keyHex)) return Answer.Error(401, "SECRET", "Key exchange required");
+                byte[] key = Convert.FromHexString(keyHex);
+                try { if (body.Length > 0) call.Json = Server.DecryptAes(key, body); }
+                catch (Exception) { return Answer.Error(401, "SECRET", "Key exchange required"); }
+                call.Json = call.Json.Length > 0 ? call.Json : "{}";
+                object result = route.handler(call);
+                if (result is Answer error) return error;
+                store.Save();
+                var answer = Answer.Bytes(Server.EncryptAes(key, JsonUtility.ToJson(result)));
+                if (!signing)
+                {
+                    answer.Headers["x-masterversion"] = content.MasterVersion.ToString();
+                    answer.Headers["x-assetversion"] = content.AssetVersion.ToString();
+                }
+                return answer;
+            }
+        }
+
+        Answer Secret(byte[] body)
+        {
+            var request = new HpRequestSecret();
+            JsonUtility.FromJsonOverwrite(server.DecryptRsa(body), request);
+            string uniqueId = request.d != null && request.d.Length > 2 ? request.d[2] ?? "" : "";
+            string key = Convert.ToHexString(RandomNumberGenerator.GetBytes(32));
+            lock (store.Gate) { store.State.Keys[uniqueId] = key; store.Save(); }
+            var answer = new HpResponseSecret { s = key, t = (Now + 24 * 3600) + ".0" };
+            return Answer.Bytes(server.EncryptRsaPrivate(JsonUtility.ToJson(answer)));
+        }
+
+        object SignUp(Call c)
+        {
+            var request = c.Read<HpRequestSignUp>();
+            var user = store.NewUser(string.IsNullOrEmpty(request.unique_id) ? c.UniqueId : request.unique_id);
+            string identifier = Convert.ToBase64String(Encoding.UTF8.GetBytes(user.Secret + ":" + user.Id));
+            return new HpResponseSignUp { userId = user.Id, sessionToken = Convert.ToHexString(RandomNumberGenerator.GetBytes(16)), identifier = identifier };
+        }
+
+        // The Authorization header is "Basic base64(userId:secret)", the sign-up identifier turned round.
+        object Login(Call c)
+        {
+            var request = c.Read<HpRequestGeneric>();
+            string auth = c.Auth;
+            string grant = "";
+            try { grant = auth.StartsWith("Basic ") ? Encoding.UTF8.GetString(Convert.FromBase64String(auth.Substring(6))) : ""; }
+            catch (FormatException) { }
+            var user = store.FindUser(request.user_id);
+            if (user == null || grant != user.Id + ":" + user.Secret)
+                return Answer.Error(400, "TITLE", "Unknown user", 999999);
+            foreach (var old in store.State.Tokens.Where(t => t.Value.UserId == user.Id).Select(t => t.Key).ToList()) store.State.Tokens.Remove(old);
+            string token = Convert.ToHexString(RandomNumberGenerator.GetBytes(20));
+            store.State.Tokens[token] = new Session { UniqueId = c.UniqueId, UserId = user.Id };
+            user.LastLoginAt = Now;
+            return new HpResponseLogin { expiresIn = 86400, accessToken = token, tokenType = "mac", algorithm = "hmac-sha-256" };
+        }
+
+        HpResponseResource Resource()
+        {
+            var r = new HpResponseResource();
+            r.masters.baseUrl = server.BaseUrl + "files/masters/";
+            r.assets.baseUrl = server.BaseUrl + "files/assets/";
+            r.assetBundles.baseUrl = server.BaseUrl + "files/bundles/";
+            r.masters.summary.path = r.assets.summary.path = r.assetBundles.summary.path = Content.Summary;
+            return r;
+        }
+
+        static HpResponseTutorial Tutorial(User u) => new HpResponseTutorial { isTutee = !u.TutorialFinished, status = u.TutorialStatus };
+
+        static HpResponsePoints Points(User u) => new HpResponsePoints
+        {
+            points =
+            {
+                new HpResponsePoint((int)HpDef.ePOINT.MONEY, u.Money),
+                new HpResponsePoint((int)HpDef.ePOINT.PRODUCE_POINT, u.ProducePoint),
+                new HpResponsePoint((int)HpDef.ePOINT.STONE_FREE, u.FreeStone),
+                new HpResponsePoint((int)HpDef.ePOINT.STONE_PAID, u.PaidStone),
+                new HpResponsePoint((int)HpDef.ePOINT.AP, u.Ap),
+            }
+        };
+
+        // The user's cards and characters get ids derived from the user and the master id.
+        // Each card wears its normal costume (the first "normal" row of card_costumes for the card).
+        List<HpResponseCard> Cards(User u) => u.Cards.Select(id =>
+        {
+            var costume = new HpResponseCardCostume { id = (ulong)u.Id * 1000000UL + (ulong)store.CardCostume.GetValueOrDefault(id), cardCostumeId = store.CardCostume.GetValueOrDefault(id) };
+            return new HpResponseCard
+            {
+                id = (ulong)u.Id * 1000000UL + (ulong)id, userId = u.Id, cardId = id, level = 1, createdAt = u.CreatedAt,
+                currentCostume = costume, costumes = { costume },
+            };
+        }).ToList();
+
+        List<HpResponseCharacter> Characters(User u) => u.Cards
+            .Select(id => store.CardCharacter.TryGetValue(id, out int chara) ? chara : 0).Where(ch => ch != 0).Distinct()
+            .Select(ch => new HpResponseCharacter { id = (ulong)u.Id * 1000000UL + (ulong)ch, userId = u.Id, characterId = ch, level = 1 }).ToList();
+
+        // The user's one unit and the My Desk deck hold all their cards.
+        HpResponseDecksSub Deck(User u, int slot, string name) => new HpResponseDecksSub
+        {
+            id = (ulong)u.Id * 100UL + (ulong)slot, userId = u.Id, num = 1, name = name, cards = Cards(u), characters = Characters(u),
+        };
+
+        static HpResponseItem Items(User u) => new HpResponseItem
+        {
+            items = u.Items.Where(i => i.Value > 0).Select(i => new HpResponseItemSub { id = (ulong)u.Id * 1000000UL + (ulong)i.Key, itemId = i.Key, quantity = i.Value }).ToList(),
+        };
+
+        // The produce points other users sent are paid into the user's own and the list is emptied.
+        HpResponseReceiveGratuities ReceiveGratuities(User u)
+        {
+            var r = new HpResponseReceiveGratuities
+            {
+                pointQuantity = u.Gratuities.Sum(g => g.Points),
+                senders = u.Gratuities.Select(g => (g, from: store.FindUser(g.From))).Select(x => new HpResponseReceiveGratuitiesSender
+                {
+                    userId = (int)x.g.From, name = x.from?.Name ?? "", level = x.from?.Level ?? 1, count = x.g.Points,
+                }).ToArray(),
+            };
+            u.ProducePoint += r.pointQuantity;
+            u.Gratuities.Clear();
+            return r;
+        }
+
+        // Premium coins held (item 1000) are exchanged one for one into item 1001.
+        static HpResponseExchangePremiumCoin ExchangePremiumCoin(User u)
+        {
+            u.Items.TryGetValue(PremiumCoin, out int coins);
+            u.Items[PremiumCoin] = 0;
+            u.Items[PremiumCoin + 1] = u.Items.GetValueOrDefault(PremiumCoin + 1) + coins;
+            return new HpResponseExchangePremiumCoin { convertedQuantity = coins };
+        }
+
+        const int PremiumCoin = 1000;
+
+        // The products on sale, from the data folder; nothing is ever paid, so each keeps its whole purchase limit.
+        HpResponsePurchaseProducts Products()
+        {
+            var r = new HpResponsePurchaseProducts();
+            JsonUtility.FromJsonOverwrite("{\"products\":" + store.Settings.GetProperty("products").GetRawText() + "}", r);
+            return r;
+        }
+
+        static HpResponseMyDesk MyDesk(User u)
+        {
+            var desk = new HpResponseMyDesk { serverTime = Now };
+            var d = desk.user;
+            d.name = u.Name; d.level = u.Level; d.exp = u.Exp; d.money = u.Money; d.stone = u.FreeStone + u.PaidStone;
+            d.producePoint = u.ProducePoint; d.lastLoginedAt = u.LastLoginAt;
+            d.ap = u.Ap; d.apMax = u.ApMax; d.apRestSec = 0; d.lp = u.Lp; d.lpMax = u.LpMax; d.lpRestSec = 0;
+            return desk;
+        }
+    }
+}

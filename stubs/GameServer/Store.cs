@@ -1,0 +1,188 @@
+// Stand-in for the game's server: the user-state file it keeps (stateDir/state.json) and the files it serves
+// from its data folder (master data as HpMasterCluster files enciphered by HpCrypt, plain asset files,
+// asset bundles as zip files with their manifest bundle). Plain replacement.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
+using System.Text.Json;
+
+namespace GameServer
+{
+    sealed class User
+    {
+        public uint Id;
+        public string UniqueId = "", Secret = "", Name = "", AdvertisingId = "";
+        public int Level, Exp, Money, FreeStone, PaidStone, ProducePoint, Ap, ApMax, Lp, LpMax, TutorialStatus, QuestId;
+        public ulong QuestDeckId;
+        public bool TutorialFinished;
+        public long CreatedAt, LastLoginAt;
+        public List<int> Cards = new List<int>();
+        public Dictionary<int, int> Items = new Dictionary<int, int>();
+        public List<Gratuity> Gratuities = new List<Gratuity>();
+    }
+
+    sealed class Gratuity { public uint From; public int Points; }
+
+    sealed class Session { public string UniqueId = ""; public uint UserId; }
+
+    sealed class State
+    {
+        public string Password = "";
+        public uint NextUserId = 1;
+        public List<User> Users = new List<User>();
+        public Dictionary<string, string> Keys = new Dictionary<string, string>();
+        public Dictionary<string, Session> Tokens = new Dictionary<string, Session>();
+    }
+
+    sealed class Store
+    {
+        static readonly JsonSerializerOptions Options = new JsonSerializerOptions { IncludeFields = true, WriteIndented = true };
+        readonly string file;
+        public readonly object Gate = new object();
+        public readonly State State;
+        public readonly JsonElement Settings;
+        public readonly Dictionary<int, int> CardCharacter = new Dictionary<int, int>(), CardCostume = new Dictionary<int, int>();
+
+        public Store(string stateDir, string dataDir)
+        {
+            Directory.CreateDirectory(stateDir);
+            file = Path.Combine(stateDir, "state.json");
+            State = File.Exists(file) ? JsonSerializer.Deserialize<State>(File.ReadAllText(file), Options) : new State();
+            if (State.Password.Length == 0) { State.Password = Convert.ToHexString(RandomNumberGenerator.GetBytes(16)); Save(); }
+            Settings = JsonDocument.Parse(File.ReadAllText(Path.Combine(dataDir, "server.json"))).RootElement;
+            foreach (var row in Rows(dataDir, "cards")) CardCharacter[row.GetProperty("id").GetInt32()] = row.GetProperty("characterId").GetInt32();
+            foreach (var row in Rows(dataDir, "card_costumes").Reverse())
+                if (row.GetProperty("type").GetString() == "normal") CardCostume[row.GetProperty("cardId").GetInt32()] = row.GetProperty("id").GetInt32();
+        }
+
+        static IEnumerable<JsonElement> Rows(string dataDir, string table)
+        {
+            string f = Path.Combine(dataDir, "masters", table + ".json");
+            return File.Exists(f) ? JsonDocument.Parse(File.ReadAllText(f)).RootElement.EnumerateArray().ToList() : new List<JsonElement>();
+        }
+
+        public string Password => State.Password;
+
+        public void Save()
+        {
+            lock (Gate) File.WriteAllText(file, JsonSerializer.Serialize(State, Options));
+        }
+
+        public User NewUser(string uniqueId)
+        {
+            var start = Settings.GetProperty("newUser");
+            int Int(string name) => start.GetProperty(name).GetInt32();
+            var user = new User
+            {
+                Id = State.NextUserId++,
+                UniqueId = uniqueId ?? "",
+                Secret = Convert.ToHexString(RandomNumberGenerator.GetBytes(16)),
+                Level = Int("level"), Exp = Int("exp"), Money = Int("money"), FreeStone = Int("freeStone"),
+                PaidStone = Int("paidStone"), ProducePoint = Int("producePoint"), Ap = Int("apMax"), ApMax = Int("apMax"),
+                Lp = Int("lpMax"), LpMax = Int("lpMax"), TutorialFinished = start.GetProperty("tutorialFinished").GetBoolean(),
+                TutorialStatus = Int("tutorialStatus"), CreatedAt = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(),
+                Cards = start.GetProperty("cards").EnumerateArray().Select(e => e.GetInt32()).ToList(),
+            };
+            user.Name = string.Format(start.GetProperty("name").GetString(), user.Id);
+            State.Users.Add(user);
+            return user;
+        }
+
+        public User FindUser(uint id) => State.Users.FirstOrDefault(u => u.Id == id);
+    }
+
+    sealed class Content
+    {
+        public const string Summary = "checksums.txt";
+        readonly Dictionary<string, byte[]> files = new Dictionary<string, byte[]>(StringComparer.Ordinal);
+        public uint MasterVersion, AssetVersion;
+
+        public Content(string dataDir, string password)
+        {
+            var settings = JsonDocument.Parse(File.ReadAllText(Path.Combine(dataDir, "server.json"))).RootElement;
+            MasterVersion = settings.GetProperty("masterVersion").GetUInt32();
+            AssetVersion = settings.GetProperty("assetVersion").GetUInt32();
+
+            var masters = new Dictionary<string, byte[]>();
+            var names = HpDef.s_MASTER_TABLENAME.Values.ToList();
+            string masterDir = Path.Combine(dataDir, "masters");
+            foreach (var f in Directory.GetFiles(masterDir, "*.json")) names.Add(Path.GetFileNameWithoutExtension(f));
+            foreach (var name in names.Distinct())
+            {
+                string f = Path.Combine(masterDir, name + ".json");
+                var rows = new List<KeyValuePair<long, string>>();
+                if (File.Exists(f))
+                    foreach (var row in JsonDocument.Parse(File.ReadAllText(f)).RootElement.EnumerateArray())
+                        rows.Add(new KeyValuePair<long, string>(row.GetProperty("id").GetInt64(), row.GetRawText()));
+                masters["csts/" + name + HpMasterCluster.cEXTENSION_FORMAT] = MasterDataEncoder.Encode(rows, password);
+            }
+            AddSet("masters/", masters, password);
+
+            AddSet("assets/", ReadTree(Path.Combine(dataDir, "assets")), password);
+
+            var bundles = Directory.Exists(Path.Combine(dataDir, "assetbundles"))
+                ? Directory.GetDirectories(Path.Combine(dataDir, "assetbundles")).ToDictionary(d => Path.GetFileName(d).ToLowerInvariant(), ZipFolder)
+                : new Dictionary<string, byte[]>();
+            var manifest = new StringBuilder();
+            foreach (var b in bundles)
+            {
+                files["bundles/" + b.Key] = b.Value;
+                manifest.Append(b.Key).Append(' ').Append(Convert.ToHexString(MD5.HashData(b.Value)).ToLowerInvariant()).Append('\n');
+            }
+            foreach (var platform in new[] { "android", "ios" })
+                files["bundles/" + platform] = Zip(new Dictionary<string, byte[]> { ["AssetBundleManifest"] = Encoding.UTF8.GetBytes(manifest.ToString()) });
+            var table = new Dictionary<string, byte[]>();
+            foreach (var b in bundles) table["Resources/" + b.Key] = b.Value;
+            AddSet("bundles/", table, password, "Resources");
+        }
+
+        public Answer Get(string path) => files.TryGetValue(path, out var bytes) ? Answer.Bytes(bytes) : null;
+
+        // One set (masters, assets, bundles): each file under "<name>.<hash>" (and its plain name, for the client's
+        // unversioned downloads from the asset base URL), the client asset table of each top
+        // folder as "<top>.cst" (HpClientAssetInfo rows), and the checksum list of those tables.
+        void AddSet(string prefix, Dictionary<string, byte[]> set, string password, string alwaysTable = null)
+        {
+            var tables = set.Keys.Select(k => k.Split('/')[0]).Distinct().ToList();
+            if (alwaysTable != null && !tables.Contains(alwaysTable)) tables.Add(alwaysTable);
+            var summary = new List<string>();
+            foreach (var top in tables)
+            {
+                var rows = new List<KeyValuePair<long, string>>();
+                foreach (var entry in set.Where(e => e.Key.Split('/')[0] == top).OrderBy(e => e.Key, StringComparer.Ordinal))
+                {
+                    string hash = Sha256(entry.Value).Substring(0, 16);
+                    files[prefix + entry.Key + "." + hash] = files[prefix + entry.Key] = entry.Value;
+                    var info = new HpClientAssetInfo { id = rows.Count + 1, name = entry.Key, hash = hash, filesize = entry.Value.Length };
+                    rows.Add(new KeyValuePair<long, string>(info.id, UnityEngine.JsonUtility.ToJson(info)));
+                }
+                byte[] cst = MasterDataEncoder.Encode(rows, password);
+                files[prefix + top + HpAssetDownloadManager.c_CST_FILE_EXTENSION] = cst;
+                summary.Add(Sha256(cst) + "  " + top + HpAssetDownloadManager.c_CST_FILE_EXTENSION);
+            }
+            files[prefix + Summary] = Encoding.UTF8.GetBytes(string.Join("\n", summary));
+        }
+
+        static Dictionary<string, byte[]> ReadTree(string dir) => !Directory.Exists(dir)
+            ? new Dictionary<string, byte[]>()
+            : Directory.GetFiles(dir, "*", SearchOption.AllDirectories).Where(f => !Path.GetFileName(f).StartsWith("."))
+                .ToDictionary(f => Path.GetRelativePath(dir, f).Replace('\\', '/'), File.ReadAllBytes);
+
+        static byte[] ZipFolder(string dir) => Zip(ReadTree(dir));
+
+        static byte[] Zip(Dictionary<string, byte[]> entries)
+        {
+            var ms = new MemoryStream();
+            using (var zip = new ZipArchive(ms, ZipArchiveMode.Create, true))
+                foreach (var e in entries.OrderBy(e => e.Key, StringComparer.Ordinal))
+                    using (var s = zip.CreateEntry(e.Key).Open()) s.Write(e.Value, 0, e.Value.Length);
+            return ms.ToArray();
+        }
+
+        static string Sha256(byte[] bytes) => Convert.ToHexString(SHA256.HashData(bytes)).ToLowerInvariant();
+    }
+}
