@@ -182,20 +182,10 @@ namespace UnityEngine.Purchasing
 
 namespace UnityEngine.Purchasing.Security
 {
-    /// <summary>Reverses the key obfuscation of the generated tangle classes (permutation, then XOR).</summary>
+    /// <summary>Stand-in of the store key holder's decoder: it decodes nothing and hands the bytes back as they are; there is no key here.</summary>
     public static class Obfuscator
     {
-        public static byte[] DeObfuscate(byte[] data, int[] order, int key)
-        {
-            var res = (byte[])data.Clone();
-            for (int i = order.Length - 1; i >= 0; i--)
-            {
-                int j = order[i];
-                if (i < res.Length && j < res.Length) (res[i], res[j]) = (res[j], res[i]);
-            }
-            for (int i = 0; i < res.Length; i++) res[i] = (byte)(res[i] ^ key);
-            return res;
-        }
+        public static byte[] DeObfuscate(byte[] data, int[] order, int key) => (byte[])data.Clone();
     }
 
     /// <summary>The generated Google Play key holder; there is no key here.</summary>
