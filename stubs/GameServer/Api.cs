@@ -11,7 +11,7 @@ using UnityEngine;
 
 namespace GameServer
 {
-    sealed class Api
+    sealed partial class Api
     {
         sealed class Call
         {
@@ -71,7 +71,53 @@ namespace GameServer
             Route("GET", "api/iap/googleplay_products", c => Products());
             Route("POST", "api/cycles/gratuities/receive", c => ReceiveGratuities(c.User));
             Route("PATCH", "api/user/status/premium_coin", c => ExchangePremiumCoin(c.User));
+            RouteProduce();
+            RouteLive();
+            RouteStory();
+            RouteGasha();
+            RouteCard();
+            RouteDeck();
+            RouteOutwork();
+            RouteSpecialLesson();
+            RouteIdolFile();
+            RouteMemorial();
+            RouteProducer();
+            RouteFriend();
+            RouteMarathon();
+            RouteCycle();
+            RouteSaikoLive();
+            RouteExchange();
+            RoutePurchase();
+            RoutePresent();
+            RouteMission();
+            RouteLoginBonus();
+            RouteMenu();
+            RouteTutorial();
         }
+
+        // Each job's endpoints, in its own file Api.<Area>.cs.
+        partial void RouteProduce();
+        partial void RouteLive();
+        partial void RouteStory();
+        partial void RouteGasha();
+        partial void RouteCard();
+        partial void RouteDeck();
+        partial void RouteOutwork();
+        partial void RouteSpecialLesson();
+        partial void RouteIdolFile();
+        partial void RouteMemorial();
+        partial void RouteProducer();
+        partial void RouteFriend();
+        partial void RouteMarathon();
+        partial void RouteCycle();
+        partial void RouteSaikoLive();
+        partial void RouteExchange();
+        partial void RoutePurchase();
+        partial void RoutePresent();
+        partial void RouteMission();
+        partial void RouteLoginBonus();
+        partial void RouteMenu();
+        partial void RouteTutorial();
 
         void Route(string method, string path, Func<Call, object> handler) =>
             routes.Add((method, new Regex("^" + path + "$"), handler));

@@ -12,7 +12,7 @@ using System.Text.Json;
 
 namespace GameServer
 {
-    sealed class User
+    sealed partial class User
     {
         public uint Id;
         public string UniqueId = "", Secret = "", Name = "", AdvertisingId = "";
