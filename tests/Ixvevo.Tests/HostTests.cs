@@ -9,10 +9,9 @@ using static Ixvevo.Tests.Play;
 namespace Ixvevo.Tests
 {
     /// <summary>The Host's typed commands: a handler's error is logged and the run goes on; a finger reaches the live's input.</summary>
+    [Collection(GameTest.Collection)]
     public class HostTests : GameTest
     {
-        public HostTests(BootDevice device) : base(device) { }
-
         [Fact]
         public void AHandlersExceptionIsLoggedAndTheNextCommandStillRuns()
         {
@@ -30,10 +29,20 @@ namespace Ixvevo.Tests
             Assert.Contains("System.ArgumentException: handler failed", output.ToString());
             Assert.Contains("screen: ScreenMyPage", output.ToString());
         }
+    }
+
+    /// <summary>The Host's finger commands feed the engine's touches the way the live reads them.</summary>
+    public class HostFingerTests : IDisposable
+    {
+        readonly TestFolder folder = new TestFolder();
+
+        public void Dispose() => folder.Dispose();
 
         [Fact]
         public void PressMoveReleaseReachTheLiveInputAsAFlickFromThePressedLane()
         {
+            Screen.width = 1136;
+            Screen.height = 640;
             var input = new OrTapInput { pPauseButton = new GameObject("pause", typeof(RectTransform)) };
             OrDef.eTAP_INPUT_TYPE Next(string command, out int lane)
             {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
@@ -6,6 +7,7 @@ using Host;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using Xunit.Abstractions;
 
 namespace Ixvevo.Tests
 {
@@ -40,11 +42,18 @@ namespace Ixvevo.Tests
             TapWhenShown("DialogTermsOfServiceConsent/agreeBtn");
         }
 
-        /// <summary>From the title to My Page with its user name shown.</summary>
+        /// <summary>To My Page with its user name shown: from the title through sign-up or login, from any other
+        /// screen as the header's My Page button goes there.</summary>
         public static void ToMyPage()
         {
-            TapWhenShown("ScreenTitle/titleButton");
-            PassTitle();
+            WaitFor(() => HpUIManager.I && HpUIManager.I.InternalIsIdle() && HpUIManager.GetCurrentScreen() != null, "a screen");
+            if (HpUIManager.GetCurrentScreen().name == "ScreenTitle")
+            {
+                TapWhenShown("ScreenTitle/titleButton");
+                PassTitle();
+            }
+            else if (HpUIManager.GetCurrentScreen().name != "ScreenMyPage")
+                HpUIManager.ReqScreen(HpDef.eSCREENPATHTYPE.MY_PAGE);
             WaitFor(() => HpUIManager.GetCurrentScreen()?.name == "ScreenMyPage" && Ui.TryFind("textUserName") != null && Ui.InputOpen, "My Page");
         }
 
@@ -54,17 +63,32 @@ namespace Ixvevo.Tests
                 .GetProperty("Users").EnumerateArray().Single(u => u.GetProperty("Id").GetUInt32() == (uint)HpDef.GetUserID());
     }
 
-    /// <summary>A test class that boots the game as Host does: one device and server for the class, a fresh engine each test.</summary>
-    public abstract class GameTest : IClassFixture<BootDevice>, IDisposable
+    /// <summary>A test class of the running game. The game is booted once a run, as the Host does (its managers
+    /// keep process-wide state), and the "Game" collection runs after every other test; each test starts from
+    /// where the one before left the game. Every such class carries [Collection(GameTest.Collection)].</summary>
+    public abstract class GameTest : IDisposable
     {
-        readonly TestFolder folder = new TestFolder();
+        public const string Collection = "Game";
+        static bool s_Booted;
 
-        protected GameTest(BootDevice device) => Boot.Start(device.Root, device.Port);
+        protected GameTest()
+        {
+            if (s_Booted) return;
+            Engine.Reset();
+            Boot.Start(BootDevice.Shared.Root, BootDevice.Shared.Port);
+            s_Booted = true;
+        }
 
         public virtual void Dispose()
         {
-            Boot.Stop();
-            folder.Dispose();
+            if (Boot.Server == null) Boot.Server = GameServer.Server.Start(Boot.Port, Boot.StateDir);
         }
+    }
+
+    /// <summary>Runs the "Game" collection last: the other tests reset the engine.</summary>
+    public sealed class GameLast : ITestCollectionOrderer
+    {
+        public IEnumerable<ITestCollection> OrderTestCollections(IEnumerable<ITestCollection> collections) =>
+            collections.OrderBy(c => c.DisplayName == GameTest.Collection ? 1 : 0).ThenBy(c => c.DisplayName, StringComparer.Ordinal);
     }
 }

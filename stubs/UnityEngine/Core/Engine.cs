@@ -77,9 +77,13 @@ namespace UnityEngine
             return done();
         }
 
-        /// <summary>Destroys every live object (with OnDisable/OnDestroy) and resets Time and Input.</summary>
+        /// <summary>The application quits (OnApplicationQuit on every live component), then every live object is
+        /// destroyed (with OnDisable/OnDestroy) and Time and Input are reset.</summary>
         public static void Reset()
         {
+            foreach (var g in s_Objects.ToArray())
+                if (!g.m_Destroyed && !g.m_IsAsset)
+                    foreach (var c in g.m_Components.ToArray()) if (c.m_Awoken) Call(c, FindMethod(c.GetType(), "OnApplicationQuit", 0));
             for (int pass = 0; pass < 4 && s_Objects.Count > 0; pass++)
             {
                 foreach (var g in s_Objects.ToArray())
