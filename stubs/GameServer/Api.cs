@@ -227,11 +227,16 @@ namespace GameServer
         // Each card wears its normal costume (the first "normal" row of card_costumes for the card).
         List<HpResponseCard> Cards(User u) => u.Cards.Select(id =>
         {
-            var costume = new HpResponseCardCostume { id = (ulong)u.Id * 1000000UL + (ulong)store.CardCostume.GetValueOrDefault(id), cardCostumeId = store.CardCostume.GetValueOrDefault(id) };
+            var g = u.CardGrowth.GetValueOrDefault(id) ?? new CardGrowth();
+            int worn = g.CostumeId != 0 ? g.CostumeId : store.CardCostume.GetValueOrDefault(id);
+            var costume = new HpResponseCardCostume { id = (ulong)u.Id * 1000000UL + (ulong)worn, cardCostumeId = worn };
             return new HpResponseCard
             {
-                id = (ulong)u.Id * 1000000UL + (ulong)id, userId = u.Id, cardId = id, level = 1, createdAt = u.CreatedAt,
-                currentCostume = costume, costumes = { costume },
+                id = (ulong)u.Id * 1000000UL + (ulong)id, userId = u.Id, cardId = id, level = g.Level, exp = g.Exp, createdAt = u.CreatedAt,
+                currentCostume = costume, limitBreakingsCount = g.LimitBreaks,
+                costumes = CardCostumes(id).Select(c => new HpResponseCardCostume { id = (ulong)u.Id * 1000000UL + (ulong)c, cardCostumeId = c }).ToList(),
+                currentLiveCostume = { id = g.LiveCostumeId == 0 ? 0 : (ulong)u.Id * 1000000UL + (ulong)g.LiveCostumeId, cardLiveCostumeId = g.LiveCostumeId },
+                limitBreakingLogs = g.LimitBreakLogs.Select((l, i) => new HpResponseLimitBreakingLogs { id = (ulong)i + 1, beforeCount = l.Before, afterCount = l.After, updatedAt = l.At }).ToList(),
             };
         }).ToList();
 

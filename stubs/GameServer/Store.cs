@@ -23,6 +23,7 @@ namespace GameServer
         public List<int> Cards = new List<int>();
         public Dictionary<int, int> Items = new Dictionary<int, int>();
         public List<Gratuity> Gratuities = new List<Gratuity>();
+        public Dictionary<int, CardGrowth> CardGrowth = new Dictionary<int, CardGrowth>();
     }
 
     sealed class Gratuity { public uint From; public int Points; }
@@ -86,6 +87,7 @@ namespace GameServer
                 Lp = Int("lpMax"), LpMax = Int("lpMax"), TutorialFinished = start.GetProperty("tutorialFinished").GetBoolean(),
                 TutorialStatus = Int("tutorialStatus"), CreatedAt = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(),
                 Cards = start.GetProperty("cards").EnumerateArray().Select(e => e.GetInt32()).ToList(),
+                Items = start.TryGetProperty("items", out var items) ? items.EnumerateObject().ToDictionary(i => int.Parse(i.Name), i => i.Value.GetInt32()) : new Dictionary<int, int>(),
             };
             user.Name = string.Format(start.GetProperty("name").GetString(), user.Id);
             State.Users.Add(user);

@@ -1,0 +1,152 @@
+// Stand-in for the game's server: the card endpoints (detail, lesson, limit break, costume and live costume
+// change), answered with the client's own response classes from the user state. Plain replacement.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+
+namespace GameServer
+{
+    /// <summary>What a user's card has grown into: exp and level from lessons, limit breaks, the costumes worn.</summary>
+    sealed class CardGrowth
+    {
+        public int Exp, Level = 1, LimitBreaks, CostumeId, LiveCostumeId;
+        public List<LimitBreakLog> LimitBreakLogs = new List<LimitBreakLog>();
+    }
+
+    sealed class LimitBreakLog { public int Before, After; public long At; }
+
+    sealed partial class Api
+    {
+        partial void RouteCard()
+        {
+            Route("GET", @"api/user/cards/(\d+)", c => CardAnswer(c.User, UserCard(c)));
+            Route("POST", @"api/user/cards/(\d+)/lesson", Lesson);
+            Route("POST", @"api/user/cards/(\d+)/limit_break", LimitBreak);
+            Route("PUT", @"api/user/cards/(\d+)/costumes/current", ChangeCostume);
+            Route("PUT", @"api/user/cards/(\d+)/live_costumes/current", ChangeLiveCostume);
+        }
+
+        /// <summary>The master id of the user's card named in the path (user card ids are userId * 1000000 + master id).</summary>
+        static int UserCard(Call c) => (int)(ulong.Parse(c.Match.Groups[1].Value) % 1000000UL);
+
+        static CardGrowth Growth(User u, int cardId)
+        {
+            if (!u.CardGrowth.TryGetValue(cardId, out var g)) u.CardGrowth[cardId] = g = new CardGrowth();
+            return g;
+        }
+
+        object CardAnswer(User u, int cardId) =>
+            u.Cards.Contains(cardId) ? new HpResponseCardDetail { card = Cards(u).First(x => x.cardId == cardId) } : Answer.Error(404, "", "No such card");
+
+        // The points spent become the card's exp; its level is the highest card_levels row of its rarity that the exp
+        // reaches, up to its level cap (levelMax, raised by limitBreakingLevelUp for each limit break).
+        object Lesson(Call c)
+        {
+            int cardId = UserCard(c);
+            var r = c.Read<HpRequestDoLesson>();
+            if (!c.User.Cards.Contains(cardId)) return Answer.Error(404, "", "No such card");
+            if (r.producePoint <= 0 || r.producePoint > c.User.ProducePoint) return Answer.Error(400, "", "Not enough produce points");
+            var g = Growth(c.User, cardId);
+            var card = Masters.Row("cards", cardId);
+            int cap = Masters.Int(card, "levelMax") + Masters.Int(card, "limitBreakingLevelUp") * g.LimitBreaks;
+            c.User.ProducePoint -= r.producePoint;
+            g.Exp += r.producePoint;
+            g.Level = Masters.Rows("card_levels").Where(l => Masters.Int(l, "rarity") == Masters.Int(card, "rarity") && Masters.Int(l, "exp") <= g.Exp)
+                .Select(l => Masters.Int(l, "level")).DefaultIfEmpty(1).Max();
+            g.Level = Math.Min(g.Level, Math.Max(cap, 1));
+            return new HpResponseDoLesson
+            {
+                user =
+                {
+                    point = { pointId = (int)HpDef.ePOINT.PRODUCE_POINT, quantity = c.User.ProducePoint },
+                    card = { id = c.User.Id * 1000000UL + (ulong)cardId, userId = c.User.Id, cardId = cardId, exp = g.Exp, level = g.Level, createdAt = (ulong)c.User.CreatedAt },
+                },
+            };
+        }
+
+        // Each break takes the items of the limit_breaking_conditions row of the card's rarity; the count is raised up to the card's maximum.
+        object LimitBreak(Call c)
+        {
+            int cardId = UserCard(c);
+            var r = c.Read<HpRequestUseLimitBreakItem>();
+            if (!c.User.Cards.Contains(cardId)) return Answer.Error(404, "", "No such card");
+            var g = Growth(c.User, cardId);
+            var card = Masters.Row("cards", cardId);
+            var condition = Masters.Rows("limit_breaking_conditions").First(l => Masters.Int(l, "rarity") == Masters.Int(card, "rarity"));
+            int item = Masters.Int(condition, "itemId"), cost = Masters.Int(condition, "itemCount") * r.additionalLimitBreakingsCount;
+            int held = c.User.Items.GetValueOrDefault(item);
+            if (r.additionalLimitBreakingsCount <= 0 || cost > held || g.LimitBreaks + r.additionalLimitBreakingsCount > Masters.Int(card, "limitBreakingsMaxCount"))
+                return Answer.Error(400, "", "Cannot limit break");
+            c.User.Items[item] = held - cost;
+            g.LimitBreakLogs.Add(new LimitBreakLog { Before = g.LimitBreaks, After = g.LimitBreaks + r.additionalLimitBreakingsCount, At = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() });
+            g.LimitBreaks += r.additionalLimitBreakingsCount;
+            return new HpResponseUseLimitBreakItem
+            {
+                user = new HpResponsenUseLimitBreakUser
+                {
+                    item = new HpResponseItemSub { id = c.User.Id * 1000000UL + (ulong)item, itemId = item, quantity = c.User.Items[item] },
+                    card = Cards(c.User).First(x => x.cardId == cardId),
+                },
+            };
+        }
+
+        // The costume asked for is worn when it is one of the card's costumes (card_costumes rows of the card).
+        object ChangeCostume(Call c)
+        {
+            int cardId = UserCard(c);
+            var r = c.Read<HpRequestChangeCostume>();
+            int costume = (int)(r.costumeId % 1000000UL);
+            if (!c.User.Cards.Contains(cardId) || !CardCostumes(cardId).Contains(costume)) return Answer.Error(400, "", "No such costume");
+            Growth(c.User, cardId).CostumeId = costume;
+            return CardAnswer(c.User, cardId);
+        }
+
+        object ChangeLiveCostume(Call c)
+        {
+            int cardId = UserCard(c);
+            var r = c.Read<HpRequestChangeLiveCostume>();
+            int costume = (int)(r.liveCostumeId % 1000000UL);
+            if (!c.User.Cards.Contains(cardId)) return Answer.Error(404, "", "No such card");
+            if (costume != 0 && !CardLiveCostumes(cardId).Contains(costume)) return Answer.Error(400, "", "No such live costume");
+            Growth(c.User, cardId).LiveCostumeId = costume;
+            return CardAnswer(c.User, cardId);
+        }
+
+        static List<int> CardCostumes(int cardId) =>
+            Masters.Rows("card_costumes").Where(r => Masters.Int(r, "cardId") == cardId).Select(r => Masters.Int(r, "id")).ToList();
+
+        static List<int> CardLiveCostumes(int cardId) =>
+            Masters.Rows("card_live_costumes").Where(r => Masters.Int(r, "cardId") == cardId).Select(r => Masters.Int(r, "id")).ToList();
+
+        /// <summary>The master tables of the data folder, read once.</summary>
+        static class Masters
+        {
+            static readonly Dictionary<string, List<JsonElement>> tables = new Dictionary<string, List<JsonElement>>();
+
+            public static List<JsonElement> Rows(string table)
+            {
+                lock (tables)
+                {
+                    if (tables.TryGetValue(table, out var rows)) return rows;
+                    string f = Path.Combine(DataDir(), "masters", table + ".json");
+                    return tables[table] = File.Exists(f) ? JsonDocument.Parse(File.ReadAllText(f)).RootElement.EnumerateArray().ToList() : new List<JsonElement>();
+                }
+            }
+
+            public static JsonElement Row(string table, int id) => Rows(table).First(r => Int(r, "id") == id);
+
+            public static int Int(JsonElement row, string name) => row.TryGetProperty(name, out var v) ? v.GetInt32() : 0;
+
+            static string DataDir()
+            {
+                string near = Path.Combine(AppContext.BaseDirectory, "GameServerData");
+                if (Directory.Exists(near)) return near;
+                for (var dir = new DirectoryInfo(Directory.GetCurrentDirectory()); dir != null; dir = dir.Parent)
+                    if (Directory.Exists(Path.Combine(dir.FullName, "stubs", "GameServer", "data"))) return Path.Combine(dir.FullName, "stubs", "GameServer", "data");
+                throw new DirectoryNotFoundException("stubs/GameServer/data not found");
+            }
+        }
+    }
+}
