@@ -8,9 +8,11 @@ using static Ixvevo.Tests.Play;
 namespace Ixvevo.Tests
 {
     /// <summary>Idols and cards: the idol list, a card's detail and its lesson.</summary>
+    [Collection(GameTest.Collection)]
     public class CardTests : GameTest
     {
-        public CardTests(BootDevice device) : base(device) { }
+        static int Growth(int cardId, string field) =>
+            ServerUser().GetProperty("CardGrowth").TryGetProperty(cardId.ToString(), out var card) ? card.GetProperty(field).GetInt32() : field == "Level" ? 1 : 0;
 
         /// <summary>The level text of the idol list item showing the card.</summary>
         static string ListedLevel(int cardId) => Object.FindObjectsOfType<HpScreenIdolListItem>()
@@ -26,7 +28,8 @@ namespace Ixvevo.Tests
             int cardId = Ui.Find("Item-0").GetComponent<HpScreenIdolListItem>().GetUserCard().cardId;
             TapWhenShown("Item-0/faceIconParent/FaceIcon(Clone)/buttonFaceIcon");
             WaitForScreen("ScreenCardDetail");
-            Assert.StartsWith("1/", TextAt("charaLevelText"));
+            int level = Growth(cardId, "Level"), exp = Growth(cardId, "Exp"), points = ServerUser().GetProperty("ProducePoint").GetInt32();
+            Assert.StartsWith(level + "/", TextAt("charaLevelText"));
 
             TapWhenShown("ScreenCardDetail/lessonButton");
             WaitForScreen("ScreenLessonTop");
@@ -34,20 +37,19 @@ namespace Ixvevo.Tests
             TapWhenShown("ScreenLessonTop/buttonLevelUp");
             Assert.Equal("50", TextAt("textUseProducePoint"));
             TapWhenShown("ScreenLessonTop/buttonLessonStart");
-            WaitFor(() => TextAt("textCurrentProducePoint") == "250" && Ui.TryFind("ScreenLessonTop/buttonAnimationSkip") == null && Ui.InputOpen, "lesson done");
+            WaitFor(() => TextAt("textCurrentProducePoint") == (points - 50).ToString() && Ui.TryFind("ScreenLessonTop/buttonAnimationSkip") == null && Ui.InputOpen, "lesson done");
 
-            var card = ServerUser().GetProperty("CardGrowth").GetProperty(cardId.ToString());
-            Assert.Equal(50, card.GetProperty("Exp").GetInt32());
-            Assert.Equal(2, card.GetProperty("Level").GetInt32());
-            Assert.Equal(250, ServerUser().GetProperty("ProducePoint").GetInt32());
+            Assert.Equal(exp + 50, Growth(cardId, "Exp"));
+            Assert.Equal(level + 1, Growth(cardId, "Level"));
+            Assert.Equal(points - 50, ServerUser().GetProperty("ProducePoint").GetInt32());
 
             TapWhenShown("ScreenLessonTop/headerParent/HpUIScreenTitle(Clone)/buttonBack");
             WaitForScreen("ScreenCardDetail");
-            Assert.StartsWith("2/", TextAt("charaLevelText"));
+            Assert.StartsWith(level + 1 + "/", TextAt("charaLevelText"));
             TapWhenShown("ScreenCardDetail/HpUIScreenTitle(Clone)/buttonBack");
             WaitForScreen("ScreenIdolList");
             WaitFor(() => Ui.TryFind("Item-2/faceIconParent/FaceIcon(Clone)") != null, "list items");
-            Assert.Equal("2/40", ListedLevel(cardId));
+            Assert.Equal(level + 1 + "/40", ListedLevel(cardId));
         }
     }
 }
