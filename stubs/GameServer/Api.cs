@@ -43,13 +43,11 @@ namespace GameServer
             Route("GET", "api/user/cards", c => new HpResponseCards { cards = Cards(c.User) });
             Route("GET", "api/user/points", c => Points(c.User));
             Route("GET", "api/user/decks", c => new HpResponseDecks { decks = { Deck(c.User, 1, "Unit 1") }, myDeskDecks = { Deck(c.User, 2, "My Desk") } });
-            Route("GET", "api/user/characters", c => new HpResponseCharacters { characters = Characters(c.User) });
             Route("GET", "api/user/items", c => Items(c.User));
             Route("GET", @"api/users/\d+/character/friendships", c => new HpResponseCharacterFriendship());
             Route("GET", "api/device_settings", c => new HpResponseDeviceSettings());
             Route("GET", "api/user/tutorials", c => Tutorial(c.User));
             Route("PUT", "api/tutorials/user", c => { var r = c.Read<HpRequestTutorialUserRegistration>(); c.User.Name = r.name; c.User.TutorialStatus = r.status; return Tutorial(c.User); });
-            Route("GET", "api/my_desk", c => MyDesk(c.User));
             Route("GET", "api/user/login_dramas", c => new HpResponseLoginDramaEvents());
             Route("GET", "api/promotions", c => new HpResponsePromotions());
             Route("PATCH", "api/user/login_bonuses", c => new HpResponseLoginBonus());
@@ -122,7 +120,7 @@ namespace GameServer
         void Route(string method, string path, Func<Call, object> handler) =>
             routes.Add((method, new Regex("^" + path + "$"), handler));
 
-        static long Now => DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        static long Now => DateTimeOffset.UtcNow.ToUnixTimeSeconds() + Server.ClockShift;
 
         public Answer Handle(string method, string path, NameValueCollection headers, byte[] body)
         {
@@ -157,6 +155,7 @@ namespace GameServer
                 {
                     answer.Headers["x-masterversion"] = content.MasterVersion.ToString();
                     answer.Headers["x-assetversion"] = content.AssetVersion.ToString();
+                    answer.Headers["x-server-unix-time"] = Now.ToString();
                 }
                 return answer;
             }

@@ -20,6 +20,9 @@ namespace GameServer
         readonly Api api;
         readonly bool log = Environment.GetEnvironmentVariable("IXVEVO_SERVER_LOG") == "1";
 
+        /// <summary>Seconds the server's clock runs ahead of the real clock (moved only by a test's own call).</summary>
+        public static long ClockShift;
+
         public string BaseUrl { get; }
         public string ModulusHex { get; }
 
@@ -79,7 +82,7 @@ namespace GameServer
             return key;
         }
 
-        static string FindDataDir()
+        internal static string FindDataDir()
         {
             string near = Path.Combine(AppContext.BaseDirectory, "GameServerData");
             if (Directory.Exists(near)) return near;

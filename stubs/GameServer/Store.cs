@@ -23,6 +23,9 @@ namespace GameServer
         public List<int> Cards = new List<int>();
         public Dictionary<int, int> Items = new Dictionary<int, int>();
         public List<Gratuity> Gratuities = new List<Gratuity>();
+        public List<OutworkRun> Outworks = new List<OutworkRun>();
+        public int NextOutworkId = 1;
+        public Dictionary<int, int> Fans = new Dictionary<int, int>();
     }
 
     sealed class Gratuity { public uint From; public int Points; }
