@@ -24,6 +24,9 @@ namespace GameServer
         public Dictionary<int, int> Items = new Dictionary<int, int>();
         public List<Gratuity> Gratuities = new List<Gratuity>();
         public Dictionary<int, CardGrowth> CardGrowth = new Dictionary<int, CardGrowth>();
+        public List<OutworkRun> Outworks = new List<OutworkRun>();
+        public int NextOutworkId = 1;
+        public Dictionary<int, int> Fans = new Dictionary<int, int>();
     }
 
     sealed class Gratuity { public uint From; public int Points; }
@@ -70,7 +73,11 @@ namespace GameServer
 
         public void Save()
         {
-            lock (Gate) File.WriteAllText(file, JsonSerializer.Serialize(State, Options));
+            lock (Gate)
+            {
+                File.WriteAllText(file + ".new", JsonSerializer.Serialize(State, Options));
+                File.Move(file + ".new", file, true);
+            }
         }
 
         public User NewUser(string uniqueId)
