@@ -522,6 +522,7 @@ public class HpScreenProduceSelectGroup : MonoBehaviour
 
     private void RequestSprite()
     {
+        this.mbrCurrentState = eSTATE.WAIT_SPRITE;
         this.mbrSpriteManagerHelper = new HpSpriteManagerHelper();
         List<string> chapterNames = new List<string>();
         List<string> chapterLogoNames = new List<string>();
@@ -618,11 +619,6 @@ public class HpScreenProduceSelectGroup : MonoBehaviour
             this.eventSprites = pSpriteList;
             this.CountFinishedSpriteLoad();
         }, string.Empty, true);
-
-        
-        // This is set after the requests start. A sprite callback that finishes synchronously
-        // before it would have its END overwritten here.
-        this.mbrCurrentState = eSTATE.WAIT_SPRITE;
     }
 
     private void CountFinishedSpriteLoad()
