@@ -27,6 +27,7 @@ namespace GameServer
         public List<OutworkRun> Outworks = new List<OutworkRun>();
         public int NextOutworkId = 1;
         public Dictionary<int, int> Fans = new Dictionary<int, int>();
+        public List<int> ClearedQuestIds = new List<int>();
     }
 
     sealed class Gratuity { public uint From; public int Points; }
