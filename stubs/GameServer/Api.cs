@@ -45,7 +45,6 @@ namespace GameServer
             Route("GET", "api/user/decks", c => new HpResponseDecks { decks = { Deck(c.User, 1, "Unit 1") }, myDeskDecks = { Deck(c.User, 2, "My Desk") } });
             Route("GET", "api/user/characters", c => new HpResponseCharacters { characters = Characters(c.User) });
             Route("GET", "api/user/items", c => Items(c.User));
-            Route("GET", @"api/users/\d+/character/friendships", c => new HpResponseCharacterFriendship());
             Route("GET", "api/device_settings", c => new HpResponseDeviceSettings());
             Route("GET", "api/user/tutorials", c => Tutorial(c.User));
             Route("PUT", "api/tutorials/user", c => { var r = c.Read<HpRequestTutorialUserRegistration>(); c.User.Name = r.name; c.User.TutorialStatus = r.status; return Tutorial(c.User); });

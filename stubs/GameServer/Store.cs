@@ -23,6 +23,8 @@ namespace GameServer
         public List<int> Cards = new List<int>();
         public Dictionary<int, int> Items = new Dictionary<int, int>();
         public List<Gratuity> Gratuities = new List<Gratuity>();
+        public Dictionary<int, int> FriendshipExp = new Dictionary<int, int>();
+        public List<int> ReleasedDramas = new List<int>();
     }
 
     sealed class Gratuity { public uint From; public int Points; }
