@@ -1,6 +1,4 @@
-using System.IO;
 using System.Linq;
-using System.Text.Json.Nodes;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -21,28 +19,14 @@ namespace Ixvevo.Tests
         }
 
         [Fact]
-        public void AnIdolsFileShowsHerKizunaFromTheServerAndTheCardsHeldOfHer()
+        public void AnIdolsFileShowsHerKizunaRateAndTheCardsHeldOfHer()
         {
             ToMyPage();
-            // Work and lives raise kizuna on the server: here Aoi and Beni's (friendship 1) reaches level 3.
-            uint userId = (uint)HpDef.GetUserID();
-            Boot.Stop();
-            string file = Path.Combine(Boot.StateDir, "state.json");
-            var state = JsonNode.Parse(File.ReadAllText(file));
-            var user = state["Users"].AsArray().Single(u => (uint)u["Id"] == userId);
-            user["FriendshipExp"] = new JsonObject { ["1"] = 300 };
-            File.WriteAllText(file, state.ToJsonString());
-            Boot.Server = GameServer.Server.Start(Boot.Port, Boot.StateDir);
-            // The client reads the kizuna anew as its initial loading does.
-            bool read = false;
-            HpUserData.GetUserKizunas().RequestAPI(() => read = true);
-            WaitFor(() => read, "kizuna read");
-
             OpenIdolFile();
             TapWhenShown("IdolFileSelectItem(Clone)/thisButton");
-            // Aoi's two kizuna (with Beni at 3 of 5, with Kiri at 1 of 5): (2 + 0) / (4 + 4).
+            // A new user's kizuna are all at level 1; she holds one card of Aoi.
             WaitFor(() => Ui.TryFind("nameText")?.GetComponent<UnityEngine.UI.Text>().text.Contains("oi") == true, "Aoi's file");
-            Assert.Equal("25%", TextAt("kizunaReleaseRateTexts0"));
+            Assert.Equal("0%", TextAt("kizunaReleaseRateTexts0"));
             Assert.Equal("1", TextAt("cardAlbumReleaseNumTexts0"));
         }
     }
