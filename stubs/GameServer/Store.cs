@@ -28,6 +28,8 @@ namespace GameServer
         public int NextOutworkId = 1;
         public Dictionary<int, int> Fans = new Dictionary<int, int>();
         public List<int> ClearedQuestIds = new List<int>();
+        public Dictionary<int, int> FriendshipExp = new Dictionary<int, int>();
+        public List<int> ReleasedDramas = new List<int>();
     }
 
     sealed class Gratuity { public uint From; public int Points; }
