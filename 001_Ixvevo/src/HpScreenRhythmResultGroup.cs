@@ -255,7 +255,7 @@ public class HpScreenRhythmResultGroup : MonoBehaviour
     {
         // Each live type uses its own ending API. A type that matches no branch never calls
         // pCallback, so OnLoading stays in WAIT for good.
-        if(s_LiveParams.liveType == HpDef.eLIVE_TYPE.TRAINING)
+        if(s_LiveParams.liveType == HpDef.eLIVE_TYPE.STANDARD)
         {
             HpRequestLiveEnding pReqParams = CreateLiveEndingReq();
             // During the tutorial the tutorial variant of the API is used, and the response then

@@ -58,12 +58,10 @@ namespace GameServer
             Route("GET", "api/saiko_lives/current", c => new HpResponseSaikoLive());
             Route("GET", "api/quest/coefficients", c => new HpResponseQuestCoefficients());
             Route("GET", "api/package_products", c => new HpResponsePackageProducts());
-            Route("GET", "api/lives/resume", c => new HpResponseLiveResume());
             Route("GET", "api/marathons", c => new HpResponseMarathons());
             Route("GET", "api/cycles", c => new HpResponseCycles());
             Route("GET", "api/exchange", c => new HpResponseExchange());
             Route("PUT", "api/user/beginner_missions/current", c => new HpResponseBeginnerMissionCurrent());
-            Route("POST", "api/user/status/level/reward_songs", c => new HpResponseUpdateSongsByUserLevel());
             Route("PATCH", "api/my_desk/missions", c => new HpResponseMyDeskMissions());
             Route("PATCH", "api/user/missions/rewards", c => new HpResponseClearedMissions());
             Route("POST", "api/marathons/rewards/ranking/accepting", c => new HpResponseEventRankingRewardCollect());

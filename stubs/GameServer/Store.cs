@@ -23,6 +23,10 @@ namespace GameServer
         public List<int> Cards = new List<int>();
         public Dictionary<int, int> Items = new Dictionary<int, int>();
         public List<Gratuity> Gratuities = new List<Gratuity>();
+        public List<int> Songs = new List<int>();
+        public Dictionary<int, int> BestScores = new Dictionary<int, int>();
+        public int LiveSongDifficultyId;
+        public ulong LiveDeckId;
     }
 
     sealed class Gratuity { public uint From; public int Points; }

@@ -1,0 +1,142 @@
+// Stand-in for the game's server: the live's endpoints (song list, a main quest's live start and end, a live
+// cut off, songs given by the user's level), answered with the client's own response classes. Plain replacement.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+
+namespace GameServer
+{
+    sealed partial class Api
+    {
+        const int LiveLpCost = 1;
+
+        partial void RouteLive()
+        {
+            Route("GET", "api/user/songs", c => Songs(c.User));
+            Route("POST", "api/main/quests/current/live/starting", c => LiveStarting(c));
+            Route("POST", "api/main/quests/current/live/ending", c => LiveEnding(c));
+            Route("GET", "api/lives/resume", c => new HpResponseLiveResume
+            {
+                main = { questId = c.User.LiveSongDifficultyId != 0 ? c.User.QuestId : 0, songDifficultyId = c.User.LiveSongDifficultyId, deckId = c.User.LiveDeckId },
+            });
+            Route("POST", "api/user/status/level/reward_songs", c => { ReleaseSongsByLevel(c.User); return new HpResponseUpdateSongsByUserLevel(); });
+        }
+
+        static IEnumerable<JsonElement> MasterRows(string table)
+        {
+            string dir = Path.Combine(LiveDataDir, "masters");
+            return JsonDocument.Parse(File.ReadAllText(Path.Combine(dir, table + ".json"))).RootElement.EnumerateArray().ToList();
+        }
+
+        // The server's data folder, found as Server finds it.
+        static readonly string LiveDataDir = Directory.Exists(Path.Combine(AppContext.BaseDirectory, "GameServerData"))
+            ? Path.Combine(AppContext.BaseDirectory, "GameServerData")
+            : Enumerable.Range(0, 64).Select(i => Path.GetFullPath(Path.Combine(Directory.GetCurrentDirectory(), string.Concat(Enumerable.Repeat("../", i)), "stubs/GameServer/data")))
+                .First(Directory.Exists);
+
+        static int Int(JsonElement row, string name) => row.TryGetProperty(name, out var v) ? v.GetInt32() : 0;
+
+        // The songs whose "releaseLevel" (songs.json, default 1) the user's level has reached are his.
+        static void ReleaseSongsByLevel(User u)
+        {
+            foreach (var song in MasterRows("songs"))
+                if (Math.Max(1, Int(song, "releaseLevel")) <= u.Level && !u.Songs.Contains(Int(song, "id"))) u.Songs.Add(Int(song, "id"));
+        }
+
+        HpResponseSong Songs(User u)
+        {
+            ReleaseSongsByLevel(u);
+            var difficulties = MasterRows("song_difficulties").ToList();
+            return new HpResponseSong
+            {
+                songs = MasterRows("songs").Select(s => new HpResponseSongInfo
+                {
+                    id = Int(s, "id"), playable = u.Songs.Contains(Int(s, "id")),
+                    difficulties = difficulties.Where(d => Int(d, "songId") == Int(s, "id")).Select(d => new HpResponseSongDifficulty
+                    {
+                        id = Int(d, "id"), difficulty = Int(d, "difficulty"), level = Int(d, "level"),
+                        bestScore = u.BestScores.GetValueOrDefault(Int(d, "id")), bestTotalScore = u.BestScores.GetValueOrDefault(Int(d, "id")),
+                    }).ToList(),
+                }).ToList(),
+            };
+        }
+
+        // A live of the current main quest costs LP; the deck is the quest's deck (the user's one unit).
+        object LiveStarting(Call c)
+        {
+            var u = c.User;
+            var request = c.Read<HpRequestLiveStarting>();
+            var difficulty = MasterRows("song_difficulties").FirstOrDefault(d => Int(d, "id") == request.songDifficultyId);
+            if (difficulty.ValueKind != JsonValueKind.Object || !u.Songs.Contains(Int(difficulty, "songId")))
+                return Answer.Error(400, "", "Unknown song", 400);
+            if (u.Lp < LiveLpCost) return Answer.Error(400, "", "Not enough LP", 400);
+            u.Lp -= LiveLpCost;
+            u.LiveSongDifficultyId = request.songDifficultyId;
+            var deck = Deck(u, 1, "Unit 1");
+            u.LiveDeckId = deck.id;
+            return new HpResponseLiveStarting
+            {
+                currentDeck = deck, baseScore = 1000,
+                songDifficulty =
+                {
+                    rankBMinScore = Int(difficulty, "rankBMinScore"), rankAMinScore = Int(difficulty, "rankAMinScore"),
+                    rankSMinScore = Int(difficulty, "rankSMinScore"), rankSsMinScore = Int(difficulty, "rankSsMinScore"),
+                },
+                user = StatusPoints(u),
+            };
+        }
+
+        // The reported score gives the rank (the song difficulty's thresholds); the rank's row of live_rank_rewards
+        // gives exp and money; the best score is kept; the level follows the exp (levels.json).
+        object LiveEnding(Call c)
+        {
+            var u = c.User;
+            if (u.LiveSongDifficultyId == 0) return Answer.Error(400, "", "No live is running", 400);
+            var result = c.Read<HpRequestLiveEnding>().liveResult;
+            var difficulty = MasterRows("song_difficulties").First(d => Int(d, "id") == u.LiveSongDifficultyId);
+            int score = result.score.total;
+            int rank = new[] { "rankBMinScore", "rankAMinScore", "rankSMinScore", "rankSsMinScore" }.Count(k => score >= Int(difficulty, k));
+            var reward = MasterRows("live_rank_rewards").First(r => Int(r, "rank") == rank);
+
+            var r = new HpResponseLiveEnding();
+            r.liveResult.rank = rank;
+            r.liveResult.judgment = new HpResponseLiveEndingJudgement
+            {
+                perfect = result.judgment.perfect, great = result.judgment.great, good = result.judgment.good, miss = result.judgment.miss, lost = result.judgment.lost,
+            };
+            int notes = result.judgment.perfect + result.judgment.great + result.judgment.good + result.judgment.miss + result.judgment.lost;
+            r.liveResult.combo = new HpResponseLiveEndingCombo
+            {
+                max = result.combo.max, isFull = notes > 0 && result.combo.max == notes, isPerfect = notes > 0 && result.judgment.perfect == notes,
+            };
+            int best = u.BestScores.GetValueOrDefault(u.LiveSongDifficultyId);
+            r.liveResult.score = new HpResponseLiveEndingScore { total = score, best = Math.Max(best, score), isUpdated = score > best };
+            if (score > best) u.BestScores[u.LiveSongDifficultyId] = score;
+
+            int money = Int(reward, "money");
+            u.Money += money;
+            r.rewards.Add(new HpResponseLiveEndingReward { rewardType = reward.GetProperty("rewardType").GetString(), item = { itemType = "Money", quantity = money } });
+            u.Exp += Int(reward, "exp");
+            int level = u.Level;
+            u.Level = MasterRows("levels").Where(l => Int(l, "exp") <= u.Exp).Select(l => Int(l, "level")).DefaultIfEmpty(u.Level).Max();
+            if (u.Level > level) u.Lp = Math.Max(u.Lp, u.LpMax);
+            var songs = u.Songs.ToList();
+            ReleaseSongsByLevel(u);
+
+            var points = StatusPoints(u);
+            var user = r.user;
+            user.ap = points.ap; user.apMax = points.apMax; user.apRestSec = 0; user.lp = points.lp; user.lpMax = points.lpMax; user.lpRestSec = 0;
+            user.id = (int)u.Id; user.exp = u.Exp; user.level = u.Level; user.producePoint = u.ProducePoint;
+            user.cards = Cards(u); user.characters = Characters(u);
+            user.releasedSongs = Songs(u).songs.Where(s => !songs.Contains(s.id) && s.playable).ToList();
+            r.questResult.clearedQuestId = u.QuestId;
+            u.LiveSongDifficultyId = 0;
+            u.LiveDeckId = 0;
+            return r;
+        }
+
+        static HpResponseStatusPoints StatusPoints(User u) => new HpResponseStatusPoints { ap = u.Ap, apMax = u.ApMax, apRestSec = 0, lp = u.Lp, lpMax = u.LpMax, lpRestSec = 0 };
+    }
+}
