@@ -30,6 +30,10 @@ namespace GameServer
         public List<int> ClearedQuestIds = new List<int>();
         public Dictionary<int, int> FriendshipExp = new Dictionary<int, int>();
         public List<int> ReleasedDramas = new List<int>();
+        public List<int> Songs = new List<int>();
+        public Dictionary<int, int> BestScores = new Dictionary<int, int>();
+        public int LiveSongDifficultyId;
+        public ulong LiveDeckId;
     }
 
     sealed class Gratuity { public uint From; public int Points; }
