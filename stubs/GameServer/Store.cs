@@ -34,6 +34,7 @@ namespace GameServer
         public Dictionary<int, int> BestScores = new Dictionary<int, int>();
         public int LiveSongDifficultyId;
         public ulong LiveDeckId;
+        public List<int> ReleasedDramas = new List<int>(), ReadDramas = new List<int>();
     }
 
     sealed class Gratuity { public uint From; public int Points; }
