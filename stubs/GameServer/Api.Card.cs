@@ -119,34 +119,5 @@ namespace GameServer
 
         static List<int> CardLiveCostumes(int cardId) =>
             Masters.Rows("card_live_costumes").Where(r => Masters.Int(r, "cardId") == cardId).Select(r => Masters.Int(r, "id")).ToList();
-
-        /// <summary>The master tables of the data folder, read once.</summary>
-        static class Masters
-        {
-            static readonly Dictionary<string, List<JsonElement>> tables = new Dictionary<string, List<JsonElement>>();
-
-            public static List<JsonElement> Rows(string table)
-            {
-                lock (tables)
-                {
-                    if (tables.TryGetValue(table, out var rows)) return rows;
-                    string f = Path.Combine(DataDir(), "masters", table + ".json");
-                    return tables[table] = File.Exists(f) ? JsonDocument.Parse(File.ReadAllText(f)).RootElement.EnumerateArray().ToList() : new List<JsonElement>();
-                }
-            }
-
-            public static JsonElement Row(string table, int id) => Rows(table).First(r => Int(r, "id") == id);
-
-            public static int Int(JsonElement row, string name) => row.TryGetProperty(name, out var v) ? v.GetInt32() : 0;
-
-            static string DataDir()
-            {
-                string near = Path.Combine(AppContext.BaseDirectory, "GameServerData");
-                if (Directory.Exists(near)) return near;
-                for (var dir = new DirectoryInfo(Directory.GetCurrentDirectory()); dir != null; dir = dir.Parent)
-                    if (Directory.Exists(Path.Combine(dir.FullName, "stubs", "GameServer", "data"))) return Path.Combine(dir.FullName, "stubs", "GameServer", "data");
-                throw new DirectoryNotFoundException("stubs/GameServer/data not found");
-            }
-        }
     }
 }

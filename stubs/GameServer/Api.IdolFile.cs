@@ -12,7 +12,6 @@ namespace GameServer
         partial void RouteIdolFile()
         {
             Route("GET", @"api/users/\d+/character/friendships", c => Friendships(c.User));
-            Route("PATCH", "api/user/dramas", c => new HpResponseUserDramas { dramaIds = c.User.ReleasedDramas.ToList() });
         }
 
         // Each kizuna (character_friendships row) the user has raised, with the level its exp reaches
@@ -31,10 +30,5 @@ namespace GameServer
             return r;
         }
 
-        static JsonElement[] MasterRows(string table)
-        {
-            string f = Path.Combine(AppContext.BaseDirectory, "GameServerData", "masters", table + ".json");
-            return File.Exists(f) ? JsonDocument.Parse(File.ReadAllText(f)).RootElement.EnumerateArray().ToArray() : Array.Empty<JsonElement>();
-        }
     }
 }

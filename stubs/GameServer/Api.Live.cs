@@ -24,19 +24,6 @@ namespace GameServer
             Route("POST", "api/user/status/level/reward_songs", c => { ReleaseSongsByLevel(c.User); return new HpResponseUpdateSongsByUserLevel(); });
         }
 
-        static IEnumerable<JsonElement> MasterRows(string table)
-        {
-            string dir = Path.Combine(LiveDataDir, "masters");
-            return JsonDocument.Parse(File.ReadAllText(Path.Combine(dir, table + ".json"))).RootElement.EnumerateArray().ToList();
-        }
-
-        // The server's data folder, found as Server finds it.
-        static readonly string LiveDataDir = Directory.Exists(Path.Combine(AppContext.BaseDirectory, "GameServerData"))
-            ? Path.Combine(AppContext.BaseDirectory, "GameServerData")
-            : Enumerable.Range(0, 64).Select(i => Path.GetFullPath(Path.Combine(Directory.GetCurrentDirectory(), string.Concat(Enumerable.Repeat("../", i)), "stubs/GameServer/data")))
-                .First(Directory.Exists);
-
-        static int Int(JsonElement row, string name) => row.TryGetProperty(name, out var v) ? v.GetInt32() : 0;
 
         // The songs whose "releaseLevel" (songs.json, default 1) the user's level has reached are his.
         static void ReleaseSongsByLevel(User u)

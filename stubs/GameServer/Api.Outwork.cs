@@ -36,8 +36,6 @@ namespace GameServer
             return outworkTables[name];
         }
 
-        static int Int(JsonElement row, string name) => row.GetProperty(name).GetInt32();
-
         JsonElement? Outwork(int id) => Table("outworks").Cast<JsonElement?>().FirstOrDefault(r => Int(r.Value, "id") == id);
 
         long OutworkEnd(OutworkRun run) => run.StartedAt + (Outwork(run.OutworkId) is JsonElement o ? Int(o, "durationMinutes") * 60L : 0);

@@ -11,7 +11,6 @@ namespace GameServer
         partial void RouteProduce()
         {
             Route("GET", "api/user/main/quests", c => new HpResponseMainQuests { quest = new HpResponseMainQuest { clearedIds = c.User.ClearedQuestIds.ToList(), clearedConditionMissionIds = new List<int>() } });
-            Route("PATCH", "api/user/dramas", c => new HpResponseUserDramas());
         }
     }
 }

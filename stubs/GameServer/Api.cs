@@ -3,9 +3,11 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
+using System.Text.Json;
 using System.Text.RegularExpressions;
 using UnityEngine;
 
@@ -113,6 +115,30 @@ namespace GameServer
         partial void RouteLoginBonus();
         partial void RouteMenu();
         partial void RouteTutorial();
+
+        /// <summary>The master tables of the data folder, read once.</summary>
+        static class Masters
+        {
+            static readonly Dictionary<string, List<JsonElement>> tables = new Dictionary<string, List<JsonElement>>();
+
+            public static List<JsonElement> Rows(string table)
+            {
+                lock (tables)
+                {
+                    if (tables.TryGetValue(table, out var rows)) return rows;
+                    string f = Path.Combine(Server.FindDataDir(), "masters", table + ".json");
+                    return tables[table] = File.Exists(f) ? JsonDocument.Parse(File.ReadAllText(f)).RootElement.EnumerateArray().ToList() : new List<JsonElement>();
+                }
+            }
+
+            public static JsonElement Row(string table, int id) => Rows(table).First(r => Int(r, "id") == id);
+
+            public static int Int(JsonElement row, string name) => row.TryGetProperty(name, out var v) ? v.GetInt32() : 0;
+        }
+
+        static List<JsonElement> MasterRows(string table) => Masters.Rows(table);
+
+        static int Int(JsonElement row, string name) => Masters.Int(row, name);
 
         void Route(string method, string path, Func<Call, object> handler) =>
             routes.Add((method, new Regex("^" + path + "$"), handler));

@@ -29,7 +29,6 @@ namespace GameServer
         public Dictionary<int, int> Fans = new Dictionary<int, int>();
         public List<int> ClearedQuestIds = new List<int>();
         public Dictionary<int, int> FriendshipExp = new Dictionary<int, int>();
-        public List<int> ReleasedDramas = new List<int>();
         public List<int> Songs = new List<int>();
         public Dictionary<int, int> BestScores = new Dictionary<int, int>();
         public int LiveSongDifficultyId;
@@ -71,7 +70,7 @@ namespace GameServer
                 if (row.GetProperty("type").GetString() == "normal") CardCostume[row.GetProperty("cardId").GetInt32()] = row.GetProperty("id").GetInt32();
         }
 
-        static IEnumerable<JsonElement> Rows(string dataDir, string table)
+        internal static IEnumerable<JsonElement> Rows(string dataDir, string table)
         {
             string f = Path.Combine(dataDir, "masters", table + ".json");
             return File.Exists(f) ? JsonDocument.Parse(File.ReadAllText(f)).RootElement.EnumerateArray().ToList() : new List<JsonElement>();
@@ -139,7 +138,11 @@ namespace GameServer
             }
             AddSet("masters/", masters, password);
 
-            AddSet("assets/", ReadTree(Path.Combine(dataDir, "assets")), password);
+            var assets = ReadTree(Path.Combine(dataDir, "assets"));
+            AddBlankArt(assets, dataDir, "cards", "Sprite/03_Card/101/01/", id => "Sprite/03_Card/" + id + "/01/");
+            AddBlankArt(assets, dataDir, "characters", "Sprite/99_System/01_UI/01_Idol/01_Character/001/Illust/",
+                id => "Sprite/99_System/01_UI/01_Idol/01_Character/" + id.ToString("000") + "/Illust/");
+            AddSet("assets/", assets, password);
 
             var bundles = Directory.Exists(Path.Combine(dataDir, "assetbundles"))
                 ? Directory.GetDirectories(Path.Combine(dataDir, "assetbundles")).ToDictionary(d => Path.GetFileName(d).ToLowerInvariant(), ZipFolder)
@@ -155,6 +158,15 @@ namespace GameServer
             var table = new Dictionary<string, byte[]>();
             foreach (var b in bundles) table["Resources/" + b.Key] = b.Value;
             AddSet("bundles/", table, password, "Resources");
+        }
+
+        // Art is blank: each row of the table gets the files of the first row's folder that it lacks.
+        static void AddBlankArt(Dictionary<string, byte[]> assets, string dataDir, string table, string template, Func<int, string> folder)
+        {
+            var blanks = assets.Where(a => a.Key.StartsWith(template, StringComparison.Ordinal)).ToList();
+            foreach (var row in Store.Rows(dataDir, table))
+                foreach (var blank in blanks)
+                    assets.TryAdd(folder(row.GetProperty("id").GetInt32()) + blank.Key.Substring(template.Length), blank.Value);
         }
 
         public Answer Get(string path) => files.TryGetValue(path, out var bytes) ? Answer.Bytes(bytes) : null;

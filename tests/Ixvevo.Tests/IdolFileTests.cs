@@ -7,9 +7,9 @@ using static Ixvevo.Tests.Play;
 namespace Ixvevo.Tests
 {
     /// <summary>The idol file: an idol's kizuna and album as the server keeps them.</summary>
+    [Collection(GameTest.Collection)]
     public class IdolFileTests : GameTest
     {
-        public IdolFileTests(BootDevice device) : base(device) { }
 
         /// <summary>Opens the idol file as the Menu's idol file button does.</summary>
         static void OpenIdolFile()

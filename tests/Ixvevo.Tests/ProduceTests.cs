@@ -4,9 +4,9 @@ using static Ixvevo.Tests.Play;
 namespace Ixvevo.Tests
 {
     /// <summary>Produce from My Page: the main story, a chapter, a quest and its confirm screen.</summary>
+    [Collection(GameTest.Collection)]
     public class ProduceTests : GameTest
     {
-        public ProduceTests(BootDevice device) : base(device) { }
 
         [Fact]
         public void ChosenQuestShowsItsApCostOnTheConfirmScreen()
