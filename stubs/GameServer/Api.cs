@@ -42,7 +42,6 @@ namespace GameServer
             Route("DELETE", "api/main/quests/current/", c => { c.User.QuestId = 0; c.User.QuestDeckId = 0; return new HpResponseQuestResult(); });
             Route("GET", "api/user/cards", c => new HpResponseCards { cards = Cards(c.User) });
             Route("GET", "api/user/points", c => Points(c.User));
-            Route("GET", "api/user/decks", c => new HpResponseDecks { decks = { Deck(c.User, 1, "Unit 1") }, myDeskDecks = { Deck(c.User, 2, "My Desk") } });
             Route("GET", "api/user/characters", c => new HpResponseCharacters { characters = Characters(c.User) });
             Route("GET", "api/user/items", c => Items(c.User));
             Route("GET", @"api/users/\d+/character/friendships", c => new HpResponseCharacterFriendship());
@@ -238,12 +237,6 @@ namespace GameServer
         List<HpResponseCharacter> Characters(User u) => u.Cards
             .Select(id => store.CardCharacter.TryGetValue(id, out int chara) ? chara : 0).Where(ch => ch != 0).Distinct()
             .Select(ch => new HpResponseCharacter { id = (ulong)u.Id * 1000000UL + (ulong)ch, userId = u.Id, characterId = ch, level = 1 }).ToList();
-
-        // The user's one unit and the My Desk deck hold all their cards.
-        HpResponseDecksSub Deck(User u, int slot, string name) => new HpResponseDecksSub
-        {
-            id = (ulong)u.Id * 100UL + (ulong)slot, userId = u.Id, num = 1, name = name, cards = Cards(u), characters = Characters(u),
-        };
 
         static HpResponseItem Items(User u) => new HpResponseItem
         {
