@@ -1,0 +1,47 @@
+using Host;
+using UnityEngine;
+using Xunit;
+using static Ixvevo.Tests.Play;
+
+namespace Ixvevo.Tests
+{
+    /// <summary>Deck edit from My Page: members swapped and saved come back from the server.</summary>
+    public class DeckEditTests : GameTest
+    {
+        const string Slot0 = "unitInertList/Item-0/faceIconParent/FaceIcon(Clone)";
+        const string Slot1 = "unitInertList/Item-0/faceIconParent/FaceIcon(Clone)#1";
+        const string Name = "/textParent/FaceIconTextMiddle(Clone)/textCharacterName";
+
+        public DeckEditTests(BootDevice device) : base(device) { }
+
+        static void OpenMainUnits()
+        {
+            TapWhenShown("afterStartingOutworkMenuButtons/btnDeckEdit");
+            WaitFor(() => (Ui.TryFind("DialogImageDescription") != null || Ui.TryFind("buttonNormalDeck") != null) && Ui.InputOpen, "deck type select");
+            if (Ui.TryFind("DialogImageDescription") != null) Ui.Tap("DialogImageDescription/buttonClose");
+            TapWhenShown("buttonNormalDeck");
+            WaitFor(() => Ui.TryFind(Slot0 + Name) != null && Ui.InputOpen, "unit 1");
+        }
+
+        [Fact]
+        public void MembersSwappedAndSavedComeBackOnTheNextOpen()
+        {
+            ToMyPage();
+            OpenMainUnits();
+            Assert.Equal("Aoi", TextAt(Slot0 + Name));
+
+            TapWhenShown(Slot0 + "/buttonFaceIcon");
+            TapWhenShown("Item-2/faceIconParent/FaceIcon(Clone)/buttonFaceIcon");
+            Engine.Step();
+            TapWhenShown("DialogIdolReplace/buttonDecide");
+            TapWhenShown("buttonSave");
+            WaitFor(() => ServerUser().GetProperty("Decks")[0].GetProperty("Cards")[0].GetUInt64() % 1000000 == 102, "unit 1 saved");
+
+            TapWhenShown("HpUIScreenTitle(Clone)/buttonBack");
+            WaitForScreen("ScreenMyPage");
+            OpenMainUnits();
+            Assert.Equal("Beni", TextAt(Slot0 + Name));
+            Assert.Equal("Aoi", TextAt(Slot1 + Name));
+        }
+    }
+}
