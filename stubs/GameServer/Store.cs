@@ -34,6 +34,7 @@ namespace GameServer
         public int LiveSongDifficultyId;
         public ulong LiveDeckId;
         public List<int> ReleasedDramas = new List<int>(), ReadDramas = new List<int>();
+        public List<SavedDeck> Decks = new List<SavedDeck>();
     }
 
     sealed class Gratuity { public uint From; public int Points; }
