@@ -34,8 +34,8 @@ public class HpScreenGashaCurrencyWindow : MonoBehaviour
 		}
 		else
 		{
-			gemPaidText.text = HpScreenGasha.I.GetOwnedCurrencyQuantity(HpScreenGashaCurrencyData.eCURRENCY_TYPE.TYPE_POINT, (int)HpResponseUserDataPointData.eID.FREE_GEM).ToString();
-			gemFreeText.text = HpScreenGasha.I.GetOwnedCurrencyQuantity(HpScreenGashaCurrencyData.eCURRENCY_TYPE.TYPE_POINT, (int)HpResponseUserDataPointData.eID.PAID_GEM).ToString();
+			gemPaidText.text = HpScreenGasha.I.GetOwnedCurrencyQuantity(HpScreenGashaCurrencyData.eCURRENCY_TYPE.TYPE_POINT, (int)HpResponseUserDataPointData.eID.PAID_GEM).ToString();
+			gemFreeText.text = HpScreenGasha.I.GetOwnedCurrencyQuantity(HpScreenGashaCurrencyData.eCURRENCY_TYPE.TYPE_POINT, (int)HpResponseUserDataPointData.eID.FREE_GEM).ToString();
 		}
 	}
 

@@ -230,7 +230,7 @@ namespace GameServer
             var costume = new HpResponseCardCostume { id = (ulong)u.Id * 1000000UL + (ulong)store.CardCostume.GetValueOrDefault(id), cardCostumeId = store.CardCostume.GetValueOrDefault(id) };
             return new HpResponseCard
             {
-                id = (ulong)u.Id * 1000000UL + (ulong)id, userId = u.Id, cardId = id, level = 1, createdAt = u.CreatedAt,
+                id = (ulong)u.Id * 1000000UL + (ulong)id, userId = u.Id, cardId = id, level = 1, createdAt = u.CreatedAt, limitBreakingsCount = u.LimitBreaks.GetValueOrDefault(id),
                 currentCostume = costume, costumes = { costume },
             };
         }).ToList();

@@ -23,6 +23,8 @@ namespace GameServer
         public List<int> Cards = new List<int>();
         public Dictionary<int, int> Items = new Dictionary<int, int>();
         public List<Gratuity> Gratuities = new List<Gratuity>();
+        public Dictionary<int, int> LimitBreaks = new Dictionary<int, int>();
+        public bool ReviewAnswered;
     }
 
     sealed class Gratuity { public uint From; public int Points; }
