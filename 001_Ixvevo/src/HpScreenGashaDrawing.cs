@@ -137,7 +137,7 @@ public class HpScreenGashaDrawing : MonoBehaviour
 		// The request goes out in Awake, so the response or the tutorial data can arrive before
 		// Start; loading waits on both resource counts and the builder.
 		RequestDrawing();
-		HpLoadingManager.SetLoadingProcessOnAwake(CbLoadingScreen);
+		HpLoadingManager.SetLoadingProcessOnAwake(CbLoadingScreen, false);
 	}
 
 	/// <summary>
