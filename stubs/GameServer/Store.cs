@@ -35,6 +35,7 @@ namespace GameServer
         public ulong LiveDeckId;
         public List<int> ReleasedDramas = new List<int>(), ReadDramas = new List<int>();
         public List<SavedDeck> Decks = new List<SavedDeck>();
+        public bool ReviewAnswered;
     }
 
     sealed class Gratuity { public uint From; public int Points; }
