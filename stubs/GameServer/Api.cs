@@ -91,7 +91,7 @@ namespace GameServer
             RoutePresent();
             RouteMission();
             RouteLoginBonus();
-            RouteMenu();
+            RouteAccount();
             RouteTutorial();
         }
 
@@ -116,7 +116,7 @@ namespace GameServer
         partial void RoutePresent();
         partial void RouteMission();
         partial void RouteLoginBonus();
-        partial void RouteMenu();
+        partial void RouteAccount();
         partial void RouteTutorial();
 
         void Route(string method, string path, Func<Call, object> handler) =>

@@ -23,6 +23,7 @@ namespace GameServer
         public List<int> Cards = new List<int>();
         public Dictionary<int, int> Items = new Dictionary<int, int>();
         public List<Gratuity> Gratuities = new List<Gratuity>();
+        public List<uint> FriendRequestsReceived = new List<uint>();
     }
 
     sealed class Gratuity { public uint From; public int Points; }
