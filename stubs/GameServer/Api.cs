@@ -129,6 +129,7 @@ namespace GameServer
             if (path == "api/ping")
                 return Answer.Json(JsonUtility.ToJson(new HpResponseChangeServer { host = server.BaseUrl, serverTime = Now }));
             if (path == "api/secret") return Secret(body);
+            if (Maintenance() is Answer maintenance) return maintenance;
 
             var route = routes.FirstOrDefault(r => r.method == method && r.path.IsMatch(path));
             if (route.handler == null) return null;
@@ -136,10 +137,10 @@ namespace GameServer
             {
                 string auth = headers["Authorization"] ?? "";
                 var call = new Call { Match = route.path.Match(path), UniqueId = headers["X-Unique-Id"] ?? "", Auth = auth };
-                bool signing = path.StartsWith("api/auth/", StringComparison.Ordinal);
+                string token = auth.StartsWith("MACid=\"") ? auth.Substring(7).TrimEnd('"') : "";
+                bool signing = path.StartsWith("api/auth/", StringComparison.Ordinal) && !store.State.Tokens.ContainsKey(token);
                 if (!signing)
                 {
-                    string token = auth.StartsWith("MACid=\"") ? auth.Substring(7).TrimEnd('"') : "";
                     if (!store.State.Tokens.TryGetValue(token, out var session) || (call.User = store.FindUser(session.UserId)) == null)
                         return Answer.Error(401, "", "Login required");
                     call.UniqueId = session.UniqueId;

@@ -24,6 +24,8 @@ namespace GameServer
         public Dictionary<int, int> Items = new Dictionary<int, int>();
         public List<Gratuity> Gratuities = new List<Gratuity>();
         public List<uint> FriendRequestsReceived = new List<uint>();
+        public string LinkCode = "", LinkSalt = "", LinkPasswordHash = "";
+        public long LinkCodeExpiresAt;
     }
 
     sealed class Gratuity { public uint From; public int Points; }
