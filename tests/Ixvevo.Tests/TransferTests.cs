@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using Host;
 using UnityEngine;
 using UnityEngine.UI;
@@ -21,12 +19,12 @@ namespace Ixvevo.Tests
             Engine.Step(2);
         }
 
-        /// <summary>The same server, a device without the first one's local data (no user): the engine's
-        /// process-wide singletons rule out a second boot in one process, so the data is wiped under the running game.</summary>
+        /// <summary>The same server, a device without the first one's user (its Auth data emptied): the engine's
+        /// process-wide singletons rule out a second boot in one process, so the running game goes back to its title.</summary>
         static void SecondDevice()
         {
-            Directory.Delete(Path.Combine(Application.persistentDataPath, "LocalData"), true);
-            HpLocalDataManager.UnloadAll();
+            HpLocalDataManager.DeleteAll("Auth");
+            HpLocalDataManager.Save("Auth");
             HpAPIDef.s_ACCESS_TOKEN = string.Empty;
             HpUIManager.ReqScreen(HpDef.eSCREENPATHTYPE.TITLE, HpLoadingManager.eLOADTYPE.SCREEN_SHORT);
             WaitForScreen("ScreenTitle");
