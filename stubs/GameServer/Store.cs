@@ -36,6 +36,9 @@ namespace GameServer
         public List<int> ReleasedDramas = new List<int>(), ReadDramas = new List<int>();
         public List<SavedDeck> Decks = new List<SavedDeck>();
         public bool ReviewAnswered;
+        public List<uint> FriendRequestsReceived = new List<uint>();
+        public string LinkCode = "", LinkSalt = "", LinkPasswordHash = "";
+        public long LinkCodeExpiresAt;
     }
 
     sealed class Gratuity { public uint From; public int Points; }
