@@ -61,7 +61,7 @@ namespace GameServer
             if (u.Lp < LiveLpCost) return Answer.Error(400, "", "Not enough LP", 400);
             u.Lp -= LiveLpCost;
             u.LiveSongDifficultyId = request.songDifficultyId;
-            var deck = Deck(u, 1, "Unit 1");
+            var deck = DeckOf(u, Decks(u).FirstOrDefault(d => d.Id == u.QuestDeckId) ?? Decks(u).First(d => d.Kind == "main"));
             u.LiveDeckId = deck.id;
             return new HpResponseLiveStarting
             {

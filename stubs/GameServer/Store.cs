@@ -145,6 +145,7 @@ namespace GameServer
 
             var assets = ReadTree(Path.Combine(dataDir, "assets"));
             AddBlankArt(assets, dataDir, "cards", "Sprite/03_Card/101/01/", id => "Sprite/03_Card/" + id + "/01/");
+            AddBlankArt(assets, dataDir, "cards", "Sprite/03_Card/101/01/", id => "Sprite/03_Card/" + id + "/02/");
             AddBlankArt(assets, dataDir, "characters", "Sprite/99_System/01_UI/01_Idol/01_Character/001/Illust/",
                 id => "Sprite/99_System/01_UI/01_Idol/01_Character/" + id.ToString("000") + "/Illust/");
             AddSet("assets/", assets, password);
@@ -165,7 +166,8 @@ namespace GameServer
             AddSet("bundles/", table, password, "Resources");
         }
 
-        // Art is blank: each row of the table gets the files of the first row's folder that it lacks.
+        // Art is blank: each row of the table gets the files of the template folder that it lacks (a card's
+        // normal costume in folder 01, its changed one in 02).
         static void AddBlankArt(Dictionary<string, byte[]> assets, string dataDir, string table, string template, Func<int, string> folder)
         {
             var blanks = assets.Where(a => a.Key.StartsWith(template, StringComparison.Ordinal)).ToList();

@@ -6,13 +6,12 @@ using static Ixvevo.Tests.Play;
 namespace Ixvevo.Tests
 {
     /// <summary>Deck edit from My Page: members swapped and saved come back from the server.</summary>
+    [Collection(GameTest.Collection)]
     public class DeckEditTests : GameTest
     {
         const string Slot0 = "unitInertList/Item-0/faceIconParent/FaceIcon(Clone)";
         const string Slot1 = "unitInertList/Item-0/faceIconParent/FaceIcon(Clone)#1";
         const string Name = "/textParent/FaceIconTextMiddle(Clone)/textCharacterName";
-
-        public DeckEditTests(BootDevice device) : base(device) { }
 
         static void OpenMainUnits()
         {

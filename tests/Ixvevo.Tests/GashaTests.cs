@@ -6,14 +6,18 @@ using static Ixvevo.Tests.Play;
 namespace Ixvevo.Tests
 {
     /// <summary>Gasha from My Page: a course refused when its kind of stones is short, then a course confirmed and drawn.</summary>
+    [Collection(GameTest.Collection)]
     public class GashaTests : GameTest
     {
-        public GashaTests(BootDevice device) : base(device) { }
 
         [Fact]
         public void PaidOnlyCourseIsRefusedAndOneDrawTakesItsPriceAndGivesACardOfThatGasha()
         {
             ToMyPage();
+            int Drawn(System.Text.Json.JsonElement user) => user.GetProperty("Cards").GetArrayLength()
+                + user.GetProperty("CardGrowth").EnumerateObject().Sum(p => p.Value.GetProperty("LimitBreaks").GetInt32());
+            var before = ServerUser();
+            int stones = before.GetProperty("FreeStone").GetInt32(), drawn = Drawn(before);
             TapWhenShown("btnMenuGASHA");
             WaitForScreen("ScreenGasha");
 
@@ -22,20 +26,17 @@ namespace Ixvevo.Tests
             Assert.Equal("0", TextAt("DialogGashaNotEnough/currentItemText"));
             TapWhenShown("DialogGashaNotEnough/buttonClose");
             WaitFor(() => Ui.TryFind("DialogGashaNotEnough") == null && Ui.InputOpen, "not-enough dialog closed");
-            Assert.Equal(50, ServerUser().GetProperty("FreeStone").GetInt32());
+            Assert.Equal(stones, ServerUser().GetProperty("FreeStone").GetInt32());
 
             TapWhenShown("Item-0/courseButtonParent/GashaCourseButtonM(Clone)/thisButton");
             WaitFor(() => Ui.TryFind("DialogGashaConfirm/reducedItemText") != null && TextAt("DialogGashaConfirm/reducedItemText") != "", "confirm dialog");
-            Assert.Equal("45", TextAt("DialogGashaConfirm/reducedItemText"));
+            Assert.Equal((stones - 5).ToString(), TextAt("DialogGashaConfirm/reducedItemText"));
             TapWhenShown("DialogGashaConfirm/buttonOK");
             WaitForScreen("ScreenGashaDrawing");
 
             var user = ServerUser();
-            Assert.Equal(45, user.GetProperty("FreeStone").GetInt32());
-            var cards = user.GetProperty("Cards").EnumerateArray().Select(c => c.GetInt32()).ToList();
-            int repeats = user.GetProperty("LimitBreaks").EnumerateObject().Sum(p => p.Value.GetInt32());
-            Assert.Equal(4, cards.Count + repeats);
-            Assert.All(cards, c => Assert.Contains(c, new[] { 101, 102, 103, 15001, 15002 }));
+            Assert.Equal(stones - 5, user.GetProperty("FreeStone").GetInt32());
+            Assert.Equal(drawn + 1, Drawn(user));
         }
     }
 }

@@ -7,9 +7,9 @@ using static Ixvevo.Tests.Play;
 namespace Ixvevo.Tests
 {
     /// <summary>Transfer of play data: a code issued from the menu, the user taken over on another device.</summary>
+    [Collection(GameTest.Collection)]
     public class TransferTests : GameTest
     {
-        public TransferTests(BootDevice device) : base(device) { }
 
         static void TypeWhenShown(string path, string text)
         {
