@@ -151,7 +151,10 @@ namespace GameServer
             AddSet("assets/", assets, password);
 
             var bundles = Directory.Exists(Path.Combine(dataDir, "assetbundles"))
-                ? Directory.GetDirectories(Path.Combine(dataDir, "assetbundles")).ToDictionary(d => Path.GetFileName(d).ToLowerInvariant(), ZipFolder)
+                ? Directory.GetDirectories(Path.Combine(dataDir, "assetbundles"), "*", SearchOption.AllDirectories)
+                    .Where(d => Directory.GetFiles(d).Any(f => !Path.GetFileName(f).StartsWith(".")))
+                    .ToDictionary(d => Path.GetRelativePath(Path.Combine(dataDir, "assetbundles"), d).Replace('\\', '/').ToLowerInvariant(), d => Zip(Directory.GetFiles(d)
+                        .Where(f => !Path.GetFileName(f).StartsWith(".")).ToDictionary(Path.GetFileName, File.ReadAllBytes)))
                 : new Dictionary<string, byte[]>();
             var manifest = new StringBuilder();
             foreach (var b in bundles)
@@ -208,7 +211,6 @@ namespace GameServer
             : Directory.GetFiles(dir, "*", SearchOption.AllDirectories).Where(f => !Path.GetFileName(f).StartsWith("."))
                 .ToDictionary(f => Path.GetRelativePath(dir, f).Replace('\\', '/'), File.ReadAllBytes);
 
-        static byte[] ZipFolder(string dir) => Zip(ReadTree(dir));
 
         static byte[] Zip(Dictionary<string, byte[]> entries)
         {
