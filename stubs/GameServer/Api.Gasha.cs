@@ -30,7 +30,7 @@ namespace GameServer
             Route("GET", "api/gashas", c => GashaList(c.User));
             Route("POST", @"api/gashas/(\d+)/courses/(\d+)/draw", c => Draw(c.User, int.Parse(c.Match.Groups[1].Value), int.Parse(c.Match.Groups[2].Value)));
             Route("GET", @"api/gashas/(\d+)/items", c => GashaItems(int.Parse(c.Match.Groups[1].Value)));
-            Route("GET", "api/user/reviews/current", c => new HpResponseGetReview { isAnswered = c.User.ReviewAnswered, review = new HpResponseGetReviewItem() });
+            Route("GET", "api/user/reviews/current", c => new HpResponseGetReview { isAnswered = c.User.ReviewAnswered, review = new HpResponseGetReviewItem { gashaImagePath = "Sprite/Gasha/Banner/2.png", gashaDescription = "Enjoying the scouts? Please leave a review." } });
             Route("POST", "api/user/reviews", c => { c.User.ReviewAnswered = true; return new HpResponseDoReview(); });
         }
 

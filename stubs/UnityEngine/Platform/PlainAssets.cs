@@ -14,7 +14,9 @@
 //   set Type.member = value              a string, number, bool or enum value; a|b|c for an array/List
 //   array Type.member 3                  give an array or List field that many (empty) elements
 // Type is the component's type name on that object. An .asset file is a ScriptableObject: its first
-// statement is `type Full.TypeName`, then field/set/array lines name that type.
+// statement is `type Full.TypeName`, then field/set/array lines name that type. An .anim file is an
+// AnimationClip whose set lines give what Unity's clip asset holds, e.g. `set AnimationClip.m_Length = 2`
+// and `set AnimationClip.wrapMode = Loop` (an empty one is a clip of no length).
 // Afterwards every serialized field (public, or [SerializeField]; declared in a game or plugin type)
 // still null is filled as Unity's deserializer leaves it: a GameObject or component type gets a fresh
 // child object named after the field carrying that type (recursively, to a depth limit, never a type
@@ -99,6 +101,8 @@ namespace UnityEngine
                 return BuildPrefab(name, Lines(bytes), load, register);
             if (ext.Equals(".asset", StringComparison.OrdinalIgnoreCase))
                 return BuildScriptable(name, Lines(bytes), load, register);
+            if (ext.Equals(".anim", StringComparison.OrdinalIgnoreCase))
+                return BuildClip(name, Lines(bytes), load, register);
             var natural = NaturalType(ext);
             if (natural == typeof(TextAsset)) return new TextAsset(bytes) { name = name };
             var t = requested != null && IsPlaceholderType(requested) ? requested : natural;
@@ -191,6 +195,18 @@ namespace UnityEngine
             Engine.Call(asset, Engine.FindMethod(asset.GetType(), "Awake", 0));
             Engine.Call(asset, Engine.FindMethod(asset.GetType(), "OnEnable", 0));
             return asset;
+        }
+
+        static AnimationClip BuildClip(string name, IEnumerable<string> lines, Func<string, Type, Object> load, Action<Object> register)
+        {
+            var clip = new AnimationClip { name = name };
+            register(clip);
+            foreach (var line in lines)
+            {
+                int s = line.IndexOf(' ');
+                Apply(clip, s < 0 ? line : line.Substring(0, s), s < 0 ? "" : line.Substring(s + 1).Trim(), name, null, load);
+            }
+            return clip;
         }
 
         static GameObject Node(GameObject root, string path, bool create)
