@@ -101,7 +101,7 @@ namespace UnityEngine
                 return BuildPrefab(name, Lines(bytes), load, register);
             if (ext.Equals(".asset", StringComparison.OrdinalIgnoreCase))
                 return BuildScriptable(name, Lines(bytes), load, register);
-            if (ext.Equals(".anim", StringComparison.OrdinalIgnoreCase))
+            if (ext.Equals(".anim", StringComparison.OrdinalIgnoreCase) && (requested == null || requested.IsAssignableFrom(typeof(AnimationClip))))
                 return BuildClip(name, Lines(bytes), load, register);
             var natural = NaturalType(ext);
             if (natural == typeof(TextAsset)) return new TextAsset(bytes) { name = name };
