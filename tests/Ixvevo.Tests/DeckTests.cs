@@ -7,7 +7,7 @@ namespace Ixvevo.Tests
 {
     /// <summary>Deck edit from My Page: members swapped and saved come back from the server.</summary>
     [Collection(GameTest.Collection)]
-    public class DeckEditTests : GameTest
+    public class DeckTests : GameTest
     {
         const string Slot0 = "unitInertList/Item-0/faceIconParent/FaceIcon(Clone)";
         const string Slot1 = "unitInertList/Item-0/faceIconParent/FaceIcon(Clone)#1";
