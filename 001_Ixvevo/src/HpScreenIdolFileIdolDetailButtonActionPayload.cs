@@ -2,7 +2,7 @@ using System;
 /// <summary>
 /// Bundles the callbacks that the detail view binds to its action buttons; one delegate per action.
 /// </summary>
-public class HpScreenIdolFileIdolDetailButtonActionPayload
+public struct HpScreenIdolFileIdolDetailButtonActionPayload
 {
 	public Action showDetail;
 	public Action scoutIdol;

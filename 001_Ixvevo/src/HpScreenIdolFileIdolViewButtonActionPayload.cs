@@ -3,7 +3,7 @@ using System;
 /// <summary>
 /// Callbacks for the idol view's voice, view-mode and animation buttons.
 /// </summary>
-public class HpScreenIdolFileIdolViewButtonActionPayload
+public struct HpScreenIdolFileIdolViewButtonActionPayload
 {
 	public Action updateComment;
 	public Action showIdolImage;
