@@ -13,6 +13,7 @@
 //   field Type.member = @X, A/B, ...     a list of references fills an array or List field
 //   set Type.member = value              a string, number, bool or enum value; a|b|c for an array/List
 //   array Type.member 3                  give an array or List field that many (empty) elements
+//   set Type.member[i].field = value     (or field ...) a member of the i-th element of an array or List field
 // Type is the component's type name on that object. An .asset file is a ScriptableObject: its first
 // statement is `type Full.TypeName`, then field/set/array lines name that type.
 // Afterwards every serialized field (public, or [SerializeField]; declared in a game or plugin type)
@@ -215,6 +216,27 @@ namespace UnityEngine
         static void Apply(object holder, string word, string arg, string file, GameObject root, Func<string, Type, Object> load)
         {
             int eq = arg.IndexOf('=');
+            int open = arg.IndexOf('['), close = arg.IndexOf("].", StringComparison.Ordinal);
+            if (word != "array" && open > 0 && close > open && (eq < 0 || close < eq))
+            {
+                // Type.member[i].field: the field of the i-th element of an array or List field (made if empty).
+                var owner = arg.Substring(0, open).Trim();
+                int d = owner.LastIndexOf('.');
+                var ot = d > 0 ? FindType(owner.Substring(0, d)) : null;
+                object comp = ot == null ? null : holder is GameObject g ? g.GetComponent(ot) : ot.IsInstanceOfType(holder) ? holder : null;
+                var om = comp == null ? null : Member(comp.GetType(), owner.Substring(d + 1));
+                var seq = om == null ? null : (om is FieldInfo of ? of.GetValue(comp) : ((PropertyInfo)om).GetValue(comp)) as IList;
+                int i = int.Parse(arg.Substring(open + 1, close - open - 1), CultureInfo.InvariantCulture);
+                if (seq == null || i >= seq.Count)
+                {
+                    Debug.LogWarning("[Resources] cannot apply '" + word + " " + arg + "' in " + file);
+                    return;
+                }
+                var elem = seq[i] ?? Activator.CreateInstance(ElementType(seq.GetType()), true);
+                Apply(elem, word, elem.GetType().Name + "." + arg.Substring(close + 2), file, root, load);
+                seq[i] = elem;
+                return;
+            }
             var spec = word == "array" ? arg.Substring(0, Math.Max(arg.LastIndexOf(' '), 0)).Trim() : eq < 0 ? arg : arg.Substring(0, eq).Trim();
             int dot = spec.LastIndexOf('.');
             object target = null;
