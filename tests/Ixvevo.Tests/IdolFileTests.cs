@@ -12,16 +12,22 @@ namespace Ixvevo.Tests
         /// <summary>The level the exp reaches in the kizuna levels.</summary>
         static int Level(int exp) => HpMasterManager.GetMasterDataCharacterFriendshipLevels().Values.Where(l => l.exp <= exp).Select(l => l.level).DefaultIfEmpty(1).Max();
 
-        [Fact]
-        public void AnIdolsFileShowsTheKizunaRateOfHerExpAndTheCardsHeldOfHer()
+        /// <summary>From My Page through the Menu to the file of the idol at that place of the footer list.</summary>
+        static void OpenFileOf(int item, string nameEnd)
         {
             ToMyPage();
             TapWhenShown("afterStartingOutworkMenuButtons/btnMenu");
             WaitForScreen("ScreenMenu");
             TapWhenShown("idolFileBtn");
             WaitForScreen("ScreenIdolFileGroup");
-            TapWhenShown("Item-0/thisButton");
-            WaitFor(() => Ui.TryFind("nameText")?.GetComponent<UnityEngine.UI.Text>().text.EndsWith(">oi") == true, "Aoi's file");
+            TapWhenShown("Item-" + item + "/thisButton");
+            WaitFor(() => Ui.TryFind("nameText")?.GetComponent<UnityEngine.UI.Text>().text.EndsWith(nameEnd) == true && Ui.InputOpen, nameEnd + "'s file");
+        }
+
+        [Fact]
+        public void AnIdolsFileShowsTheKizunaRateOfHerExpAndTheCardsHeldOfHer()
+        {
+            OpenFileOf(0, ">oi");
 
             // Her kizuna with each partner, at the level its exp on the server reaches; the cards she has there that the album lists.
             var user = ServerUser();
@@ -33,6 +39,20 @@ namespace Ixvevo.Tests
                 .Count(c => HpMasterManager.GetMasterData<HpMasterCard>()[c].characterId == 1 && album.Contains(c));
             Assert.Equal(reached * 100 / (kizunas.Count * (maxLevel - 1)) + "%", TextAt("kizunaReleaseRateTexts0"));
             Assert.Equal(cards.ToString(), TextAt("cardAlbumReleaseNumTexts0"));
+        }
+
+        [Fact]
+        public void TheVoicesOfAnIdolWithNoCardInTheAlbumStayClosed()
+        {
+            OpenFileOf(3, ">ai");
+            Assert.Equal("0", TextAt("cardAlbumReleaseNumTexts0"));
+            TapWhenShown("idolDetailView/idolDetailButton");
+            TapWhenShown("idolDetailView/voiceListButton");
+            WaitFor(() => Ui.TryFind("DialogMessageWindowSS/bodyText")?.GetComponent<UnityEngine.UI.Text>().text.Length > 0 && Ui.InputOpen, "the message");
+            Assert.Equal("Voices of Dai open with a card of Dai.", TextAt("DialogMessageWindowSS/bodyText"));
+            TapWhenShown("DialogMessageWindowSS/closeButton");
+            WaitFor(() => Ui.TryFind("DialogMessageWindowSS") == null && Ui.InputOpen, "the message closed");
+            Assert.Equal("ScreenIdolFileGroup", HpUIManager.GetCurrentScreen().name);
         }
     }
 }
