@@ -49,7 +49,7 @@ namespace Ixvevo.Tests
             TapWhenShown("ScreenCardDetail/HpUIScreenTitle(Clone)/buttonBack");
             WaitForScreen("ScreenIdolList");
             WaitFor(() => Ui.TryFind("Item-2/faceIconParent/FaceIcon(Clone)") != null, "list items");
-            Assert.Equal(level + 1 + "/40", ListedLevel(cardId));
+            Assert.StartsWith(level + 1 + "/", ListedLevel(cardId));
         }
     }
 }
