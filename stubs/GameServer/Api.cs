@@ -170,6 +170,7 @@ namespace GameServer
                 try { if (body.Length > 0) call.Json = Server.DecryptAes(key, body); }
                 catch (Exception) { return Answer.Error(401, "SECRET", "Key exchange required"); }
                 call.Json = call.Json.Length > 0 ? call.Json : "{}";
+                if (call.User != null) RegainStamina(call.User);
                 object result = route.handler(call);
                 if (result is Answer error) return error;
                 store.Save();
@@ -312,7 +313,8 @@ namespace GameServer
             var d = desk.user;
             d.name = u.Name; d.level = u.Level; d.exp = u.Exp; d.money = u.Money; d.stone = u.FreeStone + u.PaidStone;
             d.producePoint = u.ProducePoint; d.lastLoginedAt = u.LastLoginAt;
-            d.ap = u.Ap; d.apMax = u.ApMax; d.apRestSec = 0; d.lp = u.Lp; d.lpMax = u.LpMax; d.lpRestSec = 0;
+            d.ap = u.Ap; d.apMax = u.ApMax; d.apRestSec = ApRestSec(u); d.lp = u.Lp; d.lpMax = u.LpMax; d.lpRestSec = LpRestSec(u);
+            d.presentsCount = u.Presents.Count(p => !Expired(p));
             return desk;
         }
     }

@@ -39,6 +39,9 @@ namespace GameServer
         public List<uint> FriendRequestsReceived = new List<uint>();
         public string LinkCode = "", LinkSalt = "", LinkPasswordHash = "";
         public long LinkCodeExpiresAt;
+        public List<Present> Presents = new List<Present>(), ReceivedPresents = new List<Present>();
+        public ulong NextPresentId = 1;
+        public long ApCountedAt, LpCountedAt;
     }
 
     sealed class Gratuity { public uint From; public int Points; }
@@ -109,6 +112,9 @@ namespace GameServer
                 Items = start.TryGetProperty("items", out var items) ? items.EnumerateObject().ToDictionary(i => int.Parse(i.Name), i => i.Value.GetInt32()) : new Dictionary<int, int>(),
             };
             user.Name = string.Format(start.GetProperty("name").GetString(), user.Id);
+            if (start.TryGetProperty("presents", out var presents))
+                foreach (var p in presents.EnumerateArray())
+                    Api.GivePresent(user, p.GetProperty("itemType").GetString(), p.GetProperty("itemId").GetInt32(), p.GetProperty("quantity").GetInt32(), p.GetProperty("message").GetString());
             State.Users.Add(user);
             return user;
         }
