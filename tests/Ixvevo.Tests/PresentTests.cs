@@ -13,7 +13,7 @@ namespace Ixvevo.Tests
         const string Badge = "newPresentIconParent/Badge(Clone)/V_BADGE_TEXT";
 
         static int Held(JsonElement user, string type, int id) =>
-            type == "Point" ? user.GetProperty("Money").GetInt32()
+            type == "Point" ? user.GetProperty(id == (int)HpDef.ePOINT.MONEY ? "Money" : "FreeStone").GetInt32()
             : type == "Card" ? user.GetProperty("Cards").EnumerateArray().Count(c => c.GetInt32() == id)
             : user.GetProperty("Items").TryGetProperty(id.ToString(), out var n) ? n.GetInt32() : 0;
 
