@@ -43,5 +43,36 @@ namespace Ixvevo.Tests
             foreach (var p in presents.Skip(1).GroupBy(p => (p.type, p.id)))
                 Assert.Equal(Held(before, p.Key.type, p.Key.id) + p.Sum(x => x.type == "Card" ? 1 : x.quantity), Held(after, p.Key.type, p.Key.id));
         }
+
+        /// <summary>Hall concert costs more AP than a user holds at most, so its start offers the recovery.</summary>
+        [Fact]
+        public void StaminaShortForAQuestIsRecoveredWithAnItemTheServerTakes()
+        {
+            ToMyPage();
+            var before = ServerUser();
+            int ap = before.GetProperty("Ap").GetInt32(), drinks = Held(before, "Item", 29000);
+            TapWhenShown("btnPRODUCE");
+            TapWhenShown("mainStoryButton");
+            WaitFor(() => Ui.TryFind("Item-1/imageSelected") != null && Ui.InputOpen, "chapter 1 centred");
+            Ui.Tap("Item-1/buttonGoToNext");
+            WaitFor(() => Ui.TryFind("Item-0/textTitle")?.GetComponent<UnityEngine.UI.Text>().text == "Hall concert", "quest list");
+            TapWhenShown("Item-0/button");
+            WaitFor(() => Ui.TryFind("ScreenConfirmPrepare(Clone)/textCost")?.GetComponent<UnityEngine.UI.Text>().text == "30" && Ui.InputOpen, "confirm screen");
+            TapWhenShown("buttonStartProduceByAP");
+            WaitFor(() => Ui.TryFind("DialogStaminaLpRecovery/titleText")?.GetComponent<UnityEngine.UI.Text>().text.Length > 0 && Ui.InputOpen, "recovery offered");
+            TapWhenShown("DialogStaminaLpRecovery/useItemButton");
+            WaitFor(() => Ui.TryFind("Item-0/itemNameText") != null && Ui.InputOpen, "recovery items");
+            Assert.Equal("Stamina Drink", TextAt("Item-0/itemNameText"));
+            TapWhenShown("Item-0/selectButton");
+            WaitFor(() => Ui.TryFind("DialogConfirmUseRecoveryItem/confirmUseText")?.GetComponent<UnityEngine.UI.Text>().text.Length > 0 && Ui.InputOpen, "use confirmed");
+            TapWhenShown("DialogConfirmUseRecoveryItem/useButton");
+            WaitFor(() => Ui.TryFind("DialogStaminaLpRecoveryComplete/afterValueText") != null && Ui.InputOpen, "recovery complete");
+            Assert.Equal((ap + 5).ToString(), TextAt("DialogStaminaLpRecoveryComplete/afterValueText"));
+            var after = ServerUser();
+            Assert.Equal(ap + 5, after.GetProperty("Ap").GetInt32());
+            Assert.Equal(drinks - 1, Held(after, "Item", 29000));
+            TapWhenShown("DialogStaminaLpRecoveryComplete/okButton");
+            WaitFor(() => Ui.TryFind("DialogStaminaLpRecoveryComplete") == null && Ui.InputOpen, "dialog closed");
+        }
     }
 }
