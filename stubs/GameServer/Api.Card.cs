@@ -13,6 +13,8 @@ namespace GameServer
     {
         public int Exp, Level = 1, LimitBreaks, CostumeId, LiveCostumeId;
         public List<LimitBreakLog> LimitBreakLogs = new List<LimitBreakLog>();
+        public int VocalLessons, DanceLessons, VisualLessons;
+        public bool Changed;
     }
 
     sealed class LimitBreakLog { public int Before, After; public long At; }

@@ -259,6 +259,7 @@ namespace GameServer
                 costumes = CardCostumes(id).Select(c => new HpResponseCardCostume { id = (ulong)u.Id * 1000000UL + (ulong)c, cardCostumeId = c }).ToList(),
                 currentLiveCostume = { id = g.LiveCostumeId == 0 ? 0 : (ulong)u.Id * 1000000UL + (ulong)g.LiveCostumeId, cardLiveCostumeId = g.LiveCostumeId },
                 limitBreakingLogs = g.LimitBreakLogs.Select((l, i) => new HpResponseLimitBreakingLogs { id = (ulong)i + 1, beforeCount = l.Before, afterCount = l.After, updatedAt = l.At }).ToList(),
+                spLesson = { vocalLessonsCount = g.VocalLessons, danceLessonsCount = g.DanceLessons, visualLessonsCount = g.VisualLessons }, isChanged = g.Changed,
             };
         }).ToList();
 
