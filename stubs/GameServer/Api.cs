@@ -50,7 +50,6 @@ namespace GameServer
             Route("PUT", "api/tutorials/user", c => { var r = c.Read<HpRequestTutorialUserRegistration>(); c.User.Name = r.name; c.User.TutorialStatus = r.status; return Tutorial(c.User); });
             Route("GET", "api/user/login_dramas", c => new HpResponseLoginDramaEvents());
             Route("GET", "api/promotions", c => new HpResponsePromotions());
-            Route("PATCH", "api/user/login_bonuses", c => new HpResponseLoginBonus());
             Route("GET", "api/marathons/promotions", c => new HpResponseMarathonPromotions());
             Route("GET", "api/cycles/promotions", c => new HpResponseCyclePromotion());
             Route("GET", "api/saiko_lives/current", c => new HpResponseSaikoLive());

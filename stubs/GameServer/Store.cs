@@ -42,6 +42,9 @@ namespace GameServer
         public List<Present> Presents = new List<Present>(), ReceivedPresents = new List<Present>();
         public ulong NextPresentId = 1;
         public long ApCountedAt, LpCountedAt;
+        // login bonus: the server day of the last stamp, the stamps of each login bonus
+        public long LoginBonusDay;
+        public Dictionary<int, int> LoginBonusStamps = new Dictionary<int, int>();
     }
 
     sealed class Gratuity { public uint From; public int Points; }

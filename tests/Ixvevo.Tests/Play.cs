@@ -54,7 +54,15 @@ namespace Ixvevo.Tests
             }
             else if (HpUIManager.GetCurrentScreen().name != "ScreenMyPage")
                 HpUIManager.ReqScreen(HpDef.eSCREENPATHTYPE.MY_PAGE);
-            WaitFor(() => HpUIManager.GetCurrentScreen()?.name == "ScreenMyPage" && Ui.TryFind("textUserName") != null && Ui.InputOpen, "My Page");
+            WaitFor(() => { PassLoginBonus(); return HpUIManager.GetCurrentScreen()?.name == "ScreenMyPage" && Ui.TryFind("textUserName") != null && Ui.InputOpen; }, "My Page");
+        }
+
+        /// <summary>The day's first arrival shows the login bonus: a player closes each reward and taps each stamp card on.</summary>
+        static void PassLoginBonus()
+        {
+            if (HpUIManager.GetCurrentScreen()?.name != "ScreenLoginBonus" || !Ui.InputOpen || Time.frameCount % 10 != 0) return;
+            var next = new[] { "DialogRewardSingle/closeButton", "Fixed/touchScreenButton", "Event/touchScreenButton" }.FirstOrDefault(p => Ui.TryFind(p) != null);
+            if (next != null) Ui.Tap(next);
         }
 
         /// <summary>The signed-in user as the server stand-in keeps it in its state file.</summary>

@@ -40,7 +40,7 @@ namespace Ixvevo.Tests
             WaitFor(() => Ui.TryFind("DialogPresentBoxMultiReceived") == null && Ui.TryFind(Badge) == null && Ui.InputOpen, "the box emptied");
             var after = ServerUser();
             Assert.Equal(0, after.GetProperty("Presents").GetArrayLength());
-            foreach (var p in presents.Skip(1).GroupBy(p => (p.type, p.id)))
+            foreach (var p in presents.GroupBy(p => (p.type, p.id)))
                 Assert.Equal(Held(before, p.Key.type, p.Key.id) + p.Sum(x => x.type == "Card" ? 1 : x.quantity), Held(after, p.Key.type, p.Key.id));
         }
 

@@ -16,7 +16,9 @@ namespace BestHTTP
 
         internal static readonly HttpRequestOptionsKey<ConnectState> ConnectKey = new HttpRequestOptionsKey<ConnectState>("BestHTTP.Connect");
         static readonly object gate = new object();
-        static readonly Queue<HTTPRequest> finished = new Queue<HTTPRequest>();
+        static readonly List<(HTTPRequest request, int sentAt)> finished = new List<(HTTPRequest, int)>();
+        // A device's network: an answer reaches the game no sooner than a round trip (6 frames, 0.1 s) after its request.
+        const int RoundTripFrames = 6;
         static int inFlight;
         static Dispatcher dispatcher;
         static readonly Lazy<HttpClient> client = new Lazy<HttpClient>(() => new HttpClient(new SocketsHttpHandler
@@ -53,7 +55,7 @@ namespace BestHTTP
             }
         }
 
-        internal static void BeginRequest()
+        internal static int BeginRequest()
         {
             if (dispatcher == null)
             {
@@ -62,27 +64,30 @@ namespace BestHTTP
                 dispatcher = go.AddComponent<Dispatcher>();
             }
             lock (gate) inFlight++;
+            return Time.frameCount;
         }
 
-        internal static void EndRequest(HTTPRequest request)
+        internal static void EndRequest(HTTPRequest request, int sentAt)
         {
             lock (gate)
             {
-                finished.Enqueue(request);
+                finished.Add((request, sentAt));
                 inFlight--;
                 Monitor.PulseAll(gate);
             }
         }
 
         // One frame of the dispatcher: while requests are in flight and none has finished, the frame waits up to
-        // one frame's real time (1/60 s) for one, so the frame loop does not run far ahead of the network.
+        // one frame's real time (1/60 s) for one, so the frame loop does not run far ahead of the network. Finished
+        // requests are handed on in order once their round trip has passed.
         static void DeliverFinished()
         {
             var ready = new List<HTTPRequest>();
             lock (gate)
             {
                 if (finished.Count == 0 && inFlight > 0) Monitor.Wait(gate, TimeSpan.FromSeconds(1.0 / 60));
-                while (finished.Count > 0) ready.Add(finished.Dequeue());
+                foreach (var f in finished) if (Time.frameCount - f.sentAt >= RoundTripFrames) ready.Add(f.request);
+                finished.RemoveAll(f => ready.Contains(f.request));
             }
             foreach (var request in ready) request.Deliver();
         }

@@ -44,12 +44,12 @@ namespace BestHTTP
         public HTTPRequest Send()
         {
             State = HTTPRequestStates.Processing;
-            HTTPManager.BeginRequest();
-            Task.Run(RunAsync);
+            int sentAt = HTTPManager.BeginRequest();
+            Task.Run(() => RunAsync(sentAt));
             return this;
         }
 
-        async Task RunAsync()
+        async Task RunAsync(int sentAt)
         {
             using var cts = new CancellationTokenSource(Timeout);
             var connect = new HTTPManager.ConnectState { Timeout = ConnectTimeout };
@@ -71,7 +71,7 @@ namespace BestHTTP
                 State = connect.TimedOut ? HTTPRequestStates.ConnectionTimedOut
                     : cts.IsCancellationRequested ? HTTPRequestStates.TimedOut : HTTPRequestStates.Error;
             }
-            HTTPManager.EndRequest(this);
+            HTTPManager.EndRequest(this, sentAt);
         }
 
         HttpRequestMessage BuildMessage()

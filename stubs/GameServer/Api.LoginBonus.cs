@@ -1,0 +1,76 @@
+// Stand-in for the game's server: the login bonuses (once a day by the server's clock: the next stamp of each
+// open login bonus, its day's reward sent to the present box; a birthday bonus on a character's birthday) and
+// the announcement pages, from the master tables login_bonuses and login_bonus_rewards. Plain replacement.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json;
+
+namespace GameServer
+{
+    sealed partial class Api
+    {
+        const int StampsPerCard = 7, StampsPerLine = 5;
+
+        partial void RouteLoginBonus()
+        {
+            Route("PATCH", "api/user/login_bonuses", c => LoginBonuses(c.User));
+        }
+
+        static string Text(JsonElement row, string name) => row.TryGetProperty(name, out var v) ? v.GetString() : string.Empty;
+
+        static bool Open(JsonElement row) =>
+            (Int(row, "startAt") == 0 || Int(row, "startAt") <= Now) && (Int(row, "endAt") == 0 || Now < Int(row, "endAt"));
+
+        /// <summary>The day's rewards of a login bonus, day 1 first.</summary>
+        static List<HpResponseLoginBonusItem> BonusDays(int bonusId) => MasterRows("login_bonus_rewards")
+            .Where(r => Int(r, "loginBonusId") == bonusId).OrderBy(r => Int(r, "day"))
+            .Select(r => new HpResponseLoginBonusItem { itemType = Text(r, "itemType"), itemId = Int(r, "itemId"), quantity = Int(r, "quantity") }).ToList();
+
+        /// <summary>On the first call of a server day, each open bonus is stamped once and its reward given; later calls that day answer none.</summary>
+        static HpResponseLoginBonus LoginBonuses(User u)
+        {
+            var answer = new HpResponseLoginBonus { user = new HpResponseLoginBonusUser
+            {
+                name = u.Name, level = u.Level, exp = u.Exp, ap = u.Ap, apMax = u.ApMax, lp = u.Lp, lpMax = u.LpMax,
+                lastLoginedAt = u.LastLoginAt, stone = u.FreeStone + u.PaidStone, money = u.Money, producePoint = u.ProducePoint,
+            } };
+            long today = Now / 86400;
+            if (u.LoginBonusDay == today) return answer;
+            u.LoginBonusDay = today;
+            var date = DateTimeOffset.FromUnixTimeSeconds(Now).UtcDateTime;
+            foreach (var bonus in MasterRows("login_bonuses").Where(Open))
+            {
+                int id = Int(bonus, "id");
+                string type = Text(bonus, "type");
+                var profile = MasterRows("character_profiles").FirstOrDefault(p => Int(bonus, "characterId") == Int(p, "id"));
+                if (type == "LoginBonus::Birthday" && (profile.ValueKind != JsonValueKind.Object || Text(profile, "birthday") != date.Month + "/" + date.Day)) continue;
+                var days = BonusDays(id);
+                if (days.Count == 0) continue;
+                u.LoginBonusStamps.TryGetValue(id, out int stamps);
+                if (type == "LoginBonus::Event" && stamps >= days.Count) continue;
+                u.LoginBonusStamps[id] = ++stamps;
+                var got = days[(stamps - 1) % days.Count];
+                GivePresent(u, got.itemType, got.itemId, got.quantity, Text(bonus, "title"));
+                // A stamp card of seven cells (the normal bonus; the next card's cells too once the last is stamped),
+                // an event bonus's list all its days.
+                int perCard = type == "LoginBonus::Normal" ? StampsPerCard : days.Count;
+                int card = (stamps - 1) / perCard;
+                int cells = (stamps - 1) % perCard == perCard - 1 ? 2 * perCard : perCard;
+                answer.loginBonuses.Add(new HpResponseLoginBonuses
+                {
+                    type = type, title = Text(bonus, "title"), description = Text(bonus, "description"), wordId = Int(bonus, "wordId"),
+                    startAt = Int(bonus, "startAt"), endAt = Int(bonus, "endAt"), characterId = Int(bonus, "characterId"),
+                    backgroundImagePath = Text(bonus, "backgroundImagePath"),
+                    receivedItems = { got },
+                    stampCard = new HpResponseLoginBonusStampCard
+                    {
+                        number = card + 1, cellsCountPerCard = perCard, cellsCountPerLine = StampsPerLine, currentStampNumber = (stamps - 1) % perCard + 1,
+                        items = Enumerable.Range(card * perCard, cells).Select(d => days[d % days.Count]).ToList(),
+                    },
+                });
+            }
+            return answer;
+        }
+    }
+}
