@@ -58,6 +58,7 @@ namespace GameServer
             g.Level = Masters.Rows("card_levels").Where(l => Masters.Int(l, "rarity") == Masters.Int(card, "rarity") && Masters.Int(l, "exp") <= g.Exp)
                 .Select(l => Masters.Int(l, "level")).DefaultIfEmpty(1).Max();
             g.Level = Math.Min(g.Level, Math.Max(cap, 1));
+            CountAction(c.User, LessonAction);
             return new HpResponseDoLesson
             {
                 user =

@@ -112,6 +112,7 @@ namespace GameServer
                 items.Add(new HpResponseGashaDrawItem { cardId = card.id, level = 1, isNewCard = isNew, isNewCharacter = isNewCharacter });
                 cards.Add(Cards(u).First(x => x.cardId == card.id));
             }
+            CountAction(u, GashaDrawAction, course.drawingCount);
             r.gashaItems = items.ToArray();
             r.user.cards = cards.ToArray();
             r.user.characters = Characters(u).Where(ch => newCharacters.Contains(ch.characterId)).ToArray();

@@ -119,6 +119,7 @@ namespace GameServer
             user.cards = Cards(u); user.characters = Characters(u);
             user.releasedSongs = Songs(u).songs.Where(s => !songs.Contains(s.id) && s.playable).ToList();
             r.questResult.clearedQuestId = u.QuestId;
+            CountAction(u, LiveClearAction);
             u.LiveSongDifficultyId = 0;
             u.LiveDeckId = 0;
             return r;

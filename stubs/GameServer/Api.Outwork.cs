@@ -102,6 +102,7 @@ namespace GameServer
             foreach (int chara in run.CardIds.Select(Chara).Distinct())
                 u.Fans[chara] = u.Fans.GetValueOrDefault(chara) + Int(outwork, "acquireFansCount");
             u.Outworks.Remove(run);
+            CountAction(u, OutworkAction);
             var charas = run.CardIds.Select(Chara).Distinct().ToList();
             return new HpResponseOutworkReceive
             {

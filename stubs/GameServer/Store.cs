@@ -42,6 +42,10 @@ namespace GameServer
         public List<Present> Presents = new List<Present>(), ReceivedPresents = new List<Present>();
         public ulong NextPresentId = 1;
         public long ApCountedAt, LpCountedAt;
+        // Missions (job 30): the actions counted as the user did them, the missions rewarded (for the period start), the beginner cells and sheets given
+        public Dictionary<string, ActionCount> ActionCounts = new Dictionary<string, ActionCount>();
+        public Dictionary<int, long> MissionsRewarded = new Dictionary<int, long>();
+        public List<int> BeginnerCellsRewarded = new List<int>(), BeginnerSheetsRewarded = new List<int>();
     }
 
     sealed class Gratuity { public uint From; public int Points; }
