@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: the legacy Animation component and its AnimationState. Plain replacement, not Unity's code.
-// Nothing is drawn or posed; each state's time advances with the scaled game time (caught up whenever the
-// component is used), ends or loops by its wrap mode, and weights fade for Blend/CrossFade.
+// Nothing is drawn or posed; each state's time advances with the scaled game time (caught up each frame and whenever the
+// component is used), ends or loops by its wrap mode, and weights fade for Blend/CrossFade. A clip's events are sent, as
+// the time passes them, to the scripts on the component's GameObject.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -76,7 +77,11 @@ namespace UnityEngine
                 }
             }
             if (m_Speed == 0f) return;
+            float before = m_Time;
             m_Time += dt * m_Speed;
+            if (clip != null && m_Speed > 0f)
+                foreach (var e in clip.events)
+                    if (e.time > before && e.time <= m_Time) owner.SendEvent(e);
             var mode = m_WrapMode;
             if (mode == WrapMode.Loop || mode == WrapMode.PingPong || mode == WrapMode.ClampForever) return;
             if ((m_Speed > 0f && m_Time >= length) || (m_Speed < 0f && m_Time < 0f)) Halt();
@@ -136,6 +141,24 @@ namespace UnityEngine
         }
 
         internal void Sync() => CatchUp(isActiveAndEnabled);
+
+        void Update() => Sync();
+
+        /// <summary>Calls the event's function (no argument, or its parameter of the function's type) on each script of the GameObject.</summary>
+        internal void SendEvent(AnimationEvent e)
+        {
+            foreach (var c in gameObject.GetComponents<MonoBehaviour>())
+            {
+                var m = Engine.FindMethod(c.GetType(), e.functionName, 0);
+                if (m != null) { Engine.Call(c, m); continue; }
+                m = Engine.FindMethod(c.GetType(), e.functionName, 1);
+                if (m == null) continue;
+                var p = m.GetParameters()[0].ParameterType;
+                object arg = p == typeof(string) ? e.stringParameter : p == typeof(float) ? e.floatParameter : p == typeof(int) ? e.intParameter
+                    : p == typeof(AnimationEvent) ? e : (object)e.objectReferenceParameter;
+                Engine.Call(c, m, new[] { arg });
+            }
+        }
 
         void CatchUp(bool live)
         {
