@@ -45,6 +45,10 @@ namespace GameServer
         // login bonus: the server day of the last stamp, the stamps of each login bonus
         public long LoginBonusDay;
         public Dictionary<int, int> LoginBonusStamps = new Dictionary<int, int>();
+        // Missions: the actions counted as the user did them, the missions rewarded (for the period start), the beginner cells and sheets given
+        public Dictionary<string, ActionCount> ActionCounts = new Dictionary<string, ActionCount>();
+        public Dictionary<int, long> MissionsRewarded = new Dictionary<int, long>();
+        public List<int> BeginnerCellsRewarded = new List<int>(), BeginnerSheetsRewarded = new List<int>();
     }
 
     sealed class Gratuity { public uint From; public int Points; }
