@@ -42,6 +42,10 @@ namespace GameServer
         public List<Present> Presents = new List<Present>(), ReceivedPresents = new List<Present>();
         public ulong NextPresentId = 1;
         public long ApCountedAt, LpCountedAt;
+        // Producer profile and medals (job 22): the comment, the medals held (id: number) and the ones set on the profile.
+        public string Comment = "";
+        public Dictionary<int, int> Medals;
+        public List<int> ConfiguredMedals;
     }
 
     sealed class Gratuity { public uint From; public int Points; }
