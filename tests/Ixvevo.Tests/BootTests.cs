@@ -36,7 +36,7 @@ namespace Ixvevo.Tests
         public void StartReachesMyPageShowingTheServersNameAndLevel()
         {
             ToMyPage();
-            Assert.Equal("Producer" + HpDef.GetUserID(), TextAt("textUserName"));
+            Assert.Equal(ServerUser().GetProperty("Name").GetString(), TextAt("textUserName"));
             Assert.Equal(ServerUser().GetProperty("Level").GetInt32().ToString(), TextAt("textPLv"));
         }
 

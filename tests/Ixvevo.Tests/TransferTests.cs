@@ -66,7 +66,7 @@ namespace Ixvevo.Tests
             WaitForScreen("ScreenTitle");
             ToMyPage();
             Assert.Equal(user, HpDef.GetUserID());
-            Assert.Equal("Producer" + user, TextAt("textUserName"));
+            Assert.Equal(ServerUser().GetProperty("Name").GetString(), TextAt("textUserName"));
         }
     }
 }
