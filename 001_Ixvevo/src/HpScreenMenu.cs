@@ -259,6 +259,7 @@ public class HpScreenMenu : MonoBehaviour
     /// </summary>
     private void cbMedal()
     {
+        HpScreenMedalSetting.SetPrevScreen(HpDef.eSCREENPATHTYPE.MENU);
         HpUIManager.ReqScreen(HpDef.eSCREENPATHTYPE.MEDAL_SETTING, HpLoadingManager.eLOADTYPE.SCREEN_SHORT);
     }
 

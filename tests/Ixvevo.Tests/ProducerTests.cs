@@ -57,5 +57,25 @@ namespace Ixvevo.Tests
             WaitFor(() => Ui.TryFind("DialogProducerUserNameEdit") == null && Ui.InputOpen, "the dialog closed");
             Assert.Equal(name, TextAt("ScreenProducer/txtUserName"));
         }
+
+        [Fact]
+        public void TheMedalsOpenedFromTheMenuGoBackToTheMenuAfterAVisitFromTheProfile()
+        {
+            ToMyPage();
+            TapWhenShown("afterStartingOutworkMenuButtons/btnMenu");
+            TapWhenShown("profileBtn");
+            WaitForScreen("ScreenProducer");
+            TapWhenShown(Ui.TryFind("ScreenProducer/medals/medal0") != null ? "medals/medal0" : "medals/empty0");
+            WaitForScreen("ScreenMedalSetting");
+            TapWhenShown("ScreenMedalSetting/HpUIScreenTitle(Clone)/buttonBack");
+            WaitForScreen("ScreenProducer");
+            TapWhenShown("ScreenProducer/HpUIScreenTitle(Clone)/buttonBack");
+            WaitForScreen("ScreenMenu");
+
+            TapWhenShown("medalBtn");
+            WaitForScreen("ScreenMedalSetting");
+            TapWhenShown("ScreenMedalSetting/HpUIScreenTitle(Clone)/buttonBack");
+            WaitForScreen("ScreenMenu");
+        }
     }
 }
