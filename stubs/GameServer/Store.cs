@@ -49,6 +49,10 @@ namespace GameServer
         public Dictionary<string, ActionCount> ActionCounts = new Dictionary<string, ActionCount>();
         public Dictionary<int, long> MissionsRewarded = new Dictionary<int, long>();
         public List<int> BeginnerCellsRewarded = new List<int>(), BeginnerSheetsRewarded = new List<int>();
+        // Producer profile and medals: the comment, the medals held (id: number) and the ones set on the profile.
+        public string Comment = "";
+        public Dictionary<int, int> Medals;
+        public List<int> ConfiguredMedals;
     }
 
     sealed class Gratuity { public uint From; public int Points; }
