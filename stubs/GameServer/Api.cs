@@ -58,7 +58,6 @@ namespace GameServer
             Route("GET", "api/package_products", c => new HpResponsePackageProducts());
             Route("GET", "api/marathons", c => new HpResponseMarathons());
             Route("GET", "api/cycles", c => new HpResponseCycles());
-            Route("GET", "api/exchange", c => new HpResponseExchange());
             Route("PUT", "api/user/beginner_missions/current", c => new HpResponseBeginnerMissionCurrent());
             Route("PATCH", "api/my_desk/missions", c => new HpResponseMyDeskMissions());
             Route("PATCH", "api/user/missions/rewards", c => new HpResponseClearedMissions());

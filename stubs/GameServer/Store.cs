@@ -42,6 +42,8 @@ namespace GameServer
         public List<Present> Presents = new List<Present>(), ReceivedPresents = new List<Present>();
         public ulong NextPresentId = 1;
         public long ApCountedAt, LpCountedAt;
+        // exchange shop: how often each exchange item was traded in its reset period
+        public Dictionary<int, ExchangeCount> ExchangeTraded = new Dictionary<int, ExchangeCount>();
     }
 
     sealed class Gratuity { public uint From; public int Points; }
