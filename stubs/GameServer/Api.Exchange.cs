@@ -91,6 +91,7 @@ namespace GameServer
             {
                 case HpDef.ePOINT.MONEY: u.Money -= quantity; break;
                 case HpDef.ePOINT.PRODUCE_POINT: u.ProducePoint -= quantity; break;
+                case HpDef.ePOINT.STONE:
                 case HpDef.ePOINT.STONE_FREE: u.FreeStone -= quantity; break;
                 case HpDef.ePOINT.STONE_PAID: u.PaidStone -= quantity; break;
             }
