@@ -57,7 +57,6 @@ namespace GameServer
             Route("GET", "api/package_products", c => new HpResponsePackageProducts());
             Route("GET", "api/marathons", c => new HpResponseMarathons());
             Route("GET", "api/cycles", c => new HpResponseCycles());
-            Route("GET", "api/exchange", c => new HpResponseExchange());
             Route("POST", "api/marathons/rewards/ranking/accepting", c => new HpResponseEventRankingRewardCollect());
             Route("POST", "api/cycles/rewards/ranking/accepting", c => new HpResponseEventRankingRewardCollect());
             Route("GET", "api/iap/googleplay_products", c => Products());

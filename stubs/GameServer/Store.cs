@@ -53,6 +53,8 @@ namespace GameServer
         public string Comment = "";
         public Dictionary<int, int> Medals;
         public List<int> ConfiguredMedals;
+        // exchange shop: how often each exchange item was traded in its reset period
+        public Dictionary<int, ExchangeCount> ExchangeTraded = new Dictionary<int, ExchangeCount>();
     }
 
     sealed class Gratuity { public uint From; public int Points; }
