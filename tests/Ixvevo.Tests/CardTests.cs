@@ -51,5 +51,33 @@ namespace Ixvevo.Tests
             WaitFor(() => Ui.TryFind("Item-2/faceIconParent/FaceIcon(Clone)") != null, "list items");
             Assert.StartsWith(level + 1 + "/", ListedLevel(cardId));
         }
+            static int[] ListedCharacters() => Object.FindObjectsOfType<HpScreenIdolListItem>().Where(i => i.GetUserCard() != null)
+            .OrderBy(i => i.name.Length).ThenBy(i => i.name).Select(i => HpDef.GetMasterCardByCardID(i.GetUserCard().cardId).characterId).ToArray();
+
+        /// <summary>The sort dialog's idol order reorders the list by the idols' IDs, highest first; its reset brings the rarity order back.</summary>
+        [Fact]
+        public void TheSortDialogsIdolOrderListsTheIdolsByTheirIdsAndItsResetUndoesIt()
+        {
+            ToMyPage();
+            TapWhenShown("afterStartingOutworkMenuButtons/btnIdolList");
+            WaitForScreen("ScreenIdolList");
+            WaitFor(() => Ui.TryFind("Item-0/faceIconParent/FaceIcon(Clone)") != null, "list items");
+            var before = ListedCharacters();
+            TapWhenShown("ScreenIdolList/buttonSort");
+            WaitFor(() => Ui.TryFind("DialogIdolListSort/buttonDecide") != null && Ui.InputOpen, "the sort dialog");
+            Engine.Step(2);
+            TapWhenShown("DialogIdolListSort/buttonSortIdolID");
+            TapWhenShown("DialogIdolListSort/buttonDecide");
+            WaitFor(() => Ui.TryFind("DialogIdolListSort") == null && Ui.InputOpen, "the sorted list");
+            Assert.Equal(before.OrderByDescending(c => c), ListedCharacters());
+
+            TapWhenShown("ScreenIdolList/buttonSort");
+            WaitFor(() => Ui.TryFind("DialogIdolListSort/buttonDecide") != null && Ui.InputOpen, "the sort dialog");
+            Engine.Step(2);
+            TapWhenShown("DialogIdolListSort/buttonReset");
+            TapWhenShown("DialogIdolListSort/buttonDecide");
+            WaitFor(() => Ui.TryFind("DialogIdolListSort") == null && Ui.InputOpen, "the list again");
+            Assert.Equal(before, ListedCharacters());
+        }
     }
 }
