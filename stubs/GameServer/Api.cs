@@ -55,7 +55,6 @@ namespace GameServer
             Route("GET", "api/cycles/promotions", c => new HpResponseCyclePromotion());
             Route("GET", "api/saiko_lives/current", c => new HpResponseSaikoLive());
             Route("GET", "api/quest/coefficients", c => new HpResponseQuestCoefficients());
-            Route("GET", "api/package_products", c => new HpResponsePackageProducts());
             Route("GET", "api/marathons", c => new HpResponseMarathons());
             Route("GET", "api/cycles", c => new HpResponseCycles());
             Route("GET", "api/exchange", c => new HpResponseExchange());
@@ -64,7 +63,6 @@ namespace GameServer
             Route("PATCH", "api/user/missions/rewards", c => new HpResponseClearedMissions());
             Route("POST", "api/marathons/rewards/ranking/accepting", c => new HpResponseEventRankingRewardCollect());
             Route("POST", "api/cycles/rewards/ranking/accepting", c => new HpResponseEventRankingRewardCollect());
-            Route("GET", "api/iap/googleplay_products", c => Products());
             Route("POST", "api/cycles/gratuities/receive", c => ReceiveGratuities(c.User));
             Route("PATCH", "api/user/status/premium_coin", c => ExchangePremiumCoin(c.User));
             RouteProduce();
@@ -299,14 +297,6 @@ namespace GameServer
         }
 
         const int PremiumCoin = 1000;
-
-        // The products on sale, from the data folder; nothing is ever paid, so each keeps its whole purchase limit.
-        HpResponsePurchaseProducts Products()
-        {
-            var r = new HpResponsePurchaseProducts();
-            JsonUtility.FromJsonOverwrite("{\"products\":" + store.Settings.GetProperty("products").GetRawText() + "}", r);
-            return r;
-        }
 
         static HpResponseMyDesk MyDesk(User u)
         {

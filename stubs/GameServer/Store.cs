@@ -42,6 +42,11 @@ namespace GameServer
         public List<Present> Presents = new List<Present>(), ReceivedPresents = new List<Present>();
         public ulong NextPresentId = 1;
         public long ApCountedAt, LpCountedAt;
+        // purchase shop (job 28): the birthday the shop asks for, store products bought, store orders paid out, packs bought
+        public long Birthday;
+        public Dictionary<string, int> StoreProductsBought = new Dictionary<string, int>();
+        public List<string> RedeemedOrders = new List<string>();
+        public List<PackagePurchase> PackagePurchases = new List<PackagePurchase>();
     }
 
     sealed class Gratuity { public uint From; public int Points; }

@@ -23,6 +23,15 @@ namespace Ixvevo.Tests
             Ui.Tap(path);
         }
 
+        /// <summary>Taps the input at path once it is shown and types the text into its keyboard.</summary>
+        public static void TypeWhenShown(string path, string text)
+        {
+            Engine.Step(10);
+            WaitFor(() => Ui.TryFind(path) != null && Ui.InputOpen, path);
+            Ui.Type(path, text);
+            Engine.Step(2);
+        }
+
         public static string TextAt(string path)
         {
             var go = Ui.TryFind(path);
