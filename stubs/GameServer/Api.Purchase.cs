@@ -93,7 +93,14 @@ namespace GameServer
             return null;
         }
 
-        object ValidateProduct(User u, HpRequestProductValidation r) => ProductRefusal(u, r.productId) ?? new HpResponseNull();
+        // Before the store is asked: a sale that has ended is no longer bought.
+        object ValidateProduct(User u, HpRequestProductValidation r)
+        {
+            var p = StoreRows().FirstOrDefault(x => x.productId == r.productId);
+            if (p != null && p.priceBeforeDiscount != 0 && p.endAt != 0 && p.endAt <= Now)
+                return Answer.Error(400, HpAPIManager.c_ERROR_ACTION_FORCE_RELOAD_SCREEN, "This sale has ended.");
+            return ProductRefusal(u, r.productId) ?? new HpResponseNull();
+        }
 
         // The receipt is paid out only when the store's signature of its purchase data holds, the purchase is
         // completed, its order was never paid out before and the product may still be bought; the stones given
@@ -147,7 +154,7 @@ namespace GameServer
                 return Answer.Error(400, HpAPIManager.c_ERROR_ACTION_CANCEL, "This item pack is sold out.", PackageUnavailable);
             bool paidOnly = pack.currencyId == (int)HpDef.ePOINT.STONE_PAID;
             if ((paidOnly ? u.PaidStone : u.FreeStone + u.PaidStone) < pack.price)
-                return Answer.Error(400, HpAPIManager.c_ERROR_ACTION_FORCE_RELOAD_SCREEN, "Not enough stones.");
+                return Answer.Error(400, HpAPIManager.c_ERROR_ACTION_CANCEL, "Not enough stones.");
             if (pack.itemSet.items.Any(i => i.itemType != "Card" && Held(u, i.itemType, i.itemId) + i.quantity > PossessionLimit(i.itemType, i.itemId)))
                 return Answer.Error(400, HpAPIManager.c_ERROR_ACTION_CANCEL, "You would hold more than allowed of an item in this pack.");
             int free = paidOnly ? 0 : Math.Min(u.FreeStone, pack.price);
