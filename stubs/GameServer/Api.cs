@@ -50,7 +50,6 @@ namespace GameServer
             Route("PUT", "api/tutorials/user", c => { var r = c.Read<HpRequestTutorialUserRegistration>(); c.User.Name = r.name; c.User.TutorialStatus = r.status; return Tutorial(c.User); });
             Route("GET", "api/user/login_dramas", c => new HpResponseLoginDramaEvents());
             Route("GET", "api/promotions", c => new HpResponsePromotions());
-            Route("PATCH", "api/user/login_bonuses", c => new HpResponseLoginBonus());
             Route("GET", "api/marathons/promotions", c => new HpResponseMarathonPromotions());
             Route("GET", "api/cycles/promotions", c => new HpResponseCyclePromotion());
             Route("GET", "api/saiko_lives/current", c => new HpResponseSaikoLive());
@@ -58,9 +57,6 @@ namespace GameServer
             Route("GET", "api/marathons", c => new HpResponseMarathons());
             Route("GET", "api/cycles", c => new HpResponseCycles());
             Route("GET", "api/exchange", c => new HpResponseExchange());
-            Route("PUT", "api/user/beginner_missions/current", c => new HpResponseBeginnerMissionCurrent());
-            Route("PATCH", "api/my_desk/missions", c => new HpResponseMyDeskMissions());
-            Route("PATCH", "api/user/missions/rewards", c => new HpResponseClearedMissions());
             Route("POST", "api/marathons/rewards/ranking/accepting", c => new HpResponseEventRankingRewardCollect());
             Route("POST", "api/cycles/rewards/ranking/accepting", c => new HpResponseEventRankingRewardCollect());
             Route("POST", "api/cycles/gratuities/receive", c => ReceiveGratuities(c.User));

@@ -42,6 +42,13 @@ namespace GameServer
         public List<Present> Presents = new List<Present>(), ReceivedPresents = new List<Present>();
         public ulong NextPresentId = 1;
         public long ApCountedAt, LpCountedAt;
+        // login bonus: the server day of the last stamp, the stamps of each login bonus
+        public long LoginBonusDay;
+        public Dictionary<int, int> LoginBonusStamps = new Dictionary<int, int>();
+        // Missions: the actions counted as the user did them, the missions rewarded (for the period start), the beginner cells and sheets given
+        public Dictionary<string, ActionCount> ActionCounts = new Dictionary<string, ActionCount>();
+        public Dictionary<int, long> MissionsRewarded = new Dictionary<int, long>();
+        public List<int> BeginnerCellsRewarded = new List<int>(), BeginnerSheetsRewarded = new List<int>();
         // purchase shop (job 28): the birthday the shop asks for, store products bought, store orders paid out, packs bought
         public long Birthday;
         public Dictionary<string, int> StoreProductsBought = new Dictionary<string, int>();

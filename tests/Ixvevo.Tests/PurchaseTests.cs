@@ -52,7 +52,7 @@ namespace Ixvevo.Tests
                 TapWhenShown("DialogPurchaseAgeInputConfirm/inputtingParent/okButton");
                 WaitFor(() => ServerUser().GetProperty("Birthday").GetInt64() == new DateTimeOffset(1990, 4, 12, 0, 0, 0, TimeSpan.Zero).ToUnixTimeSeconds(), "the birthday kept");
             }
-            WaitFor(() => Ui.TryFind("Cell-1/thisButton") != null && Ui.InputOpen, "stone products");
+            WaitFor(() => Shown("Cell-1/nameText")?.Length > 0 && Ui.InputOpen, "stone products");
         }
 
         public override void Dispose()
