@@ -1,7 +1,7 @@
 // Stand-in for the game's server: the purchase shop's endpoints (the store's stone products, their check before a
-// purchase, the payment order carrying the store's receipt; the item packs bought with stones; the user's
-// birthday), answered with the client's own response classes from the user state and data/server.json
-// ("products", "packageProducts", "iapMaintenance"). Plain replacement.
+// purchase, the payment order carrying the store's receipt; the item packs bought with stones; the user's birthday,
+// through the producer's api/user route), answered with the client's own response classes from the user state and
+// data/server.json ("products", "packageProducts", "iapMaintenance"). Plain replacement.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -53,7 +53,6 @@ namespace GameServer
             Route("POST", "api/iap/googleplay_payment_orders", c => PaymentOrder(c.User, c.Read<HpRequestPaymentGooglePlay>()));
             Route("GET", "api/package_products", c => PackageProducts(c.User));
             Route("POST", "api/user/package_products/purchase", c => PurchasePackage(c.User, c.Read<HpRequestPurchasePackageProducts>()));
-            Route("PUT", "api/user", c => UpdateUser(c));
         }
 
         List<HpResponsePurchaseProductsContainer> StoreRows()
@@ -170,13 +169,15 @@ namespace GameServer
             };
         }
 
-        // The user's own data: the birthday the shop asks for is kept (sent as unix time).
-        object UpdateUser(Call c)
+        // api/user (PUT, routed with the producer's profile): a request carrying the birthday the shop asks for (unix
+        // time) keeps it; any other is the profile's (null here).
+        static object UpdateBirthday(Call c)
         {
             var u = c.User;
             var json = JsonDocument.Parse(c.Json).RootElement;
-            if (json.TryGetProperty("birthday", out var b) && b.TryGetInt64(out long birthday)) u.Birthday = birthday;
-            return new HpResponseUpdateUserInfo { id = (int)u.Id, name = u.Name, level = u.Level, exp = u.Exp, lastLoginedAt = u.LastLoginAt };
+            if (json.ValueKind != JsonValueKind.Object || !json.TryGetProperty("birthday", out var b) || !b.TryGetInt64(out long birthday)) return null;
+            u.Birthday = birthday;
+            return new HpResponseUpdateUserInfo { id = (int)u.Id, name = u.Name, comment = u.Comment, level = u.Level, exp = u.Exp, lastLoginedAt = u.LastLoginAt };
         }
     }
 }

@@ -56,7 +56,6 @@ namespace GameServer
             Route("GET", "api/quest/coefficients", c => new HpResponseQuestCoefficients());
             Route("GET", "api/marathons", c => new HpResponseMarathons());
             Route("GET", "api/cycles", c => new HpResponseCycles());
-            Route("GET", "api/exchange", c => new HpResponseExchange());
             Route("POST", "api/marathons/rewards/ranking/accepting", c => new HpResponseEventRankingRewardCollect());
             Route("POST", "api/cycles/rewards/ranking/accepting", c => new HpResponseEventRankingRewardCollect());
             Route("POST", "api/cycles/gratuities/receive", c => ReceiveGratuities(c.User));

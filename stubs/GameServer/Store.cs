@@ -49,6 +49,12 @@ namespace GameServer
         public Dictionary<string, ActionCount> ActionCounts = new Dictionary<string, ActionCount>();
         public Dictionary<int, long> MissionsRewarded = new Dictionary<int, long>();
         public List<int> BeginnerCellsRewarded = new List<int>(), BeginnerSheetsRewarded = new List<int>();
+        // Producer profile and medals: the comment, the medals held (id: number) and the ones set on the profile.
+        public string Comment = "";
+        public Dictionary<int, int> Medals;
+        public List<int> ConfiguredMedals;
+        // exchange shop: how often each exchange item was traded in its reset period
+        public Dictionary<int, ExchangeCount> ExchangeTraded = new Dictionary<int, ExchangeCount>();
         // purchase shop (job 28): the birthday the shop asks for, store products bought, store orders paid out, packs bought
         public long Birthday;
         public Dictionary<string, int> StoreProductsBought = new Dictionary<string, int>();
