@@ -12,7 +12,7 @@ namespace GameServer
 
         partial void RouteProducer()
         {
-            Route("PUT", "api/user", c => UpdateProducer(c.User, c.Read<HpRequestUpdateUserInfo>()));
+            Route("PUT", "api/user", c => UpdateBirthday(c) ?? UpdateProducer(c.User, c.Read<HpRequestUpdateUserInfo>()));
             Route("GET", @"api/users/(\d+)", c => Profile(c.User, uint.Parse(c.Match.Groups[1].Value)));
             Route("GET", "api/user/medals", c => UserMedals(c.User));
             Route("PUT", "api/user/medals", c => SetMedals(c.User, c.Read<HpRequestSetUserMedals>()));

@@ -55,6 +55,11 @@ namespace GameServer
         public List<int> ConfiguredMedals;
         // exchange shop: how often each exchange item was traded in its reset period
         public Dictionary<int, ExchangeCount> ExchangeTraded = new Dictionary<int, ExchangeCount>();
+        // purchase shop (job 28): the birthday the shop asks for, store products bought, store orders paid out, packs bought
+        public long Birthday;
+        public Dictionary<string, int> StoreProductsBought = new Dictionary<string, int>();
+        public List<string> RedeemedOrders = new List<string>();
+        public List<PackagePurchase> PackagePurchases = new List<PackagePurchase>();
     }
 
     sealed class Gratuity { public uint From; public int Points; }
