@@ -1,0 +1,63 @@
+using System.Linq;
+using Host;
+using Ixvevo;
+using UnityEngine;
+using Xunit;
+using static Ixvevo.Tests.Play;
+
+namespace Ixvevo.Tests
+{
+    /// <summary>The story file from the Menu: an episode played in the Charageki to its end, and its read mark kept by the server.</summary>
+    [Collection(GameTest.Collection)]
+    public class StoryTests : GameTest
+    {
+        static bool Read(int dramaId) => ServerUser().GetProperty("ReadDramas").EnumerateArray().Any(d => d.GetInt32() == dramaId);
+
+        /// <summary>From My Page through the Menu to the story file's type select.</summary>
+        static void OpenStoryFile()
+        {
+            ToMyPage();
+            TapWhenShown("afterStartingOutworkMenuButtons/btnMenu");
+            WaitForScreen("ScreenMenu");
+            TapWhenShown("storyBtn");
+            WaitForScreen("ScreenStoryFileGroup");
+        }
+
+        /// <summary>Taps the button once the story file's list has switched in (its back button works again).</summary>
+        static void TapWhenSwitched(string path)
+        {
+            WaitFor(() => Ui.TryFind("HpUIScreenTitle(Clone)/buttonBack")?.GetComponent<HpButton>().enabled == true, "the list switched in");
+            Engine.Step(5);
+            TapWhenShown(path);
+        }
+
+        /// <summary>The episode item of the list that shows this title.</summary>
+        static HpStoryEpisodeSelectListScrollItem Episode(string title) =>
+            Object.FindObjectsOfType<HpStoryEpisodeSelectListScrollItem>().LastOrDefault(e => e.titleText.text == title);
+
+        [Fact]
+        public void AMainStoryEpisodePlayedThroughItsChoiceShowsTheChosenLineAndIsMarkedRead()
+        {
+            OpenStoryFile();
+            TapWhenSwitched("normalStoryButton");
+            TapWhenSwitched("buttonSelectChapter");
+            WaitFor(() => Episode("The Audition") != null && Ui.InputOpen, "the episode list");
+            TapWhenShown(Episode("The Audition").thisItem.name + "/thisButton");
+
+            WaitForScreen("ScreenCharageki");
+            WaitFor(() => Ui.TryFind("Message")?.GetComponent<UnityEngine.UI.Text>().text == "Today is the audition.", "the first line");
+            Assert.Equal("Aoi", TextAt("Name"));
+            TapWhenShown("btnExpansionUI");
+            TapWhenShown("btnAuto");
+            WaitFor(() => CharagekiSelectorDefault.I != null, "the choice");
+            Assert.Equal(new[] { "Sing first", "Dance first" }, CharagekiSelectorDefault.I.selectTexts.Select(t => t.text));
+            Ui.Tap("BUTTON[1]");
+            WaitFor(() => TextAt("Message") == "Then we dance first!", "the chosen branch's line");
+
+            WaitForScreen("ScreenStoryFileGroup");
+            Assert.True(Read(14001));
+            WaitFor(() => Episode("The Audition") != null && Ui.InputOpen, "the episode list again");
+            Assert.False(Episode("The Audition").newImageIcon.activeSelf);
+        }
+    }
+}
