@@ -84,7 +84,7 @@ public class HpScreenSpecialStorySelect : HpDramScrollViewScrollBase {
 
     void Awake() {
         I = this;
-        HpLoadingManager.SetLoadingProcessOnAwake(CbOnLoading);
+        HpLoadingManager.SetLoadingProcessOnAwake(CbOnLoading, false);
     }
 
     void Start () {

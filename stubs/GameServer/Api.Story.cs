@@ -1,8 +1,8 @@
-// Stand-in for the game's server: the story endpoints (dramas: release, read marks, playback start and end).
-// Plain replacement, answered from the drama master tables and the user state.
+// Stand-in for the game's server: the story endpoints (dramas: release, read marks, playback start and end,
+// the special stories and the login dramas). Plain replacement, answered from the drama master tables, the
+// special stories of data/server.json ("extraStories") and the user state.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Text.Json;
 
@@ -12,8 +12,8 @@ namespace GameServer
     {
         sealed class DramaRow
         {
-            public int Id, PreReleased, ItemCount, RewardItemId, RewardQuantity;
-            public string Asset = "";
+            public int Id, PreReleased, ByItem, ItemCount, RewardItemId, RewardQuantity, ExtraStoryId;
+            public string Type = "", Asset = "";
         }
 
         Dictionary<int, DramaRow> dramas;
@@ -28,8 +28,9 @@ namespace GameServer
             Route("POST", "api/dramas/ending", c => EndDrama(c));
             Route("GET", "api/user/voice_dramas", c => new HpResponseVoiceDramas());
             Route("GET", "api/item_drama_events", c => new HpResponseItemDramaEvents());
-            Route("GET", "api/extra_stories", c => new HpResponseExtraStories());
+            Route("GET", "api/extra_stories", c => ExtraStories());
             Route("GET", "api/competitions/opened", c => new HpResponseEventsOpened());
+            Route("GET", "api/user/login_dramas", c => LoginDramas(c.User));
         }
 
         // A drama is released when its master row says pre-released or the user released it; it is new until read.
@@ -41,11 +42,14 @@ namespace GameServer
             return new HpResponseUserDramas { dramaIds = released, newDramaIds = released.Where(id => !u.ReadDramas.Contains(id)).ToList() };
         }
 
-        // Each drama's release takes its master row's count of the item the request names; without enough nothing is released.
+        // Each drama's release takes its master row's count of the item the request names; without enough, or for a
+        // drama its row does not let an item release, nothing is released.
         object ReleaseDramas(Call c)
         {
             var r = c.Read<HpRequestReleaseDramas>();
-            var wanted = r.dramaIds.Where(id => dramas.ContainsKey(id) && !Released(c.User).Contains(id)).Select(id => dramas[id]).ToList();
+            if (r.dramaIds.Any(id => !dramas.TryGetValue(id, out var d) || d.ByItem != 1))
+                return Answer.Error(400, "", "Drama not releasable by item", 1);
+            var wanted = r.dramaIds.Where(id => !Released(c.User).Contains(id)).Distinct().Select(id => dramas[id]).ToList();
             if (c.User.Items.GetValueOrDefault(r.itemId) < wanted.Sum(d => d.ItemCount))
                 return Answer.Error(400, "", "Not enough items", 1);
             foreach (var d in wanted)
@@ -60,7 +64,7 @@ namespace GameServer
         {
             var r = new HpResponseDrama { baseUrl = server.BaseUrl + "files/bundles/" };
             int chara = int.Parse(c.Match.Value.Split('/')[2]);
-            int drama = ReadTable("drama_characters").Where(e => e.GetProperty("characterId").GetInt32() == chara)
+            int drama = MasterRows("drama_characters").Where(e => e.GetProperty("characterId").GetInt32() == chara)
                 .Select(e => e.GetProperty("dramaId").GetInt32()).FirstOrDefault(id => Released(c.User).Contains(id));
             if (dramas.TryGetValue(drama, out var row)) r.assets.Add(row.Asset);
             return r;
@@ -90,33 +94,45 @@ namespace GameServer
             return r;
         }
 
+        // The special stories of server.json, each with the master dramas of its extraStoryId and its period.
+        HpResponseExtraStories ExtraStories()
+        {
+            var r = new HpResponseExtraStories();
+            if (!store.Settings.TryGetProperty("extraStories", out var stories)) return r;
+            foreach (var e in stories.EnumerateArray())
+            {
+                var story = new HpResponseExtraStory { id = Int(e, "id"), title = e.GetProperty("title").GetString(), imagePath = e.GetProperty("imagePath").GetString(), displayType = Int(e, "displayType") };
+                foreach (var d in dramas.Values.Where(d => d.ExtraStoryId == story.id))
+                    story.dramas.Add(new HpExtraDrama { id = d.Id, startAt = e.GetProperty("startAt").GetInt64(), endAt = e.GetProperty("endAt").GetInt64() });
+                r.extraStories.Add(story);
+            }
+            return r;
+        }
+
+        // The login dramas released to the user and not read yet play on My Page, one after another.
+        HpResponseLoginDramaEvents LoginDramas(User u) => new HpResponseLoginDramaEvents
+        {
+            dramaIds = dramas.Values.Where(d => d.Type == "Drama::LoginEvent" && Released(u).Contains(d.Id) && !u.ReadDramas.Contains(d.Id)).Select(d => d.Id).ToList(),
+        };
+
         Dictionary<int, DramaRow> ReadDramas()
         {
-            var assets = ReadTable("drama_assets").ToDictionary(e => e.GetProperty("dramaId").GetInt32(), e => e.GetProperty("assetName").GetString());
-            var rewards = ReadTable("drama_rewards").ToDictionary(e => e.GetProperty("dramaId").GetInt32());
-            return ReadTable("dramas").Select(e =>
+            var assets = MasterRows("drama_assets").ToDictionary(e => e.GetProperty("dramaId").GetInt32(), e => e.GetProperty("assetName").GetString());
+            var rewards = MasterRows("drama_rewards").ToDictionary(e => e.GetProperty("dramaId").GetInt32());
+            return MasterRows("dramas").Select(e =>
             {
                 int id = e.GetProperty("id").GetInt32();
                 rewards.TryGetValue(id, out var reward);
                 return new DramaRow
                 {
-                    Id = id, PreReleased = e.GetProperty("isPreReleased").GetInt32(),
-                    ItemCount = e.GetProperty("requiringItemCount").GetInt32(),
+                    Id = id, Type = e.GetProperty("type").GetString(), PreReleased = e.GetProperty("isPreReleased").GetInt32(),
+                    ByItem = e.GetProperty("isReleasableByItem").GetInt32(), ItemCount = e.GetProperty("requiringItemCount").GetInt32(),
+                    ExtraStoryId = e.GetProperty("extraStoryId").GetInt32(),
                     RewardItemId = reward.ValueKind == JsonValueKind.Object ? reward.GetProperty("itemId").GetInt32() : 0,
                     RewardQuantity = reward.ValueKind == JsonValueKind.Object ? reward.GetProperty("quantity").GetInt32() : 0,
                     Asset = assets.GetValueOrDefault(id, ""),
                 };
             }).ToDictionary(d => d.Id);
-        }
-
-        static List<JsonElement> ReadTable(string table)
-        {
-            string near = Path.Combine(AppContext.BaseDirectory, "GameServerData");
-            string dir = Directory.Exists(near) ? near : null;
-            for (var d = new DirectoryInfo(Directory.GetCurrentDirectory()); dir == null && d != null; d = d.Parent)
-                if (Directory.Exists(Path.Combine(d.FullName, "stubs", "GameServer", "data"))) dir = Path.Combine(d.FullName, "stubs", "GameServer", "data");
-            string f = Path.Combine(dir ?? "", "masters", table + ".json");
-            return File.Exists(f) ? JsonDocument.Parse(File.ReadAllText(f)).RootElement.EnumerateArray().ToList() : new List<JsonElement>();
         }
     }
 }

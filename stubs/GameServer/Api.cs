@@ -48,7 +48,6 @@ namespace GameServer
             Route("GET", "api/device_settings", c => new HpResponseDeviceSettings());
             Route("GET", "api/user/tutorials", c => Tutorial(c.User));
             Route("PUT", "api/tutorials/user", c => { var r = c.Read<HpRequestTutorialUserRegistration>(); c.User.Name = r.name; c.User.TutorialStatus = r.status; return Tutorial(c.User); });
-            Route("GET", "api/user/login_dramas", c => new HpResponseLoginDramaEvents());
             Route("GET", "api/promotions", c => new HpResponsePromotions());
             Route("PATCH", "api/user/login_bonuses", c => new HpResponseLoginBonus());
             Route("GET", "api/marathons/promotions", c => new HpResponseMarathonPromotions());
