@@ -11,7 +11,13 @@ namespace Ixvevo.Tests
     [Collection(GameTest.Collection)]
     public class StoryTests : GameTest
     {
+        const int StoryKey = 20000;
+
         static bool Read(int dramaId) => ServerUser().GetProperty("ReadDramas").EnumerateArray().Any(d => d.GetInt32() == dramaId);
+
+        static bool Released(int dramaId) => ServerUser().GetProperty("ReleasedDramas").EnumerateArray().Any(d => d.GetInt32() == dramaId);
+
+        static int Held(int itemId) => ServerUser().GetProperty("Items").TryGetProperty(itemId.ToString(), out var n) ? n.GetInt32() : 0;
 
         /// <summary>From My Page through the Menu to the story file's type select.</summary>
         static void OpenStoryFile()
@@ -58,6 +64,27 @@ namespace Ixvevo.Tests
             Assert.True(Read(14001));
             WaitFor(() => Episode("The Audition") != null && Ui.InputOpen, "the episode list again");
             Assert.False(Episode("The Audition").newImageIcon.activeSelf);
+        }
+
+        [Fact]
+        public void ALockedSpecialStoryWithTooFewKeysStaysLockedAndKeepsTheKeys()
+        {
+            OpenStoryFile();
+            TapWhenSwitched("specialStoryButton");
+            WaitForScreen("ScreenSpecialStorySelect");
+            var drama = HpMasterManager.GetMasterDramas()[14006];
+            int held = Held(StoryKey);
+            Assert.True(held < drama.requiringItemCount, "the new user's keys and the first reads' rewards stay below the cost");
+
+            TapWhenShown("disableObject/unlockButton");
+            WaitFor(() => Ui.TryFind("DialogReleaseStory/textShotage") != null && Ui.InputOpen, "the release dialog");
+            Assert.Equal("Not enough Story Key.", TextAt("DialogReleaseStory/textShotage"));
+            Assert.Null(Ui.TryFind("DialogReleaseStory/buttonOK"));
+            TapWhenShown("DialogReleaseStory/buttonClose");
+            WaitFor(() => Ui.TryFind("DialogReleaseStory") == null && Ui.InputOpen, "the dialog closed");
+
+            Assert.False(Released(14006));
+            Assert.Equal(held, Held(StoryKey));
         }
     }
 }
