@@ -41,7 +41,7 @@ public class HpDialogStoryInfo : MonoBehaviour
 			if (dramaIds.Contains(i.dramaId) && !characterIds.Contains(i.characterId))
 				characterIds.Add(i.characterId);
 
-		var characterList = HpMasterManager.GetMasterDataCharacter().Values.ToList();
+		var characterList = HpMasterManager.GetMasterDataCharacter();
 		var castString = string.Empty;
 		foreach (var i in characterIds)
 			castString += characterList[i].name + "/";
