@@ -48,6 +48,7 @@ namespace Ixvevo.Tests
             TapWhenSwitched("normalStoryButton");
             TapWhenSwitched("buttonSelectChapter");
             WaitFor(() => Episode("The Audition") != null && Ui.InputOpen, "the episode list");
+            Assert.Equal(!Read(14001), Episode("The Audition").newImageIcon.activeSelf);
             TapWhenShown(Episode("The Audition").thisItem.name + "/thisButton");
 
             WaitForScreen("ScreenCharageki");
