@@ -18,6 +18,9 @@ namespace GameServer
 
         Dictionary<int, DramaRow> dramas;
 
+        // The item a story is released with (the client's release dialog names it: the Story Key).
+        const int StoryReleaseItemId = 20000;
+
         partial void RouteStory()
         {
             dramas = ReadDramas();
@@ -42,12 +45,12 @@ namespace GameServer
             return new HpResponseUserDramas { dramaIds = released, newDramaIds = released.Where(id => !u.ReadDramas.Contains(id)).ToList() };
         }
 
-        // Each drama's release takes its master row's count of the item the request names; without enough, or for a
+        // Each drama's release takes its master row's count of Story Keys; without enough, with another item, or for a
         // drama its row does not let an item release, nothing is released.
         object ReleaseDramas(Call c)
         {
             var r = c.Read<HpRequestReleaseDramas>();
-            if (r.dramaIds.Any(id => !dramas.TryGetValue(id, out var d) || d.ByItem != 1))
+            if (r.itemId != StoryReleaseItemId || r.dramaIds.Any(id => !dramas.TryGetValue(id, out var d) || d.ByItem != 1))
                 return Answer.Error(400, "", "Drama not releasable by item", 1);
             var wanted = r.dramaIds.Where(id => !Released(c.User).Contains(id)).Distinct().Select(id => dramas[id]).ToList();
             if (c.User.Items.GetValueOrDefault(r.itemId) < wanted.Sum(d => d.ItemCount))
