@@ -682,7 +682,7 @@ public class HpScreenWorkGroup : MonoBehaviour
 
 		// Loading starts by fetching the office sprite; the other states follow in OnLoading.
 		mbrLoadingState = eLOADING_STATE.REQUEST_SPRITE;
-		HpLoadingManager.SetLoadingProcessOnAwake(OnLoading);
+		HpLoadingManager.SetLoadingProcessOnAwake(OnLoading, false);
 	}
 
 	void OnDestroy()

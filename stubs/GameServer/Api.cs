@@ -40,8 +40,6 @@ namespace GameServer
             Route("POST", "api/ad", c => { c.User.AdvertisingId = c.Read<HpRequestRegisterAdvertisingId>().advertisingId; return new HpResponseNull(); });
             Route("GET", "api/assets/base_url", c => new HpResponseBaseAsset { baseUrl = server.BaseUrl + "files/assets/" });
             Route("GET", "api/resource", c => Resource());
-            Route("GET", "api/main/quests/current/", c => new HpResponseWorkConfirmNormal { questId = c.User.QuestId, deckId = c.User.QuestDeckId });
-            Route("DELETE", "api/main/quests/current/", c => { c.User.QuestId = 0; c.User.QuestDeckId = 0; return new HpResponseQuestResult(); });
             Route("GET", "api/user/cards", c => new HpResponseCards { cards = Cards(c.User) });
             Route("GET", "api/user/points", c => Points(c.User));
             Route("GET", "api/user/items", c => Items(c.User));

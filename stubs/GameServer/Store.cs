@@ -42,6 +42,12 @@ namespace GameServer
         public List<Present> Presents = new List<Present>(), ReceivedPresents = new List<Present>();
         public ulong NextPresentId = 1;
         public long ApCountedAt, LpCountedAt;
+        // produce (main quest): the running quest's reserved weeks, weeks worked, its idols' motivation, trust and kizuna; trust kept per character
+        public int QuestWeeksWorked;
+        public bool QuestEnded;
+        public List<QuestWeek> QuestWeeks = new List<QuestWeek>();
+        public List<int> QuestMotivations = new List<int>(), QuestTrustExp = new List<int>();
+        public Dictionary<int, int> QuestKizunaExp = new Dictionary<int, int>(), TrustExp = new Dictionary<int, int>();
     }
 
     sealed class Gratuity { public uint From; public int Points; }

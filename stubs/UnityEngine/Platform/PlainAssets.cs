@@ -249,7 +249,7 @@ namespace UnityEngine
                     return;
                 }
                 var elem = seq[i] ?? Activator.CreateInstance(ElementType(seq.GetType()), true);
-                Apply(elem, word, elem.GetType().Name + "." + arg.Substring(close + 2), file, root, load);
+                Apply(elem, word, elem.GetType().FullName + "." + arg.Substring(close + 2), file, root, load);
                 seq[i] = elem;
                 return;
             }
