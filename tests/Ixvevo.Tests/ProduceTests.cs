@@ -25,7 +25,8 @@ namespace Ixvevo.Tests
         }
 
         /// <summary>Street live's one week: its AP is taken at the start, the third idol works the second work, and the work
-        /// result shows her motivation as the server kept it; the back key's work menu then cancels the quest.</summary>
+        /// result shows her motivation as the server kept it; the back key's work menu then cancels the quest, its AP
+        /// staying spent.</summary>
         [Fact]
         public void AWeeksWorkShowsTheMotivationTheServerKept()
         {
@@ -61,6 +62,7 @@ namespace Ixvevo.Tests
             TapWhenShown("DialogMessageWindowSS/Buttons/Button(Clone)#1");
             WaitForScreen("ScreenMyPage");
             Assert.Equal(0, ServerUser().GetProperty("QuestId").GetInt32());
+            Assert.Equal(ap - 5, ServerUser().GetProperty("Ap").GetInt32());
         }
 
         static void Touch()
