@@ -55,11 +55,17 @@ namespace GameServer
         public List<int> ConfiguredMedals;
         // exchange shop: how often each exchange item was traded in its reset period
         public Dictionary<int, ExchangeCount> ExchangeTraded = new Dictionary<int, ExchangeCount>();
-        // purchase shop (job 28): the birthday the shop asks for, store products bought, store orders paid out, packs bought
+        // purchase shop: the birthday the shop asks for, store products bought, store orders paid out, packs bought
         public long Birthday;
         public Dictionary<string, int> StoreProductsBought = new Dictionary<string, int>();
         public List<string> RedeemedOrders = new List<string>();
         public List<PackagePurchase> PackagePurchases = new List<PackagePurchase>();
+        // produce (main quest): the running quest's reserved weeks, weeks worked, its idols' motivation, trust and kizuna; trust kept per character
+        public int QuestWeeksWorked;
+        public bool QuestEnded;
+        public List<QuestWeek> QuestWeeks = new List<QuestWeek>();
+        public List<int> QuestMotivations = new List<int>(), QuestTrustExp = new List<int>();
+        public Dictionary<int, int> QuestKizunaExp = new Dictionary<int, int>(), TrustExp = new Dictionary<int, int>();
     }
 
     sealed class Gratuity { public uint From; public int Points; }
