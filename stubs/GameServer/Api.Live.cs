@@ -65,7 +65,7 @@ namespace GameServer
             u.LiveDeckId = deck.id;
             return new HpResponseLiveStarting
             {
-                currentDeck = deck, baseScore = 1000,
+                currentDeck = deck, baseScore = 1000, liveStageId = Int(MasterRows("live_stages").First(), "id"),
                 songDifficulty =
                 {
                     rankBMinScore = Int(difficulty, "rankBMinScore"), rankAMinScore = Int(difficulty, "rankAMinScore"),

@@ -247,18 +247,20 @@ namespace GameServer
         };
 
         // The user's cards and characters get ids derived from the user and the master id.
-        // Each card wears its normal costume (the first "normal" row of card_costumes for the card).
+        // Each card wears its normal costume (the first "normal" row of card_costumes for the card) and, on stage, its
+        // first card_live_costumes row.
         List<HpResponseCard> Cards(User u) => u.Cards.Select(id =>
         {
             var g = u.CardGrowth.GetValueOrDefault(id) ?? new CardGrowth();
             int worn = g.CostumeId != 0 ? g.CostumeId : store.CardCostume.GetValueOrDefault(id);
             var costume = new HpResponseCardCostume { id = (ulong)u.Id * 1000000UL + (ulong)worn, cardCostumeId = worn };
+            int liveWorn = g.LiveCostumeId != 0 ? g.LiveCostumeId : CardLiveCostumes(id).FirstOrDefault();
             return new HpResponseCard
             {
                 id = (ulong)u.Id * 1000000UL + (ulong)id, userId = u.Id, cardId = id, level = g.Level, exp = g.Exp, createdAt = u.CreatedAt,
                 currentCostume = costume, limitBreakingsCount = g.LimitBreaks,
                 costumes = CardCostumes(id).Select(c => new HpResponseCardCostume { id = (ulong)u.Id * 1000000UL + (ulong)c, cardCostumeId = c }).ToList(),
-                currentLiveCostume = { id = g.LiveCostumeId == 0 ? 0 : (ulong)u.Id * 1000000UL + (ulong)g.LiveCostumeId, cardLiveCostumeId = g.LiveCostumeId },
+                currentLiveCostume = { id = liveWorn == 0 ? 0 : (ulong)u.Id * 1000000UL + (ulong)liveWorn, cardLiveCostumeId = liveWorn },
                 limitBreakingLogs = g.LimitBreakLogs.Select((l, i) => new HpResponseLimitBreakingLogs { id = (ulong)i + 1, beforeCount = l.Before, afterCount = l.After, updatedAt = l.At }).ToList(),
                 spLesson = { vocalLessonsCount = g.VocalLessons, danceLessonsCount = g.DanceLessons, visualLessonsCount = g.VisualLessons }, isChanged = g.Changed,
             };

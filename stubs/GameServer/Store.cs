@@ -159,14 +159,15 @@ namespace GameServer
             var bundles = Directory.Exists(Path.Combine(dataDir, "assetbundles"))
                 ? Directory.GetDirectories(Path.Combine(dataDir, "assetbundles"), "*", SearchOption.AllDirectories)
                     .Where(d => Directory.GetFiles(d).Any(f => !Path.GetFileName(f).StartsWith(".")))
-                    .ToDictionary(d => Path.GetRelativePath(Path.Combine(dataDir, "assetbundles"), d).Replace('\\', '/').ToLowerInvariant(), d => Zip(Directory.GetFiles(d)
-                        .Where(f => !Path.GetFileName(f).StartsWith(".")).ToDictionary(Path.GetFileName, File.ReadAllBytes)))
+                    .Where(d => !Path.GetDirectoryName(d).Split(Path.DirectorySeparatorChar).Last().EndsWith(".unity3d"))
+                    .ToDictionary(d => Path.GetRelativePath(Path.Combine(dataDir, "assetbundles"), d).Replace('\\', '/'), d => Zip(Directory.GetFiles(d, "*", SearchOption.AllDirectories)
+                        .Where(f => !Path.GetFileName(f).StartsWith(".")).ToDictionary(f => Path.GetRelativePath(d, f).Replace('\\', '/'), File.ReadAllBytes)))
                 : new Dictionary<string, byte[]>();
             var manifest = new StringBuilder();
             foreach (var b in bundles)
             {
-                files["bundles/" + b.Key] = b.Value;
-                manifest.Append(b.Key).Append(' ').Append(Convert.ToHexString(MD5.HashData(b.Value)).ToLowerInvariant()).Append('\n');
+                files["bundles/" + b.Key.ToLowerInvariant()] = b.Value;
+                manifest.Append(b.Key.ToLowerInvariant()).Append(' ').Append(Convert.ToHexString(MD5.HashData(b.Value)).ToLowerInvariant()).Append('\n');
             }
             foreach (var platform in new[] { "android", "ios" })
                 files["bundles/" + platform] = Zip(new Dictionary<string, byte[]> { ["AssetBundleManifest"] = Encoding.UTF8.GetBytes(manifest.ToString()) });
@@ -200,7 +201,7 @@ namespace GameServer
                 var rows = new List<KeyValuePair<long, string>>();
                 foreach (var entry in set.Where(e => e.Key.Split('/')[0] == top).OrderBy(e => e.Key, StringComparer.Ordinal))
                 {
-                    string hash = Sha256(entry.Value).Substring(0, 16);
+                    string hash = Sha256(entry.Value).Substring(0, 32);
                     files[prefix + entry.Key + "." + hash] = files[prefix + entry.Key] = entry.Value;
                     var info = new HpClientAssetInfo { id = rows.Count + 1, name = entry.Key, hash = hash, filesize = entry.Value.Length };
                     rows.Add(new KeyValuePair<long, string>(info.id, UnityEngine.JsonUtility.ToJson(info)));

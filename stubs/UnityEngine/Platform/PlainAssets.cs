@@ -14,6 +14,7 @@
 //   set Type.member = value              a string, number, bool or enum value; a|b|c for an array/List
 //   array Type.member 3                  give an array or List field that many (empty) elements
 //   set Type.member[i].field = value     (or field ...) a member of the i-th element of an array or List field
+//   set Type.member.field = value        (or field ...) a member of a [Serializable] class held in a field
 // Type is the component's type name on that object. An .asset file is a ScriptableObject: its first
 // statement is `type Full.TypeName`, then field/set/array lines name that type. An .anim file is an
 // AnimationClip whose set lines give what Unity's clip asset holds, e.g. `set AnimationClip.m_Length = 2`
@@ -261,6 +262,21 @@ namespace UnityEngine
                 var t = FindType(spec.Substring(0, dot));
                 if (holder is GameObject go) target = t == null ? null : go.GetComponent(t);
                 else if (t != null && t.IsInstanceOfType(holder)) target = holder;
+            }
+            if (target == null && dot > 0 && spec.IndexOf('.') < dot)
+            {
+                // Type.member.field: the field of a [Serializable] member (made if null).
+                int d = spec.IndexOf('.'), d2 = spec.IndexOf('.', d + 1);
+                var ot = FindType(spec.Substring(0, d));
+                object comp = ot == null ? null : holder is GameObject g ? g.GetComponent(ot) : ot.IsInstanceOfType(holder) ? holder : null;
+                var om = comp == null ? null : Member(comp.GetType(), spec.Substring(d + 1, d2 - d - 1));
+                if (om != null)
+                {
+                    var sub = (om is FieldInfo of ? of.GetValue(comp) : ((PropertyInfo)om).GetValue(comp)) ?? Activator.CreateInstance(MemberType(om), true);
+                    Apply(sub, word, sub.GetType().Name + arg.Substring(d2), file, root, load);
+                    SetValue(om, comp, sub);
+                    return;
+                }
             }
             var member = dot > 0 ? spec.Substring(dot + 1) : spec;
             var m = target == null ? null : Member(target.GetType(), member);

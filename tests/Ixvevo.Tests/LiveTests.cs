@@ -1,0 +1,59 @@
+using System.Linq;
+using Host;
+using UnityEngine;
+using Xunit;
+using static Ixvevo.Tests.Play;
+
+namespace Ixvevo.Tests
+{
+    /// <summary>The live of a main quest, started as LIVE_TOP's LIVE button starts it, played with the Host's finger and
+    /// ended on the result screen with what the server kept.</summary>
+    [Collection(GameTest.Collection)]
+    public class LiveTests : GameTest
+    {
+        const long Tick = 4410;     // one chart tick at 60 BPM and 10 ticks a beat: 0.1 s at 44.1 kHz
+        const long Frame = 735;     // samples in one 1/60 s frame
+
+        static OmniRhythmModel Model => OmniRhythmManager.I.pTheModel;
+
+        /// <summary>What LIVE_TOP's LIVE button hands the result screen and the starter for a song of the quest's deck.</summary>
+        static void StartLive(int songId)
+        {
+            var deck = HpUserData.GetUserDecks().mainQuestDecks.First();
+            HpScreenRhythmResultGroup.SetLiveParameters(new HpRhythmResultLiveParams { liveType = HpDef.eLIVE_TYPE.STANDARD, selectedSongSet = new HpSongSet(songId), deck = deck });
+            HpOmniLiveStarter.StartOmniLive(new HpStandardOmniLiveStarter(new HpScreenOmniLiveParam
+            {
+                eLiveDifficulty = OrDef.eDIFFICULTY.DEBUT, pCurrentSong = HpMasterManager.GetMasterDataSong()[songId], eLiveType = HpDef.eLIVE_TYPE.STANDARD,
+                pMotivationDict = deck.GetCards().ToDictionary(c => c.cardId, c => 50f),
+            }));
+        }
+
+        /// <summary>The Host's finger: pressed on the frame nearest the chart tick, released on the next.</summary>
+        static void TapAt(int tick)
+        {
+            Assert.True(Engine.RunUntil(() => Model.lNowSample + Frame >= tick * Tick - Frame / 2, 1200), "song time stands still");
+            Input.SetTouches(new Touch { fingerId = 1, position = new Vector2(640, 300), phase = TouchPhase.Began });
+            Engine.Step();
+            Input.SetTouches(new Touch { fingerId = 1, position = new Vector2(640, 300), phase = TouchPhase.Ended });
+            Engine.Step();
+        }
+
+        [Fact]
+        public void ThreeNotesHitOnTimeAndThreeMissedEndOnTheResultWithTheScoreTheServerKept()
+        {
+            ToMyPage();
+            int lp = ServerUser().GetProperty("Lp").GetInt32(), money = ServerUser().GetProperty("Money").GetInt32();
+            StartLive(1);
+            WaitFor(() => OmniRhythmManager.I != null && Model != null && Model.lNowSample > 0, "the song playing");
+            Assert.Equal(lp - 1, ServerUser().GetProperty("Lp").GetInt32());
+            foreach (int tick in new[] { 30, 40, 50 }) TapAt(tick);    // the chart's first three notes; 60, 70, 80 pass
+            WaitForScreen("ScreenRhythmResultGroup");
+            System.Console.WriteLine(Ui.Describe());
+            Assert.Equal("3000", TextAt("totalScoreValue"));
+            Assert.Equal("3", TextAt("countMaxChainValue"));
+            Assert.Equal("3", TextAt("countPerfectValue"));
+            Assert.Equal(3000, ServerUser().GetProperty("BestScores").GetProperty("101").GetInt32());
+            Assert.Equal(0, ServerUser().GetProperty("LiveSongDifficultyId").GetInt32());
+        }
+    }
+}
