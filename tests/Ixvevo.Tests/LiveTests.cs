@@ -1,5 +1,4 @@
 using System.Linq;
-using Host;
 using UnityEngine;
 using Xunit;
 using static Ixvevo.Tests.Play;
@@ -48,7 +47,6 @@ namespace Ixvevo.Tests
             Assert.Equal(lp - 1, ServerUser().GetProperty("Lp").GetInt32());
             foreach (int tick in new[] { 30, 40, 50 }) TapAt(tick);    // the chart's first three notes; 60, 70, 80 pass
             WaitForScreen("ScreenRhythmResultGroup");
-            System.Console.WriteLine(Ui.Describe());
             Assert.Equal("3000", TextAt("totalScoreValue"));
             Assert.Equal("3", TextAt("countMaxChainValue"));
             Assert.Equal("3", TextAt("countPerfectValue"));
