@@ -38,19 +38,28 @@ namespace Ixvevo.Tests
         }
 
         [Fact]
-        public void ThreeNotesHitOnTimeAndThreeMissedEndOnTheResultWithTheScoreTheServerKept()
+        public void ThreeNotesHitByTheFingerAroundAPauseAndThreeMissedEndOnTheResultWithTheScoreTheServerRewarded()
         {
             ToMyPage();
             int lp = ServerUser().GetProperty("Lp").GetInt32(), money = ServerUser().GetProperty("Money").GetInt32();
             StartLive(1);
             WaitFor(() => OmniRhythmManager.I != null && Model != null && Model.lNowSample > 0, "the song playing");
             Assert.Equal(lp - 1, ServerUser().GetProperty("Lp").GetInt32());
-            foreach (int tick in new[] { 30, 40, 50 }) TapAt(tick);    // the chart's first three notes; 60, 70, 80 pass
+            TapAt(30);                                      // the chart's first note
+            TapWhenShown("OrRhythmView/pauseButton");       // paused between notes: the song stands still
+            long paused = Model.lNowSample;
+            Engine.Step(60);
+            Assert.Equal(paused, Model.lNowSample);
+            TapWhenShown("DialogPauseLive/btnClose");
+            foreach (int tick in new[] { 40, 50 }) TapAt(tick);     // the next two; 60, 70, 80 pass
             WaitForScreen("ScreenRhythmResultGroup");
+            // Base score 1000 a perfect, no chain bonus below 10: 3000, rank S of song 1 (live_rank_rewards: 800 money).
             Assert.Equal("3000", TextAt("totalScoreValue"));
             Assert.Equal("3", TextAt("countMaxChainValue"));
             Assert.Equal("3", TextAt("countPerfectValue"));
-            Assert.Equal(3000, ServerUser().GetProperty("BestScores").GetProperty("101").GetInt32());
+            Assert.Equal("3", TextAt("countMissValue"));
+            Assert.True(ServerUser().GetProperty("BestScores").GetProperty("101").GetInt32() >= 3000);
+            Assert.Equal(money + 800, ServerUser().GetProperty("Money").GetInt32());
             Assert.Equal(0, ServerUser().GetProperty("LiveSongDifficultyId").GetInt32());
         }
     }
