@@ -116,7 +116,11 @@ namespace GameServer
             var user = r.user;
             user.ap = points.ap; user.apMax = points.apMax; user.apRestSec = 0; user.lp = points.lp; user.lpMax = points.lpMax; user.lpRestSec = 0;
             user.id = (int)u.Id; user.exp = u.Exp; user.level = u.Level; user.producePoint = u.ProducePoint;
-            user.cards = Cards(u); user.characters = Characters(u);
+            // The unit's members, card by card in deck order, each with its character.
+            var members = DeckOf(u, Decks(u).First(d => d.Id == u.LiveDeckId)).cards.Where(card => card.cardId != 0).ToList();
+            var characters = Characters(u);
+            user.cards = members;
+            user.characters = members.Select(card => characters.First(ch => ch.characterId == store.CardCharacter.GetValueOrDefault(card.cardId))).ToList();
             user.releasedSongs = Songs(u).songs.Where(s => !songs.Contains(s.id) && s.playable).ToList();
             r.questResult.clearedQuestId = u.QuestId;
             u.LiveSongDifficultyId = 0;

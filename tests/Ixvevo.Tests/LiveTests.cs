@@ -37,11 +37,18 @@ namespace Ixvevo.Tests
             Engine.Step();
         }
 
+        /// <summary>A result page's OK, tapped once its counting is over (its skip button gone) and the button takes taps.</summary>
+        static void TapOk(string page)
+        {
+            WaitFor(() => Host.Ui.TryFind(page + "/buttonSkip") == null && Host.Ui.TryFind(page + "/buttonOK")?.GetComponent<HpButton>().enabled == true, page + " counted");
+            TapWhenShown(page + "/buttonOK");
+        }
+
         [Fact]
         public void ThreeNotesHitByTheFingerAroundAPauseAndThreeMissedEndOnTheResultWithTheScoreTheServerRewarded()
         {
             ToMyPage();
-            int lp = ServerUser().GetProperty("Lp").GetInt32(), money = ServerUser().GetProperty("Money").GetInt32();
+            int lp = ServerUser().GetProperty("Lp").GetInt32(), money = ServerUser().GetProperty("Money").GetInt32(), exp = ServerUser().GetProperty("Exp").GetInt32();
             StartLive(1);
             WaitFor(() => OmniRhythmManager.I != null && Model != null && Model.lNowSample > 0, "the song playing");
             Assert.Equal(lp - 1, ServerUser().GetProperty("Lp").GetInt32());
@@ -61,6 +68,12 @@ namespace Ixvevo.Tests
             Assert.True(ServerUser().GetProperty("BestScores").GetProperty("101").GetInt32() >= 3000);
             Assert.Equal(money + 800, ServerUser().GetProperty("Money").GetInt32());
             Assert.Equal(0, ServerUser().GetProperty("LiveSongDifficultyId").GetInt32());
+            // On through the idols' exp to the rewards: the rank S row's money, the exp on the server.
+            TapOk("ScreenRhythmResult(Clone)#1");
+            TapOk("ScreenRhythmResultGetExp(Clone)");
+            WaitFor(() => Host.Ui.TryFind("ScreenRhythmResultGetReward(Clone)/buttonSkip") == null && Host.Ui.TryFind("ScreenRhythmResultGetReward(Clone)/buttonOK") != null, "the rewards counted");
+            Assert.Equal("×800", TextAt("RewardThumbnail(Clone)/changedThumbnail/ItemThumbnail(Clone)/ItemQuantityText(Clone)/txtQuantity"));
+            Assert.Equal(exp + 80, ServerUser().GetProperty("Exp").GetInt32());
         }
     }
 }
