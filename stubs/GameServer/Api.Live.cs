@@ -10,8 +10,6 @@ namespace GameServer
 {
     sealed partial class Api
     {
-        const int LiveLpCost = 1;
-
         partial void RouteLive()
         {
             Route("GET", "api/user/songs", c => Songs(c.User));
@@ -50,7 +48,7 @@ namespace GameServer
             };
         }
 
-        // A live of the current main quest costs LP; the deck is the quest's deck (the user's one unit).
+        // A live of the current main quest (its AP was paid when the quest started); the deck is the quest's deck.
         object LiveStarting(Call c)
         {
             var u = c.User;
@@ -58,8 +56,6 @@ namespace GameServer
             var difficulty = MasterRows("song_difficulties").FirstOrDefault(d => Int(d, "id") == request.songDifficultyId);
             if (difficulty.ValueKind != JsonValueKind.Object || !u.Songs.Contains(Int(difficulty, "songId")))
                 return Answer.Error(400, "", "Unknown song", 400);
-            if (u.Lp < LiveLpCost) return Answer.Error(400, "", "Not enough LP", 400);
-            u.Lp -= LiveLpCost;
             u.LiveSongDifficultyId = request.songDifficultyId;
             var deck = DeckOf(u, Decks(u).FirstOrDefault(d => d.Id == u.QuestDeckId) ?? Decks(u).First(d => d.Kind == "main"));
             u.LiveDeckId = deck.id;

@@ -48,10 +48,10 @@ namespace Ixvevo.Tests
         public void ThreeNotesHitByTheFingerAroundAPauseAndThreeMissedEndOnTheResultWithTheScoreTheServerRewarded()
         {
             ToMyPage();
-            int lp = ServerUser().GetProperty("Lp").GetInt32(), money = ServerUser().GetProperty("Money").GetInt32(), exp = ServerUser().GetProperty("Exp").GetInt32();
+            int money = ServerUser().GetProperty("Money").GetInt32(), exp = ServerUser().GetProperty("Exp").GetInt32();
             StartLive(1);
             WaitFor(() => OmniRhythmManager.I != null && Model != null && Model.lNowSample > 0, "the song playing");
-            Assert.Equal(lp - 1, ServerUser().GetProperty("Lp").GetInt32());
+            Assert.Equal(101, ServerUser().GetProperty("LiveSongDifficultyId").GetInt32());      // song 1's DEBUT, running on the server
             TapAt(30);                                      // the chart's first note
             TapWhenShown("OrRhythmView/pauseButton");       // paused between notes: the song stands still
             long paused = Model.lNowSample;
