@@ -55,7 +55,7 @@ namespace Ixvevo.Tests
             TapAt(30);                                      // the chart's first note
             TapWhenShown("OrRhythmView/pauseButton");       // paused between notes: the song stands still
             long paused = Model.lNowSample;
-            Engine.Step(60);
+            Engine.Step(60);                                // the player reads the menu
             Assert.Equal(paused, Model.lNowSample);
             TapWhenShown("DialogPauseLive/btnClose");
             foreach (int tick in new[] { 40, 50 }) TapAt(tick);     // the next two; 60, 70, 80 pass
@@ -74,6 +74,24 @@ namespace Ixvevo.Tests
             WaitFor(() => Host.Ui.TryFind("ScreenRhythmResultGetReward(Clone)/buttonSkip") == null && Host.Ui.TryFind("ScreenRhythmResultGetReward(Clone)/buttonOK") != null, "the rewards counted");
             Assert.Equal("×800", TextAt("RewardThumbnail(Clone)/changedThumbnail/ItemThumbnail(Clone)/ItemQuantityText(Clone)/txtQuantity"));
             Assert.Equal(exp + 80, ServerUser().GetProperty("Exp").GetInt32());
+        }
+
+        [Fact]
+        public void ALiveRetiredFromThePauseMenuGoesBackToMyPageWithNoResultSent()
+        {
+            ToMyPage();
+            int money = ServerUser().GetProperty("Money").GetInt32(), exp = ServerUser().GetProperty("Exp").GetInt32();
+            StartLive(2);
+            WaitFor(() => OmniRhythmManager.I != null && Model != null && Model.lNowSample > 0, "the song playing");
+            TapAt(30);
+            TapWhenShown("OrRhythmView/pauseButton");
+            Engine.Step(10);                                // the player reads the menu
+            TapWhenShown("DialogPauseLive/btnRetire");
+            Engine.Step(10);
+            TapWhenShown("DialogPauseLiveExitConfirmNew/btnRetire");
+            WaitForScreen("ScreenMyPage");
+            Assert.Equal((money, exp), (ServerUser().GetProperty("Money").GetInt32(), ServerUser().GetProperty("Exp").GetInt32()));
+            Assert.False(ServerUser().GetProperty("BestScores").TryGetProperty("201", out _));
         }
     }
 }
