@@ -10,8 +10,6 @@ namespace GameServer
 {
     sealed partial class Api
     {
-        const int LiveLpCost = 1;
-
         partial void RouteLive()
         {
             Route("GET", "api/user/songs", c => Songs(c.User));
@@ -50,7 +48,7 @@ namespace GameServer
             };
         }
 
-        // A live of the current main quest costs LP; the deck is the quest's deck (the user's one unit).
+        // A live of the current main quest (its AP was paid when the quest started); the deck is the quest's deck.
         object LiveStarting(Call c)
         {
             var u = c.User;
@@ -58,14 +56,12 @@ namespace GameServer
             var difficulty = MasterRows("song_difficulties").FirstOrDefault(d => Int(d, "id") == request.songDifficultyId);
             if (difficulty.ValueKind != JsonValueKind.Object || !u.Songs.Contains(Int(difficulty, "songId")))
                 return Answer.Error(400, "", "Unknown song", 400);
-            if (u.Lp < LiveLpCost) return Answer.Error(400, "", "Not enough LP", 400);
-            u.Lp -= LiveLpCost;
             u.LiveSongDifficultyId = request.songDifficultyId;
             var deck = DeckOf(u, Decks(u).FirstOrDefault(d => d.Id == u.QuestDeckId) ?? Decks(u).First(d => d.Kind == "main"));
             u.LiveDeckId = deck.id;
             return new HpResponseLiveStarting
             {
-                currentDeck = deck, baseScore = 1000,
+                currentDeck = deck, baseScore = 1000, liveStageId = Int(MasterRows("live_stages").First(), "id"),
                 songDifficulty =
                 {
                     rankBMinScore = Int(difficulty, "rankBMinScore"), rankAMinScore = Int(difficulty, "rankAMinScore"),
@@ -116,7 +112,11 @@ namespace GameServer
             var user = r.user;
             user.ap = points.ap; user.apMax = points.apMax; user.apRestSec = 0; user.lp = points.lp; user.lpMax = points.lpMax; user.lpRestSec = 0;
             user.id = (int)u.Id; user.exp = u.Exp; user.level = u.Level; user.producePoint = u.ProducePoint;
-            user.cards = Cards(u); user.characters = Characters(u);
+            // The unit's members, card by card in deck order, each with its character.
+            var members = DeckOf(u, Decks(u).First(d => d.Id == u.LiveDeckId)).cards.Where(card => card.cardId != 0).ToList();
+            var characters = Characters(u);
+            user.cards = members;
+            user.characters = members.Select(card => characters.First(ch => ch.characterId == store.CardCharacter.GetValueOrDefault(card.cardId))).ToList();
             user.releasedSongs = Songs(u).songs.Where(s => !songs.Contains(s.id) && s.playable).ToList();
             r.questResult.clearedQuestId = u.QuestId;
             CountAction(u, LiveClearAction);
