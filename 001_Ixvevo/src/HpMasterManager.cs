@@ -307,8 +307,8 @@ public class HpMasterManager : MonoBehaviour {
 		else if(eMasterType == HpDef.eMASTERTABLE.MARATHON_LEVELS)												{ mbrMasterTables[(int)eMasterType] = ParseMasterData<HpMasterLevel>(eMasterType); }
 		else if(eMasterType == HpDef.eMASTERTABLE.MARATHON_BOOSTS)												{ mbrMasterTables[(int)eMasterType] = ParseMasterData<HpMasterMarathonBoosts>(eMasterType); }
 		else if(eMasterType == HpDef.eMASTERTABLE.MARATHON_QUESTS)												{ mbrMasterTables[(int)eMasterType] = ParseMasterData<HpMasterMarathonQuest>(eMasterType); }
-		else if(eMasterType == HpDef.eMASTERTABLE.MEMORIAL_CARD)												{ mbrMasterTables[(int)eMasterType] = ParseMasterData<HpMasterMarathonQuest>(eMasterType); }
-		else if(eMasterType == HpDef.eMASTERTABLE.MEMORIAL_CARD_CATEGORY)										{ mbrMasterTables[(int)eMasterType] = ParseMasterData<HpMasterMarathonQuest>(eMasterType); }
+		else if(eMasterType == HpDef.eMASTERTABLE.MEMORIAL_CARD)												{ mbrMasterTables[(int)eMasterType] = ParseMasterData<HpMasterMemorialCard>(eMasterType); }
+		else if(eMasterType == HpDef.eMASTERTABLE.MEMORIAL_CARD_CATEGORY)										{ mbrMasterTables[(int)eMasterType] = ParseMasterData<HpMasterMemorialCardCategory>(eMasterType); }
 		else if(eMasterType == HpDef.eMASTERTABLE.OUTWORKS)														{ mbrMasterTables[(int)eMasterType] = ParseMasterData<HpMasterOutwork>(eMasterType); }
 		else if(eMasterType == HpDef.eMASTERTABLE.OUTWORK_REWARD_CELLS)											{ mbrMasterTables[(int)eMasterType] = ParseMasterData<HpMasterOutworkRewardCell>(eMasterType); }
 		else if(eMasterType == HpDef.eMASTERTABLE.OUTWORK_REWARDS)												{ mbrMasterTables[(int)eMasterType] = ParseMasterData<HpMasterOutworkReward>(eMasterType); }

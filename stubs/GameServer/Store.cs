@@ -55,6 +55,8 @@ namespace GameServer
         public List<int> ConfiguredMedals;
         // exchange shop: how often each exchange item was traded in its reset period
         public Dictionary<int, ExchangeCount> ExchangeTraded = new Dictionary<int, ExchangeCount>();
+        // memorial cards: the released memorial cards (master id) with the comment lines written on each
+        public Dictionary<int, string[]> MemorialCards = new Dictionary<int, string[]>();
     }
 
     sealed class Gratuity { public uint From; public int Points; }
