@@ -58,10 +58,10 @@ namespace GameServer
             var row = MemorialCardRow(id);
             var lines = r.comments ?? new string[0];
             if (row.ValueKind != JsonValueKind.Object || !u.MemorialCards.ContainsKey(id))
-                return Answer.Error(400, "FORCE_RELOAD_SCREEN", "This memorial card is not released.");
+                return Answer.Error(400, "CANCEL", "This memorial card is not released.");
             int count = Int(row, "commentCount"), length = row.TryGetProperty("commentLength", out _) ? Int(row, "commentLength") : 10;
             if (lines.All(string.IsNullOrWhiteSpace) || lines.Skip(count).Any(l => !string.IsNullOrEmpty(l)) || lines.Any(l => (l ?? "").Length > length))
-                return Answer.Error(400, "", "This comment cannot be written.");
+                return Answer.Error(400, "CANCEL", "This comment cannot be written.");
             u.MemorialCards[id] = lines.Take(count).Where(l => !string.IsNullOrEmpty(l)).ToArray();
             return new HpResponseNull();
         }

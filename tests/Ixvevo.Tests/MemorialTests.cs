@@ -6,7 +6,7 @@ using static Ixvevo.Tests.Play;
 
 namespace Ixvevo.Tests
 {
-    /// <summary>Memorial cards from the Menu: one released for produce points and given a comment, one the holdings don't cover.</summary>
+    /// <summary>Memorial cards from the Menu: one released for produce points and given a comment (a blank one refused), one the holdings don't cover.</summary>
     [Collection(GameTest.Collection)]
     public class MemorialTests : GameTest
     {
@@ -51,6 +51,18 @@ namespace Ixvevo.Tests
             WaitForScreen("ScreenItemList");
             string row = null;
             WaitFor(() => (row = Enumerable.Range(0, 20).Select(i => "Item-" + i).FirstOrDefault(r => Ui.TryFind(r + "/itemNameText")?.GetComponent<Text>().text == "Memorial Pen")) != null && Ui.InputOpen, "the pen");
+            // A blank comment is refused and writes nothing.
+            TapWhenShown(row + "/useButton");
+            WaitFor(() => Ui.TryFind("DialogCommentMemorial/detail")?.GetComponent<Text>().text.Length > 0 && Ui.InputOpen, "comment dialog");
+            TapWhenShown("DialogCommentMemorial/confirmButton");
+            TapWhenShown("DialogCommentMemorialConfirm/confirmButton");
+            WaitFor(() => Ui.TryFind("DialogErrorMessageWindow/bodyText")?.GetComponent<Text>().text.Length > 0 && Ui.InputOpen, "the refusal");
+            Assert.Equal("This comment cannot be written.", TextAt("DialogErrorMessageWindow/bodyText"));
+            Assert.Equal(0, ServerUser().GetProperty("MemorialCards").GetProperty("1").GetArrayLength());
+            TapWhenShown("DialogErrorMessageWindow/Buttons/Button(Clone)");
+            TapWhenShown("DialogCommentMemorialConfirm/closeButton");
+            WaitFor(() => Ui.TryFind("DialogCommentMemorialConfirm") == null && Ui.InputOpen, "the confirmation closed");
+
             TapWhenShown(row + "/useButton");
             WaitFor(() => Ui.TryFind("DialogCommentMemorial/detail")?.GetComponent<Text>().text.Length > 0 && Ui.InputOpen, "comment dialog");
             Ui.Type("DialogCommentMemorial/input1", "Thank you!");
