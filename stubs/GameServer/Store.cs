@@ -66,6 +66,8 @@ namespace GameServer
         public List<QuestWeek> QuestWeeks = new List<QuestWeek>();
         public List<int> QuestMotivations = new List<int>(), QuestTrustExp = new List<int>();
         public Dictionary<int, int> QuestKizunaExp = new Dictionary<int, int>(), TrustExp = new Dictionary<int, int>();
+        // memorial cards: the released memorial cards (master id) with the comment lines written on each
+        public Dictionary<int, string[]> MemorialCards = new Dictionary<int, string[]>();
     }
 
     sealed class Gratuity { public uint From; public int Points; }
