@@ -22,6 +22,15 @@ namespace Ixvevo.Tests
             WaitFor(() => Ui.TryFind(Slot0 + Name) != null && Ui.InputOpen, "unit 1");
         }
 
+        /// <summary>The list's face icon of Beni's card 102 (the list's order follows the cards the user holds).</summary>
+        static string Beni()
+        {
+            for (int i = 0; i < 20; i++)
+                if (Ui.TryFind("Item-" + i + "/faceIconParent/FaceIcon(Clone)")?.GetComponent<HpFaceIcon>().GetUserCard()?.cardId == 102)
+                    return "Item-" + i + "/faceIconParent/FaceIcon(Clone)/buttonFaceIcon";
+            return null;
+        }
+
         [Fact]
         public void MembersSwappedAndSavedComeBackOnTheNextOpen()
         {
@@ -30,7 +39,8 @@ namespace Ixvevo.Tests
             Assert.Equal("Aoi", TextAt(Slot0 + Name));
 
             TapWhenShown(Slot0 + "/buttonFaceIcon");
-            TapWhenShown("Item-2/faceIconParent/FaceIcon(Clone)/buttonFaceIcon");
+            WaitFor(() => Beni() != null && Ui.InputOpen, "Beni's card in the list");
+            Ui.Tap(Beni());
             Engine.Step();
             TapWhenShown("DialogIdolReplace/buttonDecide");
             TapWhenShown("buttonSave");

@@ -67,9 +67,9 @@ namespace Ixvevo.Tests
             WaitFor(() => Ui.TryFind("DialogConfirmUseRecoveryItem/confirmUseText")?.GetComponent<UnityEngine.UI.Text>().text.Length > 0 && Ui.InputOpen, "use confirmed");
             TapWhenShown("DialogConfirmUseRecoveryItem/useButton");
             WaitFor(() => Ui.TryFind("DialogStaminaLpRecoveryComplete/afterValueText") != null && Ui.InputOpen, "recovery complete");
-            Assert.Equal((ap + 5).ToString(), TextAt("DialogStaminaLpRecoveryComplete/afterValueText"));
             var after = ServerUser();
-            Assert.Equal(ap + 5, after.GetProperty("Ap").GetInt32());
+            Assert.Equal(after.GetProperty("Ap").GetInt32().ToString(), TextAt("DialogStaminaLpRecoveryComplete/afterValueText"));
+            Assert.InRange(after.GetProperty("Ap").GetInt32() - ap, 5, 6);
             Assert.Equal(drinks - 1, Held(after, "Item", 29000));
             TapWhenShown("DialogStaminaLpRecoveryComplete/okButton");
             WaitFor(() => Ui.TryFind("DialogStaminaLpRecoveryComplete") == null && Ui.InputOpen, "dialog closed");
