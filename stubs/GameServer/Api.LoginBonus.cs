@@ -1,10 +1,14 @@
 // Stand-in for the game's server: the login bonuses (once a day by the server's clock: the next stamp of each
-// open login bonus, its day's reward sent to the present box; a birthday bonus on a character's birthday) and
-// the announcement pages, from the master tables login_bonuses and login_bonus_rewards. Plain replacement.
+// open login bonus, its day's reward sent to the present box; a birthday bonus on a character's birthday) from the
+// master tables login_bonuses and login_bonus_rewards, My Page's banners (banners) and the announcement pages
+// (announcements, server only). Plain replacement.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
+using System.Text;
 using System.Text.Json;
+using System.Text.RegularExpressions;
 
 namespace GameServer
 {
@@ -15,6 +19,41 @@ namespace GameServer
         partial void RouteLoginBonus()
         {
             Route("PATCH", "api/user/login_bonuses", c => LoginBonuses(c.User));
+            Route("GET", "announcements(?:/(campaigns|problems|[0-9]+))?", c => AnnouncementPage(c.Match));
+        }
+
+        /// <summary>My Page's open banners: the image under Sprite/ and the screen or dialog a tap opens.</summary>
+        static List<HpResponseMyDeskBanner> Banners() => MasterRows("banners").Where(Open).OrderBy(r => Int(r, "id"))
+            .Select(r => new HpResponseMyDeskBanner { imagePath = Text(r, "imagePath"), linkTo = Text(r, "linkTo") }).ToList();
+
+        /// <summary>The announcement pages the game's web view loads: a tab's list of the started announcements
+        /// (update, campaign or problem), newest first, each linking to its detail; a detail links back.</summary>
+        static Answer AnnouncementPage(Match m)
+        {
+            string part = m.Groups[1].Value;
+            var started = MasterRows("announcements").Where(r => Int(r, "startAt") <= Now).ToList();
+            var html = new StringBuilder("<html><body>");
+            if (int.TryParse(part, out int id))
+            {
+                var row = started.FirstOrDefault(r => Int(r, "id") == id);
+                if (row.ValueKind != JsonValueKind.Object) return Answer.Error(404, "", "No announcement " + id);
+                html.Append("<h1>").Append(WebUtility.HtmlEncode(Text(row, "title"))).Append("</h1><p>")
+                    .Append(WebUtility.HtmlEncode(Text(row, "body"))).Append("</p><a href=\"back\">Back</a>");
+            }
+            else
+            {
+                string category = part == "campaigns" ? "campaign" : part == "problems" ? "problem" : "update";
+                var rows = started.Where(r => Text(r, "category") == category).OrderByDescending(r => Int(r, "startAt")).ToList();
+                html.Append("<ul>");
+                foreach (var r in rows)
+                    html.Append("<li><a href=\"announcements/").Append(Int(r, "id")).Append("\">")
+                        .Append(DateTimeOffset.FromUnixTimeSeconds(Int(r, "startAt")).UtcDateTime.ToString("yyyy/MM/dd")).Append(' ')
+                        .Append(WebUtility.HtmlEncode(Text(r, "title"))).Append("</a></li>");
+                html.Append("</ul>");
+                if (rows.Count == 0) html.Append("<p>No announcements.</p>");
+            }
+            html.Append("</body></html>");
+            return new Answer { ContentType = "text/html; charset=utf-8", Body = Encoding.UTF8.GetBytes(html.ToString()) };
         }
 
         static string Text(JsonElement row, string name) => row.TryGetProperty(name, out var v) ? v.GetString() : string.Empty;
@@ -60,8 +99,10 @@ namespace GameServer
                 answer.loginBonuses.Add(new HpResponseLoginBonuses
                 {
                     type = type, title = Text(bonus, "title"), description = Text(bonus, "description"), wordId = Int(bonus, "wordId"),
-                    startAt = Int(bonus, "startAt"), endAt = Int(bonus, "endAt"), characterId = Int(bonus, "characterId"),
-                    backgroundImagePath = Text(bonus, "backgroundImagePath"),
+                    startAt = type == "LoginBonus::Birthday" ? today * 86400 : Int(bonus, "startAt"),
+                    endAt = type == "LoginBonus::Birthday" ? (today + 1) * 86400 : Int(bonus, "endAt"), characterId = Int(bonus, "characterId"),
+                    backgroundImagePath = Text(bonus, "backgroundImagePath"), cardImagePath = Text(bonus, "cardImagePath"),
+                    characterImagePath = Text(bonus, "characterImagePath"), birthdayImagePath = Text(bonus, "birthdayImagePath"),
                     receivedItems = { got },
                     stampCard = new HpResponseLoginBonusStampCard
                     {

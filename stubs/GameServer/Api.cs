@@ -311,6 +311,7 @@ namespace GameServer
             d.producePoint = u.ProducePoint; d.lastLoginedAt = u.LastLoginAt;
             d.ap = u.Ap; d.apMax = u.ApMax; d.apRestSec = ApRestSec(u); d.lp = u.Lp; d.lpMax = u.LpMax; d.lpRestSec = LpRestSec(u);
             d.presentsCount = u.Presents.Count(p => !Expired(p));
+            desk.banners = Banners();
             return desk;
         }
     }

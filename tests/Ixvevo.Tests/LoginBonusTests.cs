@@ -1,4 +1,6 @@
+using System;
 using System.Linq;
+using System.Net.Http;
 using System.Text.Json;
 using Host;
 using Xunit;
@@ -10,7 +12,7 @@ namespace Ixvevo.Tests
     [Collection(GameTest.Collection)]
     public class LoginBonusTests : GameTest
     {
-        static int Stamps() => ServerUser().GetProperty("LoginBonusStamps").TryGetProperty("1", out var n) ? n.GetInt32() : 0;
+        static int Stamps(int bonus = 1) => ServerUser().GetProperty("LoginBonusStamps").TryGetProperty(bonus.ToString(), out var n) ? n.GetInt32() : 0;
 
         static JsonElement[] Presents() => ServerUser().GetProperty("Presents").EnumerateArray().ToArray();
 
@@ -36,6 +38,81 @@ namespace Ixvevo.Tests
             Assert.False(shown);
             Assert.Equal(stamps + 1, Stamps());
             Assert.Equal(presents, Presents().Length);
+        }
+
+        /// <summary>The page the server answers to a web view's address, with the headers the game gave the view.</summary>
+        static string Page(WebViewObject view)
+        {
+            using var http = new HttpClient();
+            var request = new HttpRequestMessage(HttpMethod.Get, view.Url);
+            foreach (var h in view.CustomHeaders) request.Headers.TryAddWithoutValidation(h.Key, h.Value);
+            var response = http.Send(request);
+            Assert.True(response.IsSuccessStatusCode, view.Url + ": " + response.StatusCode);
+            return response.Content.ReadAsStringAsync().Result;
+        }
+
+        [Fact]
+        public void MailOpensTheAnnouncementsWhoseTabsLoadTheServersPages()
+        {
+            ToMyPage();
+            TapWhenShown("ScreenMyPage/btnMail");
+            WebViewObject list() => Ui.TryFind("DialogAnnouncements/announcementList/webViewObject")?.GetComponent<WebViewObject>();
+            string server = HpAPIDef.s_SERVER[(int)HpAPIManager.GetServerType()];
+            WaitFor(() => list()?.Url != null && list().Visibility && Ui.InputOpen, "the announcement list");
+            Assert.Equal(server + "announcements", list().Url);
+            Assert.Contains("Version 1.1 is out", Page(list()));
+
+            TapWhenShown("DialogAnnouncements/eventTabBtn");
+            Assert.Equal(server + "announcements/campaigns", list().Url);
+            Assert.Contains("Spring login bonus", Page(list()));
+            Assert.DoesNotContain("Version 1.1 is out", Page(list()));
+
+            TapWhenShown("DialogAnnouncements/closeBtn");
+            WaitFor(() => Ui.TryFind("DialogAnnouncements") == null && Ui.InputOpen, "the announcements closed");
+        }
+
+        [Fact]
+        public void ABannerTapOpensTheScreenItNames()
+        {
+            ToMyPage();
+            WaitFor(() => Ui.TryFind("Group_-1/Item-0") != null && Ui.InputOpen, "My Page's banners");
+            var banner = UnityEngine.Object.FindObjectOfType<HpGlobalMenuBanner>();
+            var dots = banner.bannerPageList.GetListItems();
+            Assert.Equal(2, dots.Count);
+            // The highlighted dot tells the banner shown: the first names the scout, the second the exchange.
+            int shown = dots.FindIndex(d => d.GetComponent<UnityEngine.UI.Image>().sprite == banner.currentPageImage);
+            Ui.Tap("Group_-1/Item-0");
+            WaitForScreen(shown == 0 ? "ScreenGasha" : "ScreenExchange");
+        }
+
+        [Fact]
+        public void OnAnIdolsBirthdayHerScreenFollowsTheStampsAndGivesHerBonus()
+        {
+            ToMyPage();
+            int stamps = Stamps(3);
+            // The server's clock to the next 12 April (character 1's birthday), a day after the last arrival.
+            var now = DateTimeOffset.UtcNow.AddSeconds(GameServer.Server.ClockShift);
+            var birthday = new DateTimeOffset(now.Year, 4, 12, 12, 0, 0, TimeSpan.Zero);
+            if (birthday.Date <= now.Date) birthday = birthday.AddYears(1);
+            GameServer.Server.ClockShift += (long)(birthday - now).TotalSeconds;
+            HpUIManager.ReqScreen(HpDef.eSCREENPATHTYPE.MY_PAGE);
+            WaitFor(() =>
+            {
+                if (HpUIManager.GetCurrentScreen()?.name == "ScreenLoginBonus") PassLoginBonus();
+                return HpUIManager.GetCurrentScreen()?.name == "ScreenBirthdayLoginBonus" && Ui.InputOpen;
+            }, "the birthday screen");
+            var day = DateTimeOffset.FromUnixTimeSeconds(new DateTimeOffset(birthday.Date, TimeSpan.Zero).ToUnixTimeSeconds()).LocalDateTime;
+            Assert.Equal(day.Month + "." + day.Day, TextAt("anim(Clone)/calenderTexts0"));
+            Assert.Equal("Aoi", TextAt("anim(Clone)/characterNameText"));
+            Assert.Equal("50", TextAt("anim(Clone)/rewardQuantity"));
+            Assert.Equal(stamps + 1, Stamps(3));
+            Assert.Contains(Presents(), p => p.GetProperty("Message").GetString() == "Aoi's birthday");
+
+            // A tap without the flick leaves her screen; the flick plays it on and the next tap goes to My Page.
+            Ui.Tap("ScreenBirthdayLoginBonus/view/tapScreen");
+            UnityEngine.Engine.Step(30);
+            Assert.Equal("ScreenBirthdayLoginBonus", HpUIManager.GetCurrentScreen().name);
+            ToMyPage();
         }
     }
 }

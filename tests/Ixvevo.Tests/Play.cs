@@ -57,12 +57,29 @@ namespace Ixvevo.Tests
             WaitFor(() => { PassLoginBonus(); return HpUIManager.GetCurrentScreen()?.name == "ScreenMyPage" && Ui.TryFind("textUserName") != null && Ui.InputOpen; }, "My Page");
         }
 
-        /// <summary>The day's first arrival shows the login bonus: a player closes each reward and taps each stamp card on.</summary>
-        static void PassLoginBonus()
+        /// <summary>The day's first arrival shows the login bonus: a player closes each reward and taps each stamp card on;
+        /// on an idol's birthday he flicks her screen down and taps it on.</summary>
+        public static void PassLoginBonus()
         {
+            if (HpUIManager.GetCurrentScreen()?.name == "ScreenBirthdayLoginBonus" && Ui.InputOpen && Time.frameCount % 10 == 0)
+            {
+                Flick(new Vector2(540, 1200), new Vector2(540, 600));
+                Ui.Tap("ScreenBirthdayLoginBonus/view/tapScreen");
+                return;
+            }
             if (HpUIManager.GetCurrentScreen()?.name != "ScreenLoginBonus" || !Ui.InputOpen || Time.frameCount % 10 != 0) return;
             var next = new[] { "DialogRewardSingle/closeButton", "Fixed/touchScreenButton", "Event/touchScreenButton" }.FirstOrDefault(p => Ui.TryFind(p) != null);
             if (next != null) Ui.Tap(next);
+        }
+
+        /// <summary>A finger goes down at from, stays a moment and is lifted at to (the release's frame has run).</summary>
+        public static void Flick(Vector2 from, Vector2 to)
+        {
+            Input.SetTouches(new Touch { fingerId = 0, position = from, phase = TouchPhase.Began });
+            Engine.Step();
+            Engine.Step();
+            Input.SetTouches(new Touch { fingerId = 0, position = to, phase = TouchPhase.Ended });
+            Engine.Step();
         }
 
         /// <summary>The signed-in user as the server stand-in keeps it in its state file.</summary>
