@@ -71,18 +71,32 @@ namespace Ixvevo.Tests
             WaitFor(() => Ui.TryFind("DialogAnnouncements") == null && Ui.InputOpen, "the announcements closed");
         }
 
+        /// <summary>The banner My Page shows: the one its highlighted dot stands for.</summary>
+        static int ShownBanner()
+        {
+            var banner = UnityEngine.Object.FindObjectOfType<HpGlobalMenuBanner>();
+            return banner == null ? -1 : banner.bannerPageList.GetListItems().FindIndex(d => d.GetComponent<UnityEngine.UI.Image>().sprite == banner.currentPageImage);
+        }
+
         [Fact]
-        public void ABannerTapOpensTheScreenItNames()
+        public void BannersTurnByAndATapOpensTheScreenTheShownOneNames()
         {
             ToMyPage();
-            WaitFor(() => Ui.TryFind("Group_-1/Item-0") != null && Ui.InputOpen, "My Page's banners");
-            var banner = UnityEngine.Object.FindObjectOfType<HpGlobalMenuBanner>();
-            var dots = banner.bannerPageList.GetListItems();
-            Assert.Equal(2, dots.Count);
-            // The highlighted dot tells the banner shown: the first names the scout, the second the exchange.
-            int shown = dots.FindIndex(d => d.GetComponent<UnityEngine.UI.Image>().sprite == banner.currentPageImage);
+            WaitFor(() => Ui.TryFind("Group_-1/Item-0") != null && ShownBanner() == 0 && Ui.InputOpen, "the scout banner");
+            Assert.Equal(3, UnityEngine.Object.FindObjectOfType<HpGlobalMenuBanner>().bannerPageList.GetListItems().Count);
             Ui.Tap("Group_-1/Item-0");
-            WaitForScreen(shown == 0 ? "ScreenGasha" : "ScreenExchange");
+            WaitForScreen("ScreenGasha");
+
+            ToMyPage();
+            WaitFor(() => Ui.TryFind("Group_-1/Item-0") != null && ShownBanner() == 2 && Ui.InputOpen, "the announcement banner");
+            Ui.Tap("Group_-1/Item-0");
+            WebViewObject detail() => Ui.TryFind("DialogAnnouncements/detailAnnouncement/webViewObject")?.GetComponent<WebViewObject>();
+            WaitFor(() => detail()?.Url != null && detail().Visibility && Ui.InputOpen, "the announcement's page");
+            Assert.Equal(HpAPIDef.s_SERVER[(int)HpAPIManager.GetServerType()] + "announcements/3", detail().Url);
+            Assert.Contains("Log in each day for seven days of gifts.", Page(detail()));
+            Assert.Null(Ui.TryFind("DialogAnnouncements/eventTabBtn"));
+            TapWhenShown("DialogAnnouncements/closeBtn");
+            WaitFor(() => Ui.TryFind("DialogAnnouncements") == null && Ui.InputOpen, "the announcements closed");
         }
 
         [Fact]
