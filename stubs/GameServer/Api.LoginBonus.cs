@@ -1,7 +1,7 @@
 // Stand-in for the game's server: the login bonuses (once a day by the server's clock: the next stamp of each
 // open login bonus, its day's reward sent to the present box; a birthday bonus on a character's birthday) from the
-// master tables login_bonuses and login_bonus_rewards, My Page's banners (banners) and the announcement pages
-// (announcements, server only). Plain replacement.
+// master tables login_bonuses and login_bonus_rewards, the open new-card promotions (promotions), My Page's banners
+// (banners) and the announcement pages (announcements, server only). Plain replacement.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -19,8 +19,18 @@ namespace GameServer
         partial void RouteLoginBonus()
         {
             Route("PATCH", "api/user/login_bonuses", c => LoginBonuses(c.User));
+            Route("GET", "api/promotions", c => Promotions());
             Route("GET", "announcements(?:/(campaigns|problems|[0-9]+))?", c => AnnouncementPage(c.Match));
         }
+
+        /// <summary>The open promotions of new cards, each with its cards in the order they are shown.</summary>
+        static HpResponsePromotions Promotions() => new HpResponsePromotions
+        {
+            promotions = MasterRows("promotions").Where(Open).OrderBy(r => Int(r, "id")).Select(r => new Promotions
+            {
+                id = Int(r, "id"), cardIds = r.GetProperty("cardIds").EnumerateArray().Select(c => c.GetInt32()).ToArray(),
+            }).ToArray(),
+        };
 
         /// <summary>My Page's open banners: the image under Sprite/ and the screen or dialog a tap opens.</summary>
         static List<HpResponseMyDeskBanner> Banners() => MasterRows("banners").Where(Open).OrderBy(r => Int(r, "id"))

@@ -128,5 +128,33 @@ namespace Ixvevo.Tests
             Assert.Equal("ScreenBirthdayLoginBonus", HpUIManager.GetCurrentScreen().name);
             ToMyPage();
         }
+
+        [Fact]
+        public void OpenPromotionsShowTheirNewCardsOnceAndSkipToMyPage()
+        {
+            ToMyPage();
+            // A reinstalled game has seen no promotion yet.
+            HpLocalDataManager.SaveUserClass(new HpNewCardEffectDataStore(), "VIEWED_PROMOTION_DATA_KEY");
+            HpUIManager.ReqScreen(HpDef.eSCREENPATHTYPE.MY_PAGE);
+            WaitFor(() => Ui.TryFind("characterAnotherName") != null && Ui.InputOpen, "the first new card");
+            Assert.Equal("ScreenNewCard", HpUIManager.GetCurrentScreen().name);
+            Assert.Equal("Aoi debut", TextAt("characterAnotherName"));
+            Assert.Equal("Let's sing together!", TextAt("firstScoutText"));
+            // A tap plays the card to its end and the next comes on.
+            Ui.Tap("ScreenNewCard/moveStateButton");
+            WaitFor(() => Ui.TryFind("characterAnotherName")?.GetComponent<UnityEngine.UI.Text>().text == "Beni star", "the second new card");
+            // Skipping goes to the second promotion, then to My Page; the ended third is never shown.
+            TapWhenShown("ScreenNewCard/skipAllButton");
+            WaitFor(() => Ui.TryFind("characterAnotherName")?.GetComponent<UnityEngine.UI.Text>().text == "Beni debut" && Ui.InputOpen, "the second promotion");
+            TapWhenShown("ScreenNewCard/skipAllButton");
+            WaitForScreen("ScreenMyPage");
+            Assert.True(HpScreenNewCard.IsViewedSetId(1) && HpScreenNewCard.IsViewedSetId(2));
+            Assert.False(HpScreenNewCard.IsViewedSetId(3));
+
+            bool shown = false;
+            HpUIManager.ReqScreen(HpDef.eSCREENPATHTYPE.MY_PAGE);
+            WaitFor(() => (shown |= HpUIManager.GetCurrentScreen()?.name == "ScreenNewCard") || HpUIManager.GetCurrentScreen()?.name == "ScreenMyPage" && Ui.TryFind("textUserName") != null && Ui.InputOpen, "My Page again");
+            Assert.False(shown);
+        }
     }
 }
