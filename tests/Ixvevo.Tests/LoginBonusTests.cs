@@ -115,8 +115,7 @@ namespace Ixvevo.Tests
                 if (HpUIManager.GetCurrentScreen()?.name == "ScreenLoginBonus") PassLoginBonus();
                 return HpUIManager.GetCurrentScreen()?.name == "ScreenBirthdayLoginBonus" && Ui.InputOpen;
             }, "the birthday screen");
-            var day = DateTimeOffset.FromUnixTimeSeconds(new DateTimeOffset(birthday.Date, TimeSpan.Zero).ToUnixTimeSeconds()).LocalDateTime;
-            Assert.Equal(day.Month + "." + day.Day, TextAt("anim(Clone)/calenderTexts0"));
+            Assert.Equal("4.12", TextAt("anim(Clone)/calenderTexts0"));
             Assert.Equal("Aoi", TextAt("anim(Clone)/characterNameText"));
             Assert.Equal("50", TextAt("anim(Clone)/rewardQuantity"));
             Assert.Equal(stamps + 1, Stamps(3));
