@@ -20,7 +20,7 @@ namespace Ixvevo.Tests
         public void TheDaysFirstArrivalShowsTheNextStampAndGivesItsRewardTheSecondGivesNone()
         {
             ToMyPage();
-            int stamps = Stamps();
+            int stamps = Stamps(), birthdays = Stamps(3);
             GameServer.Server.ClockShift += 24 * 3600;
             HpUIManager.ReqScreen(HpDef.eSCREENPATHTYPE.MY_PAGE);
             WaitFor(() => Ui.TryFind("DialogRewardSingle/V_REWARD_NAME")?.GetComponent<UnityEngine.UI.Text>().text.Length > 0 && Ui.InputOpen, "the day's reward");
@@ -29,6 +29,9 @@ namespace Ixvevo.Tests
             Assert.Equal(HpDef.GetItemName(got.GetProperty("ItemId").GetInt32(), got.GetProperty("ItemType").GetString()) + " x" + got.GetProperty("Quantity").GetInt32(),
                 TextAt("DialogRewardSingle/V_REWARD_NAME"));
             Assert.Equal("Card " + (stamps / 7 + 1), TextAt("StampCard(Clone)/sheetNumText"));
+            // The birthday bonus comes on her birthday only.
+            var day = DateTimeOffset.UtcNow.AddSeconds(GameServer.Server.ClockShift);
+            if (day.Month != 4 || day.Day != 12) Assert.Equal(birthdays, Stamps(3));
 
             ToMyPage();
             int presents = Presents().Length;
