@@ -46,7 +46,6 @@ namespace GameServer
             Route("GET", "api/device_settings", c => new HpResponseDeviceSettings());
             Route("GET", "api/user/tutorials", c => Tutorial(c.User));
             Route("PUT", "api/tutorials/user", c => { var r = c.Read<HpRequestTutorialUserRegistration>(); c.User.Name = r.name; c.User.TutorialStatus = r.status; return Tutorial(c.User); });
-            Route("GET", "api/promotions", c => new HpResponsePromotions());
             Route("GET", "api/marathons/promotions", c => new HpResponseMarathonPromotions());
             Route("GET", "api/cycles/promotions", c => new HpResponseCyclePromotion());
             Route("GET", "api/saiko_lives/current", c => new HpResponseSaikoLive());
@@ -300,6 +299,7 @@ namespace GameServer
             d.producePoint = u.ProducePoint; d.lastLoginedAt = u.LastLoginAt;
             d.ap = u.Ap; d.apMax = u.ApMax; d.apRestSec = ApRestSec(u); d.lp = u.Lp; d.lpMax = u.LpMax; d.lpRestSec = LpRestSec(u);
             d.presentsCount = u.Presents.Count(p => !Expired(p));
+            desk.banners = Banners();
             return desk;
         }
     }
