@@ -143,7 +143,7 @@ namespace GameServer
         };
 
         // The pack's price is taken (paid stones only for a paid-only pack, else free stones first) and its items
-        // given; a pack that has ended or sold out, too few stones or items past their holding limit refuse it.
+        // sent to the present box; a pack that has ended or sold out, or too few stones, refuse it.
         object PurchasePackage(User u, HpRequestPurchasePackageProducts r)
         {
             var pack = PackageRows().FirstOrDefault(p => p.id == r.packageProductId);
@@ -154,12 +154,10 @@ namespace GameServer
             bool paidOnly = pack.currencyId == (int)HpDef.ePOINT.STONE_PAID;
             if ((paidOnly ? u.PaidStone : u.FreeStone + u.PaidStone) < pack.price)
                 return Answer.Error(400, HpAPIManager.c_ERROR_ACTION_CANCEL, "Not enough stones.");
-            if (pack.itemSet.items.Any(i => i.itemType != "Card" && Held(u, i.itemType, i.itemId) + i.quantity > PossessionLimit(i.itemType, i.itemId)))
-                return Answer.Error(400, HpAPIManager.c_ERROR_ACTION_CANCEL, "You would hold more than allowed of an item in this pack.");
             int free = paidOnly ? 0 : Math.Min(u.FreeStone, pack.price);
             u.FreeStone -= free;
             u.PaidStone -= pack.price - free;
-            foreach (var i in pack.itemSet.items) GiveReward(u, i.itemType, i.itemId, i.quantity);
+            foreach (var i in pack.itemSet.items) GivePresent(u, i.itemType, i.itemId, i.quantity, "From the item pack " + pack.name + ".", i.endAt);
             u.PackagePurchases.Add(new PackagePurchase { Id = pack.id, At = Now });
             long today = Now - Now % 86400;
             return new HpResponsePurchasePackageProducts

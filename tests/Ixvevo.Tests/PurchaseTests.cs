@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Text.Json;
 using Host;
 using UnityEngine.Purchasing;
@@ -18,7 +19,9 @@ namespace Ixvevo.Tests
 
         static int Stones(JsonElement user, string kind) => user.GetProperty(kind).GetInt32();
 
-        static int Held(JsonElement user, int item) => user.GetProperty("Items").TryGetProperty(item.ToString(), out var n) ? n.GetInt32() : 0;
+        /// <summary>How many of an item wait in the user's present box.</summary>
+        static int Sent(JsonElement user, int item) => user.GetProperty("Presents").EnumerateArray()
+            .Where(p => p.GetProperty("ItemType").GetString() == "Item" && p.GetProperty("ItemId").GetInt32() == item).Sum(p => p.GetProperty("Quantity").GetInt32());
 
         /// <summary>The store's receipt of a purchase: its purchase data signed with the given signature (the store's
         /// own when none is given).</summary>
@@ -92,8 +95,8 @@ namespace Ixvevo.Tests
             var bought = ServerUser();
             Assert.Equal(Stones(paid, "PaidStone") - 60, Stones(bought, "PaidStone"));
             Assert.Equal(Stones(paid, "FreeStone"), Stones(bought, "FreeStone"));
-            Assert.Equal(Held(paid, 16000) + 1, Held(bought, 16000));
-            Assert.Equal(Held(paid, 29000) + 3, Held(bought, 29000));
+            Assert.Equal(Sent(paid, 16000) + 1, Sent(bought, 16000));
+            Assert.Equal(Sent(paid, 29000) + 3, Sent(bought, 29000));
             TapWhenShown("buttonBack");
             WaitForScreen("ScreenMenu");
         }
