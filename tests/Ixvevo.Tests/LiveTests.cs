@@ -1,0 +1,97 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static Ixvevo.Tests.Play;
+
+namespace Ixvevo.Tests
+{
+    /// <summary>The live of a main quest, started as LIVE_TOP's LIVE button starts it, played with the Host's finger and
+    /// ended on the result screen with what the server kept.</summary>
+    [Collection(GameTest.Collection)]
+    public class LiveTests : GameTest
+    {
+        const long Tick = 4410;     // one chart tick at 60 BPM and 10 ticks a beat: 0.1 s at 44.1 kHz
+        const long Frame = 735;     // samples in one 1/60 s frame
+
+        static OmniRhythmModel Model => OmniRhythmManager.I.pTheModel;
+
+        /// <summary>What LIVE_TOP's LIVE button hands the result screen and the starter for a song of the quest's deck.</summary>
+        static void StartLive(int songId)
+        {
+            var deck = HpUserData.GetUserDecks().mainQuestDecks.First();
+            HpScreenRhythmResultGroup.SetLiveParameters(new HpRhythmResultLiveParams { liveType = HpDef.eLIVE_TYPE.STANDARD, selectedSongSet = new HpSongSet(songId), deck = deck });
+            HpOmniLiveStarter.StartOmniLive(new HpStandardOmniLiveStarter(new HpScreenOmniLiveParam
+            {
+                eLiveDifficulty = OrDef.eDIFFICULTY.DEBUT, pCurrentSong = HpMasterManager.GetMasterDataSong()[songId], eLiveType = HpDef.eLIVE_TYPE.STANDARD,
+                pMotivationDict = deck.GetCards().ToDictionary(c => c.cardId, c => 50f),
+            }));
+        }
+
+        /// <summary>The Host's finger: pressed on the frame nearest the chart tick, released on the next.</summary>
+        static void TapAt(int tick)
+        {
+            Assert.True(Engine.RunUntil(() => Model.lNowSample + Frame >= tick * Tick - Frame / 2, 1200), "song time stands still");
+            Input.SetTouches(new Touch { fingerId = 1, position = new Vector2(640, 300), phase = TouchPhase.Began });
+            Engine.Step();
+            Input.SetTouches(new Touch { fingerId = 1, position = new Vector2(640, 300), phase = TouchPhase.Ended });
+            Engine.Step();
+        }
+
+        /// <summary>A result page's OK, tapped once its counting is over (its skip button gone) and the button takes taps.</summary>
+        static void TapOk(string page)
+        {
+            WaitFor(() => Host.Ui.TryFind(page + "/buttonSkip") == null && Host.Ui.TryFind(page + "/buttonOK")?.GetComponent<HpButton>().enabled == true, page + " counted");
+            TapWhenShown(page + "/buttonOK");
+        }
+
+        [Fact]
+        public void ThreeNotesHitByTheFingerAroundAPauseAndThreeMissedEndOnTheResultWithTheScoreTheServerRewarded()
+        {
+            ToMyPage();
+            int money = ServerUser().GetProperty("Money").GetInt32(), exp = ServerUser().GetProperty("Exp").GetInt32();
+            StartLive(1);
+            WaitFor(() => OmniRhythmManager.I != null && Model != null && Model.lNowSample > 0, "the song playing");
+            Assert.Equal(101, ServerUser().GetProperty("LiveSongDifficultyId").GetInt32());      // song 1's DEBUT, running on the server
+            TapAt(30);                                      // the chart's first note
+            TapWhenShown("OrRhythmView/pauseButton");       // paused between notes: the song stands still
+            long paused = Model.lNowSample;
+            Engine.Step(60);                                // the player reads the menu
+            Assert.Equal(paused, Model.lNowSample);
+            TapWhenShown("DialogPauseLive/btnClose");
+            foreach (int tick in new[] { 40, 50 }) TapAt(tick);     // the next two; 60, 70, 80 pass
+            WaitForScreen("ScreenRhythmResultGroup");
+            // Base score 1000 a perfect, no chain bonus below 10: 3000, rank S of song 1 (live_rank_rewards: 800 money).
+            Assert.Equal("3000", TextAt("totalScoreValue"));
+            Assert.Equal("3", TextAt("countMaxChainValue"));
+            Assert.Equal("3", TextAt("countPerfectValue"));
+            Assert.Equal("3", TextAt("countMissValue"));
+            Assert.True(ServerUser().GetProperty("BestScores").GetProperty("101").GetInt32() >= 3000);
+            Assert.Equal(money + 800, ServerUser().GetProperty("Money").GetInt32());
+            Assert.Equal(0, ServerUser().GetProperty("LiveSongDifficultyId").GetInt32());
+            // On through the idols' exp to the rewards: the rank S row's money, the exp on the server.
+            TapOk("ScreenRhythmResult(Clone)#1");
+            TapOk("ScreenRhythmResultGetExp(Clone)");
+            WaitFor(() => Host.Ui.TryFind("ScreenRhythmResultGetReward(Clone)/buttonSkip") == null && Host.Ui.TryFind("ScreenRhythmResultGetReward(Clone)/buttonOK") != null, "the rewards counted");
+            Assert.Equal("×800", TextAt("RewardThumbnail(Clone)/changedThumbnail/ItemThumbnail(Clone)/ItemQuantityText(Clone)/txtQuantity"));
+            Assert.Equal(exp + 80, ServerUser().GetProperty("Exp").GetInt32());
+        }
+
+        [Fact]
+        public void ALiveRetiredFromThePauseMenuGoesBackToMyPageWithNoResultSent()
+        {
+            ToMyPage();
+            int money = ServerUser().GetProperty("Money").GetInt32(), exp = ServerUser().GetProperty("Exp").GetInt32();
+            StartLive(2);
+            WaitFor(() => OmniRhythmManager.I != null && Model != null && Model.lNowSample > 0, "the song playing");
+            TapAt(30);
+            TapWhenShown("OrRhythmView/pauseButton");
+            Engine.Step(10);                                // the player reads the menu
+            TapWhenShown("DialogPauseLive/btnRetire");
+            Engine.Step(10);
+            TapWhenShown("DialogPauseLiveExitConfirmNew/btnRetire");
+            WaitForScreen("ScreenMyPage");
+            Assert.Equal((money, exp), (ServerUser().GetProperty("Money").GetInt32(), ServerUser().GetProperty("Exp").GetInt32()));
+            Assert.False(ServerUser().GetProperty("BestScores").TryGetProperty("201", out _));
+        }
+    }
+}
