@@ -98,7 +98,7 @@ public class HpScreenFriendList : MonoBehaviour {
    private void Start() {
 
       // ヘッダークリエイト
-      HpUIScreenTitle.Load( headerParent, "common/colleague ", CbOnClickedBack, HpDef.eSCREEN_TITLE_TYPE.STANDARD );
+      HpUIScreenTitle.Load( headerParent, "common/colleague", CbOnClickedBack, HpDef.eSCREEN_TITLE_TYPE.STANDARD );
       HpUIScreenHeader.Load( headerParent, HpDef.eHEADER_TYPE.SAIKO_LIVE );
       HpGlobalMenu.Load( headerParent );
 

@@ -42,6 +42,9 @@ namespace GameServer
         public List<Present> Presents = new List<Present>(), ReceivedPresents = new List<Present>();
         public ulong NextPresentId = 1;
         public long ApCountedAt, LpCountedAt;
+        // Friends (job 23): requests sent, friends (by user id), and when each request or friendship began
+        public List<uint> FriendRequestsSent = new List<uint>(), Friends = new List<uint>();
+        public Dictionary<uint, long> FriendsSince = new Dictionary<uint, long>();
     }
 
     sealed class Gratuity { public uint From; public int Points; }
