@@ -48,14 +48,14 @@ namespace GameServer
             };
         }
 
-        // The profile of another user as the list shows it: the centre (third) card of his friend deck, its idol.
+        // The profile of another user as the list shows it: the centre (third) card of his friend deck, its idol and her fans.
         HpResponseFriendInfo FriendInfo(User u, User other)
         {
             var info = new HpResponseFriendInfo();
             Profile(info, u, other);
             var deck = FriendDeck(other);
             info.centerCard = deck.cards.Count > 2 ? deck.cards[2] : new HpResponseCard();
-            info.centerCharacter = Characters(other).FirstOrDefault(ch => ch.characterId == store.CardCharacter.GetValueOrDefault(info.centerCard.cardId)) ?? new HpResponseCharacter();
+            info.centerCharacter = FanCharacters(other, Characters(other)).FirstOrDefault(ch => ch.characterId == store.CardCharacter.GetValueOrDefault(info.centerCard.cardId)) ?? new HpResponseCharacter();
             return info;
         }
 
