@@ -13,7 +13,6 @@ namespace GameServer
         partial void RouteProducer()
         {
             Route("PUT", "api/user", c => UpdateBirthday(c) ?? UpdateProducer(c.User, c.Read<HpRequestUpdateUserInfo>()));
-            Route("GET", @"api/users/(\d+)", c => Profile(c.User, uint.Parse(c.Match.Groups[1].Value)));
             Route("GET", "api/user/medals", c => UserMedals(c.User));
             Route("PUT", "api/user/medals", c => SetMedals(c.User, c.Read<HpRequestSetUserMedals>()));
         }
@@ -27,25 +26,6 @@ namespace GameServer
             u.Name = name;
             u.Comment = comment;
             return new HpResponseUpdateUserInfo { id = (int)u.Id, name = u.Name, comment = u.Comment, level = u.Level, exp = u.Exp, lastLoginedAt = u.LastLoginAt };
-        }
-
-        // A user's public profile as the viewer sees it: the medals set on it, his My Desk deck and his first unit
-        // (the deck shown to others), and the friend requests between the two.
-        object Profile(User viewer, uint id)
-        {
-            var u = store.FindUser(id);
-            if (u == null) return Answer.Error(404, "CANCEL", "No producer has this ID");
-            var decks = Decks(u);
-            var r = new HpResponseFriendDetail
-            {
-                id = u.Id, name = u.Name, level = u.Level, exp = u.Exp, comment = u.Comment ?? "", lastLoginedAt = u.LastLoginAt,
-                configuredMedals = ConfiguredMedals(u).Select(m => new HpResponseMedal { id = m, num = Medals(u).GetValueOrDefault(m) }).ToArray(),
-                deckMyDesk = DeckOf(u, decks.First(d => d.Kind == "myDesk")),
-                deckFriend = DeckOf(u, decks.First(d => d.Kind == "main")),
-            };
-            r.friendship.isRequesting = u.FriendRequestsReceived.Contains(viewer.Id);
-            r.friendship.isRequested = viewer.FriendRequestsReceived.Contains(u.Id);
-            return r;
         }
 
         HpResponseUserMedals UserMedals(User u) => new HpResponseUserMedals

@@ -68,6 +68,9 @@ namespace GameServer
         public Dictionary<int, int> QuestKizunaExp = new Dictionary<int, int>(), TrustExp = new Dictionary<int, int>();
         // memorial cards: the released memorial cards (master id) with the comment lines written on each
         public Dictionary<int, string[]> MemorialCards = new Dictionary<int, string[]>();
+        // Friends: requests sent, friends (by user id), and when each request or friendship began
+        public List<uint> FriendRequestsSent = new List<uint>(), Friends = new List<uint>();
+        public Dictionary<uint, long> FriendsSince = new Dictionary<uint, long>();
     }
 
     sealed class Gratuity { public uint From; public int Points; }
