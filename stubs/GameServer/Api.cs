@@ -46,8 +46,6 @@ namespace GameServer
             Route("GET", "api/user/points", c => Points(c.User));
             Route("GET", "api/user/items", c => Items(c.User));
             Route("GET", "api/device_settings", c => new HpResponseDeviceSettings());
-            Route("GET", "api/user/tutorials", c => Tutorial(c.User));
-            Route("PUT", "api/tutorials/user", c => { var r = c.Read<HpRequestTutorialUserRegistration>(); c.User.Name = r.name; c.User.TutorialStatus = r.status; return Tutorial(c.User); });
             Route("GET", "api/user/login_dramas", c => new HpResponseLoginDramaEvents());
             Route("GET", "api/promotions", c => new HpResponsePromotions());
             Route("GET", "api/marathons/promotions", c => new HpResponseMarathonPromotions());

@@ -19,6 +19,7 @@ namespace Ixvevo.Tests
 
         BootDevice()
         {
+            System.Environment.SetEnvironmentVariable("IXVEVO_TUTORIAL", "finished");
             var l = new TcpListener(IPAddress.Loopback, 0);
             l.Start();
             Port = ((IPEndPoint)l.LocalEndpoint).Port;
