@@ -145,7 +145,7 @@ public class HpScreenCharageki : MonoBehaviour
     public void Awake()
     {
         s_OutputParam.Reset();
-        HpLoadingManager.SetLoadingProcessOnAwake(OnLoading);
+        HpLoadingManager.SetLoadingProcessOnAwake(OnLoading, false);
     }
 
     public void OnDestroy()

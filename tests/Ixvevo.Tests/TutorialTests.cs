@@ -1,0 +1,85 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text.Json;
+using UnityEngine;
+using Xunit;
+
+namespace Ixvevo.Tests
+{
+    /// <summary>The tutorial of a new user. The shared game's user starts with it finished (IXVEVO_TUTORIAL), and the
+    /// game's process-wide state allows one boot a process, so a fresh device is started as its own Host process, with
+    /// its own data root and server, and played by the Host's typed commands.</summary>
+    public class TutorialTests : IDisposable
+    {
+        readonly string root = Path.Combine(Path.GetTempPath(), "ixvevo-tutorial-" + Guid.NewGuid().ToString("N"));
+
+        public void Dispose()
+        {
+            if (Directory.Exists(root)) Directory.Delete(root, true);
+        }
+
+        static int FreePort()
+        {
+            var l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return port;
+        }
+
+        /// <summary>Runs the Host on a fresh data root with the tutorial on and returns what it printed.</summary>
+        string Play(params string[] commands)
+        {
+            Directory.CreateDirectory(root);
+            string file = Path.Combine(root, "commands.txt");
+            File.WriteAllLines(file, commands.Append("quit"));
+            var start = new ProcessStartInfo(Path.Combine(AppContext.BaseDirectory, OperatingSystem.IsWindows() ? "Host.exe" : "Host"), file)
+            {
+                RedirectStandardOutput = true, RedirectStandardError = true, WorkingDirectory = AppContext.BaseDirectory,
+            };
+            start.Environment["IXVEVO_DATA_ROOT"] = Path.Combine(root, "device");
+            start.Environment["IXVEVO_SERVER_PORT"] = FreePort().ToString();
+            start.Environment["IXVEVO_RESOURCES"] = Resources.RootPath;
+            start.Environment.Remove("IXVEVO_SERVER_STATE");
+            start.Environment.Remove("IXVEVO_TUTORIAL");
+            using var host = Process.Start(start);
+            var error = host.StandardError.ReadToEndAsync();
+            string output = host.StandardOutput.ReadToEnd();
+            Assert.True(host.WaitForExit(300000), "the Host did not quit");
+            return output + error.Result;
+        }
+
+        JsonElement User() =>
+            JsonDocument.Parse(File.ReadAllText(Path.Combine(root, "device", "server", "state.json"))).RootElement.GetProperty("Users").EnumerateArray().Single();
+
+        static string[] TapScreen(int times) =>
+            Enumerable.Range(0, times).SelectMany(_ => new[] { "press 568 320", "step 3", "release", "step 90" }).ToArray();
+
+        [Fact]
+        public void ANewUserPlaysTheOpeningStoryAndIsLedToTheFirstIdolScoutsUnitSelect()
+        {
+            string output = Play(new[]
+            {
+                "step 60", "tap ScreenTitle/titleButton", "step 60", "tap DialogMessageWindowSM/Buttons/Button(Clone)#1",
+                "step 60", "tap DialogTermsOfServiceConsent/agreeBtn", "step 1200", "screen",
+            }.Concat(TapScreen(6)).Concat(new[]
+            {
+                "step 600", "tap TutorialNaviChara(Clone)/nextButton", "step 120", "tap TutorialNaviChara(Clone)/nextButton", "step 120", "screen",
+            }).ToArray());
+
+            var screens = output.Split("screen: ").Skip(1).ToArray();
+            Assert.True(screens.Length == 2, output);
+            Assert.StartsWith("ScreenCharageki", screens[0]);
+            Assert.StartsWith("ScreenProduceSelectGroup", screens[1]);
+            Assert.Contains("textTitle \"tutorial/first_idol_scout\"", screens[1]);
+            Assert.Contains("textChapterName \"Chapter 1\"", screens[1]);
+            Assert.Contains("descriptionText \"Each unit has its own idols. Swipe to see them all.\"", screens[1]);
+            Assert.False(User().GetProperty("TutorialFinished").GetBoolean());
+            Assert.Equal((int)HpTutorialManager.eTUTORIAL.OPENING_STORY, User().GetProperty("TutorialStatus").GetInt32());
+        }
+    }
+}
