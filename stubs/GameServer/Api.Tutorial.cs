@@ -15,7 +15,7 @@ namespace GameServer
         partial void RouteTutorial()
         {
             Route("GET", "api/user/tutorials", c => Tutorial(c.User));
-            Route("PUT", "api/user/tutorials", c => { c.User.TutorialStatus = c.Read<HpRequestTutorialUpdate>().status; return Tutorial(c.User); });
+            Route("PUT", "api/user/tutorials", c => { AdvanceTutorial(c.User, c.Read<HpRequestTutorialUpdate>().status); return Tutorial(c.User); });
             Route("POST", "api/tutorials/cards/getting", c => FirstIdol(c.User, c.Read<HpRequestSelectFirstIdol>()));
             Route("POST", "api/tutorials/gashas/drawing", c => TutorialGasha(c.User, c.Read<HpRequestTutorialUpdate>().status));
             Route("PUT", "api/tutorials/decks", c => TutorialDecks(c.User, c.Read<HpRequestTutorialDeckEdit>()));
@@ -28,12 +28,13 @@ namespace GameServer
             Route("PUT", "api/tutorials/user", c => RegisterProducer(c.User, c.Read<HpRequestTutorialUserRegistration>()));
         }
 
-        /// <summary>The tutorial's status moves on to the step the client reports; the last step ends the tutorial.</summary>
+        /// <summary>The tutorial's status becomes the step the client reports (the live's start reports 16, out of the steps'
+        /// order); the producer registration, the last step, ends the tutorial.</summary>
         static void AdvanceTutorial(User u, int status)
         {
             if (u.TutorialFinished) return;
-            u.TutorialStatus = Math.Max(u.TutorialStatus, status);
-            if (status >= TutorialLastStatus) u.TutorialFinished = true;
+            u.TutorialStatus = status;
+            if (status == TutorialLastStatus) u.TutorialFinished = true;
         }
 
         // A card is given as the gasha gives one: new, or a repeat raising the card's limit breaks.

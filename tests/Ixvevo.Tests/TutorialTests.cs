@@ -60,7 +60,7 @@ namespace Ixvevo.Tests
             Enumerable.Range(0, times).SelectMany(_ => new[] { "press 568 320", "step 3", "release", "step 90" }).ToArray();
 
         [Fact]
-        public void ANewUserPlaysTheOpeningStoryAndIsLedToTheFirstIdolScoutsUnitSelect()
+        public void ANewUserPlaysTheOpeningStoryAndIsLedToTheFirstIdolScoutsUnitSelectWhereOnlyTheGuidedStepAnswers()
         {
             string output = Play(new[]
             {
@@ -68,16 +68,18 @@ namespace Ixvevo.Tests
                 "step 60", "tap DialogTermsOfServiceConsent/agreeBtn", "step 1200", "screen",
             }.Concat(TapScreen(6)).Concat(new[]
             {
-                "step 600", "tap TutorialNaviChara(Clone)/nextButton", "step 120", "tap TutorialNaviChara(Clone)/nextButton", "step 120", "screen",
+                "step 600", "tap TutorialNaviChara(Clone)/nextButton", "step 120", "tap TutorialNaviChara(Clone)/nextButton", "step 120", "screen", "tap Item-0/buttonGoToNext",
             }).ToArray());
 
             var screens = output.Split("screen: ").Skip(1).ToArray();
             Assert.True(screens.Length == 2, output);
             Assert.StartsWith("ScreenCharageki", screens[0]);
             Assert.StartsWith("ScreenProduceSelectGroup", screens[1]);
-            Assert.Contains("textTitle \"tutorial/first_idol_scout\"", screens[1]);
+            Assert.Contains("textTitle \"First Scout\"", screens[1]);
             Assert.Contains("textChapterName \"Chapter 1\"", screens[1]);
+            Assert.Contains("textChapterName \"Chapter 2\"", screens[1]);
             Assert.Contains("descriptionText \"Each unit has its own idols. Swipe to see them all.\"", screens[1]);
+            Assert.Contains("no enabled button at Item-0/buttonGoToNext", screens[1]);
             Assert.False(User().GetProperty("TutorialFinished").GetBoolean());
             Assert.Equal((int)HpTutorialManager.eTUTORIAL.OPENING_STORY, User().GetProperty("TutorialStatus").GetInt32());
         }
