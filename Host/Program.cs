@@ -29,6 +29,7 @@ namespace Host
                 {
                     case "step": Engine.Step(w.Length > 1 ? int.Parse(w[1]) : 1); break;
                     case "tap": Ui.Tap(w[1]); Engine.Step(); break;
+                    case "drag": Ui.Drag(w[1], w[2]); Engine.Step(); break;
                     case "type": Ui.Type(w[1], w.Length > 2 ? w[2] : ""); Engine.Step(); break;
                     case "press": Finger(TouchPhase.Began, w); break;
                     case "move": Finger(TouchPhase.Moved, w); break;

@@ -49,6 +49,18 @@ namespace Host
             else throw new InvalidOperationException("no enabled button at " + path);
         }
 
+        /// <summary>Drags the scroll list at path by "dx dy" pixels, as a finger does over it.</summary>
+        public static void Drag(string path, string by)
+        {
+            var list = Find(path).GetComponent<ScrollRect>() ?? throw new InvalidOperationException("no scroll list at " + path);
+            if (!InputOpen) throw new InvalidOperationException("input is blocked (screen change, loading or animation running)");
+            var d = by.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(x => float.Parse(x, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+            var data = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { delta = new Vector2(d[0], d[1]) };
+            list.OnBeginDrag(data);
+            list.OnDrag(data);
+            list.OnEndDrag(data);
+        }
+
         /// <summary>Taps the input at path, lets its keyboard open and types the text into it.</summary>
         public static void Type(string path, string text)
         {

@@ -60,28 +60,36 @@ namespace Ixvevo.Tests
             Enumerable.Range(0, times).SelectMany(_ => new[] { "press 568 320", "step 3", "release", "step 90" }).ToArray();
 
         [Fact]
-        public void ANewUserPlaysTheOpeningStoryAndIsLedToTheFirstIdolScoutsUnitSelectWhereOnlyTheGuidedStepAnswers()
+        public void ANewUserChoosingTheFirstIdolInTheFirstScoutHoldsHerCard()
         {
             string output = Play(new[]
             {
                 "step 60", "tap ScreenTitle/titleButton", "step 60", "tap DialogMessageWindowSM/Buttons/Button(Clone)#1",
                 "step 60", "tap DialogTermsOfServiceConsent/agreeBtn", "step 1200", "screen",
-            }.Concat(TapScreen(6)).Concat(new[]
+            }.Concat(TapScreen(4)).Concat(new[]
             {
-                "step 600", "tap TutorialNaviChara(Clone)/nextButton", "step 120", "tap TutorialNaviChara(Clone)/nextButton", "step 120", "screen", "tap Item-0/buttonGoToNext",
+                "step 600", "tap TutorialNaviChara(Clone)/nextButton", "step 120", "tap TutorialNaviChara(Clone)/nextButton", "step 120", "screen",
+                "tap DialogImageDescription/buttonNext", "step 30", "tap DialogImageDescription/buttonClose", "step 400",
+                "tap chapterSelectTutorialManager/selectChapterButton", "drag scrollRect 0 -200", "step 60", "tap Item-0/buttonGoToNext", "step 600",
+                "tap TutorialNaviChara(Clone)/nextButton", "step 120", "tap TutorialNaviChara(Clone)/nextButton", "step 120",
+                "tap idolDetailView/scoutButton", "step 120", "screen", "tap DialogTutorialFirstIdolSelect/okButton", "step 600", "screen",
             }).ToArray());
 
             var screens = output.Split("screen: ").Skip(1).ToArray();
-            Assert.True(screens.Length == 2, output);
+            Assert.True(screens.Length == 4, output);
             Assert.StartsWith("ScreenCharageki", screens[0]);
             Assert.StartsWith("ScreenProduceSelectGroup", screens[1]);
             Assert.Contains("textTitle \"First Scout\"", screens[1]);
             Assert.Contains("textChapterName \"Chapter 1\"", screens[1]);
             Assert.Contains("textChapterName \"Chapter 2\"", screens[1]);
             Assert.Contains("descriptionText \"Each unit has its own idols. Swipe to see them all.\"", screens[1]);
-            Assert.Contains("no enabled button at Item-0/buttonGoToNext", screens[1]);
+            Assert.Contains("no enabled button at chapterSelectTutorialManager/selectChapterButton", screens[1]);
+            Assert.StartsWith("ScreenIdolFileGroup", screens[2]);
+            Assert.Contains("idolNameText \"\u201cAoi\u201d \u2014 scout her?\"", screens[2]);
+            Assert.StartsWith("ScreenGashaDrawing", screens[3]);
+            Assert.Contains(15001, User().GetProperty("Cards").EnumerateArray().Select(c => c.GetInt32()));
             Assert.False(User().GetProperty("TutorialFinished").GetBoolean());
-            Assert.Equal((int)HpTutorialManager.eTUTORIAL.OPENING_STORY, User().GetProperty("TutorialStatus").GetInt32());
+            Assert.Equal((int)HpTutorialManager.eTUTORIAL.IDOL_SELECT, User().GetProperty("TutorialStatus").GetInt32());
         }
     }
 }

@@ -62,6 +62,7 @@ namespace UnityEngine.EventSystems
     {
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
         public Vector2 position { get; set; }
+        public Vector2 delta { get; set; }
     }
 
     public struct RaycastResult

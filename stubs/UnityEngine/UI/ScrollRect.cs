@@ -54,6 +54,21 @@ namespace UnityEngine.UI
 
         public void StopMovement() => m_Velocity = Vector2.zero;
 
+        /// <summary>A finger's drag: the content follows the pointer's movement on the scrolling axes, without inertia
+        /// while held; the change is reported in LateUpdate as any other.</summary>
+        public virtual void OnBeginDrag(PointerEventData eventData) => m_Velocity = Vector2.zero;
+
+        public virtual void OnDrag(PointerEventData eventData)
+        {
+            if (m_Content == null) return;
+            var p = m_Content.localPosition;
+            if (m_Horizontal) p.x += eventData.delta.x;
+            if (m_Vertical) p.y += eventData.delta.y;
+            m_Content.localPosition = p;
+        }
+
+        public virtual void OnEndDrag(PointerEventData eventData) { }
+
         private RectTransform View => (m_Content != null ? m_Content.parent as RectTransform : null) ?? transform as RectTransform;
 
         /// <summary>The content's rect in the view's space, widened to the view's size (around the pivot) when smaller.</summary>
