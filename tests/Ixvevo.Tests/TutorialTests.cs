@@ -56,11 +56,14 @@ namespace Ixvevo.Tests
         JsonElement User() =>
             JsonDocument.Parse(File.ReadAllText(Path.Combine(root, "device", "server", "state.json"))).RootElement.GetProperty("Users").EnumerateArray().Single();
 
+        static string[] TapUntilResult(int times) =>
+            Enumerable.Range(0, times).SelectMany(_ => new[] { "tap ScreenGashaDrawing/buttonToNext", "step 60" }).Append("step 300").ToArray();
+
         static string[] TapScreen(int times) =>
             Enumerable.Range(0, times).SelectMany(_ => new[] { "press 568 320", "step 3", "release", "step 90" }).ToArray();
 
         [Fact]
-        public void ANewUserChoosingTheFirstIdolInTheFirstScoutHoldsHerCard()
+        public void ANewUserChoosingTheFirstIdolInTheFirstScoutHoldsHerCardThenScoutsTenFree()
         {
             string output = Play(new[]
             {
@@ -73,10 +76,13 @@ namespace Ixvevo.Tests
                 "tap chapterSelectTutorialManager/selectChapterButton", "drag scrollRect 0 -200", "step 60", "tap Item-0/buttonGoToNext", "step 600",
                 "tap TutorialNaviChara(Clone)/nextButton", "step 120", "tap TutorialNaviChara(Clone)/nextButton", "step 120",
                 "tap idolDetailView/scoutButton", "step 120", "screen", "tap DialogTutorialFirstIdolSelect/okButton", "step 600", "screen",
-            }).ToArray());
+            }).Concat(TapUntilResult(8)).Concat(new[]
+            {
+                "screen", "tap TutorialNaviChara(Clone)/nextButton", "step 120", "tap TutorialNaviChara(Clone)/nextButton", "step 300",
+            }).Concat(TapUntilResult(14)).Append("screen").ToArray());
 
             var screens = output.Split("screen: ").Skip(1).ToArray();
-            Assert.True(screens.Length == 4, output);
+            Assert.True(screens.Length == 6, output);
             Assert.StartsWith("ScreenCharageki", screens[0]);
             Assert.StartsWith("ScreenProduceSelectGroup", screens[1]);
             Assert.Contains("textTitle \"First Scout\"", screens[1]);
@@ -88,8 +94,16 @@ namespace Ixvevo.Tests
             Assert.Contains("idolNameText \"\u201cAoi\u201d \u2014 scout her?\"", screens[2]);
             Assert.StartsWith("ScreenGashaDrawing", screens[3]);
             Assert.Contains(15001, User().GetProperty("Cards").EnumerateArray().Select(c => c.GetInt32()));
+            Assert.StartsWith("ScreenGashaResult", screens[4]);
+            Assert.Contains("textCardName \"Aoi smile\"", screens[4]);
+
+            // The tutorial scout: ten cards drawn free from gasha 1, shown on the result screen.
+            Assert.StartsWith("ScreenGashaResult", screens[5]);
+            Assert.Equal(10, screens[5].Split("textCardName").Length - 1);
+            Assert.Equal(10, User().GetProperty("ActionCounts").GetProperty("GashaDraw").GetProperty("Total").GetInt32());
+            Assert.Equal(50, User().GetProperty("FreeStone").GetInt32());
             Assert.False(User().GetProperty("TutorialFinished").GetBoolean());
-            Assert.Equal((int)HpTutorialManager.eTUTORIAL.IDOL_SELECT, User().GetProperty("TutorialStatus").GetInt32());
+            Assert.Equal((int)HpTutorialManager.eTUTORIAL.OTHER_IDOL_SCOUT, User().GetProperty("TutorialStatus").GetInt32());
         }
     }
 }
