@@ -1,0 +1,109 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text.Json;
+using UnityEngine;
+using Xunit;
+
+namespace Ixvevo.Tests
+{
+    /// <summary>The tutorial of a new user. The shared game's user starts with it finished (IXVEVO_TUTORIAL), and the
+    /// game's process-wide state allows one boot a process, so a fresh device is started as its own Host process, with
+    /// its own data root and server, and played by the Host's typed commands.</summary>
+    public class TutorialTests : IDisposable
+    {
+        readonly string root = Path.Combine(Path.GetTempPath(), "ixvevo-tutorial-" + Guid.NewGuid().ToString("N"));
+
+        public void Dispose()
+        {
+            if (Directory.Exists(root)) Directory.Delete(root, true);
+        }
+
+        static int FreePort()
+        {
+            var l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return port;
+        }
+
+        /// <summary>Runs the Host on a fresh data root with the tutorial on and returns what it printed.</summary>
+        string Play(params string[] commands)
+        {
+            Directory.CreateDirectory(root);
+            string file = Path.Combine(root, "commands.txt");
+            File.WriteAllLines(file, commands.Append("quit"));
+            var start = new ProcessStartInfo(Path.Combine(AppContext.BaseDirectory, OperatingSystem.IsWindows() ? "Host.exe" : "Host"), file)
+            {
+                RedirectStandardOutput = true, RedirectStandardError = true, WorkingDirectory = AppContext.BaseDirectory,
+            };
+            start.Environment["IXVEVO_DATA_ROOT"] = Path.Combine(root, "device");
+            start.Environment["IXVEVO_SERVER_PORT"] = FreePort().ToString();
+            start.Environment["IXVEVO_RESOURCES"] = Resources.RootPath;
+            start.Environment.Remove("IXVEVO_SERVER_STATE");
+            start.Environment.Remove("IXVEVO_TUTORIAL");
+            using var host = Process.Start(start);
+            var error = host.StandardError.ReadToEndAsync();
+            string output = host.StandardOutput.ReadToEnd();
+            Assert.True(host.WaitForExit(300000), "the Host did not quit");
+            return output + error.Result;
+        }
+
+        JsonElement User() =>
+            JsonDocument.Parse(File.ReadAllText(Path.Combine(root, "device", "server", "state.json"))).RootElement.GetProperty("Users").EnumerateArray().Single();
+
+        static string[] TapUntilResult(int times) =>
+            Enumerable.Range(0, times).SelectMany(_ => new[] { "tap ScreenGashaDrawing/buttonToNext", "step 60" }).Append("step 300").ToArray();
+
+        static string[] TapScreen(int times) =>
+            Enumerable.Range(0, times).SelectMany(_ => new[] { "press 568 320", "step 3", "release", "step 90" }).ToArray();
+
+        [Fact]
+        public void ANewUserChoosingTheFirstIdolInTheFirstScoutHoldsHerCardThenScoutsTenFree()
+        {
+            string output = Play(new[]
+            {
+                "step 60", "tap ScreenTitle/titleButton", "step 60", "tap DialogMessageWindowSM/Buttons/Button(Clone)#1",
+                "step 60", "tap DialogTermsOfServiceConsent/agreeBtn", "step 1200", "screen",
+            }.Concat(TapScreen(4)).Concat(new[]
+            {
+                "step 600", "tap TutorialNaviChara(Clone)/nextButton", "step 120", "tap TutorialNaviChara(Clone)/nextButton", "step 120", "screen",
+                "tap DialogImageDescription/buttonNext", "step 30", "tap DialogImageDescription/buttonClose", "step 400",
+                "tap chapterSelectTutorialManager/selectChapterButton", "drag scrollRect 0 -200", "step 60", "tap Item-0/buttonGoToNext", "step 600",
+                "tap TutorialNaviChara(Clone)/nextButton", "step 120", "tap TutorialNaviChara(Clone)/nextButton", "step 120",
+                "tap idolDetailView/scoutButton", "step 120", "screen", "tap DialogTutorialFirstIdolSelect/okButton", "step 600", "screen",
+            }).Concat(TapUntilResult(8)).Concat(new[]
+            {
+                "screen", "tap TutorialNaviChara(Clone)/nextButton", "step 120", "tap TutorialNaviChara(Clone)/nextButton", "step 300",
+            }).Concat(TapUntilResult(14)).Append("screen").ToArray());
+
+            var screens = output.Split("screen: ").Skip(1).ToArray();
+            Assert.True(screens.Length == 6, output);
+            Assert.StartsWith("ScreenCharageki", screens[0]);
+            Assert.StartsWith("ScreenProduceSelectGroup", screens[1]);
+            Assert.Contains("textTitle \"First Scout\"", screens[1]);
+            Assert.Contains("textChapterName \"Chapter 1\"", screens[1]);
+            Assert.Contains("textChapterName \"Chapter 2\"", screens[1]);
+            Assert.Contains("descriptionText \"Each unit has its own idols. Swipe to see them all.\"", screens[1]);
+            Assert.Contains("no enabled button at chapterSelectTutorialManager/selectChapterButton", screens[1]);
+            Assert.StartsWith("ScreenIdolFileGroup", screens[2]);
+            Assert.Contains("idolNameText \"\u201cAoi\u201d \u2014 scout her?\"", screens[2]);
+            Assert.StartsWith("ScreenGashaDrawing", screens[3]);
+            Assert.Contains(15001, User().GetProperty("Cards").EnumerateArray().Select(c => c.GetInt32()));
+            Assert.StartsWith("ScreenGashaResult", screens[4]);
+            Assert.Contains("textCardName \"Aoi smile\"", screens[4]);
+
+            // The tutorial scout: ten cards drawn free from gasha 1, shown on the result screen.
+            Assert.StartsWith("ScreenGashaResult", screens[5]);
+            Assert.Equal(10, screens[5].Split("textCardName").Length - 1);
+            Assert.Equal(10, User().GetProperty("ActionCounts").GetProperty("GashaDraw").GetProperty("Total").GetInt32());
+            Assert.Equal(50, User().GetProperty("FreeStone").GetInt32());
+            Assert.False(User().GetProperty("TutorialFinished").GetBoolean());
+            Assert.Equal((int)HpTutorialManager.eTUTORIAL.OTHER_IDOL_SCOUT, User().GetProperty("TutorialStatus").GetInt32());
+        }
+    }
+}
