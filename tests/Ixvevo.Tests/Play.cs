@@ -72,7 +72,7 @@ namespace Ixvevo.Tests
         {
             if (HpUIManager.GetCurrentScreen()?.name == "ScreenNewCard" && Ui.InputOpen && Time.frameCount % 10 == 0)
             {
-                Ui.Tap("ScreenNewCard/skipAllButton");
+                Ui.Tap(Ui.TryFind("ScreenNewCard/skipAllButton") != null ? "ScreenNewCard/skipAllButton" : "ScreenNewCard/moveStateButton");
                 return;
             }
             if (HpUIManager.GetCurrentScreen()?.name == "ScreenBirthdayLoginBonus" && Ui.InputOpen && Time.frameCount % 10 == 0)
