@@ -495,6 +495,8 @@ public class HpScreenDeckEdit : MonoBehaviour
         List<HpUserCard> userCards = HpUserData.GetUserCards().cards;
 
         originCards[2] = userCards.First( card => (card.cardId) == HpTutorialManager.GetFirstScoutIdolCardId());
+        pDeckSet.DeckList_Edited[index].SetCards(editedCards);
+        pDeckSet.DeckList_Original[index].SetCards(originCards);
     }
 
     public HpUserDeck GetCurrentDeck()

@@ -40,6 +40,7 @@ public class HpScreenIdolListTutorial : HpScreenTutorialBase{
                 firstCardButton.enabled = true;
                 firstCardButton.OnClickUp( () => {
                     this.HideFingerPointer();
+                    HpTutorialManager.ActivateTopDialogButtons();
                 } );
 
                 this.ShowFocusingPointer( this.tutorialPointerObject, Vector3.up );

@@ -26,7 +26,7 @@ namespace Ixvevo.Tests
             WaitForScreen("ScreenIdolList");
             WaitFor(() => Ui.TryFind("Item-0/faceIconParent/FaceIcon(Clone)") != null, "list items");
             int cardId = Ui.Find("Item-0").GetComponent<HpScreenIdolListItem>().GetUserCard().cardId;
-            TapWhenShown("Item-0/faceIconParent/FaceIcon(Clone)/buttonFaceIcon");
+            TapWhenShown("Item-0/faceIconParent/FaceIcon(Clone)/ButtonFaceIcon");
             WaitForScreen("ScreenCardDetail");
             int level = Growth(cardId, "Level"), exp = Growth(cardId, "Exp"), points = ServerUser().GetProperty("ProducePoint").GetInt32();
             Assert.StartsWith(level + "/", TextAt("charaLevelText"));

@@ -9,8 +9,8 @@ namespace Ixvevo.Tests
     [Collection(GameTest.Collection)]
     public class DeckTests : GameTest
     {
-        const string Slot0 = "unitInertList/Item-0/faceIconParent/FaceIcon(Clone)";
-        const string Slot1 = "unitInertList/Item-0/faceIconParent/FaceIcon(Clone)#1";
+        const string Slot0 = "unitInertList/Item-0/FaceIconParent/FaceIcon(Clone)";
+        const string Slot1 = "unitInertList/Item-0/FaceIconParent/FaceIcon(Clone)#1";
         const string Name = "/textParent/FaceIconTextMiddle(Clone)/textCharacterName";
 
         static void OpenMainUnits()
@@ -26,8 +26,8 @@ namespace Ixvevo.Tests
         static string Beni()
         {
             for (int i = 0; i < 20; i++)
-                if (Ui.TryFind("Item-" + i + "/faceIconParent/FaceIcon(Clone)")?.GetComponent<HpFaceIcon>().GetUserCard()?.cardId == 102)
-                    return "Item-" + i + "/faceIconParent/FaceIcon(Clone)/buttonFaceIcon";
+                if (Ui.TryFind("Item-" + i + "/FaceIconParent/FaceIcon(Clone)")?.GetComponent<HpFaceIcon>().GetUserCard()?.cardId == 102)
+                    return "Item-" + i + "/FaceIconParent/FaceIcon(Clone)/ButtonFaceIcon";
             return null;
         }
 
@@ -38,7 +38,7 @@ namespace Ixvevo.Tests
             OpenMainUnits();
             Assert.Equal("Aoi", TextAt(Slot0 + Name));
 
-            TapWhenShown(Slot0 + "/buttonFaceIcon");
+            TapWhenShown(Slot0 + "/ButtonFaceIcon");
             WaitFor(() => Beni() != null && Ui.InputOpen, "Beni's card in the list");
             Ui.Tap(Beni());
             Engine.Step();

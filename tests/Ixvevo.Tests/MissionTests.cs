@@ -47,7 +47,7 @@ namespace Ixvevo.Tests
             TapWhenShown("DialogMissionInfo/challenge/challengeButton");
             WaitForScreen("ScreenOutworkGroup");
             TapWhenShown("outworkList/Item-0/prepareBtn");
-            TapWhenShown("Item-0/faceIconParent/FaceIcon(Clone)/buttonFaceIcon");
+            TapWhenShown("Item-0/faceIconParent/FaceIcon(Clone)/ButtonFaceIcon");
             TapWhenShown("buttonDeside");
             WaitForScreen("ScreenOutworkStart");
             TapWhenShown("ScreenOutworkStart/tapScreen");

@@ -19,7 +19,7 @@ namespace Ixvevo.Tests
             WaitForScreen("ScreenOutworkGroup");
             Assert.Equal(title, TextAt("outworkList/Item-" + row + "/title"));
             TapWhenShown("outworkList/Item-" + row + "/prepareBtn");
-            TapWhenShown("Item-0/faceIconParent/FaceIcon(Clone)/buttonFaceIcon");
+            TapWhenShown("Item-0/faceIconParent/FaceIcon(Clone)/ButtonFaceIcon");
             TapWhenShown("buttonDeside");
             WaitForScreen("ScreenOutworkStart");
             Assert.Single(Outworks().EnumerateArray());

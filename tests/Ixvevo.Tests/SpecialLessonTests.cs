@@ -27,7 +27,7 @@ namespace Ixvevo.Tests
             WaitForScreen("ScreenIdolList");
             WaitFor(() => Object.FindObjectsOfType<HpScreenIdolListItem>().Any(i => i.GetUserCard()?.cardId == cardId && i.GetComponentInChildren<HpFaceIcon>() != null), "the card in the list");
             var item = Object.FindObjectsOfType<HpScreenIdolListItem>().Last(i => i.GetUserCard()?.cardId == cardId);
-            TapWhenShown(item.name + "/faceIconParent/FaceIcon(Clone)/buttonFaceIcon");
+            TapWhenShown(item.name + "/faceIconParent/FaceIcon(Clone)/ButtonFaceIcon");
             WaitForScreen("ScreenCardDetail");
             TapWhenShown("ScreenCardDetail/specialLessonButton");
             WaitForScreen("ScreenSpecialLesson");

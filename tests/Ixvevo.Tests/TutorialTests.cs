@@ -63,7 +63,7 @@ namespace Ixvevo.Tests
             Enumerable.Range(0, times).SelectMany(_ => new[] { "press 568 320", "step 3", "release", "step 90" }).ToArray();
 
         [Fact]
-        public void ANewUserChoosingTheFirstIdolInTheFirstScoutHoldsHerCardThenScoutsTenFree()
+        public void ANewUserChoosingTheFirstIdolInTheFirstScoutHoldsHerCardScoutsTenFreeAndLeadsHerUnit()
         {
             string output = Play(new[]
             {
@@ -79,10 +79,17 @@ namespace Ixvevo.Tests
             }).Concat(TapUntilResult(8)).Concat(new[]
             {
                 "screen", "tap TutorialNaviChara(Clone)/nextButton", "step 120", "tap TutorialNaviChara(Clone)/nextButton", "step 300",
-            }).Concat(TapUntilResult(14)).Append("screen").ToArray());
+            }).Concat(TapUntilResult(14)).Append("screen").Concat(new[]
+            {
+                "tap gashaResultTutorial/backButtotn", "step 600", "tap TutorialNaviChara(Clone)/nextButton", "step 120",
+                "tap TutorialNaviChara(Clone)/nextButton", "step 120", "tap unitInertList/Item-0/FaceIconParent/FaceIcon(Clone)#2/ButtonFaceIcon",
+                "step 300", "screen", "tap Item-0/FaceIconParent/FaceIcon(Clone)/ButtonFaceIcon", "step 300", "tap DialogIdolChange/buttonDecide",
+                "step 300", "tap TutorialNaviChara(Clone)/nextButton", "step 120", "tap Recommend/buttonRecommendEdit", "step 120",
+                "tap DeckEdit(Clone)/buttonSave", "step 600",
+            }).ToArray());
 
             var screens = output.Split("screen: ").Skip(1).ToArray();
-            Assert.True(screens.Length == 6, output);
+            Assert.True(screens.Length == 7, output);
             Assert.StartsWith("ScreenCharageki", screens[0]);
             Assert.StartsWith("ScreenProduceSelectGroup", screens[1]);
             Assert.Contains("textTitle \"First Scout\"", screens[1]);
@@ -103,7 +110,16 @@ namespace Ixvevo.Tests
             Assert.Equal(10, User().GetProperty("ActionCounts").GetProperty("GashaDraw").GetProperty("Total").GetInt32());
             Assert.Equal(50, User().GetProperty("FreeStone").GetInt32());
             Assert.False(User().GetProperty("TutorialFinished").GetBoolean());
-            Assert.Equal((int)HpTutorialManager.eTUTORIAL.OTHER_IDOL_SCOUT, User().GetProperty("TutorialStatus").GetInt32());
+
+            // The deck edit: the unit starts empty, the first idol's card heads the list and goes to the centre, the
+            // recommended edit fills the rest and the save is kept.
+            Assert.StartsWith("ScreenDeckEditGroup", screens[6]);
+            Assert.Matches("^[^\"]*\"Aoi smile\"", screens[6].Substring(screens[6].IndexOf("textCardName")));
+            var unit = User().GetProperty("Decks").EnumerateArray().First(d => d.GetProperty("Kind").GetString() == "main" && d.GetProperty("Num").GetInt32() == 1);
+            var cards = unit.GetProperty("Cards").EnumerateArray().Select(c => c.GetUInt64()).ToArray();
+            Assert.Equal(15001UL, cards[2] % 1000000);
+            Assert.DoesNotContain(0UL, cards);
+            Assert.Equal((int)HpTutorialManager.eTUTORIAL.UNIT_EDIT, User().GetProperty("TutorialStatus").GetInt32());
         }
     }
 }
