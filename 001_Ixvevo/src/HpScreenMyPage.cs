@@ -1154,7 +1154,7 @@ public class HpScreenMyPage : MonoBehaviour {
                 HpTutorialDef.DeleteLocalWorkCacheIfNecessary();
 
                 HpDef.eSCREENPATHTYPE nextScene = HpTutorialManager.I.GetNextTutorialScene();
-                if ( nextScene != HpDef.eSCREENPATHTYPE.NONE ) {
+                if ( nextScene != HpDef.eSCREENPATHTYPE.MY_PAGE ) {
                     HpUIManager.ReqScreen( nextScene, HpLoadingManager.eLOADTYPE.SCREEN_SHORT );
                     // The next tutorial screen is requested without calling EndLoading, so the
                     // loading screen carries straight over to it.

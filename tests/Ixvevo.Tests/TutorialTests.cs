@@ -85,11 +85,11 @@ namespace Ixvevo.Tests
                 "tap TutorialNaviChara(Clone)/nextButton", "step 120", "tap unitInertList/Item-0/FaceIconParent/FaceIcon(Clone)#2/ButtonFaceIcon",
                 "step 300", "screen", "tap Item-0/FaceIconParent/FaceIcon(Clone)/ButtonFaceIcon", "step 300", "tap DialogIdolChange/buttonDecide",
                 "step 300", "tap TutorialNaviChara(Clone)/nextButton", "step 120", "tap Recommend/buttonRecommendEdit", "step 120",
-                "tap DeckEdit(Clone)/buttonSave", "step 600",
+                "tap DeckEdit(Clone)/buttonSave", "step 600", "screen",
             }).ToArray());
 
             var screens = output.Split("screen: ").Skip(1).ToArray();
-            Assert.True(screens.Length == 7, output);
+            Assert.True(screens.Length == 8, output);
             Assert.StartsWith("ScreenCharageki", screens[0]);
             Assert.StartsWith("ScreenProduceSelectGroup", screens[1]);
             Assert.Contains("textTitle \"First Scout\"", screens[1]);
@@ -120,6 +120,7 @@ namespace Ixvevo.Tests
             Assert.Equal(15001UL, cards[2] % 1000000);
             Assert.DoesNotContain(0UL, cards);
             Assert.Equal((int)HpTutorialManager.eTUTORIAL.UNIT_EDIT, User().GetProperty("TutorialStatus").GetInt32());
+            Assert.StartsWith("ScreenMyPage", screens[7]);
         }
     }
 }
