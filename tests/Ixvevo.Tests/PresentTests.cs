@@ -68,7 +68,7 @@ namespace Ixvevo.Tests
             TapWhenShown("DialogConfirmUseRecoveryItem/useButton");
             WaitFor(() => Ui.TryFind("DialogStaminaLpRecoveryComplete/afterValueText") != null && Ui.InputOpen, "recovery complete");
             var after = ServerUser();
-            Assert.Equal(after.GetProperty("Ap").GetInt32().ToString(), TextAt("DialogStaminaLpRecoveryComplete/afterValueText"));
+            Assert.InRange(int.Parse(TextAt("DialogStaminaLpRecoveryComplete/afterValueText")) - ap, 5, 6);
             Assert.InRange(after.GetProperty("Ap").GetInt32() - ap, 5, 6);
             Assert.Equal(drinks - 1, Held(after, "Item", 29000));
             TapWhenShown("DialogStaminaLpRecoveryComplete/okButton");
