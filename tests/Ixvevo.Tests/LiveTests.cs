@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using Ixvevo;
 using Xunit;
 using static Ixvevo.Tests.Play;
 
@@ -92,6 +93,54 @@ namespace Ixvevo.Tests
             WaitForScreen("ScreenMyPage");
             Assert.Equal((money, exp), (ServerUser().GetProperty("Money").GetInt32(), ServerUser().GetProperty("Exp").GetInt32()));
             Assert.False(ServerUser().GetProperty("BestScores").TryGetProperty("201", out _));
+        }
+
+        /// <summary>Street live's week worked, the work result's next button opens LIVE_TOP with the server's songs; its LIVE
+        /// button starts the shown song's live, played to the result; the quest is over on the server.</summary>
+        [Fact]
+        public void TheQuestsWorkResultLeadsThroughLiveTopToTheLiveAndItsResult()
+        {
+            ToMyPage();
+            TapWhenShown("btnPRODUCE");
+            TapWhenShown("mainStoryButton");
+            WaitFor(() => Host.Ui.TryFind("Item-1/imageSelected") != null && Host.Ui.InputOpen, "chapter 1 centred");
+            Host.Ui.Tap("Item-1/buttonGoToNext");
+            WaitFor(() => Host.Ui.TryFind("Item-1/textTitle") != null && Host.Ui.InputOpen, "quest list");
+            TapWhenShown("Item-1/button");
+            WaitFor(() => Host.Ui.TryFind("ScreenConfirmPrepare(Clone)/textCost")?.GetComponent<UnityEngine.UI.Text>().text == "5" && Host.Ui.InputOpen, "confirm screen");
+            TapWhenShown("buttonStartProduceByAP");
+            const string idol = "WorkSelectIdol(Clone)/idolList/Item-2/buttonSelectIdol";
+            WaitFor(() => HpUIManager.GetCurrentScreen()?.name == "ScreenCharageki" || Host.Ui.TryFind(idol) != null, "the quest's story or its week");
+            if (HpUIManager.GetCurrentScreen().name == "ScreenCharageki")
+            {
+                // The quest's opening story the player lets play on by itself.
+                TapWhenShown("btnExpansionUI");
+                TapWhenShown("btnAuto");
+            }
+            WaitFor(() =>
+            {
+                if (CharagekiSelectorDefault.I != null && Host.Ui.TryFind("BUTTON[0]") != null && Time.frameCount % 10 == 0) Host.Ui.Tap("BUTTON[0]");
+                return Host.Ui.TryFind(idol) != null && Host.Ui.InputOpen;
+            }, "the idols of the week");
+            Host.Ui.Tap(idol);
+            TapWhenShown("WorkSheet(Clone)#1/buttonMove");
+            WaitFor(() =>
+            {
+                if (Host.Ui.TryFind("WorkWorking(Clone)") != null) Flick(new Vector2(10, 10), new Vector2(10, 10));
+                return Host.Ui.TryFind("buttonsToNextScreen0")?.GetComponent<HpButtonEX>().enabled == true;
+            }, "work result");
+            TapWhenShown("buttonsToNextScreen0");
+            WaitForScreen("ScreenLiveTop");
+            Assert.Equal("First Song", TextAt("textMusicName"));
+            TapWhenShown("btnLIVE");                        // the song's data is not on the device yet: download it
+            WaitFor(() => TextAt("DialogCommonAssetDownload/textDescription").StartsWith("Download Song data"), "the download's size");
+            TapWhenShown("DialogCommonAssetDownload/buttonOK");
+            WaitFor(() => Host.Ui.TryFind("DialogCommonAssetDownload") == null && Host.Ui.InputOpen, "the download");
+            TapWhenShown("btnLIVE");
+            WaitFor(() => OmniRhythmManager.I != null && Model != null && Model.lNowSample > 0, "the song playing");
+            foreach (int tick in new[] { 30, 40 }) TapAt(tick);
+            WaitForScreen("ScreenRhythmResultGroup");
+            Assert.Equal("2000", TextAt("totalScoreValue"));
         }
     }
 }
