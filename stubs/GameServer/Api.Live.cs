@@ -119,6 +119,12 @@ namespace GameServer
             user.characters = members.Select(card => characters.First(ch => ch.characterId == store.CardCharacter.GetValueOrDefault(card.cardId))).ToList();
             user.releasedSongs = Songs(u).songs.Where(s => !songs.Contains(s.id) && s.playable).ToList();
             r.questResult.clearedQuestId = u.QuestId;
+            // The live of a quest whose weeks were ended (LIVE_TOP's call) clears the quest and ends it.
+            if (u.QuestId != 0 && u.QuestEnded)
+            {
+                if (!u.ClearedQuestIds.Contains(u.QuestId)) u.ClearedQuestIds.Add(u.QuestId);
+                EndQuest(u);
+            }
             CountAction(u, LiveClearAction);
             u.LiveSongDifficultyId = 0;
             u.LiveDeckId = 0;

@@ -45,6 +45,17 @@ namespace Ixvevo.Tests
             TapWhenShown(page + "/buttonOK");
         }
 
+        /// <summary>The producer's level-up dialog, when the rewards' exp raised his level, the player closes.</summary>
+        static void CloseLevelUp()
+        {
+            Engine.Step(10);
+            WaitFor(() =>
+            {
+                if (Host.Ui.TryFind("DialogProducerLvUp/closeButton") != null && Host.Ui.InputOpen && Time.frameCount % 10 == 0) Host.Ui.Tap("DialogProducerLvUp/closeButton");
+                return Host.Ui.TryFind("DialogProducerLvUp") == null && Host.Ui.InputOpen;
+            }, "the level-up dialog closed");
+        }
+
         [Fact]
         public void ThreeNotesHitByTheFingerAroundAPauseAndThreeMissedEndOnTheResultWithTheScoreTheServerRewarded()
         {
@@ -73,6 +84,7 @@ namespace Ixvevo.Tests
             TapOk("ScreenRhythmResult(Clone)#1");
             TapOk("ScreenRhythmResultGetExp(Clone)");
             WaitFor(() => Host.Ui.TryFind("ScreenRhythmResultGetReward(Clone)/buttonSkip") == null && Host.Ui.TryFind("ScreenRhythmResultGetReward(Clone)/buttonOK") != null, "the rewards counted");
+            CloseLevelUp();
             Assert.Equal("×800", TextAt("RewardThumbnail(Clone)/changedThumbnail/ItemThumbnail(Clone)/ItemQuantityText(Clone)/txtQuantity"));
             Assert.Equal(exp + 80, ServerUser().GetProperty("Exp").GetInt32());
         }
@@ -140,7 +152,22 @@ namespace Ixvevo.Tests
             WaitFor(() => OmniRhythmManager.I != null && Model != null && Model.lNowSample > 0, "the song playing");
             foreach (int tick in new[] { 30, 40 }) TapAt(tick);
             WaitForScreen("ScreenRhythmResultGroup");
+            // Two perfects of 1000 and four notes missed: rank A of song 1.
             Assert.Equal("2000", TextAt("totalScoreValue"));
+            Assert.Equal("2", TextAt("countMaxChainValue"));
+            Assert.Equal("4", TextAt("countMissValue"));
+            var user = ServerUser();
+            Assert.Equal(0, user.GetProperty("QuestId").GetInt32());
+            Assert.Contains(1, user.GetProperty("ClearedQuestIds").EnumerateArray().Select(e => e.GetInt32()));
+            // On through the result's pages; their last OK leaves for the produce select (or the quest's closing story).
+            WaitFor(() =>
+            {
+                foreach (var page in new[] { "ScreenRhythmResult(Clone)#1", "ScreenRhythmResultGetExp(Clone)", "ScreenRhythmResultGetReward(Clone)", "ScreenRhythmResultMission(Clone)" })
+                    if (Host.Ui.TryFind("DialogProducerLvUp/closeButton") != null && Host.Ui.InputOpen && Time.frameCount % 10 == 0) Host.Ui.Tap("DialogProducerLvUp/closeButton");
+                    else if (Host.Ui.TryFind(page + "/buttonSkip") == null && Host.Ui.TryFind(page + "/buttonOK")?.GetComponent<HpButton>().enabled == true
+                        && Host.Ui.InputOpen && Time.frameCount % 10 == 0) Host.Ui.Tap(page + "/buttonOK");
+                return HpUIManager.GetCurrentScreen()?.name is "ScreenProduceSelectGroup" or "ScreenCharageki" && Host.Ui.InputOpen;
+            }, "the produce select after the result");
         }
     }
 }
