@@ -250,7 +250,11 @@ namespace GameServer
             var ms = new MemoryStream();
             using (var zip = new ZipArchive(ms, ZipArchiveMode.Create, true))
                 foreach (var e in entries.OrderBy(e => e.Key, StringComparer.Ordinal))
-                    using (var s = zip.CreateEntry(e.Key).Open()) s.Write(e.Value, 0, e.Value.Length);
+                {
+                    var entry = zip.CreateEntry(e.Key);
+                    entry.LastWriteTime = new DateTimeOffset(2000, 1, 1, 0, 0, 0, TimeSpan.Zero);     // the same bytes (and hash) each start
+                    using (var s = entry.Open()) s.Write(e.Value, 0, e.Value.Length);
+                }
             return ms.ToArray();
         }
 
