@@ -71,6 +71,8 @@ namespace GameServer
         // Friends: requests sent, friends (by user id), and when each request or friendship began
         public List<uint> FriendRequestsSent = new List<uint>(), Friends = new List<uint>();
         public Dictionary<uint, long> FriendsSince = new Dictionary<uint, long>();
+        // marathon event: the user's points, level and cleared quests in each marathon he entered
+        public Dictionary<int, MarathonEntry> Marathons = new Dictionary<int, MarathonEntry>();
     }
 
     sealed class Gratuity { public uint From; public int Points; }
