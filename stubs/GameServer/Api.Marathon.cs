@@ -1,6 +1,7 @@
 // Stand-in for the game's server: the marathon event (the open marathons of the server-only table marathons, the
 // entry and the event's top: the user's event points, level and rank among all users who entered), from the master
 // tables marathons, marathon_levels and marathon_points. Plain replacement.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json;
@@ -15,6 +16,7 @@ namespace GameServer
             Route("POST", "api/marathons/([0-9]+)/entry", c => MarathonEntry(c.User, int.Parse(c.Match.Groups[1].Value)));
             Route("GET", "api/marathons/([0-9]+)", c => MarathonDetail(c.User, int.Parse(c.Match.Groups[1].Value)));
             Route("GET", "api/marathons/([0-9]+)/quests/current/", c => MarathonCurrentQuest(c.User, int.Parse(c.Match.Groups[1].Value)));
+            Route("GET", "api/marathons/([0-9]+)/rankings/(top|myself|border|friend)", c => MarathonRanking(c.User, int.Parse(c.Match.Groups[1].Value), c.Match.Groups[2].Value));
         }
 
         /// <summary>A marathon is shown from its start until its results close (openCloseEndAt).</summary>
@@ -75,6 +77,42 @@ namespace GameServer
             {
                 questId = entry?.QuestId ?? 0, deckId = entry?.QuestDeckId ?? 0, isJustStarting = entry != null && entry.QuestId != 0 && entry.QuestWeeksWorked == 0,
                 user = detail.user,
+            };
+        }
+
+        const int RankingTopCount = 100, RankingAround = 10;
+
+        /// <summary>A ranking of the users who entered the marathon, best first: the top places; the places around the
+        /// user's own (none before he entered); the last place of each ranking reward range that is taken
+        /// (marathon_ranking_ranges); the user and his friends.</summary>
+        object MarathonRanking(User u, int id, string kind)
+        {
+            if (MarathonRow(id) == null) return Answer.Error(400, "FORCE_RELOAD_SCREEN", "No marathon " + id);
+            var ranked = store.State.Users.Where(o => o.Marathons.ContainsKey(id)).OrderByDescending(o => o.Marathons[id].Point).ThenBy(o => o.Id)
+                .Select(o => (user: o, rank: MarathonRank(o, id))).ToList();
+            var shown = kind switch
+            {
+                "top" => ranked.Take(RankingTopCount).ToList(),
+                "myself" => ranked.FindIndex(r => r.user.Id == u.Id) is int i && i >= 0
+                    ? ranked.Skip(Math.Max(0, i - RankingAround)).Take(2 * RankingAround + 1).ToList() : ranked.Take(0).ToList(),
+                "border" => MasterRows("marathon_ranking_ranges").Where(r => Int(r, "marathonId") == id).OrderBy(r => Int(r, "startValue"))
+                    .Select(r => ranked.LastOrDefault(x => x.rank <= Int(r, "endValue") && x.rank >= Int(r, "startValue")))
+                    .Where(x => x.user != null).Distinct().ToList(),
+                _ => ranked.Where(r => r.user.Id == u.Id || u.Friends.Contains(r.user.Id)).ToList(),
+            };
+            return new HpResponseEventRanking
+            {
+                rankers = shown.Select(r =>
+                {
+                    var deck = FriendDeck(r.user);
+                    return new HpResponseEventRanker
+                    {
+                        id = (int)r.user.Id, name = r.user.Name, level = r.user.Level,
+                        configuredMedals = ConfiguredMedals(r.user).Select(m => new HpResponseMedal { id = m, num = Medals(r.user).GetValueOrDefault(m) }).ToArray(),
+                        card = deck.cards.Count > 2 ? deck.cards[2] : new HpResponseCard(),
+                        competition = new HpResponseEventRank { totalPoint = r.user.Marathons[id].Point, ranking = r.rank },
+                    };
+                }).ToList(),
             };
         }
 
