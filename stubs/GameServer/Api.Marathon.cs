@@ -1,6 +1,6 @@
 // Stand-in for the game's server: the marathon event (the open marathons of the server-only table marathons, the
 // entry and the event's top: the user's event points, level and rank among all users who entered), from the master
-// tables marathons, marathon_levels and marathon_points. Plain replacement.
+// tables marathons, marathon_levels and marathon_points; the start promotions on My Page (marathon_promotions). Plain replacement.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,12 +12,30 @@ namespace GameServer
     {
         partial void RouteMarathon()
         {
+            Route("GET", "api/marathons/promotions", c => MarathonPromotions());
             Route("GET", "api/marathons", c => new HpResponseMarathons { marathons = MasterRows("marathons").Where(MarathonAccessible).Select(MarathonData).ToList() });
             Route("POST", "api/marathons/([0-9]+)/entry", c => MarathonEntry(c.User, int.Parse(c.Match.Groups[1].Value)));
             Route("GET", "api/marathons/([0-9]+)", c => MarathonDetail(c.User, int.Parse(c.Match.Groups[1].Value)));
             Route("GET", "api/marathons/([0-9]+)/quests/current/", c => MarathonCurrentQuest(c.User, int.Parse(c.Match.Groups[1].Value)));
             Route("GET", "api/marathons/([0-9]+)/rankings/(top|myself|border|friend)", c => MarathonRanking(c.User, int.Parse(c.Match.Groups[1].Value), c.Match.Groups[2].Value));
         }
+
+        /// <summary>The start promotions (server-only table marathon_promotions) of the marathons being held (from their
+        /// start until their end), each with its cards in priority order.</summary>
+        static HpResponseMarathonPromotions MarathonPromotions() => new HpResponseMarathonPromotions
+        {
+            marathonPromotions = MasterRows("marathon_promotions")
+                .Where(p => MasterRows("marathons").Any(m => Int(m, "id") == Int(p, "marathonId") && Long(m, "startAt") <= Now && Now < Long(m, "endAt")))
+                .Select(p => new HpResponseEventPromotion
+                {
+                    id = Int(p, "id"), logoImagePath = Text(p, "logoImagePath"), backgroundImagePath = Text(p, "backgroundImagePath"),
+                    summaryImagePath = Text(p, "summaryImagePath"), appealImagePath = Text(p, "appealImagePath"),
+                    cards = p.GetProperty("cards").EnumerateArray().OrderBy(c => Int(c, "priority")).Select(c => new HpResponseEventPromotionCard
+                    {
+                        id = Int(c, "id"), priority = Int(c, "priority"), isPickup = c.GetProperty("isPickup").GetBoolean(), labelImagePath = Text(c, "labelImagePath"),
+                    }).ToArray(),
+                }).ToArray(),
+        };
 
         /// <summary>A marathon is shown from its start until its results close (openCloseEndAt).</summary>
         static bool MarathonAccessible(JsonElement row) => Long(row, "startAt") <= Now && Now < Long(row, "openCloseEndAt");

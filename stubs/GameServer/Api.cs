@@ -44,7 +44,6 @@ namespace GameServer
             Route("GET", "api/user/points", c => Points(c.User));
             Route("GET", "api/user/items", c => Items(c.User));
             Route("GET", "api/device_settings", c => new HpResponseDeviceSettings());
-            Route("GET", "api/marathons/promotions", c => new HpResponseMarathonPromotions());
             Route("GET", "api/cycles/promotions", c => new HpResponseCyclePromotion());
             Route("GET", "api/saiko_lives/current", c => new HpResponseSaikoLive());
             Route("GET", "api/quest/coefficients", c => new HpResponseQuestCoefficients());

@@ -67,12 +67,17 @@ namespace Ixvevo.Tests
         }
 
         /// <summary>The day's first arrival shows the login bonus: a player closes each reward and taps each stamp card on;
-        /// on an idol's birthday he flicks her screen down and taps it on; new cards' promotions he skips.</summary>
+        /// on an idol's birthday he flicks her screen down and taps it on; new cards' and events' start promotions he skips.</summary>
         public static void PassLoginBonus()
         {
             if (HpUIManager.GetCurrentScreen()?.name == "ScreenNewCard" && Ui.InputOpen && Time.frameCount % 10 == 0)
             {
                 Ui.Tap("ScreenNewCard/skipAllButton");
+                return;
+            }
+            if (HpUIManager.GetCurrentScreen()?.name == "ScreenEventStartEffect" && Ui.InputOpen && Time.frameCount % 10 == 0)
+            {
+                Ui.Tap("ScreenEventStartEffect/skipBtn");
                 return;
             }
             if (HpUIManager.GetCurrentScreen()?.name == "ScreenBirthdayLoginBonus" && Ui.InputOpen && Time.frameCount % 10 == 0)
