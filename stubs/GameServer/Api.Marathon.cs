@@ -13,6 +13,7 @@ namespace GameServer
         partial void RouteMarathon()
         {
             Route("GET", "api/marathons/promotions", c => MarathonPromotions());
+            Route("POST", "api/marathons/rewards/ranking/accepting", c => MarathonRankingRewards(c.User));
             Route("GET", "api/marathons", c => new HpResponseMarathons { marathons = MasterRows("marathons").Where(MarathonAccessible).Select(MarathonData).ToList() });
             Route("POST", "api/marathons/([0-9]+)/entry", c => MarathonEntry(c.User, int.Parse(c.Match.Groups[1].Value)));
             Route("GET", "api/marathons/([0-9]+)", c => MarathonDetail(c.User, int.Parse(c.Match.Groups[1].Value)));
@@ -98,6 +99,27 @@ namespace GameServer
             };
         }
 
+        /// <summary>Once the results of a marathon the user entered are out (collectingEndAt), the rewards of the ranking
+        /// range his rank falls in (marathon_ranking_range_rewards) go to his present box, once a marathon.</summary>
+        HpResponseEventRankingRewardCollect MarathonRankingRewards(User u)
+        {
+            var r = new HpResponseEventRankingRewardCollect();
+            foreach (var m in MasterRows("marathons").Where(m => Long(m, "collectingEndAt") <= Now))
+            {
+                int id = Int(m, "id");
+                if (!u.Marathons.TryGetValue(id, out var entry) || entry.RankingRewarded) continue;
+                entry.RankingRewarded = true;
+                int rank = MarathonRank(u, id);
+                var ranges = MasterRows("marathon_ranking_ranges").Where(g => Int(g, "marathonId") == id && Int(g, "startValue") <= rank && rank <= Int(g, "endValue")).Select(g => Int(g, "id")).ToList();
+                foreach (var reward in MasterRows("marathon_ranking_range_rewards").Where(w => ranges.Contains(Int(w, "rangeId"))))
+                {
+                    GivePresent(u, Text(reward, "itemType"), Int(reward, "itemId"), Int(reward, "quantity"), Text(m, "title") + ": rank " + rank);
+                    r.rewards.Add(new HpResponseLiveEndingItem { itemType = Text(reward, "itemType"), itemId = Int(reward, "itemId"), level = Int(reward, "level"), quantity = Int(reward, "quantity") });
+                }
+            }
+            return r;
+        }
+
         const int RankingTopCount = 100, RankingAround = 10;
 
         /// <summary>A ranking of the users who entered the marathon, best first: the top places; the places around the
@@ -147,6 +169,7 @@ namespace GameServer
     {
         public int Point, Exp, Level, QuestId, QuestWeeksWorked;
         public ulong QuestDeckId;
+        public bool RankingRewarded;
         public List<int> ClearedQuests = new List<int>();
     }
 }

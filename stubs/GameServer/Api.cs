@@ -48,7 +48,6 @@ namespace GameServer
             Route("GET", "api/saiko_lives/current", c => new HpResponseSaikoLive());
             Route("GET", "api/quest/coefficients", c => new HpResponseQuestCoefficients());
             Route("GET", "api/cycles", c => new HpResponseCycles());
-            Route("POST", "api/marathons/rewards/ranking/accepting", c => new HpResponseEventRankingRewardCollect());
             Route("POST", "api/cycles/rewards/ranking/accepting", c => new HpResponseEventRankingRewardCollect());
             Route("POST", "api/cycles/gratuities/receive", c => ReceiveGratuities(c.User));
             Route("PATCH", "api/user/status/premium_coin", c => ExchangePremiumCoin(c.User));
