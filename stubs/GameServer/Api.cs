@@ -44,13 +44,10 @@ namespace GameServer
             Route("GET", "api/user/points", c => Points(c.User));
             Route("GET", "api/user/items", c => Items(c.User));
             Route("GET", "api/device_settings", c => new HpResponseDeviceSettings());
-            Route("GET", "api/marathons/promotions", c => new HpResponseMarathonPromotions());
             Route("GET", "api/cycles/promotions", c => new HpResponseCyclePromotion());
             Route("GET", "api/saiko_lives/current", c => new HpResponseSaikoLive());
             Route("GET", "api/quest/coefficients", c => new HpResponseQuestCoefficients());
-            Route("GET", "api/marathons", c => new HpResponseMarathons());
             Route("GET", "api/cycles", c => new HpResponseCycles());
-            Route("POST", "api/marathons/rewards/ranking/accepting", c => new HpResponseEventRankingRewardCollect());
             Route("POST", "api/cycles/rewards/ranking/accepting", c => new HpResponseEventRankingRewardCollect());
             Route("POST", "api/cycles/gratuities/receive", c => ReceiveGratuities(c.User));
             Route("PATCH", "api/user/status/premium_coin", c => ExchangePremiumCoin(c.User));
