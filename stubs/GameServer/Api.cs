@@ -49,10 +49,8 @@ namespace GameServer
             Route("GET", "api/saiko_lives/current", c => new HpResponseSaikoLive());
             Route("GET", "api/quest/coefficients", c => new HpResponseQuestCoefficients());
             Route("GET", "api/marathons", c => new HpResponseMarathons());
-            Route("GET", "api/cycles", c => new HpResponseCycles());
             Route("POST", "api/marathons/rewards/ranking/accepting", c => new HpResponseEventRankingRewardCollect());
             Route("POST", "api/cycles/rewards/ranking/accepting", c => new HpResponseEventRankingRewardCollect());
-            Route("POST", "api/cycles/gratuities/receive", c => ReceiveGratuities(c.User));
             Route("PATCH", "api/user/status/premium_coin", c => ExchangePremiumCoin(c.User));
             RouteProduce();
             RouteLive();
@@ -263,21 +261,6 @@ namespace GameServer
         };
 
         // The produce points other users sent are paid into the user's own and the list is emptied.
-        HpResponseReceiveGratuities ReceiveGratuities(User u)
-        {
-            var r = new HpResponseReceiveGratuities
-            {
-                pointQuantity = u.Gratuities.Sum(g => g.Points),
-                senders = u.Gratuities.Select(g => (g, from: store.FindUser(g.From))).Select(x => new HpResponseReceiveGratuitiesSender
-                {
-                    userId = (int)x.g.From, name = x.from?.Name ?? "", level = x.from?.Level ?? 1, count = x.g.Points,
-                }).ToArray(),
-            };
-            u.ProducePoint += r.pointQuantity;
-            u.Gratuities.Clear();
-            return r;
-        }
-
         // Premium coins held (item 1000) are exchanged one for one into item 1001.
         static HpResponseExchangePremiumCoin ExchangePremiumCoin(User u)
         {

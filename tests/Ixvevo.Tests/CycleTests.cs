@@ -1,0 +1,35 @@
+using System.Text.Json;
+using Host;
+using Xunit;
+using static Ixvevo.Tests.Play;
+
+namespace Ixvevo.Tests
+{
+    /// <summary>The cycle event from My Page (produce → the event's button): its top screen from the server's event and the user's part.</summary>
+    [Collection(GameTest.Collection)]
+    public class CycleTests : GameTest
+    {
+        static int Points(JsonElement user) =>
+            user.GetProperty("CyclePoints").TryGetProperty("1", out var n) ? n.GetInt32() : -1;
+
+        static void ToCycleTop()
+        {
+            ToMyPage();
+            TapWhenShown("btnPRODUCE");
+            WaitForScreen("ScreenProduceSelectGroup");
+            TapWhenShown("ScreenProduceSelect(Clone)#1/eventStoryButton");
+            WaitForScreen("ScreenCycleEvent");
+        }
+
+        [Fact]
+        public void TheEventTopEntersTheUserAndShowsHisPoints()
+        {
+            ToCycleTop();
+            int points = Points(ServerUser());
+            Assert.True(points >= 0, "entered");
+            Assert.Equal(points.ToString(), TextAt("ScreenCycleEvent/currentTotalPointText"));
+            Assert.Equal(points > 0 ? "1" : "-", TextAt("ScreenCycleEvent/currentRankText"));
+            ToMyPage();
+        }
+    }
+}
