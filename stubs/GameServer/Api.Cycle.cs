@@ -13,6 +13,7 @@ namespace GameServer
             Route("GET", "api/cycles", c => new HpResponseCycles { cycles = MasterRows("cycles").Select(CycleData).ToList() });
             Route("POST", @"api/cycles/(\d+)/entry", c => CycleDetail(c.User, int.Parse(c.Match.Groups[1].Value), true));
             Route("GET", @"api/cycles/(\d+)", c => CycleDetail(c.User, int.Parse(c.Match.Groups[1].Value), false));
+            Route("GET", @"api/cycles/(\d+)/rankings/(top|myself|border|friend)", c => CycleRanking(c.User, int.Parse(c.Match.Groups[1].Value), c.Match.Groups[2].Value));
             Route("POST", "api/cycles/gratuities/receive", c => ReceiveGratuities(c.User));
             Route("GET", @"api/cycles/(\d+)/quests/current/", c => CycleWorkConfirm(c.User, int.Parse(c.Match.Groups[1].Value)));
         }
@@ -81,6 +82,37 @@ namespace GameServer
         /// <summary>The highest level of the event's level set whose exp the user has reached.</summary>
         static int CycleLevel(int setId, int exp) =>
             MasterRows("cycle_levels").Where(l => Int(l, "setId") == setId && Int(l, "exp") <= exp).Select(l => Int(l, "level")).DefaultIfEmpty(1).Max();
+
+        /// <summary>The event's rankers (users holding points in it, by points): the top 100, ten either side of the
+        /// user, the last ranker of each reward range, or the user and his friends.</summary>
+        object CycleRanking(User u, int cycleId, string kind)
+        {
+            var rankers = store.State.Users.Where(o => o.CyclePoints.GetValueOrDefault(cycleId) > 0)
+                .OrderByDescending(o => o.CyclePoints[cycleId]).ThenBy(o => o.Id).ToList();
+            int mine = rankers.FindIndex(o => o.Id == u.Id);
+            IEnumerable<User> shown = kind switch
+            {
+                "top" => rankers.Take(100),
+                "myself" => mine < 0 ? Enumerable.Empty<User>() : rankers.Skip(System.Math.Max(0, mine - 10)).Take(21),
+                "border" => MasterRows("cycle_ranking_ranges").Where(r => Int(r, "cycleId") == cycleId && Int(r, "endValue") > 0)
+                    .Select(r => rankers.ElementAtOrDefault(Int(r, "endValue") - 1)).Where(o => o != null).Distinct(),
+                _ => rankers.Where(o => o.Id == u.Id || u.Friends.Contains(o.Id)),
+            };
+            return new HpResponseEventRanking
+            {
+                rankers = shown.Select(o =>
+                {
+                    var cards = FriendDeck(o).cards;
+                    return new HpResponseEventRanker
+                    {
+                        id = (int)o.Id, name = o.Name, level = o.Level,
+                        configuredMedals = ConfiguredMedals(o).Select(m => new HpResponseMedal { id = m, num = Medals(o).GetValueOrDefault(m) }).ToArray(),
+                        card = cards.Count > 2 ? cards[2] : cards.FirstOrDefault() ?? new HpResponseCard(),
+                        competition = new HpResponseEventRank { totalPoint = o.CyclePoints[cycleId], ranking = CycleRank(cycleId, o.CyclePoints[cycleId]) },
+                    };
+                }).ToList(),
+            };
+        }
 
         /// <summary>1 + the number of users holding more points in the event.</summary>
         int CycleRank(int cycleId, int points) =>

@@ -5,7 +5,7 @@ using static Ixvevo.Tests.Play;
 
 namespace Ixvevo.Tests
 {
-    /// <summary>The cycle event from My Page (produce → the event's button): its top screen from the server's event and the user's part.</summary>
+    /// <summary>The cycle event from My Page (produce → the event's button): its top screen from the server's event and the user's part, and its ranking.</summary>
     [Collection(GameTest.Collection)]
     public class CycleTests : GameTest
     {
@@ -29,6 +29,9 @@ namespace Ixvevo.Tests
             Assert.True(points >= 0, "entered");
             Assert.Equal(points.ToString(), TextAt("ScreenCycleEvent/currentTotalPointText"));
             Assert.Equal(points > 0 ? "1" : "-", TextAt("ScreenCycleEvent/currentRankText"));
+            TapWhenShown("ScreenCycleEvent/rankingButton");
+            WaitForScreen("ScreenEventRewardList");
+            Assert.Equal(points + " pt", TextAt("ScreenEventRewardList/userPointNumText"));
             ToMyPage();
         }
     }
