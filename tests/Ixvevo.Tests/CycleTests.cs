@@ -34,5 +34,19 @@ namespace Ixvevo.Tests
             Assert.Equal(points + " pt", TextAt("ScreenEventRewardList/userPointNumText"));
             ToMyPage();
         }
+
+        [Fact]
+        public void AnEpisodeShortOfItsPointsStaysLockedAndTellsThePointsLeft()
+        {
+            ToCycleTop();
+            int points = Points(ServerUser());
+            TapWhenShown("ScreenCycleEvent/eventProduceButton");
+            WaitForScreen("ScreenCycleEpisodeSelectGroup");
+            WaitFor(() => TextAt("Item-0/contentTitleText") == "Cycle episode 2", "the newest episode on top");
+            Assert.Equal("Episode 2: " + (150 - points) + " more points", TextAt("Item-0/unlockConditionText"));
+            Assert.False(Ui.Find("Item-0/buttonEX").GetComponent<HpButtonEX>().enabled);
+            Assert.Equal("10", TextAt("Item-1/costText"));
+            ToMyPage();
+        }
     }
 }
