@@ -14,6 +14,7 @@ namespace GameServer
             Route("POST", @"api/cycles/(\d+)/entry", c => CycleDetail(c.User, int.Parse(c.Match.Groups[1].Value), true));
             Route("GET", @"api/cycles/(\d+)", c => CycleDetail(c.User, int.Parse(c.Match.Groups[1].Value), false));
             Route("GET", @"api/cycles/(\d+)/rankings/(top|myself|border|friend)", c => CycleRanking(c.User, int.Parse(c.Match.Groups[1].Value), c.Match.Groups[2].Value));
+            Route("POST", "api/cycles/rewards/ranking/accepting", c => CycleRankingRewards(c.User));
             Route("POST", "api/cycles/gratuities/receive", c => ReceiveGratuities(c.User));
             Route("GET", @"api/cycles/(\d+)/quests/current/", c => CycleWorkConfirm(c.User, int.Parse(c.Match.Groups[1].Value)));
         }
@@ -112,6 +113,28 @@ namespace GameServer
                     };
                 }).ToList(),
             };
+        }
+
+        /// <summary>Once the counting of a ranking event is over (collectingEndAt), the rewards of the range holding the
+        /// user's final rank go to his present box, once an event.</summary>
+        HpResponseEventRankingRewardCollect CycleRankingRewards(User u)
+        {
+            var r = new HpResponseEventRankingRewardCollect();
+            foreach (var cycle in MasterRows("cycles").Select(CycleData).Where(d => d.isRanking && Now >= d.collectingEndAt))
+            {
+                int points = u.CyclePoints.GetValueOrDefault(cycle.id);
+                if (points <= 0 || u.CycleRankingRewarded.Contains(cycle.id)) continue;
+                u.CycleRankingRewarded.Add(cycle.id);
+                int rank = CycleRank(cycle.id, points);
+                var ranges = MasterRows("cycle_ranking_ranges").Where(g => Int(g, "cycleId") == cycle.id && Int(g, "startValue") <= rank && rank <= Int(g, "endValue")).Select(g => Int(g, "id")).ToList();
+                foreach (var reward in MasterRows("cycle_ranking_range_rewards").Where(w => ranges.Contains(Int(w, "rangeId"))))
+                {
+                    var item = new HpResponseLiveEndingItem { itemType = reward.GetProperty("itemType").GetString(), itemId = Int(reward, "itemId"), level = Int(reward, "level"), quantity = Int(reward, "quantity") };
+                    GivePresent(u, item.itemType, item.itemId, item.quantity, cycle.title + ": ranking reward (#" + rank + ")");
+                    r.rewards.Add(item);
+                }
+            }
+            return r;
         }
 
         /// <summary>1 + the number of users holding more points in the event.</summary>

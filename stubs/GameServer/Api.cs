@@ -50,7 +50,6 @@ namespace GameServer
             Route("GET", "api/quest/coefficients", c => new HpResponseQuestCoefficients());
             Route("GET", "api/marathons", c => new HpResponseMarathons());
             Route("POST", "api/marathons/rewards/ranking/accepting", c => new HpResponseEventRankingRewardCollect());
-            Route("POST", "api/cycles/rewards/ranking/accepting", c => new HpResponseEventRankingRewardCollect());
             Route("PATCH", "api/user/status/premium_coin", c => ExchangePremiumCoin(c.User));
             RouteProduce();
             RouteLive();

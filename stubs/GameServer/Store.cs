@@ -71,10 +71,11 @@ namespace GameServer
         // Friends: requests sent, friends (by user id), and when each request or friendship began
         public List<uint> FriendRequestsSent = new List<uint>(), Friends = new List<uint>();
         public Dictionary<uint, long> FriendsSince = new Dictionary<uint, long>();
-        // cycle event: each entered event's points and exp (by cycle id), the event quests cleared
+        // cycle event: each entered event's points and exp (by cycle id), the event quests cleared, the quest worked, the events whose ranking rewards were given
         public Dictionary<int, int> CyclePoints = new Dictionary<int, int>(), CycleExp = new Dictionary<int, int>();
         public List<int> CycleClearedQuestIds = new List<int>();
         public int CycleQuestId;
+        public List<int> CycleRankingRewarded = new List<int>();
     }
 
     sealed class Gratuity { public uint From; public int Points; }
