@@ -259,7 +259,6 @@ namespace GameServer
             items = u.Items.Where(i => i.Value > 0).Select(i => new HpResponseItemSub { id = (ulong)u.Id * 1000000UL + (ulong)i.Key, itemId = i.Key, quantity = i.Value }).ToList(),
         };
 
-        // The produce points other users sent are paid into the user's own and the list is emptied.
         // Premium coins held (item 1000) are exchanged one for one into item 1001.
         static HpResponseExchangePremiumCoin ExchangePremiumCoin(User u)
         {
