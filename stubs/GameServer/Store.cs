@@ -73,6 +73,11 @@ namespace GameServer
         public Dictionary<uint, long> FriendsSince = new Dictionary<uint, long>();
         // marathon event: the user's points, level and cleared quests in each marathon he entered
         public Dictionary<int, MarathonEntry> Marathons = new Dictionary<int, MarathonEntry>();
+        // cycle event: each entered event's points and exp (by cycle id), the event quests cleared, the quest worked, the events whose ranking rewards were given
+        public Dictionary<int, int> CyclePoints = new Dictionary<int, int>(), CycleExp = new Dictionary<int, int>();
+        public List<int> CycleClearedQuestIds = new List<int>();
+        public int CycleQuestId;
+        public List<int> CycleRankingRewarded = new List<int>();
     }
 
     sealed class Gratuity { public uint From; public int Points; }

@@ -68,7 +68,7 @@ namespace Ixvevo.Tests
             TapWhenShown("DialogConfirmUseRecoveryItem/useButton");
             WaitFor(() => Ui.TryFind("DialogStaminaLpRecoveryComplete/afterValueText") != null && Ui.InputOpen, "recovery complete");
             var after = ServerUser();
-            Assert.InRange(int.Parse(TextAt("DialogStaminaLpRecoveryComplete/afterValueText")) - ap, 5, 6);
+            Assert.Equal(int.Parse(TextAt("DialogStaminaLpRecoveryComplete/beforeValueText")) + 5, int.Parse(TextAt("DialogStaminaLpRecoveryComplete/afterValueText")));
             Assert.InRange(after.GetProperty("Ap").GetInt32() - ap, 5, 6);
             Assert.Equal(drinks - 1, Held(after, "Item", 29000));
             TapWhenShown("DialogStaminaLpRecoveryComplete/okButton");
