@@ -28,8 +28,8 @@ namespace GameServer
         HpResponseDecks ReadDecks(User u)
         {
             var r = new HpResponseDecks();
-            foreach (var d in Decks(u))
-                (d.Kind == "myDesk" ? r.myDeskDecks : r.decks).Add(DeckOf(u, d));
+            foreach (var d in SaikoLiveDecks(u))
+                (d.Kind == "myDesk" ? r.myDeskDecks : d.Kind == "saikoLive" ? r.saikoLiveDecks : r.decks).Add(DeckOf(u, d));
             return r;
         }
 

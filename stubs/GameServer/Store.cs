@@ -71,6 +71,10 @@ namespace GameServer
         // Friends: requests sent, friends (by user id), and when each request or friendship began
         public List<uint> FriendRequestsSent = new List<uint>(), Friends = new List<uint>();
         public Dictionary<uint, long> FriendsSince = new Dictionary<uint, long>();
+        // saiko live: the running saiko live (season, song difficulty, deck, guest) and the high score of each season's song difficulty
+        public int SaikoLiveId, SaikoLiveSongDifficultyId;
+        public ulong SaikoLiveDeckId;
+        public Dictionary<string, int> SaikoHighScores = new Dictionary<string, int>();
     }
 
     sealed class Gratuity { public uint From; public int Points; }

@@ -1,0 +1,166 @@
+// Stand-in for the game's server: the saiko live's endpoints (the current season, its guests, a live started and
+// ended with the high score kept, a live cut off, the MV), answered with the client's own response classes. Plain
+// replacement.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json;
+
+namespace GameServer
+{
+    sealed partial class Api
+    {
+        const int SaikoLiveUnits = 5, SaikoLiveLp = 1, SaikoLiveSupporters = 10;
+
+        // The season is the open row of saiko_lives (server only: period, recommended characters, pickup song
+        // difficulties); its grades are the saiko_live_grade_rewards rows (minScore, money).
+        partial void RouteSaikoLive()
+        {
+            Route("GET", "api/saiko_lives/current", c => CurrentSaikoLive());
+            Route("GET", "api/saiko_lives/current/guests", c => SaikoLiveGuests(c.User));
+            Route("POST", "api/saiko_lives/current/live/starting", c => SaikoLiveStarting(c));
+            Route("POST", "api/saiko_lives/current/live/ending", c => SaikoLiveEnding(c));
+            Route("DELETE", "api/saiko_lives/current", c => { c.User.SaikoLiveSongDifficultyId = 0; c.User.SaikoLiveDeckId = 0; return new HpResponseNull(); });
+            Route("POST", "api/mv/starting", c => MvStarting(c));
+        }
+
+        static JsonElement SaikoSeason() =>
+            MasterRows("saiko_lives").FirstOrDefault(r => r.GetProperty("startAt").GetInt64() <= Now && Now < r.GetProperty("endAt").GetInt64());
+
+        static List<int> IntList(JsonElement row, string name) => row.GetProperty(name).EnumerateArray().Select(e => e.GetInt32()).ToList();
+
+        static string SaikoKey(int season, int songDifficultyId) => season + "/" + songDifficultyId;
+
+        object CurrentSaikoLive()
+        {
+            var season = SaikoSeason();
+            var r = new HpResponseSaikoLive();
+            if (season.ValueKind != JsonValueKind.Object) return r;
+            var s = r.saikoLive;
+            s.id = Int(season, "id"); s.startAt = season.GetProperty("startAt").GetInt64(); s.endAt = season.GetProperty("endAt").GetInt64();
+            s.description = season.GetProperty("description").GetString();
+            s.recommendedCharacterSet = new HpResponseSaikoLiveRecommendSet { startAt = s.startAt, endAt = s.endAt, characterIds = IntList(season, "characterIds") };
+            s.pickupSongDifficulties = IntList(season, "pickupSongDifficultyIds").Select(id => new HpResponsePickupSongDifficulties
+            {
+                songId = Int(MasterRows("song_difficulties").First(d => Int(d, "id") == id), "songId"), songDifficultyId = id, startAt = s.startAt, endAt = s.endAt,
+            }).ToList();
+            return r;
+        }
+
+        // The user's friends, and as supporters the other users who are not his friends.
+        HpResponseSaikoLiveGuests SaikoLiveGuests(User u) => new HpResponseSaikoLiveGuests
+        {
+            friends = u.Friends.Select(id => store.FindUser(id)).Where(o => o != null).Select(o => FriendInfo(u, o)).ToList(),
+            supporters = store.State.Users.Where(o => o.Id != u.Id && !u.Friends.Contains(o.Id) && o.Name.Length > 0)
+                .Take(SaikoLiveSupporters).Select(o => FriendInfo(u, o)).ToList(),
+        };
+
+        // The saiko live decks, five units made the first time they are read, beside the user's other decks.
+        List<SavedDeck> SaikoLiveDecks(User u)
+        {
+            var decks = Decks(u);
+            if (decks.Any(d => d.Kind == "saikoLive")) return decks;
+            var main = decks.First(d => d.Kind == "main");
+            for (int num = 1; num <= SaikoLiveUnits; num++)
+                decks.Add(new SavedDeck { Id = (ulong)u.Id * 100UL + 20UL + (ulong)num, Kind = "saikoLive", Num = num, Name = "Unit " + num, Cards = num == 1 ? main.Cards.ToList() : Enumerable.Repeat(0UL, DeckSlots).ToList() });
+            return decks;
+        }
+
+        // A live of the season's song difficulty with one of the user's saiko live decks (not empty) and a guest
+        // (a friend or supporter, his centre card); it takes the LP.
+        object SaikoLiveStarting(Call c)
+        {
+            var u = c.User;
+            var request = c.Read<HpRequestSaikoLiveStarting>();
+            var season = SaikoSeason();
+            if (season.ValueKind != JsonValueKind.Object || Int(season, "id") != request.saikoLiveId)
+                return Answer.Error(400, "FORCE_RELOAD_SCREEN", "The saiko live has ended.");
+            var difficulty = MasterRows("song_difficulties").FirstOrDefault(d => Int(d, "id") == request.songDifficultyId);
+            if (difficulty.ValueKind != JsonValueKind.Object || !u.Songs.Contains(Int(difficulty, "songId")))
+                return Answer.Error(400, "", "Unknown song", 400);
+            var saved = SaikoLiveDecks(u).FirstOrDefault(d => d.Id == request.deckId && d.Kind == "saikoLive");
+            if (saved == null) return Answer.Error(400, "CANCEL", "Unknown deck");
+            if (saved.Cards.All(id => id == 0)) return Answer.Error(400, "CANCEL", "The unit has no idols.");
+            if (u.Lp < SaikoLiveLp) return Answer.Error(400, "CANCEL", "Not enough LP.");
+            var guest = request.guest.id != 0 ? store.FindUser(request.guest.id) : null;
+            var guestCard = guest == null ? null : FriendDeck(guest).cards.FirstOrDefault(card => card.id == request.guest.cardId && card.id != 0);
+            if (request.guest.id != 0 && (guest == null || guest.Id == u.Id || guestCard == null)) return Answer.Error(400, "CANCEL", "Unknown guest");
+
+            u.Lp -= SaikoLiveLp;
+            u.SaikoLiveId = request.saikoLiveId;
+            u.SaikoLiveSongDifficultyId = request.songDifficultyId;
+            u.SaikoLiveDeckId = saved.Id;
+            var r = new HpResponseLiveStarting
+            {
+                currentDeck = DeckOf(u, saved), baseScore = 1000, liveStageId = Int(MasterRows("live_stages").First(), "id"),
+                songDifficulty =
+                {
+                    rankBMinScore = Int(difficulty, "rankBMinScore"), rankAMinScore = Int(difficulty, "rankAMinScore"),
+                    rankSMinScore = Int(difficulty, "rankSMinScore"), rankSsMinScore = Int(difficulty, "rankSsMinScore"),
+                },
+                user = StatusPoints(u),
+            };
+            if (guestCard != null) r.guest = new HpResponseLiveStartingGuestInfo { isFriend = u.Friends.Contains(guest.Id), card = guestCard };
+            return r;
+        }
+
+        // The score gives the rank (the song difficulty's thresholds) and the grade (the highest saiko_live_grade_rewards
+        // row of the season the score reaches: its money is given); the season's high score of the song difficulty is kept.
+        object SaikoLiveEnding(Call c)
+        {
+            var u = c.User;
+            if (u.SaikoLiveSongDifficultyId == 0) return Answer.Error(400, "", "No live is running", 400);
+            var result = c.Read<HpRequestLiveEnding>().liveResult;
+            var difficulty = MasterRows("song_difficulties").First(d => Int(d, "id") == u.SaikoLiveSongDifficultyId);
+            int score = result.score.total;
+
+            var r = new HpResponseLiveEnding();
+            r.liveResult.rank = new[] { "rankBMinScore", "rankAMinScore", "rankSMinScore", "rankSsMinScore" }.Count(k => score >= Int(difficulty, k));
+            r.liveResult.judgment = new HpResponseLiveEndingJudgement
+            {
+                perfect = result.judgment.perfect, great = result.judgment.great, good = result.judgment.good, miss = result.judgment.miss, lost = result.judgment.lost,
+            };
+            int notes = result.judgment.perfect + result.judgment.great + result.judgment.good + result.judgment.miss + result.judgment.lost;
+            r.liveResult.combo = new HpResponseLiveEndingCombo
+            {
+                max = result.combo.max, isFull = notes > 0 && result.combo.max == notes, isPerfect = notes > 0 && result.judgment.perfect == notes,
+            };
+            string key = SaikoKey(u.SaikoLiveId, u.SaikoLiveSongDifficultyId);
+            int best = u.SaikoHighScores.GetValueOrDefault(key);
+            r.liveResult.score = new HpResponseLiveEndingScore { total = score, best = Math.Max(best, score), isUpdated = score > best };
+            if (score > best) u.SaikoHighScores[key] = score;
+
+            var grade = MasterRows("saiko_live_grade_rewards").Where(g => Int(g, "saikoLiveId") == u.SaikoLiveId && score >= Int(g, "minScore"))
+                .OrderByDescending(g => Int(g, "minScore")).FirstOrDefault();
+            if (grade.ValueKind == JsonValueKind.Object)
+            {
+                u.Money += Int(grade, "money");
+                r.rewards.Add(new HpResponseLiveEndingReward { rewardType = grade.GetProperty("rewardType").GetString(), item = { itemType = "Money", quantity = Int(grade, "money") } });
+            }
+
+            var points = StatusPoints(u);
+            var user = r.user;
+            user.ap = points.ap; user.apMax = points.apMax; user.lp = points.lp; user.lpMax = points.lpMax;
+            user.id = (int)u.Id; user.exp = u.Exp; user.level = u.Level; user.producePoint = u.ProducePoint;
+            var members = DeckOf(u, SaikoLiveDecks(u).First(d => d.Id == u.SaikoLiveDeckId)).cards.Where(card => card.cardId != 0).ToList();
+            var characters = Characters(u);
+            user.cards = members;
+            user.characters = members.Select(card => characters.First(ch => ch.characterId == store.CardCharacter.GetValueOrDefault(card.cardId))).ToList();
+            CountAction(u, LiveClearAction);
+            u.SaikoLiveSongDifficultyId = 0;
+            u.SaikoLiveDeckId = 0;
+            return r;
+        }
+
+        // The MV of one of the user's songs with one of his saiko live decks: nothing is taken or kept.
+        object MvStarting(Call c)
+        {
+            var u = c.User;
+            var request = c.Read<HpRequestMVStarting>();
+            if (!u.Songs.Contains(request.songId)) return Answer.Error(400, "", "Unknown song", 400);
+            var saved = SaikoLiveDecks(u).FirstOrDefault(d => d.Id == request.deckId);
+            if (saved == null) return Answer.Error(400, "CANCEL", "Unknown deck");
+            return new HpResponseLiveStarting { currentDeck = DeckOf(u, saved), baseScore = 1000, liveStageId = Int(MasterRows("live_stages").First(), "id"), user = StatusPoints(u) };
+        }
+    }
+}

@@ -1,0 +1,113 @@
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+using Host;
+using UnityEngine;
+using Xunit;
+using static Ixvevo.Tests.Play;
+
+namespace Ixvevo.Tests
+{
+    /// <summary>The saiko live from My Page: the top's song, a guest from the server's list, the unit of the deck select,
+    /// the live played with the finger and its result, the season's high score kept by the server.</summary>
+    [Collection(GameTest.Collection)]
+    public class SaikoLiveTests : GameTest
+    {
+        static OmniRhythmModel Model => OmniRhythmManager.I.pTheModel;
+
+        static JsonElement[] Users() =>
+            JsonDocument.Parse(File.ReadAllText(Path.Combine(Boot.StateDir, "state.json"))).RootElement.GetProperty("Users").EnumerateArray().ToArray();
+
+        static int HighScore(string key) => ServerUser().GetProperty("SaikoHighScores").TryGetProperty(key, out var s) ? s.GetInt32() : 0;
+
+        /// <summary>The guests are the server's other producers: a second device signs one up when there is none, and the
+        /// first user logs in again.</summary>
+        static void EnsureAnotherProducer()
+        {
+            if (Users().Length > 1) return;
+            uint first = HpDef.GetUserID();
+            string identifier = HpLocalDataManager.Get<string>("ClientId", string.Empty, "Auth");
+            HpLocalDataManager.DeleteAll("Auth"); HpLocalDataManager.Save("Auth");
+            HpAPIDef.s_ACCESS_TOKEN = string.Empty;
+            HpUIManager.ReqScreen(HpDef.eSCREENPATHTYPE.TITLE, HpLoadingManager.eLOADTYPE.SCREEN_SHORT);
+            WaitForScreen("ScreenTitle");
+            ToMyPage();
+            HpDef.SaveUserId(first, identifier);
+            HpAPIDef.s_ACCESS_TOKEN = string.Empty;
+            HpUIManager.ReqScreen(HpDef.eSCREENPATHTYPE.TITLE, HpLoadingManager.eLOADTYPE.SCREEN_SHORT);
+            WaitForScreen("ScreenTitle");
+            ToMyPage();
+            Assert.Equal(first, HpDef.GetUserID());
+        }
+
+        /// <summary>My Page's saiko live button, the top's live button (the song's data downloaded first when asked), the
+        /// first guest and the deck select's live start; returns the key of the season's song difficulty running.</summary>
+        static string StartSaikoLive()
+        {
+            TapWhenShown("afterStartingOutworkMenuButtons/btnSaikoLive");
+            WaitFor(() => (Ui.TryFind("Top(Clone)/buttonLive") != null || Ui.TryFind("DialogImageDescription/buttonClose") != null) && Ui.InputOpen, "the saiko live top");
+            if (Ui.TryFind("DialogImageDescription/buttonClose") != null) { Engine.Step(10); TapWhenShown("DialogImageDescription/buttonClose"); }
+            Engine.Step(30);
+            TapWhenShown("Top(Clone)/buttonLive");
+            Engine.Step(30);
+            if (Ui.TryFind("DialogCommonAssetDownload/buttonOK") != null)
+            {
+                TapWhenShown("DialogCommonAssetDownload/buttonOK");
+                WaitFor(() => Ui.TryFind("DialogCommonAssetDownload") == null && Ui.InputOpen, "the song downloaded");
+                TapWhenShown("Top(Clone)/buttonLive");
+            }
+            WaitFor(() => Ui.TryFind("Item-0/buttonProfile") != null && Ui.InputOpen, "the guests");
+            Engine.Step(30);
+            TapWhenShown("Item-0/buttonProfile");
+            WaitFor(() => Ui.TryFind("DeckSelect(Clone)/textCurrentUnitName") != null && Ui.InputOpen, "the deck select");
+            Engine.Step(30);
+            TapWhenShown("DeckSelect(Clone)/buttonLiveStart");
+            WaitFor(() => OmniRhythmManager.I != null && Model != null && Model.lNowSample > 0, "the song playing");
+            var u = ServerUser();
+            return u.GetProperty("SaikoLiveId").GetInt32() + "/" + u.GetProperty("SaikoLiveSongDifficultyId").GetInt32();
+        }
+
+        const long Tick = 4410;     // one chart tick at 60 BPM and 10 ticks a beat: 0.1 s at 44.1 kHz
+        const long Frame = 735;     // samples in one 1/60 s frame
+
+        /// <summary>The Host's finger taps the lane at the given chart ticks (both songs have notes at 30 and 60), and
+        /// the song runs on to its result.</summary>
+        static void PlayWithTheFinger(params int[] ticks)
+        {
+            foreach (int tick in ticks)
+            {
+                Assert.True(Engine.RunUntil(() => Model.lNowSample + Frame >= tick * Tick - Frame / 2, 1200), "song time stands still");
+                Input.SetTouches(new Touch { fingerId = 1, position = new Vector2(640, 300), phase = TouchPhase.Began });
+                Engine.Step();
+                Input.SetTouches(new Touch { fingerId = 1, position = new Vector2(640, 300), phase = TouchPhase.Ended });
+                Engine.Step();
+            }
+            WaitForScreen("ScreenRhythmResultGroup");
+        }
+
+        [Fact]
+        public void ASaikoLivesResultRaisesTheHighScoreAndALowerSecondScoreLeavesIt()
+        {
+            ToMyPage();
+            EnsureAnotherProducer();
+            int lp = ServerUser().GetProperty("Lp").GetInt32(), money = ServerUser().GetProperty("Money").GetInt32();
+
+            string key = StartSaikoLive();
+            Assert.Equal(lp - 1, ServerUser().GetProperty("Lp").GetInt32());          // the live's LP taken
+            int best = HighScore(key);
+            PlayWithTheFinger(30, 60);
+            int score = int.Parse(TextAt("totalScoreValue"));
+            Assert.True(score > 0, "the finger hit no note: " + TextAt("countMissValue") + " missed, " + TextAt("countPerfectValue") + " perfect, " + TextAt("musicName"));
+            Assert.Equal(System.Math.Max(best, score), HighScore(key));
+            Assert.True(ServerUser().GetProperty("Money").GetInt32() > money);          // the grade's reward
+            Assert.Equal(0, ServerUser().GetProperty("SaikoLiveSongDifficultyId").GetInt32());
+
+            ToMyPage();
+            StartSaikoLive();
+            PlayWithTheFinger();                                                   // no note hit: score 0
+            Assert.Equal("0", TextAt("totalScoreValue"));
+            Assert.Equal(System.Math.Max(best, score), HighScore(key));
+            ToMyPage();
+        }
+    }
+}
