@@ -20,7 +20,7 @@ namespace GameServer
             Route("GET", "api/saiko_lives/current/guests", c => SaikoLiveGuests(c.User));
             Route("POST", "api/saiko_lives/current/live/starting", c => SaikoLiveStarting(c));
             Route("POST", "api/saiko_lives/current/live/ending", c => SaikoLiveEnding(c));
-            Route("DELETE", "api/saiko_lives/current", c => { c.User.SaikoLiveSongDifficultyId = 0; c.User.SaikoLiveDeckId = 0; return new HpResponseNull(); });
+            Route("DELETE", "api/saiko_lives/current", c => { c.User.SaikoLiveSongDifficultyId = 0; c.User.SaikoLiveDeckId = 0; c.User.SaikoLiveGuestId = 0; return new HpResponseNull(); });
             Route("POST", "api/mv/starting", c => MvStarting(c));
         }
 
@@ -55,14 +55,15 @@ namespace GameServer
                 .Take(SaikoLiveSupporters).Select(o => FriendInfo(u, o)).ToList(),
         };
 
-        // The saiko live decks, five units made the first time they are read, beside the user's other decks.
+        // The saiko live decks, five units made the first time they are read (each holding the first main unit's cards),
+        // beside the user's other decks.
         List<SavedDeck> SaikoLiveDecks(User u)
         {
             var decks = Decks(u);
             if (decks.Any(d => d.Kind == "saikoLive")) return decks;
             var main = decks.First(d => d.Kind == "main");
             for (int num = 1; num <= SaikoLiveUnits; num++)
-                decks.Add(new SavedDeck { Id = (ulong)u.Id * 100UL + 20UL + (ulong)num, Kind = "saikoLive", Num = num, Name = "Unit " + num, Cards = num == 1 ? main.Cards.ToList() : Enumerable.Repeat(0UL, DeckSlots).ToList() });
+                decks.Add(new SavedDeck { Id = (ulong)u.Id * 100UL + 20UL + (ulong)num, Kind = "saikoLive", Num = num, Name = "Unit " + num, Cards = main.Cards.ToList() });
             return decks;
         }
 
@@ -90,6 +91,7 @@ namespace GameServer
             u.SaikoLiveId = request.saikoLiveId;
             u.SaikoLiveSongDifficultyId = request.songDifficultyId;
             u.SaikoLiveDeckId = saved.Id;
+            u.SaikoLiveGuestId = guestCard != null ? guest.Id : 0;
             var r = new HpResponseLiveStarting
             {
                 currentDeck = DeckOf(u, saved), baseScore = 1000, liveStageId = Int(MasterRows("live_stages").First(), "id"),
@@ -105,7 +107,8 @@ namespace GameServer
         }
 
         // The score gives the rank (the song difficulty's thresholds) and the grade (the highest saiko_live_grade_rewards
-        // row of the season the score reaches: its money is given); the season's high score of the song difficulty is kept.
+        // row of the season the score reaches: its money is given); the season's high score of the song difficulty is kept;
+        // the guest's profile comes back for the friend request the result offers.
         object SaikoLiveEnding(Call c)
         {
             var u = c.User;
@@ -146,6 +149,7 @@ namespace GameServer
             var characters = Characters(u);
             user.cards = members;
             user.characters = members.Select(card => characters.First(ch => ch.characterId == store.CardCharacter.GetValueOrDefault(card.cardId))).ToList();
+            if (store.FindUser(u.SaikoLiveGuestId) is User guest) r.guest = FriendDetail(u, guest);
             CountAction(u, LiveClearAction);
             u.SaikoLiveSongDifficultyId = 0;
             u.SaikoLiveDeckId = 0;

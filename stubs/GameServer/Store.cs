@@ -74,6 +74,7 @@ namespace GameServer
         // saiko live: the running saiko live (season, song difficulty, deck, guest) and the high score of each season's song difficulty
         public int SaikoLiveId, SaikoLiveSongDifficultyId;
         public ulong SaikoLiveDeckId;
+        public uint SaikoLiveGuestId;
         public Dictionary<string, int> SaikoHighScores = new Dictionary<string, int>();
     }
 
