@@ -29,6 +29,12 @@ namespace GameServer
 
         static List<int> IntList(JsonElement row, string name) => row.GetProperty(name).EnumerateArray().Select(e => e.GetInt32()).ToList();
 
+        // The stamina with the seconds since the last point came back, so the client counts the next one from there.
+        static HpResponseStatusPoints SaikoStatus(User u) => new HpResponseStatusPoints
+        {
+            ap = u.Ap, apMax = u.ApMax, apRestSec = ApRestSec(u), lp = u.Lp, lpMax = u.LpMax, lpRestSec = LpRestSec(u),
+        };
+
         static string SaikoKey(int season, int songDifficultyId) => season + "/" + songDifficultyId;
 
         object CurrentSaikoLive()
@@ -100,7 +106,7 @@ namespace GameServer
                     rankBMinScore = Int(difficulty, "rankBMinScore"), rankAMinScore = Int(difficulty, "rankAMinScore"),
                     rankSMinScore = Int(difficulty, "rankSMinScore"), rankSsMinScore = Int(difficulty, "rankSsMinScore"),
                 },
-                user = StatusPoints(u),
+                user = SaikoStatus(u),
             };
             if (guestCard != null) r.guest = new HpResponseLiveStartingGuestInfo { isFriend = u.Friends.Contains(guest.Id), card = guestCard };
             return r;
@@ -141,9 +147,9 @@ namespace GameServer
                 r.rewards.Add(new HpResponseLiveEndingReward { rewardType = grade.GetProperty("rewardType").GetString(), item = { itemType = "Money", quantity = Int(grade, "money") } });
             }
 
-            var points = StatusPoints(u);
+            var points = SaikoStatus(u);
             var user = r.user;
-            user.ap = points.ap; user.apMax = points.apMax; user.lp = points.lp; user.lpMax = points.lpMax;
+            user.ap = points.ap; user.apMax = points.apMax; user.apRestSec = points.apRestSec; user.lp = points.lp; user.lpMax = points.lpMax; user.lpRestSec = points.lpRestSec;
             user.id = (int)u.Id; user.exp = u.Exp; user.level = u.Level; user.producePoint = u.ProducePoint;
             var members = DeckOf(u, SaikoLiveDecks(u).First(d => d.Id == u.SaikoLiveDeckId)).cards.Where(card => card.cardId != 0).ToList();
             var characters = Characters(u);
@@ -164,7 +170,7 @@ namespace GameServer
             if (!u.Songs.Contains(request.songId)) return Answer.Error(400, "", "Unknown song", 400);
             var saved = SaikoLiveDecks(u).FirstOrDefault(d => d.Id == request.deckId);
             if (saved == null) return Answer.Error(400, "CANCEL", "Unknown deck");
-            return new HpResponseLiveStarting { currentDeck = DeckOf(u, saved), baseScore = 1000, liveStageId = Int(MasterRows("live_stages").First(), "id"), user = StatusPoints(u) };
+            return new HpResponseLiveStarting { currentDeck = DeckOf(u, saved), baseScore = 1000, liveStageId = Int(MasterRows("live_stages").First(), "id"), user = SaikoStatus(u) };
         }
     }
 }
