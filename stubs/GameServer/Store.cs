@@ -78,6 +78,11 @@ namespace GameServer
         public List<int> CycleClearedQuestIds = new List<int>();
         public int CycleQuestId;
         public List<int> CycleRankingRewarded = new List<int>();
+        // saiko live: the running saiko live (season, song difficulty, deck, guest) and the high score of each season's song difficulty
+        public int SaikoLiveId, SaikoLiveSongDifficultyId;
+        public ulong SaikoLiveDeckId;
+        public uint SaikoLiveGuestId;
+        public Dictionary<string, int> SaikoHighScores = new Dictionary<string, int>();
     }
 
     sealed class Gratuity { public uint From; public int Points; }

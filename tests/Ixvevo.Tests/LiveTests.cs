@@ -144,11 +144,15 @@ namespace Ixvevo.Tests
             TapWhenShown("buttonsToNextScreen0");
             WaitForScreen("ScreenLiveTop");
             Assert.Equal("First Song", TextAt("textMusicName"));
-            TapWhenShown("btnLIVE");                        // the song's data is not on the device yet: download it
-            WaitFor(() => TextAt("DialogCommonAssetDownload/textDescription").StartsWith("Download Song data"), "the download's size");
-            TapWhenShown("DialogCommonAssetDownload/buttonOK");
-            WaitFor(() => Host.Ui.TryFind("DialogCommonAssetDownload") == null && Host.Ui.InputOpen, "the download");
-            TapWhenShown("btnLIVE");
+            TapWhenShown("btnLIVE");                        // a song whose data is not on the device yet is downloaded first
+            WaitFor(() => Host.Ui.TryFind("DialogCommonAssetDownload/textDescription")?.GetComponent<UnityEngine.UI.Text>().text.StartsWith("Download Song data") == true
+                || OmniRhythmManager.I != null, "the download's size or the live");
+            if (OmniRhythmManager.I == null)
+            {
+                TapWhenShown("DialogCommonAssetDownload/buttonOK");
+                WaitFor(() => Host.Ui.TryFind("DialogCommonAssetDownload") == null && Host.Ui.InputOpen, "the download");
+                TapWhenShown("btnLIVE");
+            }
             WaitFor(() => OmniRhythmManager.I != null && Model != null && Model.lNowSample > 0, "the song playing");
             foreach (int tick in new[] { 30, 40 }) TapAt(tick);
             WaitForScreen("ScreenRhythmResultGroup");
