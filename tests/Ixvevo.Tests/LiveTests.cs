@@ -113,14 +113,7 @@ namespace Ixvevo.Tests
         public void TheQuestsWorkResultLeadsThroughLiveTopToTheLiveAndItsResult()
         {
             ToMyPage();
-            TapWhenShown("btnPRODUCE");
-            TapWhenShown("mainStoryButton");
-            WaitFor(() => Host.Ui.TryFind("Item-1/imageSelected") != null && Host.Ui.InputOpen, "chapter 1 centred");
-            Host.Ui.Tap("Item-1/buttonGoToNext");
-            WaitFor(() => Host.Ui.TryFind("Item-1/textTitle") != null && Host.Ui.InputOpen, "quest list");
-            TapWhenShown("Item-1/button");
-            WaitFor(() => Host.Ui.TryFind("ScreenConfirmPrepare(Clone)/textCost")?.GetComponent<UnityEngine.UI.Text>().text == "5" && Host.Ui.InputOpen, "confirm screen");
-            TapWhenShown("buttonStartProduceByAP");
+            StartStreetLive();
             const string idol = "WorkSelectIdol(Clone)/idolList/Item-2/buttonSelectIdol";
             WaitFor(() => HpUIManager.GetCurrentScreen()?.name == "ScreenCharageki" || Host.Ui.TryFind(idol) != null, "the quest's story or its week");
             if (HpUIManager.GetCurrentScreen().name == "ScreenCharageki")

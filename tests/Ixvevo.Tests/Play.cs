@@ -101,6 +101,19 @@ namespace Ixvevo.Tests
             Engine.Step();
         }
 
+        /// <summary>From My Page: produce → main story → chapter 1 → Street live (5 AP), started from its confirm screen.</summary>
+        public static void StartStreetLive()
+        {
+            TapWhenShown("btnPRODUCE");
+            TapWhenShown("mainStoryButton");
+            WaitFor(() => Ui.TryFind("Item-1/imageSelected") != null && Ui.InputOpen, "chapter 1 centred");
+            Ui.Tap("Item-1/buttonGoToNext");
+            WaitFor(() => Ui.TryFind("Item-1/textTitle") != null && Ui.InputOpen, "quest list");
+            TapWhenShown("Item-1/button");
+            WaitFor(() => Ui.TryFind("ScreenConfirmPrepare(Clone)/textCost")?.GetComponent<Text>().text == "5" && Ui.InputOpen, "confirm screen");
+            TapWhenShown("buttonStartProduceByAP");
+        }
+
         /// <summary>The signed-in user as the server stand-in keeps it in its state file.</summary>
         public static JsonElement ServerUser() =>
             JsonDocument.Parse(File.ReadAllText(Path.Combine(Boot.StateDir, "state.json"))).RootElement

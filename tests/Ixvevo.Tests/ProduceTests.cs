@@ -32,14 +32,7 @@ namespace Ixvevo.Tests
         {
             ToMyPage();
             int ap = ServerUser().GetProperty("Ap").GetInt32();
-            TapWhenShown("btnPRODUCE");
-            TapWhenShown("mainStoryButton");
-            WaitFor(() => Host.Ui.TryFind("Item-1/imageSelected") != null && Host.Ui.InputOpen, "chapter 1 centred");
-            Host.Ui.Tap("Item-1/buttonGoToNext");
-            WaitFor(() => Host.Ui.TryFind("Item-1/textTitle") != null && Host.Ui.InputOpen, "quest list");
-            TapWhenShown("Item-1/button");
-            WaitFor(() => Host.Ui.TryFind("ScreenConfirmPrepare(Clone)/textCost")?.GetComponent<UnityEngine.UI.Text>().text == "5" && Host.Ui.InputOpen, "confirm screen");
-            TapWhenShown("buttonStartProduceByAP");
+            StartStreetLive();
             TapWhenShown("WorkSelectIdol(Clone)/idolList/Item-2/buttonSelectIdol");
             Assert.Equal(ap - 5, ServerUser().GetProperty("Ap").GetInt32());
             Assert.Equal(1, ServerUser().GetProperty("QuestId").GetInt32());
