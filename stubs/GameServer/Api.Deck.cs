@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace GameServer
 {
-    /// <summary>A deck the user keeps: its kind ("main" or "myDesk"), number, name and the user card id in each of its five slots (0 = empty).</summary>
+    /// <summary>A deck the user keeps: its kind ("main", "myDesk", "saikoLive" or "event"), number, name and the user card id in each of its five slots (0 = empty).</summary>
     sealed class SavedDeck
     {
         public ulong Id;
@@ -28,8 +28,9 @@ namespace GameServer
         HpResponseDecks ReadDecks(User u)
         {
             var r = new HpResponseDecks();
-            foreach (var d in SaikoLiveDecks(u))
-                (d.Kind == "myDesk" ? r.myDeskDecks : d.Kind == "saikoLive" ? r.saikoLiveDecks : r.decks).Add(DeckOf(u, d));
+            SaikoLiveDecks(u);
+            foreach (var d in EventDecks(u))
+                (d.Kind == "myDesk" ? r.myDeskDecks : d.Kind == "saikoLive" ? r.saikoLiveDecks : d.Kind == "event" ? r.marathonDecks : r.decks).Add(DeckOf(u, d));
             return r;
         }
 
@@ -73,6 +74,18 @@ namespace GameServer
                 u.Decks.Add(new SavedDeck { Id = (ulong)u.Id * 100UL + (ulong)num, Kind = "main", Num = num, Name = "Unit " + num, Cards = Slots(num == 1 ? DeckSlots : 0) });
             u.Decks.Add(new SavedDeck { Id = (ulong)u.Id * 100UL + 11UL, Kind = "myDesk", Num = 1, Name = "My Desk", Cards = Slots(1) });
             return u.Decks;
+        }
+
+        // The event units (marathon and cycle event quests and stages): as many as the main units, filled like
+        // the first main unit, each of them.
+        List<SavedDeck> EventDecks(User u)
+        {
+            var decks = Decks(u);
+            if (decks.Any(d => d.Kind == "event")) return decks;
+            var main = decks.First(d => d.Kind == "main");
+            for (int num = 1; num <= MainUnits; num++)
+                decks.Add(new SavedDeck { Id = (ulong)u.Id * 100UL + 30UL + (ulong)num, Kind = "event", Num = num, Name = "Unit " + num, Cards = main.Cards.ToList() });
+            return decks;
         }
 
         HpResponseDecksSub DeckOf(User u, SavedDeck d)
