@@ -15,24 +15,7 @@ namespace GameServer
             Route("GET", @"api/cycles/(\d+)", c => CycleDetail(c.User, int.Parse(c.Match.Groups[1].Value), false));
             Route("GET", @"api/cycles/(\d+)/rankings/(top|myself|border|friend)", c => CycleRanking(c.User, int.Parse(c.Match.Groups[1].Value), c.Match.Groups[2].Value));
             Route("POST", "api/cycles/rewards/ranking/accepting", c => CycleRankingRewards(c.User));
-            Route("POST", "api/cycles/gratuities/receive", c => ReceiveGratuities(c.User));
             Route("GET", @"api/cycles/(\d+)/quests/current/", c => CycleWorkConfirm(c.User, int.Parse(c.Match.Groups[1].Value)));
-        }
-
-        /// <summary>The points other producers left the user go to his produce points.</summary>
-        HpResponseReceiveGratuities ReceiveGratuities(User u)
-        {
-            var r = new HpResponseReceiveGratuities
-            {
-                pointQuantity = u.Gratuities.Sum(g => g.Points),
-                senders = u.Gratuities.Select(g => (g, from: store.FindUser(g.From))).Select(x => new HpResponseReceiveGratuitiesSender
-                {
-                    userId = (int)x.g.From, name = x.from?.Name ?? "", level = x.from?.Level ?? 1, count = x.g.Points,
-                }).ToArray(),
-            };
-            u.ProducePoint += r.pointQuantity;
-            u.Gratuities.Clear();
-            return r;
         }
 
         static HpResponseCycleData CycleData(System.Text.Json.JsonElement row)

@@ -44,7 +44,6 @@ namespace GameServer
             Route("GET", "api/user/points", c => Points(c.User));
             Route("GET", "api/user/items", c => Items(c.User));
             Route("GET", "api/device_settings", c => new HpResponseDeviceSettings());
-            Route("GET", "api/cycles/promotions", c => new HpResponseCyclePromotion());
             Route("GET", "api/quest/coefficients", c => new HpResponseQuestCoefficients());
             Route("PATCH", "api/user/status/premium_coin", c => ExchangePremiumCoin(c.User));
             RouteProduce();
@@ -61,6 +60,7 @@ namespace GameServer
             RouteFriend();
             RouteMarathon();
             RouteCycle();
+            RouteGratuity();
             RouteSaikoLive();
             RouteExchange();
             RoutePurchase();
@@ -86,6 +86,7 @@ namespace GameServer
         partial void RouteFriend();
         partial void RouteMarathon();
         partial void RouteCycle();
+        partial void RouteGratuity();
         partial void RouteSaikoLive();
         partial void RouteExchange();
         partial void RoutePurchase();

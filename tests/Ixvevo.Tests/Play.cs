@@ -66,6 +66,17 @@ namespace Ixvevo.Tests
             WaitFor(() => { PassLoginBonus(); return HpUIManager.GetCurrentScreen()?.name == "ScreenMyPage" && Ui.TryFind("textUserName") != null && Ui.InputOpen; }, "My Page");
         }
 
+        /// <summary>The device forgets its user (userId 0: its Auth data emptied, a new user signs up) or takes that user's
+        /// identifier, and goes back to the title.</summary>
+        public static void ToTitleAs(uint userId, string identifier)
+        {
+            if (userId == 0) { HpLocalDataManager.DeleteAll("Auth"); HpLocalDataManager.Save("Auth"); }
+            else HpDef.SaveUserId(userId, identifier);
+            HpAPIDef.s_ACCESS_TOKEN = string.Empty;
+            HpUIManager.ReqScreen(HpDef.eSCREENPATHTYPE.TITLE, HpLoadingManager.eLOADTYPE.SCREEN_SHORT);
+            WaitForScreen("ScreenTitle");
+        }
+
         /// <summary>The day's first arrival shows the login bonus: a player closes each reward and taps each stamp card on;
         /// on an idol's birthday he flicks her screen down and taps it on; new cards' and events' start promotions he skips.</summary>
         public static void PassLoginBonus()

@@ -1,0 +1,49 @@
+using Host;
+using UnityEngine;
+using Xunit;
+using static Ixvevo.Tests.Play;
+
+namespace Ixvevo.Tests
+{
+    /// <summary>Gratuities of the cycle event: a second producer, entered in the event, leaves one for the first, who
+    /// receives it on arriving at My Page (the dialog names the sender; the produce points go to the present box).</summary>
+    [Collection(GameTest.Collection)]
+    public class GratuityTests : GameTest
+    {
+        [Fact]
+        public void AGratuityAnotherProducerLeftIsReceivedOnceOnMyPage()
+        {
+            ToMyPage();
+            uint first = HpDef.GetUserID();
+            string identifier = HpLocalDataManager.Get<string>("ClientId", string.Empty, "Auth");
+
+            ToTitleAs(0, null);
+            ToMyPage();
+            string sender = ServerUser().GetProperty("Name").GetString();
+            TapWhenShown("btnPRODUCE");
+            TapWhenShown("subEventStoryButton");
+            WaitForScreen("ScreenCycleEvent");
+            bool left = false;
+            HpAPIManager.ReqAPI<HpResponseNull>(HpAPIDef.eAPITYPE.CYCLE_SEND_GRATUITIES, r => left = true,
+                new HpRequestGratuities { cycleId = 1, receiverUserId = (int)first });
+            WaitFor(() => left, "the gratuity left");
+
+            ToTitleAs(first, identifier);
+            int presents = ServerUser().GetProperty("Presents").GetArrayLength();
+            ToMyPage();
+            WaitFor(() => Ui.TryFind("Item-0/producerNameText") != null && Ui.InputOpen, "the gratuity dialog");
+            Assert.Equal(sender, TextAt("Item-0/producerNameText"));
+            Assert.Equal("1 producers left you gratuities. The produce points were sent to the present box.", TextAt("DialogReceiveGratuity/receiveText"));
+            Assert.Equal(presents + 1, ServerUser().GetProperty("Presents").GetArrayLength());
+            TapWhenShown("DialogReceiveGratuity/closeButton");
+            WaitFor(() => Ui.TryFind("DialogReceiveGratuity") == null && Ui.InputOpen, "the dialog closed");
+
+            HpUIManager.ReqScreen(HpDef.eSCREENPATHTYPE.MY_PAGE, HpLoadingManager.eLOADTYPE.SCREEN_SHORT);
+            Engine.Step(30);
+            ToMyPage();
+            Engine.Step(120);
+            Assert.Null(Ui.TryFind("DialogReceiveGratuity"));
+            Assert.Equal(presents + 1, ServerUser().GetProperty("Presents").GetArrayLength());
+        }
+    }
+}
