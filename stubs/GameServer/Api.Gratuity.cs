@@ -25,16 +25,22 @@ namespace GameServer
 
         static int ConstInt(string key) => int.Parse(MasterRows("consts").First(r => r.GetProperty("key").GetString() == key).GetProperty("value").GetString());
 
-        /// <summary>A producer who entered the event being held leaves a gratuity (the consts' gratuities_quantity) for
-        /// another producer and gets gratuities_self_quantity produce points himself.</summary>
+        /// <summary>A producer who entered the event being held leaves a gratuity for another producer.</summary>
         object LeaveGratuity(User u, int cycleId, HpRequestGratuities request)
         {
             if (!CycleHeld(cycleId) || !u.CyclePoints.ContainsKey(cycleId)) return Answer.Error(400, "FORCE_RELOAD_SCREEN", "This event is not held.");
             var receiver = store.FindUser((uint)request.receiverUserId);
             if (receiver == null || receiver.Id == u.Id) return Answer.Error(400, "CANCEL", "There is no such producer.");
-            receiver.Gratuities.Add(new Gratuity { From = u.Id, Points = ConstInt("gratuities_quantity") });
-            u.ProducePoint += ConstInt("gratuities_self_quantity");
+            GiveGratuity(u, receiver);
             return new HpResponseNull();
+        }
+
+        /// <summary>The receiver is kept a gratuity (the consts' gratuities_quantity) from the sender, who gets
+        /// gratuities_self_quantity produce points himself.</summary>
+        static void GiveGratuity(User from, User to)
+        {
+            to.Gratuities.Add(new Gratuity { From = from.Id, Points = ConstInt("gratuities_quantity") });
+            from.ProducePoint += ConstInt("gratuities_self_quantity");
         }
 
         /// <summary>The gratuities left for the user, by sender (a friend or a guest, his first unit's centre card, how

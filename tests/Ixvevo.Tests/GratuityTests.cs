@@ -6,7 +6,8 @@ using static Ixvevo.Tests.Play;
 namespace Ixvevo.Tests
 {
     /// <summary>Gratuities of the cycle event: a second producer, entered in the event, leaves one for the first, who
-    /// receives it on arriving at My Page (the dialog names the sender; the produce points go to the present box).</summary>
+    /// receives it on arriving at My Page (the dialog names the sender; the produce points go to the present box), once;
+    /// the sender gets the points the game's send dialog tells him.</summary>
     [Collection(GameTest.Collection)]
     public class GratuityTests : GameTest
     {
@@ -20,6 +21,7 @@ namespace Ixvevo.Tests
             ToTitleAs(0, null);
             ToMyPage();
             string sender = ServerUser().GetProperty("Name").GetString();
+            int senderPoints = ServerUser().GetProperty("ProducePoint").GetInt32();
             TapWhenShown("btnPRODUCE");
             TapWhenShown("subEventStoryButton");
             WaitForScreen("ScreenCycleEvent");
@@ -27,6 +29,7 @@ namespace Ixvevo.Tests
             HpAPIManager.ReqAPI<HpResponseNull>(HpAPIDef.eAPITYPE.CYCLE_SEND_GRATUITIES, r => left = true,
                 new HpRequestGratuities { cycleId = 1, receiverUserId = (int)first });
             WaitFor(() => left, "the gratuity left");
+            Assert.Equal(senderPoints + HpDialogSendGratuity.GetAcquisitionPoint(), ServerUser().GetProperty("ProducePoint").GetInt32());
 
             ToTitleAs(first, identifier);
             int presents = ServerUser().GetProperty("Presents").GetArrayLength();
