@@ -1,3 +1,4 @@
+using System.Linq;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -11,6 +12,9 @@ namespace Ixvevo.Tests
     [Collection(GameTest.Collection)]
     public class GratuityTests : GameTest
     {
+        static int GratuityPresents() =>
+            ServerUser().GetProperty("Presents").EnumerateArray().Count(p => p.GetProperty("Message").GetString().StartsWith("Gratuities from"));
+
         [Fact]
         public void AGratuityAnotherProducerLeftIsReceivedOnceOnMyPage()
         {
@@ -32,12 +36,12 @@ namespace Ixvevo.Tests
             Assert.Equal(senderPoints + HpDialogSendGratuity.GetAcquisitionPoint(), ServerUser().GetProperty("ProducePoint").GetInt32());
 
             ToTitleAs(first, identifier);
-            int presents = ServerUser().GetProperty("Presents").GetArrayLength();
+            int presents = GratuityPresents();
             ToMyPage();
             WaitFor(() => Ui.TryFind("Item-0/producerNameText") != null && Ui.InputOpen, "the gratuity dialog");
             Assert.Equal(sender, TextAt("Item-0/producerNameText"));
             Assert.Equal("1 producers left you gratuities. The produce points were sent to the present box.", TextAt("DialogReceiveGratuity/receiveText"));
-            Assert.Equal(presents + 1, ServerUser().GetProperty("Presents").GetArrayLength());
+            Assert.Equal(presents + 1, GratuityPresents());
             TapWhenShown("DialogReceiveGratuity/closeButton");
             WaitFor(() => Ui.TryFind("DialogReceiveGratuity") == null && Ui.InputOpen, "the dialog closed");
 
@@ -46,7 +50,7 @@ namespace Ixvevo.Tests
             ToMyPage();
             Engine.Step(120);
             Assert.Null(Ui.TryFind("DialogReceiveGratuity"));
-            Assert.Equal(presents + 1, ServerUser().GetProperty("Presents").GetArrayLength());
+            Assert.Equal(presents + 1, GratuityPresents());
         }
     }
 }
