@@ -6,7 +6,7 @@ using static Ixvevo.Tests.Play;
 
 namespace Ixvevo.Tests
 {
-    /// <summary>Gratuities of the cycle event: a second producer, entered in the event, leaves one for the first, who
+    /// <summary>Gratuities of the cycle event: a second producer, entered in the event, leaves two for the first, who
     /// receives it on arriving at My Page (the dialog names the sender; the produce points go to the present box), once;
     /// the sender gets the points the game's send dialog tells him.</summary>
     [Collection(GameTest.Collection)]
@@ -16,7 +16,7 @@ namespace Ixvevo.Tests
             ServerUser().GetProperty("Presents").EnumerateArray().Count(p => p.GetProperty("Message").GetString().StartsWith("Gratuities from"));
 
         [Fact]
-        public void AGratuityAnotherProducerLeftIsReceivedOnceOnMyPage()
+        public void GratuitiesAnotherProducerLeftAreReceivedOnceOnMyPage()
         {
             ToMyPage();
             uint first = HpDef.GetUserID();
@@ -29,17 +29,20 @@ namespace Ixvevo.Tests
             TapWhenShown("btnPRODUCE");
             TapWhenShown("subEventStoryButton");
             WaitForScreen("ScreenCycleEvent");
-            bool left = false;
-            HpAPIManager.ReqAPI<HpResponseNull>(HpAPIDef.eAPITYPE.CYCLE_SEND_GRATUITIES, r => left = true,
-                new HpRequestGratuities { cycleId = 1, receiverUserId = (int)first });
-            WaitFor(() => left, "the gratuity left");
-            Assert.Equal(senderPoints + HpDialogSendGratuity.GetAcquisitionPoint(), ServerUser().GetProperty("ProducePoint").GetInt32());
+            int left = 0;
+            for (int i = 0; i < 2; i++)
+                HpAPIManager.ReqAPI<HpResponseNull>(HpAPIDef.eAPITYPE.CYCLE_SEND_GRATUITIES, r => left++,
+                    new HpRequestGratuities { cycleId = 1, receiverUserId = (int)first });
+            WaitFor(() => left == 2, "two gratuities left");
+            Assert.Equal(senderPoints + 2 * HpDialogSendGratuity.GetAcquisitionPoint(), ServerUser().GetProperty("ProducePoint").GetInt32());
 
             ToTitleAs(first, identifier);
             int presents = GratuityPresents();
             ToMyPage();
             WaitFor(() => Ui.TryFind("Item-0/producerNameText") != null && Ui.InputOpen, "the gratuity dialog");
             Assert.Equal(sender, TextAt("Item-0/producerNameText"));
+            Assert.Equal("x2", TextAt("Item-0/gratuityCountText"));
+            Assert.Equal(" x" + 2 * int.Parse(HpMasterManager.GetMasterDataConst()["gratuities_quantity"].value), TextAt("DialogReceiveGratuity/receiveNumText"));
             Assert.Equal("1 producers left you gratuities. The produce points were sent to the present box.", TextAt("DialogReceiveGratuity/receiveText"));
             Assert.Equal(presents + 1, GratuityPresents());
             TapWhenShown("DialogReceiveGratuity/closeButton");
