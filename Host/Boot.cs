@@ -28,6 +28,7 @@ namespace Host
             }
             Port = port > 0 ? port : int.Parse(Environment.GetEnvironmentVariable("IXVEVO_SERVER_PORT") ?? "18080");
             StateDir = Environment.GetEnvironmentVariable("IXVEVO_SERVER_STATE") ?? Path.Combine(Application.dataRoot, "server");
+            if (long.TryParse(Environment.GetEnvironmentVariable("IXVEVO_SERVER_CLOCK_SHIFT"), out long shift)) GameServer.Server.ClockShift = shift;
             string url = "http://127.0.0.1:" + Port + "/", modulus;
             if (Listening(Port)) modulus = GameServer.Server.ReadModulusHex(StateDir);
             else

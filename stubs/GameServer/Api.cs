@@ -61,6 +61,7 @@ namespace GameServer
             RouteFriend();
             RouteMarathon();
             RouteCycle();
+            RouteEventAward();
             RouteSaikoLive();
             RouteExchange();
             RoutePurchase();
@@ -86,6 +87,7 @@ namespace GameServer
         partial void RouteFriend();
         partial void RouteMarathon();
         partial void RouteCycle();
+        partial void RouteEventAward();
         partial void RouteSaikoLive();
         partial void RouteExchange();
         partial void RoutePurchase();
