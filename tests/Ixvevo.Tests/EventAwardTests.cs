@@ -1,0 +1,113 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+using Host;
+using UnityEngine;
+using Xunit;
+using static Ixvevo.Tests.Play;
+
+namespace Ixvevo.Tests
+{
+    /// <summary>After an event's results are out, its top opens the award ceremony once: the awards the server keeps
+    /// for the event whose points the user reached, his final points and rank; a tap goes on to the event top.</summary>
+    [Collection(GameTest.Collection)]
+    public class EventAwardTests : GameTest
+    {
+        static JsonElement[] Table(string name) =>
+            JsonDocument.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "GameServerData", "masters", name + ".json"))).RootElement.EnumerateArray().ToArray();
+
+        /// <summary>The user's points in event 1 as the server keeps them (path: Marathons/1/Point or CyclePoints/1). Points
+        /// are earned by the event lives, which are not here: a user holding none is given some in the stopped
+        /// server's state file.</summary>
+        static int PointsHeld(string path, int give)
+        {
+            string file = Path.Combine(Boot.StateDir, "state.json");
+            var user = JsonNode.Parse(File.ReadAllText(file))["Users"].AsArray().Single(u => (uint)u["Id"] == (uint)HpDef.GetUserID());
+            var keys = path.Split('/');
+            var at = keys.Take(keys.Length - 1).Aggregate(user, (n, k) => n[k]);
+            if ((int)at[keys[^1]] > 0) return (int)at[keys[^1]];
+            Boot.Stop();
+            var state = JsonNode.Parse(File.ReadAllText(file));
+            at = keys.Take(keys.Length - 1).Aggregate(state["Users"].AsArray().Single(u => (uint)u["Id"] == (uint)HpDef.GetUserID()), (n, k) => n[k]);
+            at[keys[^1]] = give;
+            File.WriteAllText(file, state.ToJsonString());
+            Boot.Server = GameServer.Server.Start(Boot.Port, Boot.StateDir);
+            return give;
+        }
+
+        /// <summary>Moves the server's clock just past event 1's collectingEndAt while the action runs, then back.</summary>
+        static void AfterResults(string table, Action act)
+        {
+            long shift = GameServer.Server.ClockShift;
+            long resultsAt = Table(table).First(r => r.GetProperty("id").GetInt32() == 1).GetProperty("collectingEndAt").GetInt64();
+            GameServer.Server.ClockShift = resultsAt + 60 - DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            try { act(); }
+            finally { GameServer.Server.ClockShift = shift; }
+        }
+
+        /// <summary>The ceremony shows the words of each award of the event whose requiringPoint the points reach, the
+        /// points and the rank; a tap on it (once it has played) opens the event top, which plays it no more.</summary>
+        static void CeremonyShows(string awardTable, string idField, int points, int rank, string top)
+        {
+            WaitForScreen("ScreenEventAwards");
+            var reached = Table(awardTable).Where(a => a.GetProperty(idField).GetInt32() == 1 && a.GetProperty("requiringPoint").GetInt32() <= points)
+                .OrderBy(a => a.GetProperty("priority").GetInt32()).Select(a => a.GetProperty("words").GetString()).ToArray();
+            var shown = Enumerable.Range(0, 5).Select(i => "effectCharacters" + i)
+                .Select(c => Ui.TryFind(c + "/leftSerif/serifText") ?? Ui.TryFind(c + "/rightSerif/serifText"))
+                .Where(t => t != null && t.GetComponent<UnityEngine.UI.Text>().text.Length > 0).Select(t => t.GetComponent<UnityEngine.UI.Text>().text).ToArray();
+            Assert.Equal(reached, shown);
+            Assert.Equal(points.ToString(), Ui.Find("totalPointTexts0").GetComponent<TMPro.TextMeshProUGUI>().text);
+            if (rank <= 3) Assert.NotNull(Ui.TryFind("topRankEffects" + rank));
+            else Assert.Equal(rank.ToString(), Ui.Find("otherRankTexts0").GetComponent<TMPro.TextMeshProUGUI>().text);
+            Engine.Step(5);
+            Flick(new Vector2(500, 300), new Vector2(500, 300));
+            WaitForScreen(top);
+        }
+
+        static int Rank(string path, int points) =>
+            1 + JsonDocument.Parse(File.ReadAllText(Path.Combine(Boot.StateDir, "state.json"))).RootElement.GetProperty("Users").EnumerateArray()
+                .Count(u => path.Split('/').Aggregate((JsonElement?)u, (n, k) => n is JsonElement e && e.TryGetProperty(k, out var v) ? v : null) is JsonElement p && p.GetInt32() > points);
+
+        [Fact]
+        public void AfterTheResultsTheMarathonTopShowsTheAwardsOfTheFinalPointsOnce()
+        {
+            ToMyPage();
+            TapWhenShown("btnPRODUCE");
+            TapWhenShown("eventStoryButton");
+            WaitForScreen("ScreenMarathonEvent");
+            int points = PointsHeld("Marathons/1/Point", 400);
+            ToMyPage();
+            AfterResults("marathons", () =>
+            {
+                TapWhenShown("btnPRODUCE");
+                WaitFor(() => Ui.TryFind("termLabelText")?.GetComponent<UnityEngine.UI.Text>().text == "Results" && Ui.InputOpen, "the event's results");
+                TapWhenShown("eventStoryButton");
+                CeremonyShows("marathon_awards", "marathonId", points, Rank("Marathons/1/Point", points), "ScreenMarathonEvent");
+                Assert.Equal(points.ToString(), TextAt("ScreenMarathonEvent/currentTotalPointText"));
+            });
+            ToMyPage();
+        }
+
+        [Fact]
+        public void AfterTheResultsTheCycleTopShowsTheAwardsOfItsOwnTable()
+        {
+            ToMyPage();
+            HpScreenCycleEvent.SetInputParam(1);
+            HpUIManager.ReqScreen(HpDef.eSCREENPATHTYPE.CYCLE_TOP, HpLoadingManager.eLOADTYPE.SCREEN_SHORT);
+            WaitForScreen("ScreenCycleEvent");
+            int points = PointsHeld("CyclePoints/1", 250);
+            ToMyPage();
+            AfterResults("cycles", () =>
+            {
+                TapWhenShown("btnPRODUCE");
+                WaitFor(() => Ui.TryFind("termLabelText")?.GetComponent<UnityEngine.UI.Text>().text == "Results" && Ui.InputOpen, "the events' results");
+                HpScreenCycleEvent.SetInputParam(1);
+                HpUIManager.ReqScreen(HpDef.eSCREENPATHTYPE.CYCLE_TOP, HpLoadingManager.eLOADTYPE.SCREEN_SHORT);
+                CeremonyShows("cycle_awards", "cycleId", points, Rank("CyclePoints/1", points), "ScreenCycleEvent");
+            });
+            ToMyPage();
+        }
+    }
+}
