@@ -94,8 +94,8 @@ namespace Ixvevo.Tests
         public void AfterTheResultsTheCycleTopShowsTheAwardsOfItsOwnTable()
         {
             ToMyPage();
-            HpScreenCycleEvent.SetInputParam(1);
-            HpUIManager.ReqScreen(HpDef.eSCREENPATHTYPE.CYCLE_TOP, HpLoadingManager.eLOADTYPE.SCREEN_SHORT);
+            TapWhenShown("btnPRODUCE");
+            TapWhenShown("subEventStoryButton");
             WaitForScreen("ScreenCycleEvent");
             int points = PointsHeld("CyclePoints/1", 250);
             ToMyPage();
@@ -103,8 +103,7 @@ namespace Ixvevo.Tests
             {
                 TapWhenShown("btnPRODUCE");
                 WaitFor(() => Ui.TryFind("termLabelText")?.GetComponent<UnityEngine.UI.Text>().text == "Results" && Ui.InputOpen, "the events' results");
-                HpScreenCycleEvent.SetInputParam(1);
-                HpUIManager.ReqScreen(HpDef.eSCREENPATHTYPE.CYCLE_TOP, HpLoadingManager.eLOADTYPE.SCREEN_SHORT);
+                TapWhenShown("subEventStoryButton");
                 CeremonyShows("cycle_awards", "cycleId", points, Rank("CyclePoints/1", points), "ScreenCycleEvent");
             });
             ToMyPage();
