@@ -48,7 +48,8 @@ namespace Ixvevo.Tests
         }
 
         /// <summary>The ceremony shows the words of each award of the event whose requiringPoint the points reach, the
-        /// points and the rank; a tap on it (once it has played) opens the event top, which plays it no more.</summary>
+        /// points and the rank; a tap while it plays is let pass, after its skip a tap opens the event top, which plays it
+        /// no more.</summary>
         static void CeremonyShows(string awardTable, string idField, int points, int rank, string top)
         {
             WaitForScreen("ScreenEventAwards");
@@ -61,7 +62,11 @@ namespace Ixvevo.Tests
             Assert.Equal(points.ToString(), Ui.Find("totalPointTexts0").GetComponent<TMPro.TextMeshProUGUI>().text);
             if (rank <= 3) Assert.NotNull(Ui.TryFind("topRankEffects" + rank));
             else Assert.Equal(rank.ToString(), Ui.Find("otherRankTexts0").GetComponent<TMPro.TextMeshProUGUI>().text);
-            Engine.Step(5);
+            Flick(new Vector2(500, 300), new Vector2(500, 300));
+            Engine.Step(120);
+            Assert.True(HpUIManager.GetCurrentScreen().name == "ScreenEventAwards" && Ui.InputOpen, "the ceremony plays on");
+            Ui.Tap("skipButton");
+            Engine.Step(2);
             Flick(new Vector2(500, 300), new Vector2(500, 300));
             WaitForScreen(top);
         }
