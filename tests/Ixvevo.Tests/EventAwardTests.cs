@@ -18,21 +18,25 @@ namespace Ixvevo.Tests
         static JsonElement[] Table(string name) =>
             JsonDocument.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "GameServerData", "masters", name + ".json"))).RootElement.EnumerateArray().ToArray();
 
-        /// <summary>The user's points in event 1 as the server keeps them (path: Marathons/1/Point or CyclePoints/1). Points
-        /// are earned by the event lives, which are not here: a user holding none is given some in the stopped
-        /// server's state file.</summary>
+        static JsonNode State() => JsonNode.Parse(File.ReadAllText(Path.Combine(Boot.StateDir, "state.json")));
+
+        static JsonNode Me(JsonNode state) => state["Users"].AsArray().Single(u => (uint)u["Id"] == (uint)HpDef.GetUserID());
+
+        /// <summary>The object holding a user's points in event 1 (path Marathons/1/Point or CyclePoints/1) and their key.</summary>
+        static (JsonNode at, string key) Points(JsonNode user, string path) =>
+            (path.Split('/').SkipLast(1).Aggregate(user, (n, k) => n?[k]), path.Split('/')[^1]);
+
+        /// <summary>The user's points in event 1 as the server keeps them. Points are earned by the event lives, which are
+        /// not here: a user holding none is given some in the stopped server's state file.</summary>
         static int PointsHeld(string path, int give)
         {
-            string file = Path.Combine(Boot.StateDir, "state.json");
-            var user = JsonNode.Parse(File.ReadAllText(file))["Users"].AsArray().Single(u => (uint)u["Id"] == (uint)HpDef.GetUserID());
-            var keys = path.Split('/');
-            var at = keys.Take(keys.Length - 1).Aggregate(user, (n, k) => n[k]);
-            if ((int)at[keys[^1]] > 0) return (int)at[keys[^1]];
+            var (at, key) = Points(Me(State()), path);
+            if ((int)at[key] > 0) return (int)at[key];
             Boot.Stop();
-            var state = JsonNode.Parse(File.ReadAllText(file));
-            at = keys.Take(keys.Length - 1).Aggregate(state["Users"].AsArray().Single(u => (uint)u["Id"] == (uint)HpDef.GetUserID()), (n, k) => n[k]);
-            at[keys[^1]] = give;
-            File.WriteAllText(file, state.ToJsonString());
+            var state = State();
+            (at, key) = Points(Me(state), path);
+            at[key] = give;
+            File.WriteAllText(Path.Combine(Boot.StateDir, "state.json"), state.ToJsonString());
             Boot.Server = GameServer.Server.Start(Boot.Port, Boot.StateDir);
             return give;
         }
@@ -72,8 +76,7 @@ namespace Ixvevo.Tests
         }
 
         static int Rank(string path, int points) =>
-            1 + JsonDocument.Parse(File.ReadAllText(Path.Combine(Boot.StateDir, "state.json"))).RootElement.GetProperty("Users").EnumerateArray()
-                .Count(u => path.Split('/').Aggregate((JsonElement?)u, (n, k) => n is JsonElement e && e.TryGetProperty(k, out var v) ? v : null) is JsonElement p && p.GetInt32() > points);
+            1 + State()["Users"].AsArray().Count(u => Points(u, path) is var (at, key) && at?[key] != null && (int)at[key] > points);
 
         [Fact]
         public void AfterTheResultsTheMarathonTopShowsTheAwardsOfTheFinalPointsOnce()
