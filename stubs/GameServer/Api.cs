@@ -61,6 +61,7 @@ namespace GameServer
             RouteMarathon();
             RouteCycle();
             RouteGratuity();
+            RouteEventAward();
             RouteSaikoLive();
             RouteExchange();
             RoutePurchase();
@@ -87,6 +88,7 @@ namespace GameServer
         partial void RouteMarathon();
         partial void RouteCycle();
         partial void RouteGratuity();
+        partial void RouteEventAward();
         partial void RouteSaikoLive();
         partial void RouteExchange();
         partial void RoutePurchase();
