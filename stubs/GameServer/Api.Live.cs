@@ -12,7 +12,7 @@ namespace GameServer
     {
         partial void RouteLive()
         {
-            Route("GET", "api/user/songs", c => Songs(c.User));
+            Route("GET", "api/user/songs", c => c.Read<HpRequestSongAll>().targetType == "saiko_live" ? SaikoLiveSongs(c.User) : Songs(c.User));
             Route("POST", "api/main/quests/current/live/starting", c => LiveStarting(c));
             Route("POST", "api/main/quests/current/live/ending", c => LiveEnding(c));
             Route("GET", "api/lives/resume", c => new HpResponseLiveResume

@@ -53,6 +53,20 @@ namespace GameServer
             return r;
         }
 
+        // The song list of the saiko live top: a difficulty's best score is the user's high score of the open season, and
+        // the season's mvSongIds that the user holds play their MV.
+        HpResponseSong SaikoLiveSongs(User u)
+        {
+            var songs = Songs(u);
+            var season = SaikoSeason();
+            int id = season.ValueKind == JsonValueKind.Object ? Int(season, "id") : 0;
+            var mvSongs = id != 0 ? IntList(season, "mvSongIds") : new List<int>();
+            foreach (var s in songs.songs) s.mvPlayable = s.playable && mvSongs.Contains(s.id);
+            foreach (var d in songs.songs.SelectMany(s => s.difficulties))
+                d.bestScore = d.bestTotalScore = u.SaikoHighScores.GetValueOrDefault(SaikoKey(id, d.id));
+            return songs;
+        }
+
         // The user's friends, and as supporters the other users who are not his friends.
         HpResponseSaikoLiveGuests SaikoLiveGuests(User u) => new HpResponseSaikoLiveGuests
         {
@@ -162,12 +176,14 @@ namespace GameServer
             return r;
         }
 
-        // The MV of one of the user's songs with one of his saiko live decks: nothing is taken or kept.
+        // The MV of one of the user's songs the season plays (mvSongIds) with one of his saiko live decks: nothing is taken or kept.
         object MvStarting(Call c)
         {
             var u = c.User;
             var request = c.Read<HpRequestMVStarting>();
-            if (!u.Songs.Contains(request.songId)) return Answer.Error(400, "", "Unknown song", 400);
+            var season = SaikoSeason();
+            if (!u.Songs.Contains(request.songId) || season.ValueKind != JsonValueKind.Object || !IntList(season, "mvSongIds").Contains(request.songId))
+                return Answer.Error(400, "", "Unknown song", 400);
             var saved = SaikoLiveDecks(u).FirstOrDefault(d => d.Id == request.deckId);
             if (saved == null) return Answer.Error(400, "CANCEL", "Unknown deck");
             return new HpResponseLiveStarting { currentDeck = DeckOf(u, saved), baseScore = 1000, liveStageId = Int(MasterRows("live_stages").First(), "id"), user = SaikoStatus(u) };
