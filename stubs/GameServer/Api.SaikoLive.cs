@@ -1,6 +1,6 @@
 // Stand-in for the game's server: the saiko live's endpoints (the current season, its guests, a live started and
-// ended with the high score kept, a live cut off, the MV), answered with the client's own response classes. Plain
-// replacement.
+// ended with the high score kept, a live cut off, the MV) and back to the saiko's voice dramas, answered with the
+// client's own response classes. Plain replacement.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -22,6 +22,8 @@ namespace GameServer
             Route("POST", "api/saiko_lives/current/live/ending", c => SaikoLiveEnding(c));
             Route("DELETE", "api/saiko_lives/current", c => { c.User.SaikoLiveSongDifficultyId = 0; c.User.SaikoLiveDeckId = 0; c.User.SaikoLiveGuestId = 0; return new HpResponseNull(); });
             Route("POST", "api/mv/starting", c => MvStarting(c));
+            Route("GET", "api/user/voice_dramas", c => VoiceDramas(c.User));
+            Route("POST", "api/user/voice_dramas", c => VoiceDramaShow(c));
         }
 
         static JsonElement SaikoSeason() =>
@@ -187,6 +189,34 @@ namespace GameServer
             var saved = SaikoLiveDecks(u).FirstOrDefault(d => d.Id == request.deckId);
             if (saved == null) return Answer.Error(400, "CANCEL", "Unknown deck");
             return new HpResponseLiveStarting { currentDeck = DeckOf(u, saved), baseScore = 1000, liveStageId = Int(MasterRows("live_stages").First(), "id"), user = SaikoStatus(u) };
+        }
+        // Back to the saiko: the open rows of voice_dramas (server only: period, priority, thumbnail and top images,
+        // description, actors, the cue sheet's fileName); one stays new until the user opens it.
+        static IEnumerable<JsonElement> OpenVoiceDramas() =>
+            MasterRows("voice_dramas").Where(r => r.GetProperty("startAt").GetInt64() <= Now && Now < r.GetProperty("endAt").GetInt64());
+
+        static HpResponseVoiceDramas VoiceDramas(User u) => new HpResponseVoiceDramas
+        {
+            voiceDramas = OpenVoiceDramas().OrderBy(r => Int(r, "priority")).Select(r => new HpResponseVoiceDrama
+            {
+                id = Int(r, "id"), isNew = !u.VoiceDramasPlayed.Contains(Int(r, "id")), priority = Int(r, "priority"),
+                startAt = r.GetProperty("startAt").GetInt64(), endAt = r.GetProperty("endAt").GetInt64(),
+                thumbnailImagePath = r.GetProperty("thumbnailImagePath").GetString(),
+            }).ToList(),
+        };
+
+        object VoiceDramaShow(Call c)
+        {
+            int id = c.Read<HpRequestVoiceDrama>().voiceDramaId;
+            var r = OpenVoiceDramas().FirstOrDefault(d => Int(d, "id") == id);
+            if (r.ValueKind != JsonValueKind.Object) return Answer.Error(400, "FORCE_RELOAD_SCREEN", "The voice drama has ended.");
+            if (!c.User.VoiceDramasPlayed.Contains(id)) c.User.VoiceDramasPlayed.Add(id);
+            return new HpResponseVoiceDramaDetail
+            {
+                id = id, startAt = r.GetProperty("startAt").GetInt64(), endAt = r.GetProperty("endAt").GetInt64(),
+                description = r.GetProperty("description").GetString(), actors = r.GetProperty("actors").GetString(),
+                topImagePath = r.GetProperty("topImagePath").GetString(), fileName = r.GetProperty("fileName").GetString(),
+            };
         }
     }
 }

@@ -29,7 +29,6 @@ namespace GameServer
             Route("GET", @"api/characters/\d+/dramas", c => CharacterDrama(c));
             Route("POST", "api/dramas/starting", c => StartDrama(c));
             Route("POST", "api/dramas/ending", c => EndDrama(c));
-            Route("GET", "api/user/voice_dramas", c => new HpResponseVoiceDramas());
             Route("GET", "api/item_drama_events", c => new HpResponseItemDramaEvents());
             Route("GET", "api/extra_stories", c => ExtraStories());
             Route("GET", "api/competitions/opened", c => new HpResponseEventsOpened());

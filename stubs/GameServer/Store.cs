@@ -83,6 +83,8 @@ namespace GameServer
         public ulong SaikoLiveDeckId;
         public uint SaikoLiveGuestId;
         public Dictionary<string, int> SaikoHighScores = new Dictionary<string, int>();
+        // back to the saiko: the voice dramas the user has opened
+        public List<int> VoiceDramasPlayed = new List<int>();
     }
 
     sealed class Gratuity { public uint From; public int Points; }
