@@ -79,6 +79,9 @@ public class HpScreenSaikoLiveTop : MonoBehaviour
 	[SerializeField]
 	HpButtonEX buttonLiveSetting;
 
+	[SerializeField]
+	HpButtonEX buttonHiScore;
+
 	/// <summary>
 	/// 楽曲選択画面親
 	/// </summary>
@@ -207,6 +210,7 @@ public class HpScreenSaikoLiveTop : MonoBehaviour
 		buttonRule.OnClickUp( CbRule );
 		buttonFriend.OnClickUp( CbFriend );
 		buttonLiveSetting.OnClickUp( CbLiveSetting );
+		buttonHiScore.OnClickUp( CbHiScore );
 	}
 
 	/// <summary>
@@ -527,6 +531,7 @@ public class HpScreenSaikoLiveTop : MonoBehaviour
 	/// </summary>
 	void CbHiScore()
 	{
+		HpScreenHiScoreRanking.SetInputParam( s_pCurrentSongSet, s_pCurrentPlayType );
 		HpUIManager.ReqScreen( HpDef.eSCREENPATHTYPE.HI_SCORE_RANKING, HpLoadingManager.eLOADTYPE.SCREEN_SHORT );
 	}
 

@@ -1,6 +1,6 @@
 // Stand-in for the game's server: the saiko live's endpoints (the current season, its guests, a live started and
-// ended with the high score kept, a live cut off, the MV) and back to the saiko's voice dramas, answered with the
-// client's own response classes. Plain replacement.
+// ended with the high score kept, its high score ranking, a live cut off, the MV) and back to the saiko's voice
+// dramas, answered with the client's own response classes. Plain replacement.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -22,6 +22,7 @@ namespace GameServer
             Route("POST", "api/saiko_lives/current/live/ending", c => SaikoLiveEnding(c));
             Route("DELETE", "api/saiko_lives/current", c => { c.User.SaikoLiveSongDifficultyId = 0; c.User.SaikoLiveDeckId = 0; c.User.SaikoLiveGuestId = 0; return new HpResponseNull(); });
             Route("POST", "api/mv/starting", c => MvStarting(c));
+            Route("GET", "api/saiko_lives/current/rankings", c => SaikoLiveRanking(c.Read<HpRequestSaikoLiveRanking>().songDifficultyId));
             Route("GET", "api/user/voice_dramas", c => VoiceDramas(c.User));
             Route("POST", "api/user/voice_dramas", c => VoiceDramaShow(c));
         }
@@ -67,6 +68,32 @@ namespace GameServer
             foreach (var d in songs.songs.SelectMany(s => s.difficulties))
                 d.bestScore = d.bestTotalScore = u.SaikoHighScores.GetValueOrDefault(SaikoKey(id, d.id));
             return songs;
+        }
+
+        // The high score ranking of a song difficulty in the open season: every user holding a high score there, best first
+        // (ties share a place), the first hundred, each with his friend deck's centre card.
+        HpResponseEventRanking SaikoLiveRanking(int songDifficultyId)
+        {
+            var season = SaikoSeason();
+            string key = SaikoKey(season.ValueKind == JsonValueKind.Object ? Int(season, "id") : 0, songDifficultyId);
+            var scores = store.State.Users.Where(o => o.SaikoHighScores.GetValueOrDefault(key) > 0).ToList();
+            return new HpResponseEventRanking
+            {
+                rankers = scores.OrderByDescending(o => o.SaikoHighScores[key]).ThenBy(o => o.Id).Take(RankingTopCount).Select(o =>
+                {
+                    var deck = FriendDeck(o);
+                    return new HpResponseEventRanker
+                    {
+                        id = (int)o.Id, name = o.Name, level = o.Level,
+                        configuredMedals = ConfiguredMedals(o).Select(m => new HpResponseMedal { id = m, num = Medals(o).GetValueOrDefault(m) }).ToArray(),
+                        card = deck.cards.Count > 2 ? deck.cards[2] : new HpResponseCard(),
+                        competition = new HpResponseEventRank
+                        {
+                            totalPoint = o.SaikoHighScores[key], ranking = 1 + scores.Count(x => x.SaikoHighScores[key] > o.SaikoHighScores[key]),
+                        },
+                    };
+                }).ToList(),
+            };
         }
 
         // The user's friends, and as supporters the other users who are not his friends.

@@ -9,7 +9,8 @@ using static Ixvevo.Tests.Play;
 namespace Ixvevo.Tests
 {
     /// <summary>The saiko live from My Page: the top's song, a guest from the server's list, the unit of the deck select,
-    /// the live played with the finger and its result, the season's high score kept by the server.</summary>
+    /// the live played with the finger and its result, the season's high score kept by the server and shown on the top and
+    /// in the ranking.</summary>
     [Collection(GameTest.Collection)]
     public class SaikoLiveTests : GameTest
     {
@@ -40,14 +41,20 @@ namespace Ixvevo.Tests
             Assert.Equal(first, HpDef.GetUserID());
         }
 
-        /// <summary>My Page's saiko live button, the top's live button (the song's data downloaded first when asked), the
-        /// first guest and the deck select's live start; returns the key of the season's song difficulty running.</summary>
-        static string StartSaikoLive()
+        /// <summary>My Page's saiko live button opens the top (its rules shown on the first visit are closed).</summary>
+        static void OpenTop()
         {
             TapWhenShown("afterStartingOutworkMenuButtons/btnSaikoLive");
             WaitFor(() => (Ui.TryFind("Top(Clone)/buttonLive") != null || Ui.TryFind("DialogImageDescription/buttonClose") != null) && Ui.InputOpen, "the saiko live top");
             if (Ui.TryFind("DialogImageDescription/buttonClose") != null) { Engine.Step(10); TapWhenShown("DialogImageDescription/buttonClose"); }
             Engine.Step(30);
+        }
+
+        /// <summary>The top's live button (the song's data downloaded first when asked), the first guest and the deck
+        /// select's live start; returns the key of the season's song difficulty running.</summary>
+        static string StartSaikoLive()
+        {
+            OpenTop();
             TapWhenShown("Top(Clone)/buttonLive");
             Engine.Step(30);
             if (Ui.TryFind("DialogCommonAssetDownload/buttonOK") != null)
@@ -65,6 +72,19 @@ namespace Ixvevo.Tests
             WaitFor(() => OmniRhythmManager.I != null && Model != null && Model.lNowSample > 0, "the song playing");
             var u = ServerUser();
             return u.GetProperty("SaikoLiveId").GetInt32() + "/" + u.GetProperty("SaikoLiveSongDifficultyId").GetInt32();
+        }
+
+        /// <summary>The top shows the high score of its song; its high score button opens that song's ranking, whose row
+        /// of the user (framed) shows his high score.</summary>
+        static void AssertTopAndRankingShow(int high)
+        {
+            OpenTop();
+            Assert.Equal(high.ToString(), TextAt("Top(Clone)/musicSeletParent/HpMusicSelect(Clone)/textHiScore"));
+            TapWhenShown("Top(Clone)/buttonHiScore");
+            WaitForScreen("ScreenHiScoreRanking");
+            WaitFor(() => Ui.TryFind("myRankFrame") != null, "the user's row in the ranking");
+            var mine = Ui.TryFind("myRankFrame");
+            Assert.Equal(high.ToString(), mine.transform.parent.Find("textScore").GetComponent<UnityEngine.UI.Text>().text);
         }
 
         const long Tick = 4410;     // one chart tick at 60 BPM and 10 ticks a beat: 0.1 s at 44.1 kHz
@@ -86,7 +106,7 @@ namespace Ixvevo.Tests
         }
 
         [Fact]
-        public void ASaikoLivesResultRaisesTheHighScoreAndALowerSecondScoreLeavesIt()
+        public void ASaikoLivesResultRaisesTheHighScoreTheRankingListsItAndALowerSecondScoreLeavesIt()
         {
             ToMyPage();
             EnsureAnotherProducer();
@@ -101,12 +121,16 @@ namespace Ixvevo.Tests
             Assert.Equal(System.Math.Max(best, score), HighScore(key));
             Assert.True(ServerUser().GetProperty("Money").GetInt32() > money);          // the grade's reward
             Assert.Equal(0, ServerUser().GetProperty("SaikoLiveSongDifficultyId").GetInt32());
+            ToMyPage();
+            AssertTopAndRankingShow(System.Math.Max(best, score));
 
             ToMyPage();
             StartSaikoLive();
             PlayWithTheFinger();                                                   // no note hit: score 0
             Assert.Equal("0", TextAt("totalScoreValue"));
             Assert.Equal(System.Math.Max(best, score), HighScore(key));
+            ToMyPage();
+            AssertTopAndRankingShow(System.Math.Max(best, score));
             ToMyPage();
         }
     }
