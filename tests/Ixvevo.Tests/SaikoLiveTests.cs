@@ -50,11 +50,9 @@ namespace Ixvevo.Tests
             Engine.Step(30);
         }
 
-        /// <summary>The top's live button (the song's data downloaded first when asked), the first guest and the deck
-        /// select's live start; returns the key of the season's song difficulty running.</summary>
-        static string StartSaikoLive()
+        /// <summary>The top's live button, the song's data downloaded first when asked.</summary>
+        static void TapLive()
         {
-            OpenTop();
             TapWhenShown("Top(Clone)/buttonLive");
             Engine.Step(30);
             if (Ui.TryFind("DialogCommonAssetDownload/buttonOK") != null)
@@ -63,6 +61,14 @@ namespace Ixvevo.Tests
                 WaitFor(() => Ui.TryFind("DialogCommonAssetDownload") == null && Ui.InputOpen, "the song downloaded");
                 TapWhenShown("Top(Clone)/buttonLive");
             }
+        }
+
+        /// <summary>The top's live button, the first guest and the deck select's live start; returns the key of the
+        /// season's song difficulty running.</summary>
+        static string StartSaikoLive()
+        {
+            OpenTop();
+            TapLive();
             WaitFor(() => Ui.TryFind("Item-0/buttonProfile") != null && Ui.InputOpen, "the guests");
             Engine.Step(30);
             TapWhenShown("Item-0/buttonProfile");
@@ -131,6 +137,53 @@ namespace Ixvevo.Tests
             Assert.Equal(System.Math.Max(best, score), HighScore(key));
             ToMyPage();
             AssertTopAndRankingShow(System.Math.Max(best, score));
+            ToMyPage();
+        }
+
+        /// <summary>The top's MV button and live button open the MV's unit select; the MV plays the song without judging,
+        /// takes no LP and ends on the top again, its MV still chosen (the Debut button chooses the live again).</summary>
+        [Fact]
+        public void AnMvPlaysTheSongWithoutTakingLpAndEndsOnTheTop()
+        {
+            ToMyPage();
+            int lp = ServerUser().GetProperty("Lp").GetInt32();
+            OpenTop();
+            TapWhenShown("PlayTypeButtonsWithMV(Clone)/MV/button");
+            Engine.Step(10);
+            Assert.Equal(" -", TextAt("Top(Clone)/musicSeletParent/HpMusicSelect(Clone)/textHiScore"));
+            TapLive();
+            TapWhenShown("DeckSelectForMV(Clone)/buttonMVStart");
+            WaitFor(() => OmniRhythmManager.I != null && Model != null && Model.lNowSample > 0, "the MV playing");
+            Assert.True(OmniRhythmManager.I.bMovieMode);
+            WaitFor(() => HpUIManager.GetCurrentScreen()?.name == "ScreenSaikoLiveGroup" && Ui.TryFind("Top(Clone)/buttonLive") != null && Ui.InputOpen, "the top after the MV");
+            Assert.Equal(lp, ServerUser().GetProperty("Lp").GetInt32());
+            TapWhenShown("PlayTypeButtonsWithMV(Clone)/Debut/button");
+            Engine.Step(10);
+            ToMyPage();
+        }
+
+        /// <summary>Menu → story file → back to the saiko lists the open voice dramas; the first opened shows its actors,
+        /// plays its cue sheet once downloaded, and the server keeps it heard, so the list no longer marks it new.</summary>
+        [Fact]
+        public void AVoiceDramaOfBackToTheSaikoPlaysAndIsNoLongerNew()
+        {
+            ToMyPage();
+            TapWhenShown("afterStartingOutworkMenuButtons/btnMenu");
+            WaitForScreen("ScreenMenu");
+            TapWhenShown("storyBtn");
+            WaitForScreen("ScreenStoryFileGroup");
+            Engine.Step(30);
+            TapWhenShown("backToSaikoButton");
+            WaitFor(() => Ui.TryFind("Cell-0/reqDialogButton") != null && Ui.InputOpen, "the voice dramas");
+            Engine.Step(30);
+            TapWhenShown("Cell-0/reqDialogButton");
+            WaitFor(() => Ui.TryFind("DialogBackToTheSaiko/V_ACTORS")?.GetComponent<UnityEngine.UI.Text>().text == "Aoi, Beni" && Ui.InputOpen, "the voice drama's actors");
+            Assert.Contains(1, ServerUser().GetProperty("VoiceDramasPlayed").EnumerateArray().Select(e => e.GetInt32()));
+            TapWhenShown("DialogBackToTheSaiko/downloadButton");
+            WaitFor(() => Ui.TryFind("DialogBackToTheSaiko/V_PLAYBACK_TIME")?.GetComponent<UnityEngine.UI.Text>().text.EndsWith("/00:05") == true && Ui.InputOpen, "the voice drama playing");
+            TapWhenShown("DialogBackToTheSaiko/closeButton");
+            WaitFor(() => Ui.TryFind("DialogBackToTheSaiko") == null && Ui.InputOpen, "the dialog closed");
+            Assert.Null(Ui.TryFind("Cell-0/newIcon"));
             ToMyPage();
         }
     }
