@@ -205,7 +205,8 @@ namespace GameServer
             return r;
         }
 
-        // The MV of one of the user's songs the season plays (mvSongIds) with one of his saiko live decks: nothing is taken or kept.
+        // The MV of one of the user's songs the season plays (mvSongIds) with one of his saiko live decks: nothing is taken
+        // or kept.
         object MvStarting(Call c)
         {
             var u = c.User;
@@ -217,6 +218,7 @@ namespace GameServer
             if (saved == null) return Answer.Error(400, "CANCEL", "Unknown deck");
             return new HpResponseLiveStarting { currentDeck = DeckOf(u, saved), baseScore = 1000, liveStageId = Int(MasterRows("live_stages").First(), "id"), user = SaikoStatus(u) };
         }
+
         // Back to the saiko: the open rows of voice_dramas (server only: period, priority, thumbnail and top images,
         // description, actors, the cue sheet's fileName); one stays new until the user opens it.
         static IEnumerable<JsonElement> OpenVoiceDramas() =>
