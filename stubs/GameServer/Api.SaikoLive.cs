@@ -1,6 +1,6 @@
 // Stand-in for the game's server: the saiko live's endpoints (the current season, its guests, a live started and
-// ended with the high score kept, a live cut off, the MV), answered with the client's own response classes. Plain
-// replacement.
+// ended with the high score kept, its high score ranking, a live cut off, the MV) and back to the saiko's voice
+// dramas, answered with the client's own response classes. Plain replacement.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -22,6 +22,9 @@ namespace GameServer
             Route("POST", "api/saiko_lives/current/live/ending", c => SaikoLiveEnding(c));
             Route("DELETE", "api/saiko_lives/current", c => { c.User.SaikoLiveSongDifficultyId = 0; c.User.SaikoLiveDeckId = 0; c.User.SaikoLiveGuestId = 0; return new HpResponseNull(); });
             Route("POST", "api/mv/starting", c => MvStarting(c));
+            Route("GET", "api/saiko_lives/current/rankings", c => SaikoLiveRanking(c.Read<HpRequestSaikoLiveRanking>().songDifficultyId));
+            Route("GET", "api/user/voice_dramas", c => VoiceDramas(c.User));
+            Route("POST", "api/user/voice_dramas", c => VoiceDramaShow(c));
         }
 
         static JsonElement SaikoSeason() =>
@@ -51,6 +54,46 @@ namespace GameServer
                 songId = Int(MasterRows("song_difficulties").First(d => Int(d, "id") == id), "songId"), songDifficultyId = id, startAt = s.startAt, endAt = s.endAt,
             }).ToList();
             return r;
+        }
+
+        // The song list of the saiko live top: a difficulty's best score is the user's high score of the open season, and
+        // the season's mvSongIds that the user holds play their MV.
+        HpResponseSong SaikoLiveSongs(User u)
+        {
+            var songs = Songs(u);
+            var season = SaikoSeason();
+            int id = season.ValueKind == JsonValueKind.Object ? Int(season, "id") : 0;
+            var mvSongs = id != 0 ? IntList(season, "mvSongIds") : new List<int>();
+            foreach (var s in songs.songs) s.mvPlayable = s.playable && mvSongs.Contains(s.id);
+            foreach (var d in songs.songs.SelectMany(s => s.difficulties))
+                d.bestScore = d.bestTotalScore = u.SaikoHighScores.GetValueOrDefault(SaikoKey(id, d.id));
+            return songs;
+        }
+
+        // The high score ranking of a song difficulty in the open season: every user holding a high score there, best first
+        // (ties share a place), the first hundred, each with his friend deck's centre card.
+        HpResponseEventRanking SaikoLiveRanking(int songDifficultyId)
+        {
+            var season = SaikoSeason();
+            string key = SaikoKey(season.ValueKind == JsonValueKind.Object ? Int(season, "id") : 0, songDifficultyId);
+            var scores = store.State.Users.Where(o => o.SaikoHighScores.GetValueOrDefault(key) > 0).ToList();
+            return new HpResponseEventRanking
+            {
+                rankers = scores.OrderByDescending(o => o.SaikoHighScores[key]).ThenBy(o => o.Id).Take(RankingTopCount).Select(o =>
+                {
+                    var deck = FriendDeck(o);
+                    return new HpResponseEventRanker
+                    {
+                        id = (int)o.Id, name = o.Name, level = o.Level,
+                        configuredMedals = ConfiguredMedals(o).Select(m => new HpResponseMedal { id = m, num = Medals(o).GetValueOrDefault(m) }).ToArray(),
+                        card = deck.cards.Count > 2 ? deck.cards[2] : new HpResponseCard(),
+                        competition = new HpResponseEventRank
+                        {
+                            totalPoint = o.SaikoHighScores[key], ranking = 1 + scores.Count(x => x.SaikoHighScores[key] > o.SaikoHighScores[key]),
+                        },
+                    };
+                }).ToList(),
+            };
         }
 
         // The user's friends, and as supporters the other users who are not his friends.
@@ -162,15 +205,47 @@ namespace GameServer
             return r;
         }
 
-        // The MV of one of the user's songs with one of his saiko live decks: nothing is taken or kept.
+        // The MV of one of the user's songs the season plays (mvSongIds) with one of his saiko live decks: nothing is taken
+        // or kept.
         object MvStarting(Call c)
         {
             var u = c.User;
             var request = c.Read<HpRequestMVStarting>();
-            if (!u.Songs.Contains(request.songId)) return Answer.Error(400, "", "Unknown song", 400);
+            var season = SaikoSeason();
+            if (!u.Songs.Contains(request.songId) || season.ValueKind != JsonValueKind.Object || !IntList(season, "mvSongIds").Contains(request.songId))
+                return Answer.Error(400, "", "Unknown song", 400);
             var saved = SaikoLiveDecks(u).FirstOrDefault(d => d.Id == request.deckId);
             if (saved == null) return Answer.Error(400, "CANCEL", "Unknown deck");
             return new HpResponseLiveStarting { currentDeck = DeckOf(u, saved), baseScore = 1000, liveStageId = Int(MasterRows("live_stages").First(), "id"), user = SaikoStatus(u) };
+        }
+
+        // Back to the saiko: the open rows of voice_dramas (server only: period, priority, thumbnail and top images,
+        // description, actors, the cue sheet's fileName); one stays new until the user opens it.
+        static IEnumerable<JsonElement> OpenVoiceDramas() =>
+            MasterRows("voice_dramas").Where(r => r.GetProperty("startAt").GetInt64() <= Now && Now < r.GetProperty("endAt").GetInt64());
+
+        static HpResponseVoiceDramas VoiceDramas(User u) => new HpResponseVoiceDramas
+        {
+            voiceDramas = OpenVoiceDramas().OrderBy(r => Int(r, "priority")).Select(r => new HpResponseVoiceDrama
+            {
+                id = Int(r, "id"), isNew = !u.VoiceDramasPlayed.Contains(Int(r, "id")), priority = Int(r, "priority"),
+                startAt = r.GetProperty("startAt").GetInt64(), endAt = r.GetProperty("endAt").GetInt64(),
+                thumbnailImagePath = r.GetProperty("thumbnailImagePath").GetString(),
+            }).ToList(),
+        };
+
+        object VoiceDramaShow(Call c)
+        {
+            int id = c.Read<HpRequestVoiceDrama>().voiceDramaId;
+            var r = OpenVoiceDramas().FirstOrDefault(d => Int(d, "id") == id);
+            if (r.ValueKind != JsonValueKind.Object) return Answer.Error(400, "FORCE_RELOAD_SCREEN", "The voice drama has ended.");
+            if (!c.User.VoiceDramasPlayed.Contains(id)) c.User.VoiceDramasPlayed.Add(id);
+            return new HpResponseVoiceDramaDetail
+            {
+                id = id, startAt = r.GetProperty("startAt").GetInt64(), endAt = r.GetProperty("endAt").GetInt64(),
+                description = r.GetProperty("description").GetString(), actors = r.GetProperty("actors").GetString(),
+                topImagePath = r.GetProperty("topImagePath").GetString(), fileName = r.GetProperty("fileName").GetString(),
+            };
         }
     }
 }

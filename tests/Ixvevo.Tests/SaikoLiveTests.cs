@@ -9,7 +9,8 @@ using static Ixvevo.Tests.Play;
 namespace Ixvevo.Tests
 {
     /// <summary>The saiko live from My Page: the top's song, a guest from the server's list, the unit of the deck select,
-    /// the live played with the finger and its result, the season's high score kept by the server.</summary>
+    /// the live played with the finger and its result, the season's high score kept by the server and shown on the top and
+    /// in the ranking.</summary>
     [Collection(GameTest.Collection)]
     public class SaikoLiveTests : GameTest
     {
@@ -40,14 +41,18 @@ namespace Ixvevo.Tests
             Assert.Equal(first, HpDef.GetUserID());
         }
 
-        /// <summary>My Page's saiko live button, the top's live button (the song's data downloaded first when asked), the
-        /// first guest and the deck select's live start; returns the key of the season's song difficulty running.</summary>
-        static string StartSaikoLive()
+        /// <summary>My Page's saiko live button opens the top (its rules shown on the first visit are closed).</summary>
+        static void OpenTop()
         {
             TapWhenShown("afterStartingOutworkMenuButtons/btnSaikoLive");
             WaitFor(() => (Ui.TryFind("Top(Clone)/buttonLive") != null || Ui.TryFind("DialogImageDescription/buttonClose") != null) && Ui.InputOpen, "the saiko live top");
             if (Ui.TryFind("DialogImageDescription/buttonClose") != null) { Engine.Step(10); TapWhenShown("DialogImageDescription/buttonClose"); }
             Engine.Step(30);
+        }
+
+        /// <summary>The top's live button, the song's data downloaded first when asked.</summary>
+        static void TapLive()
+        {
             TapWhenShown("Top(Clone)/buttonLive");
             Engine.Step(30);
             if (Ui.TryFind("DialogCommonAssetDownload/buttonOK") != null)
@@ -56,6 +61,14 @@ namespace Ixvevo.Tests
                 WaitFor(() => Ui.TryFind("DialogCommonAssetDownload") == null && Ui.InputOpen, "the song downloaded");
                 TapWhenShown("Top(Clone)/buttonLive");
             }
+        }
+
+        /// <summary>The top's live button, the first guest and the deck select's live start; returns the key of the
+        /// season's song difficulty running.</summary>
+        static string StartSaikoLive()
+        {
+            OpenTop();
+            TapLive();
             WaitFor(() => Ui.TryFind("Item-0/buttonProfile") != null && Ui.InputOpen, "the guests");
             Engine.Step(30);
             TapWhenShown("Item-0/buttonProfile");
@@ -65,6 +78,19 @@ namespace Ixvevo.Tests
             WaitFor(() => OmniRhythmManager.I != null && Model != null && Model.lNowSample > 0, "the song playing");
             var u = ServerUser();
             return u.GetProperty("SaikoLiveId").GetInt32() + "/" + u.GetProperty("SaikoLiveSongDifficultyId").GetInt32();
+        }
+
+        /// <summary>The top shows the high score of its song; its high score button opens that song's ranking, whose row
+        /// of the user (framed) shows his high score.</summary>
+        static void AssertTopAndRankingShow(int high)
+        {
+            OpenTop();
+            Assert.Equal(high.ToString(), TextAt("Top(Clone)/musicSeletParent/HpMusicSelect(Clone)/textHiScore"));
+            TapWhenShown("Top(Clone)/buttonHiScore");
+            WaitForScreen("ScreenHiScoreRanking");
+            WaitFor(() => Ui.TryFind("myRankFrame") != null, "the user's row in the ranking");
+            var mine = Ui.TryFind("myRankFrame");
+            Assert.Equal(high.ToString(), mine.transform.parent.Find("textScore").GetComponent<UnityEngine.UI.Text>().text);
         }
 
         const long Tick = 4410;     // one chart tick at 60 BPM and 10 ticks a beat: 0.1 s at 44.1 kHz
@@ -86,7 +112,7 @@ namespace Ixvevo.Tests
         }
 
         [Fact]
-        public void ASaikoLivesResultRaisesTheHighScoreAndALowerSecondScoreLeavesIt()
+        public void ASaikoLivesResultRaisesTheHighScoreTheRankingListsItAndALowerSecondScoreLeavesIt()
         {
             ToMyPage();
             EnsureAnotherProducer();
@@ -101,12 +127,63 @@ namespace Ixvevo.Tests
             Assert.Equal(System.Math.Max(best, score), HighScore(key));
             Assert.True(ServerUser().GetProperty("Money").GetInt32() > money);          // the grade's reward
             Assert.Equal(0, ServerUser().GetProperty("SaikoLiveSongDifficultyId").GetInt32());
+            ToMyPage();
+            AssertTopAndRankingShow(System.Math.Max(best, score));
 
             ToMyPage();
             StartSaikoLive();
             PlayWithTheFinger();                                                   // no note hit: score 0
             Assert.Equal("0", TextAt("totalScoreValue"));
             Assert.Equal(System.Math.Max(best, score), HighScore(key));
+            ToMyPage();
+            AssertTopAndRankingShow(System.Math.Max(best, score));
+            ToMyPage();
+        }
+
+        /// <summary>The top's MV button and live button open the MV's unit select; the MV plays the song without judging,
+        /// takes no LP and ends on the top again, its MV still chosen (the Debut button chooses the live again).</summary>
+        [Fact]
+        public void AnMvPlaysTheSongWithoutTakingLpAndEndsOnTheTop()
+        {
+            ToMyPage();
+            int lp = ServerUser().GetProperty("Lp").GetInt32();
+            OpenTop();
+            TapWhenShown("PlayTypeButtonsWithMV(Clone)/MV/button");
+            Engine.Step(10);
+            Assert.Equal(" -", TextAt("Top(Clone)/musicSeletParent/HpMusicSelect(Clone)/textHiScore"));
+            TapLive();
+            TapWhenShown("DeckSelectForMV(Clone)/buttonMVStart");
+            WaitFor(() => OmniRhythmManager.I != null && Model != null && Model.lNowSample > 0, "the MV playing");
+            Assert.True(OmniRhythmManager.I.bMovieMode);
+            WaitFor(() => HpUIManager.GetCurrentScreen()?.name == "ScreenSaikoLiveGroup" && Ui.TryFind("Top(Clone)/buttonLive") != null && Ui.InputOpen, "the top after the MV");
+            Assert.Equal(lp, ServerUser().GetProperty("Lp").GetInt32());
+            TapWhenShown("PlayTypeButtonsWithMV(Clone)/Debut/button");
+            Engine.Step(10);
+            ToMyPage();
+        }
+
+        /// <summary>Menu → story file → back to the saiko lists the open voice dramas; the first opened shows its actors,
+        /// plays its cue sheet once downloaded, and the server keeps it heard, so the list no longer marks it new.</summary>
+        [Fact]
+        public void AVoiceDramaOfBackToTheSaikoPlaysAndIsNoLongerNew()
+        {
+            ToMyPage();
+            TapWhenShown("afterStartingOutworkMenuButtons/btnMenu");
+            WaitForScreen("ScreenMenu");
+            TapWhenShown("storyBtn");
+            WaitForScreen("ScreenStoryFileGroup");
+            Engine.Step(30);
+            TapWhenShown("backToSaikoButton");
+            WaitFor(() => Ui.TryFind("Cell-0/reqDialogButton") != null && Ui.InputOpen, "the voice dramas");
+            Engine.Step(30);
+            TapWhenShown("Cell-0/reqDialogButton");
+            WaitFor(() => Ui.TryFind("DialogBackToTheSaiko/V_ACTORS")?.GetComponent<UnityEngine.UI.Text>().text == "Aoi, Beni" && Ui.InputOpen, "the voice drama's actors");
+            Assert.Contains(1, ServerUser().GetProperty("VoiceDramasPlayed").EnumerateArray().Select(e => e.GetInt32()));
+            TapWhenShown("DialogBackToTheSaiko/downloadButton");
+            WaitFor(() => Ui.TryFind("DialogBackToTheSaiko/V_PLAYBACK_TIME")?.GetComponent<UnityEngine.UI.Text>().text.EndsWith("/00:05") == true && Ui.InputOpen, "the voice drama playing");
+            TapWhenShown("DialogBackToTheSaiko/closeButton");
+            WaitFor(() => Ui.TryFind("DialogBackToTheSaiko") == null && Ui.InputOpen, "the dialog closed");
+            Assert.Null(Ui.TryFind("Cell-0/newIcon"));
             ToMyPage();
         }
     }
