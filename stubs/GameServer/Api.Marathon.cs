@@ -18,6 +18,11 @@ namespace GameServer
             Route("POST", "api/marathons/([0-9]+)/entry", c => MarathonEntry(c.User, int.Parse(c.Match.Groups[1].Value)));
             Route("GET", "api/marathons/([0-9]+)", c => MarathonDetail(c.User, int.Parse(c.Match.Groups[1].Value)));
             Route("GET", "api/marathons/([0-9]+)/quests/current/", c => MarathonCurrentQuest(c.User, int.Parse(c.Match.Groups[1].Value)));
+            Route("DELETE", "api/marathons/([0-9]+)/quests/current/", c => { EndMarathonQuest(c.User.Marathons.GetValueOrDefault(int.Parse(c.Match.Groups[1].Value))); return new HpResponseQuestResult(); });
+            Route("POST", "api/marathons/([0-9]+)/quests/current/starting", c => StartMarathonQuest(c.User, int.Parse(c.Match.Groups[1].Value), c.Read<HpRequestWorkStart>()));
+            Route("POST", "api/marathons/([0-9]+)/quests/current/working", c => WorkMarathonWeek(c.User, int.Parse(c.Match.Groups[1].Value), c.Read<HpRequestWorkUpdate>()));
+            Route("POST", "api/marathons/([0-9]+)/quests/current/ending", c => FinishMarathonQuest(c.User, int.Parse(c.Match.Groups[1].Value)));
+            Route("PATCH", "api/marathons/([0-9]+)/quests/current/stages/event", c => MarathonEventStage(c.User, int.Parse(c.Match.Groups[1].Value)));
             Route("GET", "api/marathons/([0-9]+)/rankings/(top|myself|border|friend)", c => MarathonRanking(c.User, int.Parse(c.Match.Groups[1].Value), c.Match.Groups[2].Value));
         }
 
@@ -120,6 +125,174 @@ namespace GameServer
             return r;
         }
 
+        static JsonElement? MarathonQuest(int marathonId, int questId) => MasterRows("marathon_quests").Cast<JsonElement?>()
+            .FirstOrDefault(q => Int(q.Value, "id") == questId && Int(q.Value, "marathonId") == marathonId);
+
+        static List<JsonElement> MarathonQuestWorks(JsonElement quest) =>
+            MasterRows("marathon_quest_works").Where(w => Int(w, "workGroupId") == Int(quest, "workGroupId")).OrderBy(w => Int(w, "workType")).ToList();
+
+        // Starting an event quest takes its AP and reserves its weeks as a main quest's start does (the works of the
+        // four idols not chosen and each idol's wished-for work by the works' weights, the feelings by the quest's
+        // rates), with an event unit. A start of the quest begun and not yet worked answers the same weeks.
+        object StartMarathonQuest(User u, int id, HpRequestWorkStart request)
+        {
+            if (MarathonRow(id) is not JsonElement row || !u.Marathons.TryGetValue(id, out var e)) return Answer.Error(400, "FORCE_RELOAD_SCREEN", "Not entered in marathon " + id);
+            if (Now >= Long(row, "endAt")) return Answer.Error(400, "FORCE_RELOAD_SCREEN", "The marathon has ended");
+            if (MarathonQuest(id, request.questId) is not JsonElement quest) return Answer.Error(400, "CANCEL", "Unknown quest");
+            if (Int(quest, "requiringPoint") > e.Point) return Answer.Error(400, "FORCE_RELOAD_SCREEN", "The episode is not open yet");
+            var deck = EventDecks(u).FirstOrDefault(d => d.Id == request.deckId && d.Kind == "event");
+            if (deck == null || deck.Cards.Count(c => c != 0) < QuestIdols) return Answer.Error(400, "CANCEL", "The unit needs five idols");
+            if (!(e.QuestId == request.questId && e.QuestDeckId == request.deckId && e.QuestWeeksWorked == 0 && e.Weeks.Count > 0))
+            {
+                if (e.QuestId != 0) return Answer.Error(400, "CANCEL", "A quest is already running");
+                if (u.Ap < Int(quest, "ap")) return Answer.Error(400, "CANCEL", "Not enough stamina");
+                var weights = MarathonQuestWorks(quest).Select(w => Int(w, "weight")).Take(QuestWorks).ToList();
+                if (weights.Count < QuestWorks) return Answer.Error(400, "CANCEL", "The quest has too few works");
+                u.Ap -= Int(quest, "ap");
+                var motivation = MasterRows("marathon_quest_motivations").FirstOrDefault(r => Int(r, "id") == Int(quest, "motivationId"));
+                float special = Float(quest, "specialFeelingProbPercent"), good = Float(quest, "goodFeelingProbPercent");
+                e.QuestId = request.questId; e.QuestDeckId = request.deckId; e.QuestWeeksWorked = 0; e.QuestEnded = false;
+                e.Motivations = Enumerable.Repeat(0, QuestIdols).ToList();
+                e.Weeks = Enumerable.Range(1, Int(quest, "weeksCount")).Select(week =>
+                {
+                    var plan = new QuestWeek { WeekNum = week, Assignments = Enumerable.Repeat(0, QuestWorks).ToList() };
+                    for (int i = 0; i < QuestIdols - 1; i++) plan.Assignments[Draw(weights)]++;
+                    for (int i = 0; i < QuestIdols; i++)
+                    {
+                        double roll = QuestRandom.NextDouble() * 100;
+                        plan.Feelings.Add((int)(roll < special ? HpDef.eIDOL_FEELING.SPECIAL : roll < special + good ? HpDef.eIDOL_FEELING.GOOD : HpDef.eIDOL_FEELING.NORMAL));
+                        plan.DesiredWorks.Add(Draw(weights));
+                    }
+                    plan.IsUpgrade = QuestRandom.NextDouble() * 100 < (motivation.ValueKind == JsonValueKind.Object ? Float(motivation, "upgradeProbPercent") : 0f);
+                    return plan;
+                }).ToList();
+            }
+            var r = new HpResponseWorkStart
+            {
+                reservedWeeks = e.Weeks.Select(w => new HpResponseWorkStartReservedWeek
+                {
+                    weekNum = w.WeekNum, assignments = w.Assignments.ToList(), feelings = w.Feelings.ToList(), desiredWorkTypes = w.DesiredWorks.ToList(), hasRewards = true, isUpgrade = w.IsUpgrade,
+                }).ToList(),
+            };
+            r.user.ap = u.Ap; r.user.apMax = u.ApMax; r.user.apRestSec = ApRestSec(u);
+            r.user.lp = u.Lp; r.user.lpMax = u.LpMax; r.user.lpRestSec = LpRestSec(u);
+            return r;
+        }
+
+        // A week of the event quest: the assignment sent is checked against the week reserved, and each idol gains the
+        // motivation of the quest's marathon_quest_motivations row (base point, result and group bonuses).
+        object WorkMarathonWeek(User u, int id, HpRequestWorkUpdate request)
+        {
+            var e = u.Marathons.GetValueOrDefault(id);
+            if (e == null || e.QuestId == 0 || MarathonQuest(id, e.QuestId) is not JsonElement quest) return Answer.Error(400, "CANCEL", "No quest is running");
+            int week = e.QuestWeeksWorked + 1;
+            var plan = e.Weeks.FirstOrDefault(w => w.WeekNum == week);
+            var sent = request.assignments?.FirstOrDefault(a => a.weekNum == week);
+            if (plan == null) return Answer.Error(400, "CANCEL", "The quest's weeks are over");
+            if (sent?.characterAssignedWorkTypes == null || sent.characterAssignedWorkTypes.Length != QuestIdols
+                || sent.characterAssignedWorkTypes.Any(w => w < 0 || w >= QuestWorks) || sent.selectedCharacterIndex < 0 || sent.selectedCharacterIndex >= QuestIdols)
+                return Answer.Error(400, "CANCEL", "No assignment for week " + week);
+            var others = Enumerable.Range(0, QuestWorks).Select(w => sent.characterAssignedWorkTypes.Where((x, i) => i != sent.selectedCharacterIndex && x == w).Count());
+            if (!others.SequenceEqual(plan.Assignments)) return Answer.Error(400, "CANCEL", "The assignment is not the week's");
+            var m = MasterRows("marathon_quest_motivations").First(r => Int(r, "id") == Int(quest, "motivationId"));
+            for (int work = 0; work < QuestWorks; work++)
+            {
+                var idols = Enumerable.Range(0, QuestIdols).Where(i => sent.characterAssignedWorkTypes[i] == work).ToList();
+                foreach (int i in idols)
+                {
+                    bool selected = i == sent.selectedCharacterIndex;
+                    e.Motivations[i] += Int(m, "basePoint") + Int(m, ResultBonus(plan.Feelings[i], selected, plan.DesiredWorks[i] == work, plan.IsUpgrade && selected))
+                        + Int(m, new[] { "", "onSolo", "onDuet", "onTrio", "onQuartet", "onQuintet" }[idols.Count]);
+                }
+            }
+            e.QuestWeeksWorked = week;
+            var r = new HpResponseWorkUpdate();
+            FillMarathonWorkResult(u, e, r);
+            return r;
+        }
+
+        void FillMarathonWorkResult(User u, MarathonEntry e, HpResponseWorkResult r)
+        {
+            var deck = EventDecks(u).FirstOrDefault(d => d.Id == e.QuestDeckId);
+            r.characters = Enumerable.Range(0, QuestIdols).Select(i => new HpResponseWorkResultCharacter
+            {
+                id = deck == null ? 0 : store.CardCharacter.GetValueOrDefault((int)(deck.Cards[i] % 1000000UL)), motivation = e.Motivations[i],
+            }).ToList();
+        }
+
+        // The end of the weeks (the event stage's call): the motivations stay for the event stage.
+        object FinishMarathonQuest(User u, int id)
+        {
+            var e = u.Marathons.GetValueOrDefault(id);
+            if (e == null || e.QuestId == 0) return Answer.Error(400, "CANCEL", "No quest is running");
+            if (e.QuestWeeksWorked < e.Weeks.Count) return Answer.Error(400, "CANCEL", "The quest's weeks are not over");
+            e.QuestEnded = true;
+            var r = new HpResponseWorkEnd();
+            FillMarathonWorkResult(u, e, r);
+            return r;
+        }
+
+        static void EndMarathonQuest(MarathonEntry e)
+        {
+            if (e == null) return;
+            e.QuestId = 0; e.QuestDeckId = 0; e.QuestWeeksWorked = 0; e.QuestEnded = false;
+            e.Weeks = new List<QuestWeek>(); e.Motivations = new List<int>();
+        }
+
+        /// <summary>A card's vocal, dance and visual at its level, from its master row's minimum to maximum.</summary>
+        static int CardParam(JsonElement card, int level)
+        {
+            int max = Math.Max(1, Int(card, "levelMax") - 1);
+            return new[] { "vocal", "dance", "visual" }.Sum(p => Int(card, p + "Min") + (Int(card, p + "Max") - Int(card, p + "Min")) * (Math.Min(level, max + 1) - 1) / max);
+        }
+
+        // The event stage after the quest's weeks: each idol of the unit scores its card's parameters at its level, raised
+        // by its motivation (percent) and by the event's performance coefficient of its rarity for event stages; the total
+        // score's rank (the quest's rankA/S/SS MinScore) adds its acquireRank*BasePoint to the quest's acquireBasePoint, The points and the quest's acquireMarathonExp (the live level by marathon_levels)
+        // are kept, the quest is cleared and ends, and each marathon_points row passed gives its rewards to the present box.
+        object MarathonEventStage(User u, int id)
+        {
+            if (MarathonRow(id) is not JsonElement row) return Answer.Error(400, "FORCE_RELOAD_SCREEN", "No marathon " + id);
+            var e = u.Marathons.GetValueOrDefault(id);
+            if (e == null || e.QuestId == 0 || !e.QuestEnded || MarathonQuest(id, e.QuestId) is not JsonElement quest) return Answer.Error(400, "CANCEL", "No quest is waiting for its stage");
+            var deck = EventDecks(u).First(d => d.Id == e.QuestDeckId);
+            var r = new HpResponseMarathonEventStageResult();
+            for (int i = 0; i < QuestIdols; i++)
+            {
+                var card = Masters.Row("cards", (int)(deck.Cards[i] % 1000000UL));
+                var coefficient = MasterRows("marathon_performance_coefficients").FirstOrDefault(c => Int(c, "setId") == Int(row, "performanceCoefficientSetId")
+                    && Int(c, "targetType") == (int)HpDef.eEVENT_STAGE_TYPE.EVENT_STAGE && Int(c, "rarity") == Int(card, "rarity"));
+                float k = coefficient.ValueKind == JsonValueKind.Object ? Float(coefficient, "coefficient") : 1f;
+                int score = (int)Math.Ceiling(CardParam(card, Growth(u, Int(card, "id")).Level) * k * (100 + e.Motivations[i]) / 100f);
+                r.result.scores.Add(new HpResponseEventStageScore { userCardId = (long)deck.Cards[i], cardScore = score });
+                r.result.totalScore += score;
+            }
+            int total = r.result.totalScore;
+            string rank = total >= Int(quest, "rankSsMinScore") ? "Ss" : total >= Int(quest, "rankSMinScore") ? "S" : total >= Int(quest, "rankAMinScore") ? "A" : "B";
+            r.result.basePoint = Int(quest, "acquireBasePoint") + Int(quest, "acquireRank" + rank + "BasePoint");
+            int before = e.Point;
+            e.Point += r.result.basePoint + r.result.extraPoint;
+            e.Exp += Int(quest, "acquireMarathonExp");
+            e.Level = MasterRows("marathon_levels").Where(l => Int(l, "setId") == Int(row, "levelSetId") && Int(l, "exp") <= e.Exp).Select(l => Int(l, "level")).DefaultIfEmpty(1).Max();
+            if (!e.ClearedQuests.Contains(e.QuestId)) e.ClearedQuests.Add(e.QuestId);
+            EndMarathonQuest(e);
+            foreach (var p in MasterRows("marathon_points").Where(p => Int(p, "marathonId") == id && before < Int(p, "requiringPoint") && Int(p, "requiringPoint") <= e.Point))
+                foreach (var w in MasterRows("marathon_point_rewards").Where(w => Int(w, "pointId") == Int(p, "id")))
+                {
+                    GivePresent(u, Text(w, "itemType"), Int(w, "itemId"), Int(w, "quantity"), Text(row, "title") + ": " + Int(p, "requiringPoint") + " points");
+                    r.rewards.Add(new HpResponseEventStageReward { item = { itemType = Text(w, "itemType"), itemId = Int(w, "itemId"), level = Int(w, "level"), quantity = Int(w, "quantity") } });
+                    r.user.marathon.pointRewards.Add(new HpResponseEventPointReward { pointId = Int(p, "id") });
+                }
+            var m = ((HpResponseMarathonDetail)MarathonDetail(u, id)).user.marathon;
+            m.pointRewards = r.user.marathon.pointRewards;
+            r.user.marathon = m;
+            r.user.exp = u.Exp; r.user.level = u.Level;
+            r.user.ap = u.Ap; r.user.apMax = u.ApMax; r.user.apRestSec = ApRestSec(u);
+            r.user.lp = u.Lp; r.user.lpMax = u.LpMax; r.user.lpRestSec = LpRestSec(u);
+            r.user.cards = DeckOf(u, deck).cards;
+            return r;
+        }
+
         const int RankingTopCount = 100, RankingAround = 10;
 
         /// <summary>A ranking of the users who entered the marathon, best first: the top places; the places around the
@@ -169,7 +342,9 @@ namespace GameServer
     {
         public int Point, Exp, Level, QuestId, QuestWeeksWorked;
         public ulong QuestDeckId;
-        public bool RankingRewarded;
+        public bool RankingRewarded, QuestEnded;
+        public List<QuestWeek> Weeks = new List<QuestWeek>();
+        public List<int> Motivations = new List<int>();
         public List<int> ClearedQuests = new List<int>();
     }
 }
