@@ -52,7 +52,7 @@ namespace GameServer
         {
             id = Int(r, "id"), title = Text(r, "title"), startAt = Long(r, "startAt"), endAt = Long(r, "endAt"),
             collectingEndAt = Long(r, "collectingEndAt"), openCloseEndAt = Long(r, "openCloseEndAt"),
-            storyPath = Text(r, "storyPath"), topImagePath = Text(r, "topImagePath"), episodeImagePath = Text(r, "episodeImagePath"),
+            storyPath = Text(r, "storyPath"), topImagePath = Text(r, "topImagePath"), episodeImagePath = Text(r, "episodeImagePath"), eventImagePath = Text(r, "eventImagePath"),
             isRanking = r.TryGetProperty("isRanking", out var ranking) && ranking.GetBoolean(),
             levelSetId = Int(r, "levelSetId"), characterWordSetId = Int(r, "characterWordSetId"), boostSetId = Int(r, "boostSetId"),
             focusCardLevelSetId = Int(r, "focusCardLevelSetId"), performanceCoefficientSetId = Int(r, "performanceCoefficientSetId"),
