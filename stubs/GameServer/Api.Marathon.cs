@@ -290,6 +290,7 @@ namespace GameServer
             r.user.ap = u.Ap; r.user.apMax = u.ApMax; r.user.apRestSec = ApRestSec(u);
             r.user.lp = u.Lp; r.user.lpMax = u.LpMax; r.user.lpRestSec = LpRestSec(u);
             r.user.cards = DeckOf(u, deck).cards;
+            r.user.characters = Characters(u).Where(ch => r.user.cards.Any(card => store.CardCharacter.GetValueOrDefault(card.cardId) == ch.characterId)).ToList();
             return r;
         }
 
