@@ -9,7 +9,7 @@ namespace Ixvevo.Tests
 {
     /// <summary>The marathon event from My Page: produce → the open event's button enters it, and its top shows the
     /// event points, the rank and the next reward as the server keeps them; its ranking lists the user by his points
-    /// among all users who entered.</summary>
+    /// among all users who entered; an episode's quest and event stage add the points of the stage's rank.</summary>
     [Collection(GameTest.Collection)]
     public class MarathonTests : GameTest
     {
@@ -46,6 +46,59 @@ namespace Ixvevo.Tests
         public void TheRankingListsTheUserByThePointsOfAllWhoEntered()
         {
             ToEventTop();
+            AssertRankingShowsTheUser();
+        }
+
+        /// <summary>Episode 1 (10 AP; the server's clock moved on until that much AP came back) worked one week; its event
+        /// stage's voltage ranks by the quest's rankA/S/SS MinScore (1200, 1500, 1800) and adds the quest's 100 points and
+        /// the rank's 0, 20, 50 or 100 to the event points the server keeps; the result counts them, the top and the ranking
+        /// show them.</summary>
+        [Fact]
+        public void AnEventStagesResultAddsThePointsOfItsRankAndTheRankingShowsThem()
+        {
+            ToMyPage();
+            int ap = ServerUser().GetProperty("Ap").GetInt32();
+            if (ap < 10) GameServer.Server.ClockShift += (10 - ap) * 180 + 1;
+            ToEventTop();
+            int before = EventPoints().mine;
+            TapWhenShown("ScreenMarathonEvent/eventProduceButton");
+            WaitFor(() => Host.Ui.TryFind("Item-0/contentTitleText") != null && Host.Ui.InputOpen, "the episodes");
+            string episode = Enumerable.Range(0, 2).Select(i => "Item-" + i).First(i => TextAt(i + "/contentTitleText") == "Opening Rehearsal");
+            TapWhenShown(episode + "/buttonEX");
+            WaitFor(() => Host.Ui.TryFind("unitNameText")?.GetComponent<UnityEngine.UI.Text>().text.Length > 0 && Host.Ui.InputOpen, "the event unit");
+            TapWhenShown("startProduceButton");
+            WorkOneWeek(HpDef.eQUEST_TYPE.MARATHON);
+            WaitFor(() =>
+            {
+                if (HpUIManager.GetCurrentScreen()?.name == "ScreenMarathonEventStage" && Host.Ui.InputOpen && UnityEngine.Time.frameCount % 10 == 0) Host.Ui.Tap("ScreenMarathonEventStage/buttonNext");
+                return Host.Ui.TryFind("scoreResultUI/textVoltageScore") != null && Host.Ui.TryFind("touchEffect") != null && Host.Ui.InputOpen;
+            }, "the stage's voltage counted");
+            int voltage = int.Parse(TextAt("scoreResultUI/textVoltageScore"));
+            int gained = 100 + (voltage >= 1800 ? 100 : voltage >= 1500 ? 50 : voltage >= 1200 ? 20 : 0);
+            Assert.Equal(before + gained, EventPoints().mine);
+
+            Host.Ui.Tap("nextButton");
+            WaitFor(() =>
+            {
+                if (Host.Ui.TryFind("DialogRewardSingle/closeButton") != null && Host.Ui.InputOpen && UnityEngine.Time.frameCount % 10 == 0) Host.Ui.Tap("DialogRewardSingle/closeButton");
+                return Host.Ui.TryFind("touchEffect") != null && Host.Ui.TryFind("DialogRewardSingle") == null && Host.Ui.InputOpen;
+            }, "the points counted");
+            Assert.Equal(gained.ToString(), TextAt("pointResultUI/textGetPoint"));
+            Assert.Equal((before + gained).ToString(), TextAt("pointResultUI/textTotalPoint"));
+            Host.Ui.Tap("nextButton");
+            WaitFor(() =>
+            {
+                foreach (var page in new[] { "ScreenRhythmResultGetExp(Clone)", "ScreenRhythmResultGetReward(Clone)" })
+                    if (Host.Ui.TryFind(page + "/buttonOK")?.GetComponent<HpButton>().enabled == true && Host.Ui.InputOpen && UnityEngine.Time.frameCount % 10 == 0) Host.Ui.Tap(page + "/buttonOK");
+                return HpUIManager.GetCurrentScreen()?.name == "ScreenMarathonEvent" && Host.Ui.InputOpen;
+            }, "the event top after the result");
+            Assert.Equal((before + gained).ToString(), TextAt("ScreenMarathonEvent/currentTotalPointText"));
+            AssertRankingShowsTheUser();
+        }
+
+        /// <summary>The top's ranking button lists the user with his points and rank among all who entered.</summary>
+        static void AssertRankingShowsTheUser()
+        {
             var (all, mine) = EventPoints();
             string rank = "Rank " + (1 + all.Count(p => p > mine));
             string name = ServerUser().GetProperty("Name").GetString();

@@ -114,6 +114,21 @@ namespace Ixvevo.Tests
             TapWhenShown("buttonStartProduceByAP");
         }
 
+        /// <summary>A quest's week from its idol select: the third idol takes the second work, the work is watched through to
+        /// its result, whose next button (the quest type's) is pressed.</summary>
+        public static void WorkOneWeek(HpDef.eQUEST_TYPE questType)
+        {
+            string next = "buttonsToNextScreen" + (int)questType;
+            TapWhenShown("WorkSelectIdol(Clone)/idolList/Item-2/buttonSelectIdol");
+            TapWhenShown("WorkSheet(Clone)#1/buttonMove");
+            WaitFor(() =>
+            {
+                if (Ui.TryFind("WorkWorking(Clone)") != null) Flick(new Vector2(10, 10), new Vector2(10, 10));
+                return Ui.TryFind(next)?.GetComponent<HpButtonEX>().enabled == true;
+            }, "work result");
+            TapWhenShown(next);
+        }
+
         /// <summary>The signed-in user as the server stand-in keeps it in its state file.</summary>
         public static JsonElement ServerUser() =>
             JsonDocument.Parse(File.ReadAllText(Path.Combine(Boot.StateDir, "state.json"))).RootElement
