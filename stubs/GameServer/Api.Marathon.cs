@@ -23,6 +23,9 @@ namespace GameServer
             Route("POST", "api/marathons/([0-9]+)/quests/current/working", c => WorkMarathonWeek(c.User, int.Parse(c.Match.Groups[1].Value), c.Read<HpRequestWorkUpdate>()));
             Route("POST", "api/marathons/([0-9]+)/quests/current/ending", c => FinishMarathonQuest(c.User, int.Parse(c.Match.Groups[1].Value)));
             Route("PATCH", "api/marathons/([0-9]+)/quests/current/stages/event", c => MarathonEventStage(c.User, int.Parse(c.Match.Groups[1].Value)));
+            Route("POST", "api/marathons/([0-9]+)/live/starting", c => MarathonLiveStarting(c.User, int.Parse(c.Match.Groups[1].Value), c.Read<HpRequestMarathonEventLiveStarting>()));
+            Route("POST", "api/marathons/([0-9]+)/live/ending", c => MarathonLiveEnding(c.User, int.Parse(c.Match.Groups[1].Value), c.Read<HpRequestLiveEnding>().liveResult));
+            Route("DELETE", "api/marathons/([0-9]+)/live", c => { if (c.User.Marathons.GetValueOrDefault(int.Parse(c.Match.Groups[1].Value)) is MarathonEntry e) e.LiveSongDifficultyId = 0; return new HpResponseNull(); });
             Route("GET", "api/marathons/([0-9]+)/rankings/(top|myself|border|friend)", c => MarathonRanking(c.User, int.Parse(c.Match.Groups[1].Value), c.Match.Groups[2].Value));
         }
 
@@ -89,6 +92,9 @@ namespace GameServer
             m.clearedQuestIds = entry.ClearedQuests.ToList();
             m.isRuleExplanation = false;
             m.appealTime = null;
+            m.eventLive.levelId = MarathonLiveLevelId(row, entry);
+            m.pointRewards = MasterRows("marathon_points").Where(p => Int(p, "marathonId") == id && Int(p, "requiringPoint") <= entry.Point)
+                .Select(p => new HpResponseEventPointReward { pointId = Int(p, "id") }).ToList();
             return r;
         }
 
@@ -272,26 +278,92 @@ namespace GameServer
             r.result.basePoint = Int(quest, "acquireBasePoint") + Int(quest, "acquireRank" + rank + "BasePoint");
             int before = e.Point;
             e.Point += r.result.basePoint + r.result.extraPoint;
-            e.Exp += Int(quest, "acquireMarathonExp");
-            e.Level = MasterRows("marathon_levels").Where(l => Int(l, "setId") == Int(row, "levelSetId") && Int(l, "exp") <= e.Exp).Select(l => Int(l, "level")).DefaultIfEmpty(1).Max();
+            GainMarathonExp(row, e, Int(quest, "acquireMarathonExp"));
             if (!e.ClearedQuests.Contains(e.QuestId)) e.ClearedQuests.Add(e.QuestId);
             EndMarathonQuest(e);
-            foreach (var p in MasterRows("marathon_points").Where(p => Int(p, "marathonId") == id && before < Int(p, "requiringPoint") && Int(p, "requiringPoint") <= e.Point))
-                foreach (var w in MasterRows("marathon_point_rewards").Where(w => Int(w, "pointId") == Int(p, "id")))
-                {
-                    GivePresent(u, Text(w, "itemType"), Int(w, "itemId"), Int(w, "quantity"), Text(row, "title") + ": " + Int(p, "requiringPoint") + " points");
-                    r.rewards.Add(new HpResponseEventStageReward { item = { itemType = Text(w, "itemType"), itemId = Int(w, "itemId"), level = Int(w, "level"), quantity = Int(w, "quantity") } });
-                    r.user.marathon.pointRewards.Add(new HpResponseEventPointReward { pointId = Int(p, "id") });
-                }
-            var m = ((HpResponseMarathonDetail)MarathonDetail(u, id)).user.marathon;
-            m.pointRewards = r.user.marathon.pointRewards;
-            r.user.marathon = m;
+            GivePointRewards(u, row, before, e.Point, r);
+            r.user.marathon = ((HpResponseMarathonDetail)MarathonDetail(u, id)).user.marathon;
             r.user.exp = u.Exp; r.user.level = u.Level;
             r.user.ap = u.Ap; r.user.apMax = u.ApMax; r.user.apRestSec = ApRestSec(u);
             r.user.lp = u.Lp; r.user.lpMax = u.LpMax; r.user.lpRestSec = LpRestSec(u);
             r.user.cards = DeckOf(u, deck).cards;
             r.user.characters = Characters(u).Where(ch => r.user.cards.Any(card => store.CardCharacter.GetValueOrDefault(card.cardId) == ch.characterId)).ToList();
             return r;
+        }
+
+        /// <summary>The event live is open at a live level that has songs (marathon_requiring_songs): its marathon_levels
+        /// row's id; -1 before.</summary>
+        static int MarathonLiveLevelId(JsonElement row, MarathonEntry e) =>
+            MasterRows("marathon_requiring_songs").Any(s => Int(s, "marathonId") == Int(row, "id") && Int(s, "level") == e.Level)
+                ? MasterRows("marathon_levels").Where(l => Int(l, "setId") == Int(row, "levelSetId") && Int(l, "level") == e.Level).Select(l => Int(l, "id")).FirstOrDefault(-1) : -1;
+
+        // The event live: a song of the user's live level (marathon_requiring_songs) played with an event unit.
+        object MarathonLiveStarting(User u, int id, HpRequestMarathonEventLiveStarting request)
+        {
+            if (MarathonRow(id) is not JsonElement row || !u.Marathons.TryGetValue(id, out var e) || Now >= Long(row, "endAt")) return Answer.Error(400, "FORCE_RELOAD_SCREEN", "The marathon is not open");
+            var difficulty = MasterRows("song_difficulties").FirstOrDefault(d => Int(d, "id") == request.songDifficultyId);
+            if (difficulty.ValueKind != JsonValueKind.Object || !MasterRows("marathon_requiring_songs").Any(s => Int(s, "marathonId") == id && Int(s, "level") == e.Level && Int(s, "songId") == Int(difficulty, "songId")))
+                return Answer.Error(400, "CANCEL", "The song is not the live level's");
+            var deck = EventDecks(u).FirstOrDefault(d => d.Id == request.deckId && d.Kind == "event");
+            if (deck == null || deck.Cards.Count(c => c != 0) < QuestIdols) return Answer.Error(400, "CANCEL", "The unit needs five idols");
+            e.LiveSongDifficultyId = request.songDifficultyId;
+            e.LiveDeckId = request.deckId;
+            return new HpResponseLiveStarting
+            {
+                currentDeck = DeckOf(u, deck), baseScore = 1000, liveStageId = Int(MasterRows("live_stages").First(), "id"),
+                songDifficulty =
+                {
+                    rankBMinScore = Int(difficulty, "rankBMinScore"), rankAMinScore = Int(difficulty, "rankAMinScore"),
+                    rankSMinScore = Int(difficulty, "rankSMinScore"), rankSsMinScore = Int(difficulty, "rankSsMinScore"),
+                },
+                user = StatusPoints(u),
+            };
+        }
+
+        // The event live's end: one event point for each liveScorePerPoint (the marathons row) of the reported score, and as
+        // much live-level exp; the rank by the song difficulty's thresholds; point rewards passed go to the present box.
+        object MarathonLiveEnding(User u, int id, HpRequestLiveEndingResult result)
+        {
+            if (MarathonRow(id) is not JsonElement row || !u.Marathons.TryGetValue(id, out var e) || e.LiveSongDifficultyId == 0) return Answer.Error(400, "", "No live is running", 400);
+            var difficulty = MasterRows("song_difficulties").First(d => Int(d, "id") == e.LiveSongDifficultyId);
+            int score = result.score.total, gained = score / Math.Max(1, Int(row, "liveScorePerPoint"));
+            var r = new HpResponseLiveEnding();
+            r.liveResult.rank = new[] { "rankBMinScore", "rankAMinScore", "rankSMinScore", "rankSsMinScore" }.Count(k => score >= Int(difficulty, k));
+            r.liveResult.judgment = new HpResponseLiveEndingJudgement { perfect = result.judgment.perfect, great = result.judgment.great, good = result.judgment.good, miss = result.judgment.miss, lost = result.judgment.lost };
+            r.liveResult.combo = new HpResponseLiveEndingCombo { max = result.combo.max };
+            r.liveResult.score = new HpResponseLiveEndingScore { total = score, best = score };
+            int before = e.Point;
+            e.Point += gained;
+            GainMarathonExp(row, e, gained);
+            GivePointRewards(u, row, before, e.Point, null);
+            var deck = EventDecks(u).First(d => d.Id == e.LiveDeckId);
+            e.LiveSongDifficultyId = 0;
+            var user = r.user;
+            var points = StatusPoints(u);
+            user.ap = points.ap; user.apMax = points.apMax; user.lp = points.lp; user.lpMax = points.lpMax;
+            user.id = (int)u.Id; user.exp = u.Exp; user.level = u.Level; user.producePoint = u.ProducePoint;
+            user.cards = DeckOf(u, deck).cards.Where(card => card.cardId != 0).ToList();
+            user.characters = Characters(u).Where(ch => user.cards.Any(card => store.CardCharacter.GetValueOrDefault(card.cardId) == ch.characterId)).ToList();
+            user.marathon = ((HpResponseMarathonDetail)MarathonDetail(u, id)).user.marathon;
+            return r;
+        }
+
+        static void GainMarathonExp(JsonElement row, MarathonEntry e, int exp)
+        {
+            e.Exp += exp;
+            e.Level = MasterRows("marathon_levels").Where(l => Int(l, "setId") == Int(row, "levelSetId") && Int(l, "exp") <= e.Exp).Select(l => Int(l, "level")).DefaultIfEmpty(1).Max();
+        }
+
+        /// <summary>The rewards of each marathon_points row between the points before and after go to the present box.</summary>
+        void GivePointRewards(User u, JsonElement row, int before, int after, HpResponseMarathonEventStageResult r)
+        {
+            int id = Int(row, "id");
+            foreach (var p in MasterRows("marathon_points").Where(p => Int(p, "marathonId") == id && before < Int(p, "requiringPoint") && Int(p, "requiringPoint") <= after))
+                foreach (var w in MasterRows("marathon_point_rewards").Where(w => Int(w, "pointId") == Int(p, "id")))
+                {
+                    GivePresent(u, Text(w, "itemType"), Int(w, "itemId"), Int(w, "quantity"), Text(row, "title") + ": " + Int(p, "requiringPoint") + " points");
+                    r?.rewards.Add(new HpResponseEventStageReward { item = { itemType = Text(w, "itemType"), itemId = Int(w, "itemId"), level = Int(w, "level"), quantity = Int(w, "quantity") } });
+                }
         }
 
         const int RankingTopCount = 100, RankingAround = 10;
@@ -341,8 +413,8 @@ namespace GameServer
     /// <summary>One user's part in one marathon.</summary>
     sealed class MarathonEntry
     {
-        public int Point, Exp, Level, QuestId, QuestWeeksWorked;
-        public ulong QuestDeckId;
+        public int Point, Exp, Level, QuestId, QuestWeeksWorked, LiveSongDifficultyId;
+        public ulong QuestDeckId, LiveDeckId;
         public bool RankingRewarded, QuestEnded;
         public List<QuestWeek> Weeks = new List<QuestWeek>();
         public List<int> Motivations = new List<int>();
