@@ -276,13 +276,14 @@ namespace GameServer
             int total = r.result.totalScore;
             string rank = total >= Int(quest, "rankSsMinScore") ? "Ss" : total >= Int(quest, "rankSMinScore") ? "S" : total >= Int(quest, "rankAMinScore") ? "A" : "B";
             r.result.basePoint = Int(quest, "acquireBasePoint") + Int(quest, "acquireRank" + rank + "BasePoint");
-            int before = e.Point;
+            int before = e.Point, liveLevelBefore = MarathonLiveLevelId(row, e);
             e.Point += r.result.basePoint + r.result.extraPoint;
             GainMarathonExp(row, e, Int(quest, "acquireMarathonExp"));
             if (!e.ClearedQuests.Contains(e.QuestId)) e.ClearedQuests.Add(e.QuestId);
             EndMarathonQuest(e);
             GivePointRewards(u, row, before, e.Point, r);
             r.user.marathon = ((HpResponseMarathonDetail)MarathonDetail(u, id)).user.marathon;
+            if (r.user.marathon.eventLive.levelId == liveLevelBefore) r.user.marathon.eventLive.levelId = -1;   // only a live level newly opened
             r.user.exp = u.Exp; r.user.level = u.Level;
             r.user.ap = u.Ap; r.user.apMax = u.ApMax; r.user.apRestSec = ApRestSec(u);
             r.user.lp = u.Lp; r.user.lpMax = u.LpMax; r.user.lpRestSec = LpRestSec(u);
@@ -291,11 +292,12 @@ namespace GameServer
             return r;
         }
 
-        /// <summary>The event live is open at a live level that has songs (marathon_requiring_songs): its marathon_levels
-        /// row's id; -1 before.</summary>
-        static int MarathonLiveLevelId(JsonElement row, MarathonEntry e) =>
-            MasterRows("marathon_requiring_songs").Any(s => Int(s, "marathonId") == Int(row, "id") && Int(s, "level") == e.Level)
-                ? MasterRows("marathon_levels").Where(l => Int(l, "setId") == Int(row, "levelSetId") && Int(l, "level") == e.Level).Select(l => Int(l, "id")).FirstOrDefault(-1) : -1;
+        /// <summary>The event live opens at the live levels that have songs (marathon_requiring_songs): the marathon_levels
+        /// row of the highest such level the user has reached; -1 before.</summary>
+        static int MarathonLiveLevelId(JsonElement row, MarathonEntry e) => MasterRows("marathon_levels")
+            .Where(l => Int(l, "setId") == Int(row, "levelSetId") && Int(l, "level") <= e.Level
+                && MasterRows("marathon_requiring_songs").Any(s => Int(s, "marathonId") == Int(row, "id") && Int(s, "level") == Int(l, "level")))
+            .OrderByDescending(l => Int(l, "level")).Select(l => Int(l, "id")).FirstOrDefault(-1);
 
         // The event live: a song of the user's live level (marathon_requiring_songs) played with an event unit.
         object MarathonLiveStarting(User u, int id, HpRequestMarathonEventLiveStarting request)

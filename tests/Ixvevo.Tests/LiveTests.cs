@@ -11,11 +11,6 @@ namespace Ixvevo.Tests
     [Collection(GameTest.Collection)]
     public class LiveTests : GameTest
     {
-        const long Tick = 4410;     // one chart tick at 60 BPM and 10 ticks a beat: 0.1 s at 44.1 kHz
-        const long Frame = 735;     // samples in one 1/60 s frame
-
-        static OmniRhythmModel Model => OmniRhythmManager.I.pTheModel;
-
         /// <summary>What LIVE_TOP's LIVE button hands the result screen and the starter for a song of the quest's deck.</summary>
         static void StartLive(int songId)
         {
@@ -26,16 +21,6 @@ namespace Ixvevo.Tests
                 eLiveDifficulty = OrDef.eDIFFICULTY.DEBUT, pCurrentSong = HpMasterManager.GetMasterDataSong()[songId], eLiveType = HpDef.eLIVE_TYPE.STANDARD,
                 pMotivationDict = deck.GetCards().ToDictionary(c => c.cardId, c => 50f),
             }));
-        }
-
-        /// <summary>The Host's finger: pressed on the frame nearest the chart tick, released on the next.</summary>
-        static void TapAt(int tick)
-        {
-            Assert.True(Engine.RunUntil(() => Model.lNowSample + Frame >= tick * Tick - Frame / 2, 1200), "song time stands still");
-            Input.SetTouches(new Touch { fingerId = 1, position = new Vector2(640, 300), phase = TouchPhase.Began });
-            Engine.Step();
-            Input.SetTouches(new Touch { fingerId = 1, position = new Vector2(640, 300), phase = TouchPhase.Ended });
-            Engine.Step();
         }
 
         /// <summary>A result page's OK, tapped once its counting is over (its skip button gone) and the button takes taps.</summary>

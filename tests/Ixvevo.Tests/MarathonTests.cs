@@ -2,6 +2,7 @@ using System.IO;
 using System.Linq;
 using System.Text.Json;
 using Host;
+using UnityEngine;
 using Xunit;
 using static Ixvevo.Tests.Play;
 
@@ -93,6 +94,51 @@ namespace Ixvevo.Tests
                 return HpUIManager.GetCurrentScreen()?.name == "ScreenMarathonEvent" && Host.Ui.InputOpen;
             }, "the event top after the result");
             Assert.Equal((before + gained).ToString(), TextAt("ScreenMarathonEvent/currentTotalPointText"));
+            AssertRankingShowsTheUser();
+        }
+
+        /// <summary>The top's event live plays a song of the live level with two notes hit by the finger; the result's score
+        /// gives a point each 100 (the marathon's liveScorePerPoint), kept by the server and counted on the result's event
+        /// page; the top and the ranking show them.</summary>
+        [Fact]
+        public void AnEventLivesScoreAddsItsPointsAndTheRankingShowsThem()
+        {
+            ToEventTop();
+            int before = EventPoints().mine;
+            TapWhenShown("ScreenMarathonEvent/eventLiveButton");
+            WaitForScreen("ScreenMarathonEventLiveTop");
+            TapWhenShown("liveStartButton");                 // a song whose data is not on the device yet is downloaded first
+            WaitFor(() => Host.Ui.TryFind("DialogCommonAssetDownload/textDescription")?.GetComponent<UnityEngine.UI.Text>().text.StartsWith("Download Song data") == true
+                || OmniRhythmManager.I != null, "the download's size or the live");
+            if (OmniRhythmManager.I == null)
+            {
+                TapWhenShown("DialogCommonAssetDownload/buttonOK");
+                WaitFor(() => Host.Ui.TryFind("DialogCommonAssetDownload") == null && Host.Ui.InputOpen, "the download");
+                Engine.Step(60);
+                TapWhenShown("liveStartButton");
+            }
+            WaitFor(() => OmniRhythmManager.I != null && Model != null && Model.lNowSample > 0, "the song playing");
+            foreach (int tick in new[] { 30, 40 }) TapAt(tick);
+            WaitForScreen("ScreenRhythmResultGroup");
+            int score = int.Parse(TextAt("totalScoreValue"));
+            Assert.Equal("2", TextAt("countPerfectValue"));
+            Assert.Equal(before + score / 100, EventPoints().mine);
+
+            const string page = "ScreenRhythmResult(Clone)#1";
+            WaitFor(() =>
+            {
+                if (Host.Ui.TryFind(page + "/buttonSkip") != null && Host.Ui.InputOpen && UnityEngine.Time.frameCount % 10 == 0) Host.Ui.Tap(page + "/buttonSkip");
+                return Host.Ui.TryFind(page + "/buttonSkip") == null && Host.Ui.TryFind(page + "/buttonOK") != null && Host.Ui.InputOpen;
+            }, "the event points counted");
+            Assert.Equal((score / 100).ToString(), TextAt("eventResultUi/getPointText"));
+            Assert.Equal((before + score / 100).ToString(), TextAt("eventResultUi/totalPointText"));
+            WaitFor(() =>
+            {
+                foreach (var ok in new[] { page + "/buttonOK", "ScreenRhythmResultGetExp(Clone)/buttonOK" })
+                    if (Host.Ui.TryFind(ok)?.GetComponent<HpButton>().enabled == true && Host.Ui.InputOpen && UnityEngine.Time.frameCount % 10 == 0) Host.Ui.Tap(ok);
+                return HpUIManager.GetCurrentScreen()?.name == "ScreenMarathonEvent" && Host.Ui.InputOpen;
+            }, "the event top after the result");
+            Assert.Equal((before + score / 100).ToString(), TextAt("ScreenMarathonEvent/currentTotalPointText"));
             AssertRankingShowsTheUser();
         }
 

@@ -14,6 +14,21 @@ namespace Ixvevo.Tests
     /// <summary>The player's waiting and tapping, shared by the tests that start from Boot.</summary>
     public static class Play
     {
+        public const long Tick = 4410;     // one chart tick at 60 BPM and 10 ticks a beat: 0.1 s at 44.1 kHz
+        public const long Frame = 735;     // samples in one 1/60 s frame
+
+        public static OmniRhythmModel Model => OmniRhythmManager.I.pTheModel;
+
+        /// <summary>The Host's finger: pressed on the frame nearest the chart tick, released on the next.</summary>
+        public static void TapAt(int tick)
+        {
+            Assert.True(Engine.RunUntil(() => Model.lNowSample + Frame >= tick * Tick - Frame / 2, 1200), "song time stands still");
+            Input.SetTouches(new Touch { fingerId = 1, position = new Vector2(640, 300), phase = TouchPhase.Began });
+            Engine.Step();
+            Input.SetTouches(new Touch { fingerId = 1, position = new Vector2(640, 300), phase = TouchPhase.Ended });
+            Engine.Step();
+        }
+
         public static void WaitFor(Func<bool> done, string what) =>
             Assert.True(Engine.RunUntil(done, 6000), "not reached: " + what + "\n" + Ui.Describe());
 
