@@ -1,6 +1,8 @@
 // Stand-in for the game's server: the marathon event (the open marathons of the server-only table marathons, the
 // entry and the event's top: the user's event points, level and rank among all users who entered), from the master
-// tables marathons, marathon_levels and marathon_points; the start promotions on My Page (marathon_promotions). Plain replacement.
+// tables marathons, marathon_levels and marathon_points; the start promotions on My Page (marathon_promotions); the
+// event quest (marathon_quests, _works, _motivations), its event stage and the event live (marathon_requiring_songs)
+// that earn the points. Plain replacement.
 using System;
 using System.Collections.Generic;
 using System.Linq;
