@@ -139,9 +139,7 @@ namespace GameServer
         static List<JsonElement> MarathonQuestWorks(JsonElement quest) =>
             MasterRows("marathon_quest_works").Where(w => Int(w, "workGroupId") == Int(quest, "workGroupId")).OrderBy(w => Int(w, "workType")).ToList();
 
-        // Starting an event quest takes its AP and reserves its weeks as a main quest's start does (the works of the
-        // four idols not chosen and each idol's wished-for work by the works' weights, the feelings by the quest's
-        // rates), with an event unit. A start of the quest begun and not yet worked answers the same weeks.
+        // Starting an event quest takes its AP and reserves its weeks as a main quest's start does, with an event unit. A start of the quest begun and not yet worked answers the same weeks.
         object StartMarathonQuest(User u, int id, HpRequestWorkStart request)
         {
             if (MarathonRow(id) is not JsonElement row || !u.Marathons.TryGetValue(id, out var e)) return Answer.Error(400, "FORCE_RELOAD_SCREEN", "Not entered in marathon " + id);
@@ -158,22 +156,9 @@ namespace GameServer
                 if (weights.Count < QuestWorks) return Answer.Error(400, "CANCEL", "The quest has too few works");
                 u.Ap -= Int(quest, "ap");
                 var motivation = MasterRows("marathon_quest_motivations").FirstOrDefault(r => Int(r, "id") == Int(quest, "motivationId"));
-                float special = Float(quest, "specialFeelingProbPercent"), good = Float(quest, "goodFeelingProbPercent");
                 e.QuestId = request.questId; e.QuestDeckId = request.deckId; e.QuestWeeksWorked = 0; e.QuestEnded = false;
                 e.Motivations = Enumerable.Repeat(0, QuestIdols).ToList();
-                e.Weeks = Enumerable.Range(1, Int(quest, "weeksCount")).Select(week =>
-                {
-                    var plan = new QuestWeek { WeekNum = week, Assignments = Enumerable.Repeat(0, QuestWorks).ToList() };
-                    for (int i = 0; i < QuestIdols - 1; i++) plan.Assignments[Draw(weights)]++;
-                    for (int i = 0; i < QuestIdols; i++)
-                    {
-                        double roll = QuestRandom.NextDouble() * 100;
-                        plan.Feelings.Add((int)(roll < special ? HpDef.eIDOL_FEELING.SPECIAL : roll < special + good ? HpDef.eIDOL_FEELING.GOOD : HpDef.eIDOL_FEELING.NORMAL));
-                        plan.DesiredWorks.Add(Draw(weights));
-                    }
-                    plan.IsUpgrade = QuestRandom.NextDouble() * 100 < (motivation.ValueKind == JsonValueKind.Object ? Float(motivation, "upgradeProbPercent") : 0f);
-                    return plan;
-                }).ToList();
+                e.Weeks = ReserveWeeks(quest, weights, motivation);
             }
             var r = new HpResponseWorkStart
             {
@@ -196,22 +181,12 @@ namespace GameServer
             int week = e.QuestWeeksWorked + 1;
             var plan = e.Weeks.FirstOrDefault(w => w.WeekNum == week);
             var sent = request.assignments?.FirstOrDefault(a => a.weekNum == week);
-            if (plan == null) return Answer.Error(400, "CANCEL", "The quest's weeks are over");
-            if (sent?.characterAssignedWorkTypes == null || sent.characterAssignedWorkTypes.Length != QuestIdols
-                || sent.characterAssignedWorkTypes.Any(w => w < 0 || w >= QuestWorks) || sent.selectedCharacterIndex < 0 || sent.selectedCharacterIndex >= QuestIdols)
-                return Answer.Error(400, "CANCEL", "No assignment for week " + week);
-            var others = Enumerable.Range(0, QuestWorks).Select(w => sent.characterAssignedWorkTypes.Where((x, i) => i != sent.selectedCharacterIndex && x == w).Count());
-            if (!others.SequenceEqual(plan.Assignments)) return Answer.Error(400, "CANCEL", "The assignment is not the week's");
+            if (AssignmentError(sent, plan, week) is object error) return error;
             var m = MasterRows("marathon_quest_motivations").First(r => Int(r, "id") == Int(quest, "motivationId"));
             for (int work = 0; work < QuestWorks; work++)
             {
                 var idols = Enumerable.Range(0, QuestIdols).Where(i => sent.characterAssignedWorkTypes[i] == work).ToList();
-                foreach (int i in idols)
-                {
-                    bool selected = i == sent.selectedCharacterIndex;
-                    e.Motivations[i] += Int(m, "basePoint") + Int(m, ResultBonus(plan.Feelings[i], selected, plan.DesiredWorks[i] == work, plan.IsUpgrade && selected))
-                        + Int(m, new[] { "", "onSolo", "onDuet", "onTrio", "onQuartet", "onQuintet" }[idols.Count]);
-                }
+                foreach (int i in idols) e.Motivations[i] += WeekMotivation(m, plan, sent, i, work, idols.Count);
             }
             e.QuestWeeksWorked = week;
             var r = new HpResponseWorkUpdate();

@@ -67,23 +67,10 @@ namespace GameServer
                 var weights = QuestWorkRows(quest.Value).Select(w => Int(w, "weight")).ToList();
                 if (weights.Count < QuestWorks) return Answer.Error(400, "CANCEL", "The quest has too few works");
                 var motivation = MasterRows("main_quest_motivations").FirstOrDefault(r => Int(r, "id") == Int(quest.Value, "motivationId"));
-                float special = Float(quest.Value, "specialFeelingProbPercent"), good = Float(quest.Value, "goodFeelingProbPercent");
                 u.QuestId = request.questId;
                 u.QuestDeckId = request.deckId;
                 u.QuestWeeksWorked = 0;
-                u.QuestWeeks = Enumerable.Range(1, Int(quest.Value, "weeksCount")).Select(week =>
-                {
-                    var plan = new QuestWeek { WeekNum = week, Assignments = Enumerable.Repeat(0, QuestWorks).ToList() };
-                    for (int i = 0; i < QuestIdols - 1; i++) plan.Assignments[Draw(weights.Take(QuestWorks).ToList())]++;
-                    for (int i = 0; i < QuestIdols; i++)
-                    {
-                        double roll = QuestRandom.NextDouble() * 100;
-                        plan.Feelings.Add(roll < special ? (int)HpDef.eIDOL_FEELING.SPECIAL : roll < special + good ? (int)HpDef.eIDOL_FEELING.GOOD : (int)HpDef.eIDOL_FEELING.NORMAL);
-                        plan.DesiredWorks.Add(Draw(weights.Take(QuestWorks).ToList()));
-                    }
-                    plan.IsUpgrade = QuestRandom.NextDouble() * 100 < (motivation.ValueKind == JsonValueKind.Object ? Float(motivation, "upgradeProbPercent") : 0f);
-                    return plan;
-                }).ToList();
+                u.QuestWeeks = ReserveWeeks(quest.Value, weights.Take(QuestWorks).ToList(), motivation);
                 u.QuestMotivations = Enumerable.Repeat(0, QuestIdols).ToList();
                 u.QuestTrustExp = Enumerable.Repeat(0, QuestIdols).ToList();
                 u.QuestKizunaExp = new Dictionary<int, int>();
@@ -101,6 +88,46 @@ namespace GameServer
             return r;
         }
 
+        // The quest's weeks as its start reserves them: the works of the four idols not chosen and each idol's wished-for
+        // work drawn by the works' weights, each idol's feeling by the quest's rates, the chosen idol's upgrade by the
+        // motivation row's rate.
+        static List<QuestWeek> ReserveWeeks(JsonElement quest, List<int> weights, JsonElement motivation)
+        {
+            float special = Float(quest, "specialFeelingProbPercent"), good = Float(quest, "goodFeelingProbPercent");
+            return Enumerable.Range(1, Int(quest, "weeksCount")).Select(week =>
+            {
+                var plan = new QuestWeek { WeekNum = week, Assignments = Enumerable.Repeat(0, QuestWorks).ToList() };
+                for (int i = 0; i < QuestIdols - 1; i++) plan.Assignments[Draw(weights)]++;
+                for (int i = 0; i < QuestIdols; i++)
+                {
+                    double roll = QuestRandom.NextDouble() * 100;
+                    plan.Feelings.Add(roll < special ? (int)HpDef.eIDOL_FEELING.SPECIAL : roll < special + good ? (int)HpDef.eIDOL_FEELING.GOOD : (int)HpDef.eIDOL_FEELING.NORMAL);
+                    plan.DesiredWorks.Add(Draw(weights));
+                }
+                plan.IsUpgrade = QuestRandom.NextDouble() * 100 < (motivation.ValueKind == JsonValueKind.Object ? Float(motivation, "upgradeProbPercent") : 0f);
+                return plan;
+            }).ToList();
+        }
+
+        // The assignment the client sends for a week, checked against the week reserved: the error, or null.
+        static object AssignmentError(HpWorkPartAssignment sent, QuestWeek plan, int week)
+        {
+            if (plan == null) return Answer.Error(400, "CANCEL", "The quest's weeks are over");
+            if (sent == null || sent.characterAssignedWorkTypes == null || sent.characterAssignedWorkTypes.Length != QuestIdols
+                || sent.characterAssignedWorkTypes.Any(w => w < 0 || w >= QuestWorks) || sent.selectedCharacterIndex < 0 || sent.selectedCharacterIndex >= QuestIdols)
+                return Answer.Error(400, "CANCEL", "No assignment for week " + week);
+            var others = Enumerable.Range(0, QuestWorks).Select(w => sent.characterAssignedWorkTypes.Where((x, i) => i != sent.selectedCharacterIndex && x == w).Count()).ToList();
+            return others.SequenceEqual(plan.Assignments) ? null : Answer.Error(400, "CANCEL", "The assignment is not the week's");
+        }
+
+        // An idol's motivation from a week's work (the motivation row's base point, her result's bonus, her group's bonus).
+        static int WeekMotivation(JsonElement m, QuestWeek plan, HpWorkPartAssignment sent, int i, int work, int group)
+        {
+            bool selected = i == sent.selectedCharacterIndex;
+            return Int(m, "basePoint") + Int(m, ResultBonus(plan.Feelings[i], selected, plan.DesiredWorks[i] == work, plan.IsUpgrade && selected))
+                + Int(m, new[] { "", "onSolo", "onDuet", "onTrio", "onQuartet", "onQuintet" }[group]);
+        }
+
         // A week's work: the client sends the assignments of the weeks so far; the server works the next week from its
         // own reservation and the quest's motivation row (as the client's HpWorkPartLogic reckons it): each idol gains
         // the base point, the bonus of its result (wished-for work met or not, by feeling) and the bonus of its group's
@@ -112,23 +139,13 @@ namespace GameServer
             int week = u.QuestWeeksWorked + 1;
             var plan = u.QuestWeeks.FirstOrDefault(w => w.WeekNum == week);
             var sent = request.assignments?.FirstOrDefault(a => a.weekNum == week);
-            if (plan == null) return Answer.Error(400, "CANCEL", "The quest's weeks are over");
-            if (sent == null || sent.characterAssignedWorkTypes == null || sent.characterAssignedWorkTypes.Length != QuestIdols
-                || sent.characterAssignedWorkTypes.Any(w => w < 0 || w >= QuestWorks) || sent.selectedCharacterIndex < 0 || sent.selectedCharacterIndex >= QuestIdols)
-                return Answer.Error(400, "CANCEL", "No assignment for week " + week);
-            var others = Enumerable.Range(0, QuestWorks).Select(w => sent.characterAssignedWorkTypes.Where((x, i) => i != sent.selectedCharacterIndex && x == w).Count()).ToList();
-            if (!others.SequenceEqual(plan.Assignments)) return Answer.Error(400, "CANCEL", "The assignment is not the week's");
+            if (AssignmentError(sent, plan, week) is object error) return error;
             var m = MasterRows("main_quest_motivations").First(r => Int(r, "id") == Int(quest.Value, "motivationId"));
             var charas = QuestCharacters(u);
             for (int work = 0; work < QuestWorks; work++)
             {
                 var idols = Enumerable.Range(0, QuestIdols).Where(i => sent.characterAssignedWorkTypes[i] == work).ToList();
-                foreach (int i in idols)
-                {
-                    bool selected = i == sent.selectedCharacterIndex;
-                    u.QuestMotivations[i] += Int(m, "basePoint") + Int(m, ResultBonus(plan.Feelings[i], selected, plan.DesiredWorks[i] == work, plan.IsUpgrade && selected))
-                        + Int(m, new[] { "", "onSolo", "onDuet", "onTrio", "onQuartet", "onQuintet" }[idols.Count]);
-                }
+                foreach (int i in idols) u.QuestMotivations[i] += WeekMotivation(m, plan, sent, i, work, idols.Count);
                 if (idols.Count == 1 && idols[0] == sent.selectedCharacterIndex) u.QuestTrustExp[idols[0]] += Int(quest.Value, "acquireTrustExp");
                 if (idols.Count == 2 && idols.Contains(sent.selectedCharacterIndex) && Friendship(charas[idols[0]], charas[idols[1]]) is int kizuna)
                     u.QuestKizunaExp[kizuna] = u.QuestKizunaExp.GetValueOrDefault(kizuna) + Int(quest.Value, "acquireFriendshipExp");
