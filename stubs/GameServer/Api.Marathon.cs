@@ -1,6 +1,8 @@
 // Stand-in for the game's server: the marathon event (the open marathons of the server-only table marathons, the
 // entry and the event's top: the user's event points, level and rank among all users who entered), from the master
-// tables marathons, marathon_levels and marathon_points; the start promotions on My Page (marathon_promotions). Plain replacement.
+// tables marathons, marathon_levels and marathon_points; the start promotions on My Page (marathon_promotions); the
+// event quest (marathon_quests, _works, _motivations), its event stage and the event live (marathon_requiring_songs)
+// that earn the points. Plain replacement.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -18,6 +20,14 @@ namespace GameServer
             Route("POST", "api/marathons/([0-9]+)/entry", c => MarathonEntry(c.User, int.Parse(c.Match.Groups[1].Value)));
             Route("GET", "api/marathons/([0-9]+)", c => MarathonDetail(c.User, int.Parse(c.Match.Groups[1].Value)));
             Route("GET", "api/marathons/([0-9]+)/quests/current/", c => MarathonCurrentQuest(c.User, int.Parse(c.Match.Groups[1].Value)));
+            Route("DELETE", "api/marathons/([0-9]+)/quests/current/", c => { EndMarathonQuest(c.User.Marathons.GetValueOrDefault(int.Parse(c.Match.Groups[1].Value))); return new HpResponseQuestResult(); });
+            Route("POST", "api/marathons/([0-9]+)/quests/current/starting", c => StartMarathonQuest(c.User, int.Parse(c.Match.Groups[1].Value), c.Read<HpRequestWorkStart>()));
+            Route("POST", "api/marathons/([0-9]+)/quests/current/working", c => WorkMarathonWeek(c.User, int.Parse(c.Match.Groups[1].Value), c.Read<HpRequestWorkUpdate>()));
+            Route("POST", "api/marathons/([0-9]+)/quests/current/ending", c => FinishMarathonQuest(c.User, int.Parse(c.Match.Groups[1].Value)));
+            Route("PATCH", "api/marathons/([0-9]+)/quests/current/stages/event", c => MarathonEventStage(c.User, int.Parse(c.Match.Groups[1].Value)));
+            Route("POST", "api/marathons/([0-9]+)/live/starting", c => MarathonLiveStarting(c.User, int.Parse(c.Match.Groups[1].Value), c.Read<HpRequestMarathonEventLiveStarting>()));
+            Route("POST", "api/marathons/([0-9]+)/live/ending", c => MarathonLiveEnding(c.User, int.Parse(c.Match.Groups[1].Value), c.Read<HpRequestLiveEnding>().liveResult));
+            Route("DELETE", "api/marathons/([0-9]+)/live", c => { if (c.User.Marathons.GetValueOrDefault(int.Parse(c.Match.Groups[1].Value)) is MarathonEntry e) e.LiveSongDifficultyId = 0; return new HpResponseNull(); });
             Route("GET", "api/marathons/([0-9]+)/rankings/(top|myself|border|friend)", c => MarathonRanking(c.User, int.Parse(c.Match.Groups[1].Value), c.Match.Groups[2].Value));
         }
 
@@ -47,7 +57,7 @@ namespace GameServer
         {
             id = Int(r, "id"), title = Text(r, "title"), startAt = Long(r, "startAt"), endAt = Long(r, "endAt"),
             collectingEndAt = Long(r, "collectingEndAt"), openCloseEndAt = Long(r, "openCloseEndAt"),
-            storyPath = Text(r, "storyPath"), topImagePath = Text(r, "topImagePath"), episodeImagePath = Text(r, "episodeImagePath"),
+            storyPath = Text(r, "storyPath"), topImagePath = Text(r, "topImagePath"), episodeImagePath = Text(r, "episodeImagePath"), eventImagePath = Text(r, "eventImagePath"),
             isRanking = r.TryGetProperty("isRanking", out var ranking) && ranking.GetBoolean(),
             levelSetId = Int(r, "levelSetId"), characterWordSetId = Int(r, "characterWordSetId"), boostSetId = Int(r, "boostSetId"),
             focusCardLevelSetId = Int(r, "focusCardLevelSetId"), performanceCoefficientSetId = Int(r, "performanceCoefficientSetId"),
@@ -84,6 +94,9 @@ namespace GameServer
             m.clearedQuestIds = entry.ClearedQuests.ToList();
             m.isRuleExplanation = false;
             m.appealTime = null;
+            m.eventLive.levelId = MarathonLiveLevelId(row, entry);
+            m.pointRewards = MasterRows("marathon_points").Where(p => Int(p, "marathonId") == id && Int(p, "requiringPoint") <= entry.Point)
+                .Select(p => new HpResponseEventPointReward { pointId = Int(p, "id") }).ToList();
             return r;
         }
 
@@ -118,6 +131,218 @@ namespace GameServer
                 }
             }
             return r;
+        }
+
+        static JsonElement? MarathonQuest(int marathonId, int questId) => MasterRows("marathon_quests").Cast<JsonElement?>()
+            .FirstOrDefault(q => Int(q.Value, "id") == questId && Int(q.Value, "marathonId") == marathonId);
+
+        static List<JsonElement> MarathonQuestWorks(JsonElement quest) =>
+            MasterRows("marathon_quest_works").Where(w => Int(w, "workGroupId") == Int(quest, "workGroupId")).OrderBy(w => Int(w, "workType")).ToList();
+
+        // Starting an event quest takes its AP and reserves its weeks as a main quest's start does, with an event unit. A start of the quest begun and not yet worked answers the same weeks.
+        object StartMarathonQuest(User u, int id, HpRequestWorkStart request)
+        {
+            if (MarathonRow(id) is not JsonElement row || !u.Marathons.TryGetValue(id, out var e)) return Answer.Error(400, "FORCE_RELOAD_SCREEN", "Not entered in marathon " + id);
+            if (Now >= Long(row, "endAt")) return Answer.Error(400, "FORCE_RELOAD_SCREEN", "The marathon has ended");
+            if (MarathonQuest(id, request.questId) is not JsonElement quest) return Answer.Error(400, "CANCEL", "Unknown quest");
+            if (Int(quest, "requiringPoint") > e.Point) return Answer.Error(400, "FORCE_RELOAD_SCREEN", "The episode is not open yet");
+            var deck = EventDecks(u).FirstOrDefault(d => d.Id == request.deckId && d.Kind == "event");
+            if (deck == null || deck.Cards.Count(c => c != 0) < QuestIdols) return Answer.Error(400, "CANCEL", "The unit needs five idols");
+            if (!(e.QuestId == request.questId && e.QuestDeckId == request.deckId && e.QuestWeeksWorked == 0 && e.Weeks.Count > 0))
+            {
+                if (e.QuestId != 0) return Answer.Error(400, "CANCEL", "A quest is already running");
+                if (u.Ap < Int(quest, "ap")) return Answer.Error(400, "CANCEL", "Not enough stamina");
+                var weights = MarathonQuestWorks(quest).Select(w => Int(w, "weight")).Take(QuestWorks).ToList();
+                if (weights.Count < QuestWorks) return Answer.Error(400, "CANCEL", "The quest has too few works");
+                u.Ap -= Int(quest, "ap");
+                var motivation = MasterRows("marathon_quest_motivations").FirstOrDefault(r => Int(r, "id") == Int(quest, "motivationId"));
+                e.QuestId = request.questId; e.QuestDeckId = request.deckId; e.QuestWeeksWorked = 0; e.QuestEnded = false;
+                e.Motivations = Enumerable.Repeat(0, QuestIdols).ToList();
+                e.Weeks = ReserveWeeks(quest, weights, motivation);
+            }
+            var r = new HpResponseWorkStart
+            {
+                reservedWeeks = e.Weeks.Select(w => new HpResponseWorkStartReservedWeek
+                {
+                    weekNum = w.WeekNum, assignments = w.Assignments.ToList(), feelings = w.Feelings.ToList(), desiredWorkTypes = w.DesiredWorks.ToList(), hasRewards = true, isUpgrade = w.IsUpgrade,
+                }).ToList(),
+            };
+            r.user.ap = u.Ap; r.user.apMax = u.ApMax; r.user.apRestSec = ApRestSec(u);
+            r.user.lp = u.Lp; r.user.lpMax = u.LpMax; r.user.lpRestSec = LpRestSec(u);
+            return r;
+        }
+
+        // A week of the event quest: the assignment sent is checked against the week reserved, and each idol gains the
+        // motivation of the quest's marathon_quest_motivations row (base point, result and group bonuses).
+        object WorkMarathonWeek(User u, int id, HpRequestWorkUpdate request)
+        {
+            var e = u.Marathons.GetValueOrDefault(id);
+            if (e == null || e.QuestId == 0 || MarathonQuest(id, e.QuestId) is not JsonElement quest) return Answer.Error(400, "CANCEL", "No quest is running");
+            int week = e.QuestWeeksWorked + 1;
+            var plan = e.Weeks.FirstOrDefault(w => w.WeekNum == week);
+            var sent = request.assignments?.FirstOrDefault(a => a.weekNum == week);
+            if (AssignmentError(sent, plan, week) is object error) return error;
+            var m = MasterRows("marathon_quest_motivations").First(r => Int(r, "id") == Int(quest, "motivationId"));
+            for (int work = 0; work < QuestWorks; work++)
+            {
+                var idols = Enumerable.Range(0, QuestIdols).Where(i => sent.characterAssignedWorkTypes[i] == work).ToList();
+                foreach (int i in idols) e.Motivations[i] += WeekMotivation(m, plan, sent, i, work, idols.Count);
+            }
+            e.QuestWeeksWorked = week;
+            var r = new HpResponseWorkUpdate();
+            FillMarathonWorkResult(u, e, r);
+            return r;
+        }
+
+        void FillMarathonWorkResult(User u, MarathonEntry e, HpResponseWorkResult r)
+        {
+            var deck = EventDecks(u).FirstOrDefault(d => d.Id == e.QuestDeckId);
+            r.characters = Enumerable.Range(0, QuestIdols).Select(i => new HpResponseWorkResultCharacter
+            {
+                id = deck == null ? 0 : store.CardCharacter.GetValueOrDefault((int)(deck.Cards[i] % 1000000UL)), motivation = e.Motivations[i],
+            }).ToList();
+        }
+
+        // The end of the weeks (the event stage's call): the motivations stay for the event stage.
+        object FinishMarathonQuest(User u, int id)
+        {
+            var e = u.Marathons.GetValueOrDefault(id);
+            if (e == null || e.QuestId == 0) return Answer.Error(400, "CANCEL", "No quest is running");
+            if (e.QuestWeeksWorked < e.Weeks.Count) return Answer.Error(400, "CANCEL", "The quest's weeks are not over");
+            e.QuestEnded = true;
+            var r = new HpResponseWorkEnd();
+            FillMarathonWorkResult(u, e, r);
+            return r;
+        }
+
+        static void EndMarathonQuest(MarathonEntry e)
+        {
+            if (e == null) return;
+            e.QuestId = 0; e.QuestDeckId = 0; e.QuestWeeksWorked = 0; e.QuestEnded = false;
+            e.Weeks = new List<QuestWeek>(); e.Motivations = new List<int>();
+        }
+
+        /// <summary>A card's vocal, dance and visual at its level, from its master row's minimum to maximum.</summary>
+        static int CardParam(JsonElement card, int level)
+        {
+            int max = Math.Max(1, Int(card, "levelMax") - 1);
+            return new[] { "vocal", "dance", "visual" }.Sum(p => Int(card, p + "Min") + (Int(card, p + "Max") - Int(card, p + "Min")) * (Math.Min(level, max + 1) - 1) / max);
+        }
+
+        // The event stage after the quest's weeks: each idol of the unit scores its card's parameters at its level, raised
+        // by its motivation (percent) and by the event's performance coefficient of its rarity for event stages; the total
+        // score's rank (the quest's rankA/S/SS MinScore) adds its acquireRank*BasePoint to the quest's acquireBasePoint, The points and the quest's acquireMarathonExp (the live level by marathon_levels)
+        // are kept, the quest is cleared and ends, and each marathon_points row passed gives its rewards to the present box.
+        object MarathonEventStage(User u, int id)
+        {
+            if (MarathonRow(id) is not JsonElement row) return Answer.Error(400, "FORCE_RELOAD_SCREEN", "No marathon " + id);
+            var e = u.Marathons.GetValueOrDefault(id);
+            if (e == null || e.QuestId == 0 || !e.QuestEnded || MarathonQuest(id, e.QuestId) is not JsonElement quest) return Answer.Error(400, "CANCEL", "No quest is waiting for its stage");
+            var deck = EventDecks(u).First(d => d.Id == e.QuestDeckId);
+            var r = new HpResponseMarathonEventStageResult();
+            for (int i = 0; i < QuestIdols; i++)
+            {
+                var card = Masters.Row("cards", (int)(deck.Cards[i] % 1000000UL));
+                var coefficient = MasterRows("marathon_performance_coefficients").FirstOrDefault(c => Int(c, "setId") == Int(row, "performanceCoefficientSetId")
+                    && Int(c, "targetType") == (int)HpDef.eEVENT_STAGE_TYPE.EVENT_STAGE && Int(c, "rarity") == Int(card, "rarity"));
+                float k = coefficient.ValueKind == JsonValueKind.Object ? Float(coefficient, "coefficient") : 1f;
+                int score = (int)Math.Ceiling(CardParam(card, Growth(u, Int(card, "id")).Level) * k * (100 + e.Motivations[i]) / 100f);
+                r.result.scores.Add(new HpResponseEventStageScore { userCardId = (long)deck.Cards[i], cardScore = score });
+                r.result.totalScore += score;
+            }
+            int total = r.result.totalScore;
+            string rank = total >= Int(quest, "rankSsMinScore") ? "Ss" : total >= Int(quest, "rankSMinScore") ? "S" : total >= Int(quest, "rankAMinScore") ? "A" : "B";
+            r.result.basePoint = Int(quest, "acquireBasePoint") + Int(quest, "acquireRank" + rank + "BasePoint");
+            int before = e.Point, liveLevelBefore = MarathonLiveLevelId(row, e);
+            e.Point += r.result.basePoint + r.result.extraPoint;
+            GainMarathonExp(row, e, Int(quest, "acquireMarathonExp"));
+            if (!e.ClearedQuests.Contains(e.QuestId)) e.ClearedQuests.Add(e.QuestId);
+            EndMarathonQuest(e);
+            GivePointRewards(u, row, before, e.Point, r);
+            r.user.marathon = ((HpResponseMarathonDetail)MarathonDetail(u, id)).user.marathon;
+            if (r.user.marathon.eventLive.levelId == liveLevelBefore) r.user.marathon.eventLive.levelId = -1;   // only a live level newly opened
+            r.user.exp = u.Exp; r.user.level = u.Level;
+            r.user.ap = u.Ap; r.user.apMax = u.ApMax; r.user.apRestSec = ApRestSec(u);
+            r.user.lp = u.Lp; r.user.lpMax = u.LpMax; r.user.lpRestSec = LpRestSec(u);
+            r.user.cards = DeckOf(u, deck).cards;
+            r.user.characters = Characters(u).Where(ch => r.user.cards.Any(card => store.CardCharacter.GetValueOrDefault(card.cardId) == ch.characterId)).ToList();
+            return r;
+        }
+
+        /// <summary>The event live opens at the live levels that have songs (marathon_requiring_songs): the marathon_levels
+        /// row of the highest such level the user has reached; -1 before.</summary>
+        static int MarathonLiveLevelId(JsonElement row, MarathonEntry e) => MasterRows("marathon_levels")
+            .Where(l => Int(l, "setId") == Int(row, "levelSetId") && Int(l, "level") <= e.Level
+                && MasterRows("marathon_requiring_songs").Any(s => Int(s, "marathonId") == Int(row, "id") && Int(s, "level") == Int(l, "level")))
+            .OrderByDescending(l => Int(l, "level")).Select(l => Int(l, "id")).FirstOrDefault(-1);
+
+        // The event live: a song of the user's live level (marathon_requiring_songs) played with an event unit.
+        object MarathonLiveStarting(User u, int id, HpRequestMarathonEventLiveStarting request)
+        {
+            if (MarathonRow(id) is not JsonElement row || !u.Marathons.TryGetValue(id, out var e) || Now >= Long(row, "endAt")) return Answer.Error(400, "FORCE_RELOAD_SCREEN", "The marathon is not open");
+            var difficulty = MasterRows("song_difficulties").FirstOrDefault(d => Int(d, "id") == request.songDifficultyId);
+            if (difficulty.ValueKind != JsonValueKind.Object || !MasterRows("marathon_requiring_songs").Any(s => Int(s, "marathonId") == id && Int(s, "level") == e.Level && Int(s, "songId") == Int(difficulty, "songId")))
+                return Answer.Error(400, "CANCEL", "The song is not the live level's");
+            var deck = EventDecks(u).FirstOrDefault(d => d.Id == request.deckId && d.Kind == "event");
+            if (deck == null || deck.Cards.Count(c => c != 0) < QuestIdols) return Answer.Error(400, "CANCEL", "The unit needs five idols");
+            e.LiveSongDifficultyId = request.songDifficultyId;
+            e.LiveDeckId = request.deckId;
+            return new HpResponseLiveStarting
+            {
+                currentDeck = DeckOf(u, deck), baseScore = 1000, liveStageId = Int(MasterRows("live_stages").First(), "id"),
+                songDifficulty =
+                {
+                    rankBMinScore = Int(difficulty, "rankBMinScore"), rankAMinScore = Int(difficulty, "rankAMinScore"),
+                    rankSMinScore = Int(difficulty, "rankSMinScore"), rankSsMinScore = Int(difficulty, "rankSsMinScore"),
+                },
+                user = StatusPoints(u),
+            };
+        }
+
+        // The event live's end: one event point for each liveScorePerPoint (the marathons row) of the reported score, and as
+        // much live-level exp; the rank by the song difficulty's thresholds; point rewards passed go to the present box.
+        object MarathonLiveEnding(User u, int id, HpRequestLiveEndingResult result)
+        {
+            if (MarathonRow(id) is not JsonElement row || !u.Marathons.TryGetValue(id, out var e) || e.LiveSongDifficultyId == 0) return Answer.Error(400, "", "No live is running", 400);
+            var difficulty = MasterRows("song_difficulties").First(d => Int(d, "id") == e.LiveSongDifficultyId);
+            int score = result.score.total, gained = score / Math.Max(1, Int(row, "liveScorePerPoint"));
+            var r = new HpResponseLiveEnding();
+            r.liveResult.rank = new[] { "rankBMinScore", "rankAMinScore", "rankSMinScore", "rankSsMinScore" }.Count(k => score >= Int(difficulty, k));
+            r.liveResult.judgment = new HpResponseLiveEndingJudgement { perfect = result.judgment.perfect, great = result.judgment.great, good = result.judgment.good, miss = result.judgment.miss, lost = result.judgment.lost };
+            r.liveResult.combo = new HpResponseLiveEndingCombo { max = result.combo.max };
+            r.liveResult.score = new HpResponseLiveEndingScore { total = score, best = score };
+            int before = e.Point;
+            e.Point += gained;
+            GainMarathonExp(row, e, gained);
+            GivePointRewards(u, row, before, e.Point, null);
+            var deck = EventDecks(u).First(d => d.Id == e.LiveDeckId);
+            e.LiveSongDifficultyId = 0;
+            var user = r.user;
+            var points = StatusPoints(u);
+            user.ap = points.ap; user.apMax = points.apMax; user.lp = points.lp; user.lpMax = points.lpMax;
+            user.id = (int)u.Id; user.exp = u.Exp; user.level = u.Level; user.producePoint = u.ProducePoint;
+            user.cards = DeckOf(u, deck).cards.Where(card => card.cardId != 0).ToList();
+            user.characters = Characters(u).Where(ch => user.cards.Any(card => store.CardCharacter.GetValueOrDefault(card.cardId) == ch.characterId)).ToList();
+            user.marathon = ((HpResponseMarathonDetail)MarathonDetail(u, id)).user.marathon;
+            return r;
+        }
+
+        static void GainMarathonExp(JsonElement row, MarathonEntry e, int exp)
+        {
+            e.Exp += exp;
+            e.Level = MasterRows("marathon_levels").Where(l => Int(l, "setId") == Int(row, "levelSetId") && Int(l, "exp") <= e.Exp).Select(l => Int(l, "level")).DefaultIfEmpty(1).Max();
+        }
+
+        /// <summary>The rewards of each marathon_points row between the points before and after go to the present box.</summary>
+        void GivePointRewards(User u, JsonElement row, int before, int after, HpResponseMarathonEventStageResult r)
+        {
+            int id = Int(row, "id");
+            foreach (var p in MasterRows("marathon_points").Where(p => Int(p, "marathonId") == id && before < Int(p, "requiringPoint") && Int(p, "requiringPoint") <= after))
+                foreach (var w in MasterRows("marathon_point_rewards").Where(w => Int(w, "pointId") == Int(p, "id")))
+                {
+                    GivePresent(u, Text(w, "itemType"), Int(w, "itemId"), Int(w, "quantity"), Text(row, "title") + ": " + Int(p, "requiringPoint") + " points");
+                    r?.rewards.Add(new HpResponseEventStageReward { item = { itemType = Text(w, "itemType"), itemId = Int(w, "itemId"), level = Int(w, "level"), quantity = Int(w, "quantity") } });
+                }
         }
 
         const int RankingTopCount = 100, RankingAround = 10;
@@ -167,9 +392,11 @@ namespace GameServer
     /// <summary>One user's part in one marathon.</summary>
     sealed class MarathonEntry
     {
-        public int Point, Exp, Level, QuestId, QuestWeeksWorked;
-        public ulong QuestDeckId;
-        public bool RankingRewarded;
+        public int Point, Exp, Level, QuestId, QuestWeeksWorked, LiveSongDifficultyId;
+        public ulong QuestDeckId, LiveDeckId;
+        public bool RankingRewarded, QuestEnded;
+        public List<QuestWeek> Weeks = new List<QuestWeek>();
+        public List<int> Motivations = new List<int>();
         public List<int> ClearedQuests = new List<int>();
     }
 }
