@@ -13,7 +13,7 @@ namespace Host
         public static int Port;
         public static string StateDir;
 
-        /// <summary>Settings from the arguments, else IXVEVO_DATA_ROOT / IXVEVO_SERVER_PORT / IXVEVO_SERVER_STATE, else defaults.</summary>
+        /// <summary>Settings from the arguments, else IXVEVO_DATA_ROOT / IXVEVO_SERVER_PORT / IXVEVO_SERVER_STATE (IXVEVO_SERVER_DATE: the server clock set to that date), else defaults.</summary>
         public static void Start(string dataRoot = null, int port = 0)
         {
             if (dataRoot != null) Application.SetDataRoot(dataRoot);
@@ -36,6 +36,7 @@ namespace Host
                 url = Server.BaseUrl;
                 modulus = Server.ModulusHex;
             }
+            if (DateTimeOffset.TryParse(Environment.GetEnvironmentVariable("IXVEVO_SERVER_DATE"), out var date)) GameServer.Server.ClockShift = date.ToUnixTimeSeconds() - DateTimeOffset.UtcNow.ToUnixTimeSeconds();
             HpAPIDef.s_SERVER[0] = url;
             Environment.SetEnvironmentVariable("IXVEVO_RSA_MODULUS", modulus);
             UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Boot")).name = "Boot";

@@ -17,6 +17,10 @@ namespace GameServer
             Route("POST", "api/cycles/rewards/ranking/accepting", c => CycleRankingRewards(c.User));
             Route("POST", "api/cycles/gratuities/receive", c => ReceiveGratuities(c.User));
             Route("GET", @"api/cycles/(\d+)/quests/current/", c => CycleWorkConfirm(c.User, int.Parse(c.Match.Groups[1].Value)));
+            Route("POST", @"api/cycles/(\d+)/quests/current/starting", c => CycleQuestOpen(c.User, int.Parse(c.Match.Groups[1].Value), c.Read<HpRequestWorkStart>().questId) ?? StartQuest(c.User, c.Read<HpRequestWorkStart>(), "cycle"));
+            Route("POST", @"api/cycles/(\d+)/quests/current/working", c => c.User.QuestKind == "cycle" ? WorkWeek(c.User, c.Read<HpRequestWorkUpdate>()) : Answer.Error(400, "CANCEL", "No event quest is running"));
+            Route("POST", @"api/cycles/(\d+)/quests/current/ending", c => c.User.QuestKind == "cycle" ? FinishQuest(c.User, c.Read<HpRequestWorkEnd>()) : Answer.Error(400, "CANCEL", "No event quest is running"));
+            Route("DELETE", @"api/cycles/(\d+)/quests/current/", c => { if (c.User.QuestKind == "cycle") EndQuest(c.User); return new HpResponseQuestResult(); });
         }
 
         /// <summary>The points other producers left the user go to his produce points.</summary>
@@ -59,9 +63,23 @@ namespace GameServer
         {
             var row = MasterRows("cycles").FirstOrDefault(r => Int(r, "id") == cycleId);
             if (row.ValueKind == System.Text.Json.JsonValueKind.Undefined) return Answer.Error(400, "FORCE_RELOAD_SCREEN", "This event is not held.");
-            var r = new HpResponseWorkConfirmCycle { questId = u.CycleQuestId, deckId = u.QuestDeckId };
+            bool mine = u.QuestKind == "cycle" && MainQuest(u.QuestId, "cycle") is System.Text.Json.JsonElement q && Int(q, "cycleId") == cycleId;
+            var r = new HpResponseWorkConfirmCycle { questId = mine ? u.QuestId : 0, deckId = mine ? u.QuestDeckId : 0, isJustStarting = mine && u.QuestWeeksWorked == 0 };
             r.user.cycle = CycleUser(u, CycleData(row));
             return r;
+        }
+
+        /// <summary>An event quest starts only while its event is held, once the user entered it, his points reach the
+        /// quest's requiringPoint and the quest before it (by priority) is cleared; null when it may.</summary>
+        object CycleQuestOpen(User u, int cycleId, int questId)
+        {
+            var cycle = MasterRows("cycles").Select(CycleData).FirstOrDefault(d => d.id == cycleId);
+            if (cycle == null || Now < cycle.startAt || Now >= cycle.endAt || !u.CyclePoints.ContainsKey(cycleId)) return Answer.Error(400, "FORCE_RELOAD_SCREEN", "This event is not held.");
+            var quests = MasterRows("cycle_quests").Where(q => Int(q, "cycleId") == cycleId).OrderBy(q => Int(q, "priority")).ToList();
+            int i = quests.FindIndex(q => Int(q, "id") == questId);
+            if (i < 0 || Int(quests[i], "requiringPoint") > u.CyclePoints[cycleId] || (i > 0 && !u.CycleClearedQuestIds.Contains(Int(quests[i - 1], "id"))))
+                return Answer.Error(400, "FORCE_RELOAD_SCREEN", "This episode is not open yet.");
+            return null;
         }
 
         HpResponseCycleUserDataDetail CycleUser(User u, HpResponseCycleData cycle)

@@ -181,7 +181,7 @@ namespace GameServer
 
         static int Regain(int value, int max, ref long countedAt, long seconds)
         {
-            if (value >= max || countedAt == 0) { countedAt = Now; return value; }
+            if (value >= max || countedAt == 0 || countedAt > Now) { countedAt = Now; return value; }
             long points = (Now - countedAt) / seconds;
             if (value + points >= max) { countedAt = Now; return max; }
             countedAt += points * seconds;

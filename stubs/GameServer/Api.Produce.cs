@@ -25,18 +25,18 @@ namespace GameServer
         partial void RouteProduce()
         {
             Route("GET", "api/user/main/quests", c => new HpResponseMainQuests { quest = new HpResponseMainQuest { clearedIds = c.User.ClearedQuestIds.ToList(), clearedConditionMissionIds = new List<int>() } });
-            Route("GET", "api/main/quests/current/", c => new HpResponseWorkConfirmNormal { questId = c.User.QuestId, deckId = c.User.QuestDeckId, isJustStarting = c.User.QuestId != 0 && c.User.QuestWeeksWorked == 0 });
+            Route("GET", "api/main/quests/current/", c => new HpResponseWorkConfirmNormal { questId = c.User.QuestKind == "main" ? c.User.QuestId : 0, deckId = c.User.QuestDeckId, isJustStarting = c.User.QuestId != 0 && c.User.QuestWeeksWorked == 0 });
             Route("DELETE", "api/main/quests/current/", c => { EndQuest(c.User); return new HpResponseQuestResult(); });
             Route("POST", "api/main/quests/current/starting", c => StartQuest(c.User, c.Read<HpRequestWorkStart>()));
             Route("POST", "api/main/quests/current/working", c => WorkWeek(c.User, c.Read<HpRequestWorkUpdate>()));
             Route("POST", "api/main/quests/current/ending", c => FinishQuest(c.User, c.Read<HpRequestWorkEnd>()));
         }
 
-        static JsonElement? MainQuest(int id) => MasterRows("main_quests").Cast<JsonElement?>().FirstOrDefault(r => Int(r.Value, "id") == id);
+        static JsonElement? MainQuest(int id, string kind = "main") => MasterRows(kind + "_quests").Cast<JsonElement?>().FirstOrDefault(r => Int(r.Value, "id") == id);
 
         // The quest's works in workType order: the work indexes the client shows and sends.
-        static List<JsonElement> QuestWorkRows(JsonElement quest) =>
-            MasterRows("main_quest_works").Where(w => Int(w, "workGroupId") == Int(quest, "workGroupId")).OrderBy(w => Int(w, "workType")).ToList();
+        static List<JsonElement> QuestWorkRows(JsonElement quest, string kind) =>
+            MasterRows(kind + "_quest_works").Where(w => Int(w, "workGroupId") == Int(quest, "workGroupId")).OrderBy(w => Int(w, "workType")).ToList();
 
         static int Draw(IList<int> weights)
         {
@@ -51,24 +51,25 @@ namespace GameServer
         // drawn by the works' weights, each idol's feeling by the quest's feeling rates and wished-for work by the weights.
         // A start of the quest already begun and not yet worked (the client starting again after losing its copy) answers
         // the same weeks and takes nothing more.
-        object StartQuest(User u, HpRequestWorkStart request)
+        object StartQuest(User u, HpRequestWorkStart request, string kind = "main")
         {
-            var quest = MainQuest(request.questId);
+            var quest = MainQuest(request.questId, kind);
             if (quest == null) return Answer.Error(400, "CANCEL", "Unknown quest");
-            var deck = Decks(u).FirstOrDefault(d => d.Id == request.deckId && d.Kind == "main");
+            var deck = EventDecks(u).FirstOrDefault(d => d.Id == request.deckId && d.Kind == (kind == "main" ? "main" : "event"));
             if (deck == null || deck.Cards.Count(id => id != 0) < QuestIdols) return Answer.Error(400, "CANCEL", "The unit needs five idols");
-            bool again = u.QuestId == request.questId && u.QuestDeckId == request.deckId && u.QuestWeeksWorked == 0 && u.QuestWeeks.Count > 0;
+            bool again = u.QuestKind == kind && u.QuestId == request.questId && u.QuestDeckId == request.deckId && u.QuestWeeksWorked == 0 && u.QuestWeeks.Count > 0;
             if (!again)
             {
                 if (u.QuestId != 0) return Answer.Error(400, "CANCEL", "A quest is already running");
                 int cost = Int(quest.Value, "ap");
                 if (u.Ap < cost) return Answer.Error(400, "CANCEL", "Not enough stamina");
                 u.Ap -= cost;
-                var weights = QuestWorkRows(quest.Value).Select(w => Int(w, "weight")).ToList();
+                var weights = QuestWorkRows(quest.Value, kind).Select(w => Int(w, "weight")).ToList();
                 if (weights.Count < QuestWorks) return Answer.Error(400, "CANCEL", "The quest has too few works");
-                var motivation = MasterRows("main_quest_motivations").FirstOrDefault(r => Int(r, "id") == Int(quest.Value, "motivationId"));
+                var motivation = MasterRows(kind + "_quest_motivations").FirstOrDefault(r => Int(r, "id") == Int(quest.Value, "motivationId"));
                 float special = Float(quest.Value, "specialFeelingProbPercent"), good = Float(quest.Value, "goodFeelingProbPercent");
                 u.QuestId = request.questId;
+                u.QuestKind = kind;
                 u.QuestDeckId = request.deckId;
                 u.QuestWeeksWorked = 0;
                 u.QuestWeeks = Enumerable.Range(1, Int(quest.Value, "weeksCount")).Select(week =>
@@ -107,7 +108,7 @@ namespace GameServer
         // size; the chosen idol working alone gains the quest's trust, a pair with the chosen idol the quest's kizuna.
         object WorkWeek(User u, HpRequestWorkUpdate request)
         {
-            var quest = u.QuestId == 0 ? null : MainQuest(u.QuestId);
+            var quest = u.QuestId == 0 ? null : MainQuest(u.QuestId, u.QuestKind);
             if (quest == null) return Answer.Error(400, "CANCEL", "No quest is running");
             int week = u.QuestWeeksWorked + 1;
             var plan = u.QuestWeeks.FirstOrDefault(w => w.WeekNum == week);
@@ -118,7 +119,7 @@ namespace GameServer
                 return Answer.Error(400, "CANCEL", "No assignment for week " + week);
             var others = Enumerable.Range(0, QuestWorks).Select(w => sent.characterAssignedWorkTypes.Where((x, i) => i != sent.selectedCharacterIndex && x == w).Count()).ToList();
             if (!others.SequenceEqual(plan.Assignments)) return Answer.Error(400, "CANCEL", "The assignment is not the week's");
-            var m = MasterRows("main_quest_motivations").First(r => Int(r, "id") == Int(quest.Value, "motivationId"));
+            var m = MasterRows(u.QuestKind + "_quest_motivations").First(r => Int(r, "id") == Int(quest.Value, "motivationId"));
             var charas = QuestCharacters(u);
             for (int work = 0; work < QuestWorks; work++)
             {
@@ -178,7 +179,7 @@ namespace GameServer
         // to their friendships; the motivations stay for the quest's live.
         object FinishQuest(User u, HpRequestWorkEnd request)
         {
-            var quest = u.QuestId == 0 ? null : MainQuest(u.QuestId);
+            var quest = u.QuestId == 0 ? null : MainQuest(u.QuestId, u.QuestKind);
             if (quest == null) return Answer.Error(400, "CANCEL", "No quest is running");
             if (u.QuestWeeksWorked < u.QuestWeeks.Count) return Answer.Error(400, "CANCEL", "The quest's weeks are not over");
             var r = new HpResponseWorkEnd();
@@ -204,6 +205,7 @@ namespace GameServer
             u.QuestTrustExp = new List<int>();
             u.QuestKizunaExp = new Dictionary<int, int>();
             u.QuestEnded = false;
+            u.QuestKind = "main";
         }
     }
 }

@@ -73,16 +73,17 @@ namespace GameServer
         public Dictionary<uint, long> FriendsSince = new Dictionary<uint, long>();
         // marathon event: the user's points, level and cleared quests in each marathon he entered
         public Dictionary<int, MarathonEntry> Marathons = new Dictionary<int, MarathonEntry>();
-        // cycle event: each entered event's points and exp (by cycle id), the event quests cleared, the quest worked, the events whose ranking rewards were given
+        // cycle event: each entered event's points and exp (by cycle id), the event quests cleared, the events whose ranking rewards were given
         public Dictionary<int, int> CyclePoints = new Dictionary<int, int>(), CycleExp = new Dictionary<int, int>();
         public List<int> CycleClearedQuestIds = new List<int>();
-        public int CycleQuestId;
         public List<int> CycleRankingRewarded = new List<int>();
         // saiko live: the running saiko live (season, song difficulty, deck, guest) and the high score of each season's song difficulty
         public int SaikoLiveId, SaikoLiveSongDifficultyId;
         public ulong SaikoLiveDeckId;
         public uint SaikoLiveGuestId;
         public Dictionary<string, int> SaikoHighScores = new Dictionary<string, int>();
+        // the running quest's masters ("main" quests or "cycle" event quests)
+        public string QuestKind = "main";
     }
 
     sealed class Gratuity { public uint From; public int Points; }
