@@ -20,6 +20,8 @@ namespace GameServer
             Route("POST", @"api/cycles/(\d+)/quests/current/starting", c => CycleQuestOpen(c.User, int.Parse(c.Match.Groups[1].Value), c.Read<HpRequestWorkStart>().questId) ?? StartQuest(c.User, c.Read<HpRequestWorkStart>(), "cycle"));
             Route("POST", @"api/cycles/(\d+)/quests/current/working", c => c.User.QuestKind == "cycle" ? WorkWeek(c.User, c.Read<HpRequestWorkUpdate>()) : Answer.Error(400, "CANCEL", "No event quest is running"));
             Route("POST", @"api/cycles/(\d+)/quests/current/ending", c => c.User.QuestKind == "cycle" ? FinishQuest(c.User, c.Read<HpRequestWorkEnd>()) : Answer.Error(400, "CANCEL", "No event quest is running"));
+            Route("POST", @"api/cycles/(\d+)/party_live/entry", c => CyclePartyEntry(c.User, int.Parse(c.Match.Groups[1].Value)));
+            Route("POST", @"api/cycles/(\d+)/auto_live", c => CycleAutoLive(c.User, c.Read<HpRequestCycleAutoLive>()));
             Route("DELETE", @"api/cycles/(\d+)/quests/current/", c => { if (c.User.QuestKind == "cycle") EndQuest(c.User); return new HpResponseQuestResult(); });
         }
 
@@ -152,6 +154,126 @@ namespace GameServer
                     r.rewards.Add(item);
                 }
             }
+            return r;
+        }
+
+        /// <summary>A unit's appeal: each card's vocal, dance and visual at its level (from the card row's min to its max
+        /// at levelMax), summed.</summary>
+        static int UnitAppeal(IEnumerable<HpResponseCard> cards) => cards.Where(c => c.cardId != 0).Sum(card =>
+        {
+            var row = MasterRows("cards").First(r => Int(r, "id") == card.cardId);
+            float at = Int(row, "levelMax") > 1 ? (float)(System.Math.Max(card.level, 1) - 1) / (Int(row, "levelMax") - 1) : 0f;
+            return new[] { "vocal", "dance", "visual" }.Sum(p => (int)(Int(row, p + "Min") + (Int(row, p + "Max") - Int(row, p + "Min")) * at));
+        });
+
+        /// <summary>The party live's four supporters: the user's friends (type 0, their first unit, the song of their best
+        /// score), then the server's bands (`cycle_party_bands`, server only: type, name, level, cards, song) in order.</summary>
+        List<(HpResponseCyclePartyLiveSupporter info, uint id, List<HpResponseCard> cards)> CycleSupporters(User u)
+        {
+            var friends = u.Friends.Select(store.FindUser).Where(f => f != null).Select(f =>
+            {
+                var cards = FriendDeck(f).cards;
+                int best = f.BestScores.OrderByDescending(b => b.Value).Select(b => b.Key).FirstOrDefault();
+                return (new HpResponseCyclePartyLiveSupporter
+                {
+                    type = 0, name = f.Name, level = f.Level, comment = f.Comment,
+                    songId = MasterRows("song_difficulties").Where(d => Int(d, "id") == best).Select(d => Int(d, "songId")).FirstOrDefault(),
+                    medals = ConfiguredMedals(f).Select(m => new HpResponseMedal { id = m, num = Medals(f).GetValueOrDefault(m) }).ToArray(),
+                }, f.Id, cards);
+            });
+            var bands = MasterRows("cycle_party_bands").Select(b =>
+            {
+                var cards = b.GetProperty("cardIds").EnumerateArray().Select(id => new HpResponseCard { cardId = id.GetInt32(), level = Int(b, "cardLevel"), currentCostume = { cardCostumeId = store.CardCostume.GetValueOrDefault(id.GetInt32()) } }).ToList();
+                return (new HpResponseCyclePartyLiveSupporter
+                {
+                    type = Int(b, "type"), name = b.GetProperty("name").GetString(), level = Int(b, "level"), songId = Int(b, "songId"), medals = new HpResponseMedal[0],
+                }, 0u, cards);
+            });
+            var all = friends.Concat(bands).Take(4).Select(s => (info: s.Item1, id: s.Item2, cards: s.Item3)).ToList();
+            foreach (var s in all) s.info.cards = s.cards.Select(c => new HpResponseCyclePartyCard { cardId = c.cardId, costumeId = c.currentCostume.cardCostumeId, limitBreakingsCount = c.limitBreakingsCount, isChanged = c.isChanged }).ToArray();
+            return all;
+        }
+
+        /// <summary>The party live of the running episode (its weeks ended): the supporters, the user's medals, the LP boost
+        /// of the event's boost set (`cycle_boosts` targetType 2) and the auto live, open to every entrant.</summary>
+        object CyclePartyEntry(User u, int cycleId)
+        {
+            if (CycleQuestOf(u, cycleId) == null) return Answer.Error(400, "CANCEL", "No episode of this event is running");
+            var cycle = MasterRows("cycles").Select(CycleData).First(d => d.id == cycleId);
+            return new HpResponseCyclePartyLiveEntry
+            {
+                supporters = CycleSupporters(u).Select(s => s.info).ToList(),
+                user = new HpCycleLiveEntryUser { medals = ConfiguredMedals(u).Select(m => new HpResponseMedal { id = m, num = Medals(u).GetValueOrDefault(m) }).ToArray(), canPlayAutoLive = true },
+                lpBoostAdditionalPercent = CycleLpBoost(cycle),
+            };
+        }
+
+        static int CycleLpBoost(HpResponseCycleData cycle) =>
+            MasterRows("cycle_boosts").Where(b => Int(b, "setId") == cycle.boostSetId && Int(b, "targetType") == 2).Select(b => (int)System.Math.Round((Float(b, "coefficient") - 1f) * 100)).FirstOrDefault();
+
+        /// <summary>The running quest's row when it is an episode of this event whose weeks have ended, else null.</summary>
+        static System.Text.Json.JsonElement? CycleQuestOf(User u, int cycleId) =>
+            u.QuestKind == "cycle" && u.QuestEnded && MainQuest(u.QuestId, "cycle") is System.Text.Json.JsonElement q && Int(q, "cycleId") == cycleId ? q : null;
+
+        /// <summary>The auto live of the running episode: the roulette the client drew must be a row of the event's
+        /// roulette set for the song's difficulty and the percent one of its percents; the user's score is his unit's
+        /// appeal × the song difficulty's level × that percent.</summary>
+        object CycleAutoLive(User u, HpRequestCycleAutoLive request)
+        {
+            var quest = CycleQuestOf(u, request.cycleId);
+            if (quest == null) return Answer.Error(400, "CANCEL", "No episode of this event is running");
+            var cycle = MasterRows("cycles").Select(CycleData).First(d => d.id == request.cycleId);
+            var difficulty = MasterRows("song_difficulties").FirstOrDefault(d => Int(d, "id") == request.songDifficultyId);
+            if (difficulty.ValueKind != System.Text.Json.JsonValueKind.Object || !u.Songs.Contains(Int(difficulty, "songId"))) return Answer.Error(400, "CANCEL", "Unknown song");
+            bool drawn = MasterRows("cycle_auto_live_roulette_difficulties").Any(r => Int(r, "id") == request.rouletteId && Int(r, "setId") == cycle.autoLiveRouletteDifficultySetId && Int(r, "difficulty") == Int(difficulty, "difficulty"))
+                && MasterRows("cycle_auto_live_roulette_success_prob_percents").Any(r => Int(r, "rouletteId") == request.rouletteId && Int(r, "successProbPercent") == request.successProbPercent);
+            if (!drawn) return Answer.Error(400, "CANCEL", "Not a roulette of this live");
+            var deck = EventDecks(u).FirstOrDefault(d => d.Id == request.deckId && d.Kind == "event");
+            if (deck == null) return Answer.Error(400, "CANCEL", "Unknown unit");
+            int score = UnitAppeal(DeckOf(u, deck).cards) * Int(difficulty, "level") * request.successProbPercent / 100;
+            var r = CyclePartyResult(u, cycle, quest.Value, difficulty, score, false);
+            r.liveResult.successProbPercent = request.successProbPercent;
+            return r;
+        }
+
+        /// <summary>A party live's end: each supporter scores its unit's appeal × the song difficulty's level; the party's
+        /// total gives the rank of `cycle_party_live_score_ranks` (the event's partyLiveScoreRankSetId) it reaches, the
+        /// user's score his rank by the episode's rankA/S/SsMinScore (else B); the points are the episode's
+        /// acquireRank{rank}BasePoint of the party's rank, raised by the LP boost's percent, its exp the episode's
+        /// acquireMarathonExp; the episode is cleared and ends.</summary>
+        HpResponseLiveEnding CyclePartyResult(User u, HpResponseCycleData cycle, System.Text.Json.JsonElement quest, System.Text.Json.JsonElement difficulty, int score, bool lpBoost)
+        {
+            var row = MasterRows("cycles").First(c => Int(c, "id") == cycle.id);
+            int level = Int(difficulty, "level");
+            var r = new HpResponseLiveEnding();
+            var party = r.partyLiveResult;
+            party.scoreRankSetId = Int(row, "partyLiveScoreRankSetId");
+            party.supporters = CycleSupporters(u).Select(s => new HpResponseLiveEndingCyclePartyLiveSupporter
+            {
+                id = (int)s.id, name = s.info.name, type = s.info.type, level = s.info.level, songId = s.info.songId,
+                medalIds = s.info.medals.Select(m => m.id).ToList(), cards = s.info.cards.ToList(), score = UnitAppeal(s.cards) * level,
+            }).ToList();
+            party.user.score = score;
+            party.user.rank = 1 + new[] { "rankAMinScore", "rankSMinScore", "rankSsMinScore" }.Count(k => score >= Int(quest, k));
+            foreach (var s in party.supporters) s.rank = 1 + new[] { "rankAMinScore", "rankSMinScore", "rankSsMinScore" }.Count(k => s.score >= Int(quest, k));
+            party.totalScore = score + party.supporters.Sum(s => s.score);
+            party.totalRank = MasterRows("cycle_party_live_score_ranks").Where(k => Int(k, "setId") == party.scoreRankSetId && Int(k, "minScore") <= party.totalScore)
+                .Select(k => Int(k, "rank")).DefaultIfEmpty((int)OrDef.eRANK_TYPE.RANK_B).Max();
+            party.lpBoostAdditionalPercent = lpBoost ? CycleLpBoost(cycle) : 0;
+            int basePoint = Int(quest, "acquireRank" + new[] { "B", "B", "B", "A", "S", "Ss" }[party.totalRank] + "BasePoint");
+            int points = basePoint * (100 + party.lpBoostAdditionalPercent) / 100;
+            party.totalBonus = points - basePoint;
+            r.liveResult.rank = party.user.rank;
+            r.liveResult.score = new HpResponseLiveEndingScore { total = score, best = score };
+            u.CyclePoints[cycle.id] = u.CyclePoints.GetValueOrDefault(cycle.id) + points;
+            u.CycleExp[cycle.id] = u.CycleExp.GetValueOrDefault(cycle.id) + Int(quest, "acquireMarathonExp");
+            if (!u.CycleClearedQuestIds.Contains(u.QuestId)) u.CycleClearedQuestIds.Add(u.QuestId);
+            r.questResult.clearedQuestId = u.QuestId;
+            EndQuest(u);
+            var user = r.user;
+            user.id = (int)u.Id; user.exp = u.Exp; user.level = u.Level; user.producePoint = u.ProducePoint;
+            user.ap = u.Ap; user.apMax = u.ApMax; user.lp = u.Lp; user.lpMax = u.LpMax;
+            user.cycle = CycleUser(u, cycle);
             return r;
         }
 
