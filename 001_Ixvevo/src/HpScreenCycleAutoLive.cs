@@ -65,7 +65,7 @@ public class HpScreenCycleAutoLive : MonoBehaviour
             s_SONG_DIFFUCULTY, 
             () => SkipLive()
         );
-        HpLoadingManager.SetLoadingProcessOnAwake(liveLoader.CbOnLoading);
+        HpLoadingManager.SetLoadingProcessOnAwake(liveLoader.CbOnLoading, false);
     }
 
     void Start()

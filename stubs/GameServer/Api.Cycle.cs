@@ -167,7 +167,7 @@ namespace GameServer
         });
 
         /// <summary>The party live's four supporters: the user's friends (type 0, their first unit, the song of their best
-        /// score), then the server's bands (`cycle_party_bands`, server only: type, name, level, cards, song) in order.</summary>
+        /// score, else the first song), then the server's bands (`cycle_party_bands`, server only: type, name, level, cards, song) in order.</summary>
         List<(HpResponseCyclePartyLiveSupporter info, uint id, List<HpResponseCard> cards)> CycleSupporters(User u)
         {
             var friends = u.Friends.Select(store.FindUser).Where(f => f != null).Select(f =>
@@ -177,7 +177,7 @@ namespace GameServer
                 return (new HpResponseCyclePartyLiveSupporter
                 {
                     type = 0, name = f.Name, level = f.Level, comment = f.Comment,
-                    songId = MasterRows("song_difficulties").Where(d => Int(d, "id") == best).Select(d => Int(d, "songId")).FirstOrDefault(),
+                    songId = MasterRows("song_difficulties").Where(d => Int(d, "id") == best).Select(d => Int(d, "songId")).DefaultIfEmpty(Int(MasterRows("songs").First(), "id")).First(),
                     medals = ConfiguredMedals(f).Select(m => new HpResponseMedal { id = m, num = Medals(f).GetValueOrDefault(m) }).ToArray(),
                 }, f.Id, cards);
             });

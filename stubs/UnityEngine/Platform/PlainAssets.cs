@@ -55,7 +55,7 @@ namespace UnityEngine
                 {
                     try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(x => x != null); }
                 }).ToList();
-                t = all.FirstOrDefault(x => x.FullName == name) ?? all.FirstOrDefault(x => x.Name == name);
+                t = all.FirstOrDefault(x => x.FullName == name) ?? all.FirstOrDefault(x => x.FullName == "UnityEngine." + name) ?? all.FirstOrDefault(x => x.Name == name);
                 return types[name] = t;
             }
         }
