@@ -231,7 +231,7 @@ namespace GameServer
             var deck = EventDecks(u).FirstOrDefault(d => d.Id == request.deckId && d.Kind == "event");
             if (deck == null) return Answer.Error(400, "CANCEL", "Unknown unit");
             int score = UnitAppeal(DeckOf(u, deck).cards) * Int(difficulty, "level") * request.successProbPercent / 100;
-            var r = CyclePartyResult(u, cycle, quest.Value, difficulty, score, false);
+            var r = CyclePartyResult(u, cycle, quest.Value, difficulty, score, false, deck);
             r.liveResult.successProbPercent = request.successProbPercent;
             return r;
         }
@@ -240,8 +240,8 @@ namespace GameServer
         /// total gives the rank of `cycle_party_live_score_ranks` (the event's partyLiveScoreRankSetId) it reaches, the
         /// user's score his rank by the episode's rankA/S/SsMinScore (else B); the points are the episode's
         /// acquireRank{rank}BasePoint of the party's rank, raised by the LP boost's percent, its exp the episode's
-        /// acquireMarathonExp; the episode is cleared and ends.</summary>
-        HpResponseLiveEnding CyclePartyResult(User u, HpResponseCycleData cycle, System.Text.Json.JsonElement quest, System.Text.Json.JsonElement difficulty, int score, bool lpBoost)
+        /// acquireMarathonExp, the producer's exp its acquireUserExp; the episode is cleared and ends.</summary>
+        HpResponseLiveEnding CyclePartyResult(User u, HpResponseCycleData cycle, System.Text.Json.JsonElement quest, System.Text.Json.JsonElement difficulty, int score, bool lpBoost, SavedDeck deck)
         {
             var row = MasterRows("cycles").First(c => Int(c, "id") == cycle.id);
             int level = Int(difficulty, "level");
@@ -267,6 +267,8 @@ namespace GameServer
             r.liveResult.score = new HpResponseLiveEndingScore { total = score, best = score };
             u.CyclePoints[cycle.id] = u.CyclePoints.GetValueOrDefault(cycle.id) + points;
             u.CycleExp[cycle.id] = u.CycleExp.GetValueOrDefault(cycle.id) + Int(quest, "acquireMarathonExp");
+            u.Exp += Int(quest, "acquireUserExp");
+            u.Level = MasterRows("levels").Where(l => Int(l, "exp") <= u.Exp).Select(l => Int(l, "level")).DefaultIfEmpty(u.Level).Max();
             if (!u.CycleClearedQuestIds.Contains(u.QuestId)) u.CycleClearedQuestIds.Add(u.QuestId);
             r.questResult.clearedQuestId = u.QuestId;
             EndQuest(u);
@@ -274,6 +276,8 @@ namespace GameServer
             user.id = (int)u.Id; user.exp = u.Exp; user.level = u.Level; user.producePoint = u.ProducePoint;
             user.ap = u.Ap; user.apMax = u.ApMax; user.lp = u.Lp; user.lpMax = u.LpMax;
             user.cycle = CycleUser(u, cycle);
+            user.cards = DeckOf(u, deck).cards.Where(card => card.cardId != 0).ToList();
+            user.characters = user.cards.Select(card => Characters(u).First(ch => ch.characterId == store.CardCharacter.GetValueOrDefault(card.cardId))).ToList();
             return r;
         }
 
