@@ -260,7 +260,7 @@ namespace GameServer
             party.totalRank = MasterRows("cycle_party_live_score_ranks").Where(k => Int(k, "setId") == party.scoreRankSetId && Int(k, "minScore") <= party.totalScore)
                 .Select(k => Int(k, "rank")).DefaultIfEmpty((int)OrDef.eRANK_TYPE.RANK_B).Max();
             party.lpBoostAdditionalPercent = lpBoost ? CycleLpBoost(cycle) : 0;
-            int basePoint = Int(quest, "acquireRank" + new[] { "B", "B", "B", "A", "S", "Ss" }[party.totalRank] + "BasePoint");
+            int basePoint = Int(quest, "acquireRank" + new[] { "B", "B", "A", "S", "Ss" }[party.totalRank] + "BasePoint");
             int points = basePoint * (100 + party.lpBoostAdditionalPercent) / 100;
             party.totalBonus = points - basePoint;
             r.liveResult.rank = party.user.rank;
