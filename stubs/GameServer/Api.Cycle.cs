@@ -22,6 +22,8 @@ namespace GameServer
             Route("POST", @"api/cycles/(\d+)/quests/current/ending", c => c.User.QuestKind == "cycle" ? FinishQuest(c.User, c.Read<HpRequestWorkEnd>()) : Answer.Error(400, "CANCEL", "No event quest is running"));
             Route("POST", @"api/cycles/(\d+)/party_live/entry", c => CyclePartyEntry(c.User, int.Parse(c.Match.Groups[1].Value)));
             Route("POST", @"api/cycles/(\d+)/auto_live", c => CycleAutoLive(c.User, c.Read<HpRequestCycleAutoLive>()));
+            Route("POST", @"api/cycles/(\d+)/live/starting", c => CycleLiveStarting(c, int.Parse(c.Match.Groups[1].Value)));
+            Route("POST", @"api/cycles/(\d+)/live/ending", c => CycleLiveEnding(c.User, int.Parse(c.Match.Groups[1].Value), c.Read<HpRequestLiveEnding>()));
             Route("DELETE", @"api/cycles/(\d+)/quests/current/", c => { if (c.User.QuestKind == "cycle") EndQuest(c.User); return new HpResponseQuestResult(); });
         }
 
@@ -233,6 +235,41 @@ namespace GameServer
             int score = UnitAppeal(DeckOf(u, deck).cards) * Int(difficulty, "level") * request.successProbPercent / 100;
             var r = CyclePartyResult(u, cycle, quest.Value, difficulty, score, false, deck);
             r.liveResult.successProbPercent = request.successProbPercent;
+            return r;
+        }
+
+        /// <summary>The party live of the running episode, played: as the quest's live (its song and unit kept), the LP
+        /// boost taking one LP (refused without it).</summary>
+        object CycleLiveStarting(Call c, int cycleId)
+        {
+            var u = c.User;
+            var request = c.Read<HpRequestCycleEventLiveStarting>();
+            if (CycleQuestOf(u, cycleId) == null) return Answer.Error(400, "CANCEL", "No episode of this event is running");
+            if (request.isLpBoost && u.Lp < 1) return Answer.Error(400, "CANCEL", "Not enough LP");
+            var answer = LiveStarting(c);
+            if (answer is Answer) return answer;
+            if (request.isLpBoost) u.Lp--;
+            u.CycleLpBoost = request.isLpBoost;
+            ((HpResponseLiveStarting)answer).user = StatusPoints(u);
+            return answer;
+        }
+
+        /// <summary>The played party live's end: the reported score is the user's, the rest as the auto live's.</summary>
+        object CycleLiveEnding(User u, int cycleId, HpRequestLiveEnding request)
+        {
+            var quest = CycleQuestOf(u, cycleId);
+            if (quest == null || u.LiveSongDifficultyId == 0) return Answer.Error(400, "CANCEL", "No live is running");
+            var difficulty = MasterRows("song_difficulties").First(d => Int(d, "id") == u.LiveSongDifficultyId);
+            var deck = EventDecks(u).First(d => d.Id == u.LiveDeckId);
+            int score = request.liveResult.score.total;
+            if (score > u.BestScores.GetValueOrDefault(u.LiveSongDifficultyId)) u.BestScores[u.LiveSongDifficultyId] = score;
+            var r = CyclePartyResult(u, MasterRows("cycles").Select(CycleData).First(d => d.id == cycleId), quest.Value, difficulty, score, u.CycleLpBoost, deck);
+            r.liveResult.judgment = new HpResponseLiveEndingJudgement { perfect = request.liveResult.judgment.perfect, great = request.liveResult.judgment.great, good = request.liveResult.judgment.good, miss = request.liveResult.judgment.miss, lost = request.liveResult.judgment.lost };
+            r.liveResult.combo.max = request.liveResult.combo.max;
+            CountAction(u, LiveClearAction);
+            u.LiveSongDifficultyId = 0;
+            u.LiveDeckId = 0;
+            u.CycleLpBoost = false;
             return r;
         }
 

@@ -84,6 +84,8 @@ namespace GameServer
         public Dictionary<string, int> SaikoHighScores = new Dictionary<string, int>();
         // the running quest's masters ("main" quests or "cycle" event quests)
         public string QuestKind = "main";
+        // cycle event: the running party live takes the LP boost
+        public bool CycleLpBoost;
     }
 
     sealed class Gratuity { public uint From; public int Points; }
