@@ -302,7 +302,8 @@ namespace GameServer
             party.totalBonus = points - basePoint;
             r.liveResult.rank = party.user.rank;
             r.liveResult.score = new HpResponseLiveEndingScore { total = score, best = score };
-            u.CyclePoints[cycle.id] = u.CyclePoints.GetValueOrDefault(cycle.id) + points;
+            int before = u.CyclePoints.GetValueOrDefault(cycle.id);
+            u.CyclePoints[cycle.id] = before + points;
             u.CycleExp[cycle.id] = u.CycleExp.GetValueOrDefault(cycle.id) + Int(quest, "acquireMarathonExp");
             u.Exp += Int(quest, "acquireUserExp");
             u.Level = MasterRows("levels").Where(l => Int(l, "exp") <= u.Exp).Select(l => Int(l, "level")).DefaultIfEmpty(u.Level).Max();
@@ -313,9 +314,33 @@ namespace GameServer
             user.id = (int)u.Id; user.exp = u.Exp; user.level = u.Level; user.producePoint = u.ProducePoint;
             user.ap = u.Ap; user.apMax = u.ApMax; user.lp = u.Lp; user.lpMax = u.LpMax;
             user.cycle = CycleUser(u, cycle);
+            CyclePointRewards(u, cycle, before, before + points, user.cycle);
             user.cards = DeckOf(u, deck).cards.Where(card => card.cardId != 0).ToList();
             user.characters = user.cards.Select(card => Characters(u).First(ch => ch.characterId == store.CardCharacter.GetValueOrDefault(card.cardId))).ToList();
             return r;
+        }
+
+        /// <summary>Points passing a `cycle_points` row give its `cycle_point_rewards` to the present box; past the last
+        /// row, each `cycle_iterating_points` iteratingPoint more gives one `cycle_iterating_point_rewards` row drawn by
+        /// its weight.</summary>
+        void CyclePointRewards(User u, HpResponseCycleData cycle, int before, int after, HpResponseCycleUserDataDetail detail)
+        {
+            var rows = MasterRows("cycle_points").Where(p => Int(p, "cycleId") == cycle.id).ToList();
+            foreach (var p in rows.Where(p => Int(p, "requiringPoint") > before && Int(p, "requiringPoint") <= after))
+            {
+                foreach (var w in MasterRows("cycle_point_rewards").Where(w => Int(w, "pointId") == Int(p, "id")))
+                    GivePresent(u, w.GetProperty("itemType").GetString(), Int(w, "itemId"), Int(w, "quantity"), cycle.title + ": " + Int(p, "requiringPoint") + " pt reward");
+                detail.pointRewards.Add(new HpResponseEventPointReward { pointId = Int(p, "id") });
+            }
+            var it = MasterRows("cycle_iterating_points").FirstOrDefault(i => Int(i, "cycleId") == cycle.id);
+            int last = rows.Select(p => Int(p, "requiringPoint")).DefaultIfEmpty(0).Max(), step = it.ValueKind == System.Text.Json.JsonValueKind.Object ? Int(it, "iteratingPoint") : 0;
+            var choices = MasterRows("cycle_iterating_point_rewards").Where(w => step > 0 && Int(w, "pointId") == Int(it, "id")).ToList();
+            for (int n = System.Math.Max(0, before - last) / System.Math.Max(step, 1) + 1; choices.Count > 0 && last + n * step <= after; n++)
+            {
+                var w = choices[Draw(choices.Select(c => Int(c, "weight")).ToList())];
+                GivePresent(u, w.GetProperty("itemType").GetString(), Int(w, "itemId"), Int(w, "quantity"), cycle.title + ": " + (last + n * step) + " pt reward");
+                detail.iteratingPointRewards.Add(new HpResponseEventIteratingPointReward { pointId = Int(it, "id"), rewardId = Int(w, "id") });
+            }
         }
 
         /// <summary>1 + the number of users holding more points in the event.</summary>

@@ -29,10 +29,12 @@ namespace Ixvevo.Tests
             WaitForScreen("ScreenCycleEvent");
         }
 
-        /// <summary>Taps the button at path each half second it takes taps until done (a page's button that opens once its counting ends).</summary>
+        /// <summary>Taps the button at path each half second it takes taps until done (a page's button that opens once its counting ends),
+        /// closing a level-up or a point reward shown on the way.</summary>
         static void TapUntil(string path, Func<bool> done) => WaitFor(() =>
         {
-            if (Ui.TryFind("DialogProducerLvUp/closeButton") != null && Ui.InputOpen && Time.frameCount % 30 == 0) Ui.Tap("DialogProducerLvUp/closeButton");
+            var close = new[] { "DialogProducerLvUp/closeButton", "DialogRewardSingle/closeButton" }.FirstOrDefault(p => Ui.TryFind(p) != null);
+            if (close != null && Ui.InputOpen && Time.frameCount % 30 == 0) Ui.Tap(close);
             else if (Ui.TryFind(path)?.GetComponent<HpButton>()?.enabled == true && Ui.InputOpen && Time.frameCount % 30 == 0) Ui.Tap(path);
             return done();
         }, path);
