@@ -196,8 +196,8 @@ namespace GameServer
             return all;
         }
 
-        /// <summary>The party live of the running episode (its weeks ended): the supporters, the user's medals, the LP boost
-        /// of the event's boost set (`cycle_boosts` targetType 2) and the auto live, open to every entrant.</summary>
+        /// <summary>The party live of the running episode (its weeks ended): the supporters, the user's medals, the LP boost's
+        /// percent (the event's lpBoostAdditionalPercent) and the auto live, open to every entrant.</summary>
         object CyclePartyEntry(User u, int cycleId)
         {
             if (CycleQuestOf(u, cycleId) == null) return Answer.Error(400, "CANCEL", "No episode of this event is running");
@@ -210,8 +210,7 @@ namespace GameServer
             };
         }
 
-        static int CycleLpBoost(HpResponseCycleData cycle) =>
-            MasterRows("cycle_boosts").Where(b => Int(b, "setId") == cycle.boostSetId && Int(b, "targetType") == 2).Select(b => (int)System.Math.Round((Float(b, "coefficient") - 1f) * 100)).FirstOrDefault();
+        static int CycleLpBoost(HpResponseCycleData cycle) => Int(MasterRows("cycles").First(c => Int(c, "id") == cycle.id), "lpBoostAdditionalPercent");
 
         /// <summary>The running quest's row when it is an episode of this event whose weeks have ended, else null.</summary>
         static System.Text.Json.JsonElement? CycleQuestOf(User u, int cycleId) =>
@@ -250,7 +249,7 @@ namespace GameServer
             if (answer is Answer) return answer;
             if (request.isLpBoost) u.Lp--;
             u.CycleLpBoost = request.isLpBoost;
-            ((HpResponseLiveStarting)answer).user = StatusPoints(u);
+            ((HpResponseLiveStarting)answer).user = Stamina(u, new HpResponseStatusPoints());
             return answer;
         }
 
@@ -312,7 +311,7 @@ namespace GameServer
             EndQuest(u);
             var user = r.user;
             user.id = (int)u.Id; user.exp = u.Exp; user.level = u.Level; user.producePoint = u.ProducePoint;
-            user.ap = u.Ap; user.apMax = u.ApMax; user.lp = u.Lp; user.lpMax = u.LpMax;
+            Stamina(u, user);
             user.cycle = CycleUser(u, cycle);
             CyclePointRewards(u, cycle, before, before + points, user.cycle);
             user.cards = DeckOf(u, deck).cards.Where(card => card.cardId != 0).ToList();
