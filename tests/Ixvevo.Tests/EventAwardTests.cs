@@ -26,10 +26,11 @@ namespace Ixvevo.Tests
         static (JsonNode at, string key) Points(JsonNode user, string path) =>
             (path.Split('/').SkipLast(1).Aggregate(user, (n, k) => n?[k]), path.Split('/')[^1]);
 
-        /// <summary>The user's points in event 1 as the server keeps them. Points are earned by the event lives, which are
-        /// not here: a user holding none is given some in the stopped server's state file.</summary>
-        static int PointsHeld(string path, int give)
+        /// <summary>The user's points in cycle 1 as the server keeps them. Cycle points are earned by the cycle's lives, which
+        /// are not here: a user holding none is given some in the stopped server's state file.</summary>
+        static int CyclePointsHeld(int give)
         {
+            const string path = "CyclePoints/1";
             var (at, key) = Points(Me(State()), path);
             if ((int)at[key] > 0) return (int)at[key];
             Boot.Stop();
@@ -78,14 +79,17 @@ namespace Ixvevo.Tests
         static int Rank(string path, int points) =>
             1 + State()["Users"].AsArray().Count(u => Points(u, path) is var (at, key) && at?[key] != null && (int)at[key] > points);
 
+        /// <summary>The user earns points in the marathon's event live; after the results its top shows the awards of the
+        /// points the server keeps.</summary>
         [Fact]
         public void AfterTheResultsTheMarathonTopShowsTheAwardsOfTheFinalPointsOnce()
         {
             ToMyPage();
             TapWhenShown("btnPRODUCE");
             TapWhenShown("eventStoryButton");
-            WaitForScreen("ScreenMarathonEvent");
-            int points = PointsHeld("Marathons/1/Point", 400);
+            PlayMarathonEventLive(30, 40);
+            int points = (int)Me(State())["Marathons"]["1"]["Point"];
+            Assert.True(points > 0, "the event live's points");
             ToMyPage();
             AfterResults("marathons", () =>
             {
@@ -105,7 +109,7 @@ namespace Ixvevo.Tests
             TapWhenShown("btnPRODUCE");
             TapWhenShown("subEventStoryButton");
             WaitForScreen("ScreenCycleEvent");
-            int points = PointsHeld("CyclePoints/1", 250);
+            int points = CyclePointsHeld(250);
             ToMyPage();
             AfterResults("cycles", () =>
             {

@@ -105,21 +105,7 @@ namespace Ixvevo.Tests
         {
             ToEventTop();
             int before = EventPoints().mine;
-            TapWhenShown("ScreenMarathonEvent/eventLiveButton");
-            WaitForScreen("ScreenMarathonEventLiveTop");
-            TapWhenShown("liveStartButton");                 // a song whose data is not on the device yet is downloaded first
-            WaitFor(() => Host.Ui.TryFind("DialogCommonAssetDownload/textDescription")?.GetComponent<UnityEngine.UI.Text>().text.StartsWith("Download Song data") == true
-                || OmniRhythmManager.I != null, "the download's size or the live");
-            if (OmniRhythmManager.I == null)
-            {
-                TapWhenShown("DialogCommonAssetDownload/buttonOK");
-                WaitFor(() => Host.Ui.TryFind("DialogCommonAssetDownload") == null && Host.Ui.InputOpen, "the download");
-                Engine.Step(60);
-                TapWhenShown("liveStartButton");
-            }
-            WaitFor(() => OmniRhythmManager.I != null && Model != null && Model.lNowSample > 0, "the song playing");
-            foreach (int tick in new[] { 30, 40 }) TapAt(tick);
-            WaitForScreen("ScreenRhythmResultGroup");
+            PlayMarathonEventLive(30, 40);
             int score = int.Parse(TextAt("totalScoreValue"));
             Assert.Equal("2", TextAt("countPerfectValue"));
             Assert.Equal(before + score / 100, EventPoints().mine);

@@ -140,6 +140,27 @@ namespace Ixvevo.Tests
             TapWhenShown("buttonStartProduceByAP");
         }
 
+        /// <summary>From the marathon's top: its event live (a song whose data is not on the device yet is downloaded first),
+        /// the finger tapping at each chart tick, until the result.</summary>
+        public static void PlayMarathonEventLive(params int[] ticks)
+        {
+            TapWhenShown("ScreenMarathonEvent/eventLiveButton");
+            WaitForScreen("ScreenMarathonEventLiveTop");
+            TapWhenShown("liveStartButton");
+            WaitFor(() => Ui.TryFind("DialogCommonAssetDownload/textDescription")?.GetComponent<Text>().text.StartsWith("Download Song data") == true
+                || OmniRhythmManager.I != null, "the download's size or the live");
+            if (OmniRhythmManager.I == null)
+            {
+                TapWhenShown("DialogCommonAssetDownload/buttonOK");
+                WaitFor(() => Ui.TryFind("DialogCommonAssetDownload") == null && Ui.InputOpen, "the download");
+                Engine.Step(60);
+                TapWhenShown("liveStartButton");
+            }
+            WaitFor(() => OmniRhythmManager.I != null && Model != null && Model.lNowSample > 0, "the song playing");
+            foreach (int tick in ticks) TapAt(tick);
+            WaitForScreen("ScreenRhythmResultGroup");
+        }
+
         /// <summary>A quest's week from its idol select: the third idol takes the second work, the work is watched through to
         /// its result, whose next button (the quest type's) is pressed.</summary>
         public static void WorkOneWeek(HpDef.eQUEST_TYPE questType)
