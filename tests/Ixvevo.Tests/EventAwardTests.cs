@@ -80,7 +80,7 @@ namespace Ixvevo.Tests
             1 + State()["Users"].AsArray().Count(u => Points(u, path) is var (at, key) && at?[key] != null && (int)at[key] > points);
 
         /// <summary>The user earns points in the marathon's event live; after the results its top shows the awards of the
-        /// points the server keeps.</summary>
+        /// points the server keeps, which give nothing (the point rewards were given with the points).</summary>
         [Fact]
         public void AfterTheResultsTheMarathonTopShowsTheAwardsOfTheFinalPointsOnce()
         {
@@ -91,6 +91,7 @@ namespace Ixvevo.Tests
             int points = (int)Me(State())["Marathons"]["1"]["Point"];
             Assert.True(points > 0, "the event live's points");
             ToMyPage();
+            int presents = ServerUser().GetProperty("Presents").GetArrayLength();
             AfterResults("marathons", () =>
             {
                 TapWhenShown("btnPRODUCE");
@@ -98,6 +99,7 @@ namespace Ixvevo.Tests
                 TapWhenShown("eventStoryButton");
                 CeremonyShows("marathon_awards", "marathonId", points, Rank("Marathons/1/Point", points), "ScreenMarathonEvent");
                 Assert.Equal(points.ToString(), TextAt("ScreenMarathonEvent/currentTotalPointText"));
+                Assert.Equal(presents, ServerUser().GetProperty("Presents").GetArrayLength());
             });
             ToMyPage();
         }
