@@ -100,6 +100,8 @@ namespace GameServer
         {
             var edited = EditDecks(u, new HpRequestDeckEdit { decks = request.decks });
             if (edited is Answer error) return error;
+            // My Page shows the edited unit, its first idol in the centre.
+            Decks(u).First(d => d.Kind == "myDesk").Cards = Decks(u).First(d => d.Id == request.decks[0].id).Cards.ToList();
             AdvanceTutorial(u, request.status);
             return new HpResponseTutorialDeckEdit { isTutee = !u.TutorialFinished, status = u.TutorialStatus, decks = ((HpResponseDeckEdit)edited).decks };
         }
