@@ -20,8 +20,8 @@ namespace GameServer
             Route("POST", "api/tutorials/gashas/drawing", c => TutorialGasha(c.User, c.Read<HpRequestTutorialUpdate>().status));
             Route("PUT", "api/tutorials/decks", c => TutorialDecks(c.User, c.Read<HpRequestTutorialDeckEdit>()));
             Route("POST", "api/tutorials/quests/current/starting", c => TutorialWorkStart(c.User, c.Read<HpRequestWorkStart>()));
-            Route("POST", "api/tutorials/quests/current/ending", c => TutorialWorkEnd(c.User, c.Read<HpRequestWorkEnd>().status));
-            Route("DELETE", "api/tutorials/quests/current/", c => { c.User.QuestId = 0; c.User.QuestDeckId = 0; return new HpResponseQuestResult(); });
+            Route("POST", "api/tutorials/quests/current/ending", c => TutorialWorkEnd(c.User, c.Read<HpRequestWorkEnd>()));
+            Route("DELETE", "api/tutorials/quests/current/", c => { EndQuest(c.User); return new HpResponseQuestResult(); });
             Route("POST", "api/tutorials/quests/current/live/starting", c => TutorialLive<HpResponseLiveStarting>(c, LiveStarting(c), (r, s) => r.status = s, c.Read<HpRequestLiveStarting>().status));
             Route("POST", "api/tutorials/quests/current/live/ending", c => TutorialLive<HpResponseLiveEnding>(c, LiveEnding(c), (r, s) => { r.status = s; r.isTutee = !c.User.TutorialFinished; }, (int)HpTutorialManager.eTUTORIAL.LIVE_TEST));
             Route("POST", @"api/tutorials/user/cards/(\d+)/sp_lesson/(vocal|change)", TutorialSpLesson);
@@ -106,21 +106,23 @@ namespace GameServer
             return new HpResponseTutorialDeckEdit { isTutee = !u.TutorialFinished, status = u.TutorialStatus, decks = ((HpResponseDeckEdit)edited).decks };
         }
 
-        // The tutorial's work costs no AP: the quest and deck are kept as the current quest.
+        // The tutorial's work is the main quest's: its weeks reserved at the start (the tutorial quest costs no AP).
         object TutorialWorkStart(User u, HpRequestWorkStart request)
         {
-            if (!MasterRows("main_quests").Any(q => Int(q, "id") == request.questId)) return Answer.Error(400, "", "Unknown quest");
-            u.QuestId = request.questId;
-            u.QuestDeckId = request.deckId;
+            var started = StartQuest(u, request);
+            if (started is not HpResponseWorkStart r) return started;
             AdvanceTutorial(u, request.status);
-            return new HpResponseWorkStart { isTutee = !u.TutorialFinished, status = u.TutorialStatus, user = StatusPoints(u) };
+            r.isTutee = !u.TutorialFinished; r.status = u.TutorialStatus;
+            return r;
         }
 
-        object TutorialWorkEnd(User u, int status)
+        object TutorialWorkEnd(User u, HpRequestWorkEnd request)
         {
-            if (u.QuestId == 0) return Answer.Error(400, "", "No work is running");
-            AdvanceTutorial(u, status);
-            return new HpResponseWorkEnd { isTutee = !u.TutorialFinished, status = u.TutorialStatus };
+            var ended = FinishQuest(u, request);
+            if (ended is not HpResponseWorkEnd r) return ended;
+            AdvanceTutorial(u, request.status);
+            r.isTutee = !u.TutorialFinished; r.status = u.TutorialStatus;
+            return r;
         }
 
         // The live of the tutorial is the main quest's live, the answer carrying the tutorial status it moves to.
