@@ -63,7 +63,7 @@ namespace Ixvevo.Tests
             Enumerable.Range(0, times).SelectMany(_ => new[] { "press 568 320", "step 3", "release", "step 90" }).ToArray();
 
         [Fact]
-        public void ANewUserChoosingTheFirstIdolInTheFirstScoutHoldsHerCardScoutsTenFreeAndLeadsHerUnit()
+        public void ANewUserChoosingTheFirstIdolInTheFirstScoutHoldsHerCardScoutsTenFreeLeadsHerUnitAndStartsTheFirstWork()
         {
             string output = Play(new[]
             {
@@ -86,10 +86,18 @@ namespace Ixvevo.Tests
                 "step 300", "screen", "tap Item-0/FaceIconParent/FaceIcon(Clone)/ButtonFaceIcon", "step 300", "tap DialogIdolChange/buttonDecide",
                 "step 300", "tap TutorialNaviChara(Clone)/nextButton", "step 120", "tap Recommend/buttonRecommendEdit", "step 120",
                 "tap DeckEdit(Clone)/buttonSave", "step 600", "screen",
+            }).Concat(new[]
+            {
+                "step 120", "tap TutorialNaviChara(Clone)/nextButton", "step 120", "tap TutorialNaviChara(Clone)/nextButton", "step 120",
+            }).Concat(TapScreen(1)).Concat(new[]
+            {
+                "tap TutorialNaviChara(Clone)/nextButton", "step 120", "tap ScreenMyPage/btnPRODUCE", "step 600",
+                "tap TutorialNaviChara(Clone)/nextButton", "step 120", "tap mainStoryButton", "step 600", "tap Item-0/buttonGoToNext", "step 600",
+                "tap Item-0/button", "step 600", "tap TutorialNaviChara(Clone)/nextButton", "step 120", "tap buttonStartProduceByAP", "step 900", "screen",
             }).ToArray());
 
             var screens = output.Split("screen: ").Skip(1).ToArray();
-            Assert.True(screens.Length == 8, output);
+            Assert.True(screens.Length == 9, output);
             Assert.StartsWith("ScreenCharageki", screens[0]);
             Assert.StartsWith("ScreenProduceSelectGroup", screens[1]);
             Assert.Contains("textTitle \"First Scout\"", screens[1]);
@@ -119,8 +127,21 @@ namespace Ixvevo.Tests
             var cards = unit.GetProperty("Cards").EnumerateArray().Select(c => c.GetUInt64()).ToArray();
             Assert.Equal(15001UL, cards[2] % 1000000);
             Assert.DoesNotContain(0UL, cards);
-            Assert.Equal((int)HpTutorialManager.eTUTORIAL.UNIT_EDIT, User().GetProperty("TutorialStatus").GetInt32());
             Assert.StartsWith("ScreenMyPage", screens[7]);
+
+            // My Page shows the edited unit, the first idol greeting in the centre; the tutorial quest's work starts free,
+            // its weeks reserved by the server, the first idol in the centre of the idol select.
+            Assert.Contains("V_CHARACTER_NAME \"Aoi\"", screens[7]);
+            Assert.Equal(cards, User().GetProperty("Decks").EnumerateArray().First(d => d.GetProperty("Kind").GetString() == "myDesk")
+                .GetProperty("Cards").EnumerateArray().Select(c => c.GetUInt64()).ToArray());
+            Assert.StartsWith("ScreenWorkGroup", screens[8]);
+            var centre = screens[8].Substring(screens[8].IndexOf("Item-2"));
+            Assert.Contains("textIdolName \"Aoi\"", centre.Substring(0, centre.IndexOf("Item-3")));
+            Assert.Equal(9999, User().GetProperty("QuestId").GetInt32());
+            Assert.Equal(2, User().GetProperty("QuestWeeks").GetArrayLength());
+            Assert.Equal(User().GetProperty("ApMax").GetInt32(), User().GetProperty("Ap").GetInt32());
+            Assert.Equal((int)HpTutorialManager.eTUTORIAL.PRODUCE_TOP, User().GetProperty("TutorialStatus").GetInt32());
+            Assert.False(User().GetProperty("TutorialFinished").GetBoolean());
         }
     }
 }
