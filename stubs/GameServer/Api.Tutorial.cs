@@ -134,25 +134,42 @@ namespace GameServer
             return answer;
         }
 
-        // The first special lesson (vocal), then the second (the type taken least so far): the card's lesson as the special lesson gives it.
+        // The first special lesson (vocal); the second ("change") takes the rest of the card's board in the order the screen
+        // stamps it, a vocal lesson kept for the last, so the board's last cell changes the card.
         object TutorialSpLesson(Call c)
         {
             var request = c.Read<HpRequestTutorialDoSpLesson>();
-            string type = c.Match.Groups[2].Value;
-            if (type == "change")
+            string userCard = c.Match.Groups[1].Value;
+            bool change = c.Match.Groups[2].Value == "change";
+            int cardId = UserCard(c);
+            var lessons = new List<HpResponseDoSpLesson>();
+            do
             {
-                var g = Growth(c.User, UserCard(c));
-                string next = g.VocalLessons <= g.DanceLessons && g.VocalLessons <= g.VisualLessons ? "vocal" : g.DanceLessons <= g.VisualLessons ? "dance" : "visual";
-                c.Match = Regex.Match(c.Match.Groups[1].Value + "/" + next, @"(\d+)/(\w+)");
-            }
-            var done = SpLesson(c);
-            if (done is Answer error) return error;
-            var lesson = (HpResponseDoSpLesson)done;
+                if (change)
+                {
+                    string next = LessonsLeft(c.User, cardId, "vocal") > 1 ? "vocal" : LessonsLeft(c.User, cardId, "dance") > 0 ? "dance"
+                        : LessonsLeft(c.User, cardId, "visual") > 0 ? "visual" : "vocal";
+                    c.Match = Regex.Match(userCard + "/" + next, @"(\d+)/(\w+)");
+                }
+                var done = SpLesson(c);
+                if (done is Answer error) return error;
+                lessons.Add((HpResponseDoSpLesson)done);
+            } while (change && new[] { "vocal", "dance", "visual" }.Sum(t => LessonsLeft(c.User, cardId, t)) > 0);
             AdvanceTutorial(c.User, request.status);
+            var last = lessons.Last();
+            last.user.items = lessons.SelectMany(l => l.user.items).GroupBy(i => i.itemId).Select(g => g.Last()).ToList();
             return new HpResponseTutorialDoSpLesson
             {
-                isTutee = !c.User.TutorialFinished, status = c.User.TutorialStatus, card = lesson.card, rewards = lesson.rewards, user = lesson.user,
+                isTutee = !c.User.TutorialFinished, status = c.User.TutorialStatus, card = last.card, rewards = lessons.SelectMany(l => l.rewards).ToList(), user = last.user,
             };
+        }
+
+        int LessonsLeft(User u, int cardId, string type)
+        {
+            var g = Growth(u, cardId);
+            int spLessonId = Masters.Int(Masters.Row("cards", cardId), "spLessonId");
+            int menus = Masters.Rows("sp_lesson_menus").Count(m => Masters.Int(m, "spLessonId") == spLessonId && Masters.Int(m, "isLimitBreaking") == 0 && m.GetProperty("type").GetString() == type);
+            return menus - (type == "vocal" ? g.VocalLessons : type == "dance" ? g.DanceLessons : g.VisualLessons);
         }
 
         // The name is kept (not blank, at most ProducerNameMax letters); the registration is the tutorial's last step.
