@@ -62,8 +62,20 @@ namespace Ixvevo.Tests
         static string[] TapScreen(int times) =>
             Enumerable.Range(0, times).SelectMany(_ => new[] { "press 568 320", "step 3", "release", "step 90" }).ToArray();
 
+        static string[] Touch(int times, int wait) =>
+            Enumerable.Range(0, times).SelectMany(_ => new[] { "press 568 600", "step 3", "release", "step " + wait }).ToArray();
+
+        const string Navi = "tap TutorialNaviChara(Clone)/nextButton", Vocal = "lessonButtonParentUpper/SpLessonButtonVocal(Clone)";
+
+        // A week of the tutorial's work: the guide, the centre idol, the guide, her wished-for work (the one sheet enabled),
+        // the working skipped by touches, the guide and the picture pages of the result.
+        static string[] Week() => new[] { Navi, "WorkSelectIdol(Clone)/idolList/Item-2/buttonSelectIdol", Navi }
+            .Concat(new[] { "", "#1", "#2", "#3" }.Select(n => "WorkSheet(Clone)" + n + "/buttonMove"))
+            .SelectMany(t => new[] { t.StartsWith("tap") ? t : "tap " + t, "step 200" }).Append("step 400")
+            .Concat(Touch(4, 200)).Concat(new[] { Navi, "step 200", "tap DialogImageDescription/buttonClose", "step 200" }).ToArray();
+
         [Fact]
-        public void ANewUserChoosingTheFirstIdolInTheFirstScoutHoldsHerCardScoutsTenFreeLeadsHerUnitAndStartsTheFirstWork()
+        public void ANewUserChoosingTheFirstIdolInTheFirstScoutHoldsHerCardAtTheEndOfTheTutorial()
         {
             string output = Play(new[]
             {
@@ -94,10 +106,24 @@ namespace Ixvevo.Tests
                 "tap TutorialNaviChara(Clone)/nextButton", "step 120", "tap ScreenMyPage/btnPRODUCE", "step 600",
                 "tap TutorialNaviChara(Clone)/nextButton", "step 120", "tap mainStoryButton", "step 600", "tap Item-0/buttonGoToNext", "step 600",
                 "tap Item-0/button", "step 600", "tap TutorialNaviChara(Clone)/nextButton", "step 120", "tap buttonStartProduceByAP", "step 900", "screen",
+            }).Concat(Week()).Concat(Week()).Concat(new[] { Navi, "step 1500" }).Concat(Touch(4, 600).Prepend("step 600").SkipLast(1)).Concat(new[]
+            {
+                "step 600", Navi, "step 300", "tap DialogConfirmToLiveSetting/btnCancel", "step 300", Navi, "step 1500",
+            }).Concat(Touch(6, 300)).Concat(new[]
+            {
+                Navi, "step 200", "tap " + Vocal, "step 200", "tap DialogSpecialLessonStartConfirm/" + Vocal, "step 400", "tap ScreenSpecialLesson/lessonSkipButton",
+                "step 200", "tap DialogSpecialLessonPresent/closeButton", "step 300", Navi, "step 1800", "tap " + Vocal, "step 200",
+                "tap DialogSpecialLessonStartConfirm/" + Vocal, "step 400", "tap ScreenSpecialLesson/lessonSkipButton", "step 300",
+            }).Concat(Touch(3, 300)).Concat(new[]
+            {
+                "tap changeEffect/skipButton", "step 700", Navi, "step 200", "tap DialogImageDescription/buttonNext", "step 60",
+                "tap DialogImageDescription/buttonClose", "step 1200", "type DialogProducerRegist/producerInputText", "step 30",
+                "tap DialogProducerRegist/decisionButton", "step 200", "screen", "tap DialogMessageWindowSM/Buttons/Button(Clone)", "step 200",
+                "type DialogProducerRegist/producerInputText Mika", "step 30", "tap DialogProducerRegist/decisionButton", "step 300", Navi, "step 300", "screen",
             }).ToArray());
 
             var screens = output.Split("screen: ").Skip(1).ToArray();
-            Assert.True(screens.Length == 9, output);
+            Assert.True(screens.Length == 11, output);
             Assert.StartsWith("ScreenCharageki", screens[0]);
             Assert.StartsWith("ScreenProduceSelectGroup", screens[1]);
             Assert.Contains("textTitle \"First Scout\"", screens[1]);
@@ -117,7 +143,6 @@ namespace Ixvevo.Tests
             Assert.Equal(10, screens[5].Split("textCardName").Length - 1);
             Assert.Equal(10, User().GetProperty("ActionCounts").GetProperty("GashaDraw").GetProperty("Total").GetInt32());
             Assert.Equal(50, User().GetProperty("FreeStone").GetInt32());
-            Assert.False(User().GetProperty("TutorialFinished").GetBoolean());
 
             // The deck edit: the unit starts empty, the first idol's card heads the list and goes to the centre, the
             // recommended edit fills the rest and the save is kept.
@@ -137,11 +162,22 @@ namespace Ixvevo.Tests
             Assert.StartsWith("ScreenWorkGroup", screens[8]);
             var centre = screens[8].Substring(screens[8].IndexOf("Item-2"));
             Assert.Contains("textIdolName \"Aoi\"", centre.Substring(0, centre.IndexOf("Item-3")));
-            Assert.Equal(9999, User().GetProperty("QuestId").GetInt32());
-            Assert.Equal(2, User().GetProperty("QuestWeeks").GetArrayLength());
             Assert.Equal(User().GetProperty("ApMax").GetInt32(), User().GetProperty("Ap").GetInt32());
-            Assert.Equal((int)HpTutorialManager.eTUTORIAL.PRODUCE_TOP, User().GetProperty("TutorialStatus").GetInt32());
-            Assert.False(User().GetProperty("TutorialFinished").GetBoolean());
+
+            // On through the two weeks, the practice live, the tutorial live of song 17 (its quest cleared and ended), the two
+            // special lessons of the first idol (her card changed) to My Page's producer registration: an empty name is refused
+            // by the dialog's own check, a name ends the tutorial, and the first idol's card is still held.
+            Assert.Contains("bodyText \"Enter a name of 1 to 10 letters.\"", screens[9]);
+            Assert.Contains("dialog: DialogProducerRegist", screens[9]);
+            Assert.DoesNotContain("DialogProducerRegist", screens[10]);
+            var user = User();
+            Assert.Equal(0, user.GetProperty("QuestId").GetInt32());
+            Assert.Contains(9999, user.GetProperty("ClearedQuestIds").EnumerateArray().Select(c => c.GetInt32()));
+            Assert.True(user.GetProperty("CardGrowth").GetProperty("15001").GetProperty("Changed").GetBoolean());
+            Assert.Contains(15001, user.GetProperty("Cards").EnumerateArray().Select(c => c.GetInt32()));
+            Assert.Equal("Mika", user.GetProperty("Name").GetString());
+            Assert.Equal((int)HpTutorialManager.eTUTORIAL.MYPAGE_REGISTER_USER, user.GetProperty("TutorialStatus").GetInt32());
+            Assert.True(user.GetProperty("TutorialFinished").GetBoolean());
         }
     }
 }
