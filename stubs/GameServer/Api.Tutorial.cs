@@ -20,8 +20,8 @@ namespace GameServer
             Route("POST", "api/tutorials/gashas/drawing", c => TutorialGasha(c.User, c.Read<HpRequestTutorialUpdate>().status));
             Route("PUT", "api/tutorials/decks", c => TutorialDecks(c.User, c.Read<HpRequestTutorialDeckEdit>()));
             Route("POST", "api/tutorials/quests/current/starting", c => TutorialWorkStart(c.User, c.Read<HpRequestWorkStart>()));
-            Route("POST", "api/tutorials/quests/current/ending", c => TutorialWorkEnd(c.User, c.Read<HpRequestWorkEnd>().status));
-            Route("DELETE", "api/tutorials/quests/current/", c => { c.User.QuestId = 0; c.User.QuestDeckId = 0; return new HpResponseQuestResult(); });
+            Route("POST", "api/tutorials/quests/current/ending", c => TutorialWorkEnd(c.User, c.Read<HpRequestWorkEnd>()));
+            Route("DELETE", "api/tutorials/quests/current/", c => { EndQuest(c.User); return new HpResponseQuestResult(); });
             Route("POST", "api/tutorials/quests/current/live/starting", c => TutorialLive<HpResponseLiveStarting>(c, LiveStarting(c), (r, s) => r.status = s, c.Read<HpRequestLiveStarting>().status));
             Route("POST", "api/tutorials/quests/current/live/ending", c => TutorialLive<HpResponseLiveEnding>(c, LiveEnding(c), (r, s) => { r.status = s; r.isTutee = !c.User.TutorialFinished; }, (int)HpTutorialManager.eTUTORIAL.LIVE_TEST));
             Route("POST", @"api/tutorials/user/cards/(\d+)/sp_lesson/(vocal|change)", TutorialSpLesson);
@@ -100,25 +100,29 @@ namespace GameServer
         {
             var edited = EditDecks(u, new HpRequestDeckEdit { decks = request.decks });
             if (edited is Answer error) return error;
+            // My Page shows the edited unit, its first idol in the centre.
+            Decks(u).First(d => d.Kind == "myDesk").Cards = Decks(u).First(d => d.Id == request.decks[0].id).Cards.ToList();
             AdvanceTutorial(u, request.status);
             return new HpResponseTutorialDeckEdit { isTutee = !u.TutorialFinished, status = u.TutorialStatus, decks = ((HpResponseDeckEdit)edited).decks };
         }
 
-        // The tutorial's work costs no AP: the quest and deck are kept as the current quest.
+        // The tutorial's work is the main quest's: its weeks reserved at the start (the tutorial quest costs no AP).
         object TutorialWorkStart(User u, HpRequestWorkStart request)
         {
-            if (!MasterRows("main_quests").Any(q => Int(q, "id") == request.questId)) return Answer.Error(400, "", "Unknown quest");
-            u.QuestId = request.questId;
-            u.QuestDeckId = request.deckId;
+            var started = StartQuest(u, request);
+            if (started is not HpResponseWorkStart r) return started;
             AdvanceTutorial(u, request.status);
-            return new HpResponseWorkStart { isTutee = !u.TutorialFinished, status = u.TutorialStatus, user = StatusPoints(u) };
+            r.isTutee = !u.TutorialFinished; r.status = u.TutorialStatus;
+            return r;
         }
 
-        object TutorialWorkEnd(User u, int status)
+        object TutorialWorkEnd(User u, HpRequestWorkEnd request)
         {
-            if (u.QuestId == 0) return Answer.Error(400, "", "No work is running");
-            AdvanceTutorial(u, status);
-            return new HpResponseWorkEnd { isTutee = !u.TutorialFinished, status = u.TutorialStatus };
+            var ended = FinishQuest(u, request);
+            if (ended is not HpResponseWorkEnd r) return ended;
+            AdvanceTutorial(u, request.status);
+            r.isTutee = !u.TutorialFinished; r.status = u.TutorialStatus;
+            return r;
         }
 
         // The live of the tutorial is the main quest's live, the answer carrying the tutorial status it moves to.
@@ -130,25 +134,42 @@ namespace GameServer
             return answer;
         }
 
-        // The first special lesson (vocal), then the second (the type taken least so far): the card's lesson as the special lesson gives it.
+        // The first special lesson (vocal); the second ("change") takes the rest of the card's board in the order the screen
+        // stamps it, a vocal lesson kept for the last, so the board's last cell changes the card.
         object TutorialSpLesson(Call c)
         {
             var request = c.Read<HpRequestTutorialDoSpLesson>();
-            string type = c.Match.Groups[2].Value;
-            if (type == "change")
+            string userCard = c.Match.Groups[1].Value;
+            bool change = c.Match.Groups[2].Value == "change";
+            int cardId = UserCard(c);
+            var lessons = new List<HpResponseDoSpLesson>();
+            do
             {
-                var g = Growth(c.User, UserCard(c));
-                string next = g.VocalLessons <= g.DanceLessons && g.VocalLessons <= g.VisualLessons ? "vocal" : g.DanceLessons <= g.VisualLessons ? "dance" : "visual";
-                c.Match = Regex.Match(c.Match.Groups[1].Value + "/" + next, @"(\d+)/(\w+)");
-            }
-            var done = SpLesson(c);
-            if (done is Answer error) return error;
-            var lesson = (HpResponseDoSpLesson)done;
+                if (change)
+                {
+                    string next = LessonsLeft(c.User, cardId, "vocal") > 1 ? "vocal" : LessonsLeft(c.User, cardId, "dance") > 0 ? "dance"
+                        : LessonsLeft(c.User, cardId, "visual") > 0 ? "visual" : "vocal";
+                    c.Match = Regex.Match(userCard + "/" + next, @"(\d+)/(\w+)");
+                }
+                var done = SpLesson(c);
+                if (done is Answer error) return error;
+                lessons.Add((HpResponseDoSpLesson)done);
+            } while (change && new[] { "vocal", "dance", "visual" }.Sum(t => LessonsLeft(c.User, cardId, t)) > 0);
             AdvanceTutorial(c.User, request.status);
+            var last = lessons.Last();
+            last.user.items = lessons.SelectMany(l => l.user.items).GroupBy(i => i.itemId).Select(g => g.Last()).ToList();
             return new HpResponseTutorialDoSpLesson
             {
-                isTutee = !c.User.TutorialFinished, status = c.User.TutorialStatus, card = lesson.card, rewards = lesson.rewards, user = lesson.user,
+                isTutee = !c.User.TutorialFinished, status = c.User.TutorialStatus, card = last.card, rewards = lessons.SelectMany(l => l.rewards).ToList(), user = last.user,
             };
+        }
+
+        int LessonsLeft(User u, int cardId, string type)
+        {
+            var g = Growth(u, cardId);
+            int spLessonId = Masters.Int(Masters.Row("cards", cardId), "spLessonId");
+            int menus = Masters.Rows("sp_lesson_menus").Count(m => Masters.Int(m, "spLessonId") == spLessonId && Masters.Int(m, "isLimitBreaking") == 0 && m.GetProperty("type").GetString() == type);
+            return menus - (type == "vocal" ? g.VocalLessons : type == "dance" ? g.DanceLessons : g.VisualLessons);
         }
 
         // The name is kept (not blank, at most ProducerNameMax letters); the registration is the tutorial's last step.
