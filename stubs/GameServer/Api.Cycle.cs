@@ -259,7 +259,8 @@ namespace GameServer
         /// total gives the rank of `cycle_party_live_score_ranks` (the event's partyLiveScoreRankSetId) it reaches, the
         /// user's score his rank by the episode's rankA/S/SsMinScore (else B); the points are the episode's
         /// acquireRank{rank}BasePoint of the party's rank, raised by the LP boost's percent, its exp the episode's
-        /// acquireMarathonExp, the producer's exp its acquireUserExp; the episode is cleared and ends.</summary>
+        /// acquireMarathonExp, the producer's exp its acquireUserExp; the episode is cleared and ends, and each supporter who is
+        /// a producer (a friend) is left a gratuity from the user.</summary>
         HpResponseLiveEnding CyclePartyResult(User u, HpResponseCycleData cycle, System.Text.Json.JsonElement quest, System.Text.Json.JsonElement difficulty, int score, bool lpBoost, SavedDeck deck)
         {
             var row = MasterRows("cycles").First(c => Int(c, "id") == cycle.id);
@@ -292,6 +293,7 @@ namespace GameServer
             if (!u.CycleClearedQuestIds.Contains(u.QuestId)) u.CycleClearedQuestIds.Add(u.QuestId);
             r.questResult.clearedQuestId = u.QuestId;
             EndQuest(u);
+            foreach (var s in party.supporters.Where(s => s.id != 0)) GiveGratuity(u, store.FindUser((uint)s.id));
             var user = r.user;
             user.id = (int)u.Id; user.exp = u.Exp; user.level = u.Level; user.producePoint = u.ProducePoint;
             Stamina(u, user);

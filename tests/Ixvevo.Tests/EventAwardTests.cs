@@ -26,22 +26,6 @@ namespace Ixvevo.Tests
         static (JsonNode at, string key) Points(JsonNode user, string path) =>
             (path.Split('/').SkipLast(1).Aggregate(user, (n, k) => n?[k]), path.Split('/')[^1]);
 
-        /// <summary>The user's points in cycle 1 as the server keeps them. Cycle points are earned by the cycle's lives, which
-        /// are not here: a user holding none is given some in the stopped server's state file.</summary>
-        static int CyclePointsHeld(int give)
-        {
-            const string path = "CyclePoints/1";
-            var (at, key) = Points(Me(State()), path);
-            if ((int)at[key] > 0) return (int)at[key];
-            Boot.Stop();
-            var state = State();
-            (at, key) = Points(Me(state), path);
-            at[key] = give;
-            File.WriteAllText(Path.Combine(Boot.StateDir, "state.json"), state.ToJsonString());
-            Boot.Server = GameServer.Server.Start(Boot.Port, Boot.StateDir);
-            return give;
-        }
-
         /// <summary>Moves the server's clock just past event 1's collectingEndAt while the action runs, then back.</summary>
         static void AfterResults(string table, Action act)
         {
@@ -104,22 +88,17 @@ namespace Ixvevo.Tests
             ToMyPage();
         }
 
+        /// <summary>The user earns points in the festival (cycle 1) by an episode's auto live on its day; today, its results
+        /// open, produce → the sub event's button plays the awards of its own table for his points.</summary>
         [Fact]
         public void AfterTheResultsTheCycleTopShowsTheAwardsOfItsOwnTable()
         {
-            ToMyPage();
+            OnCycleDay(CycleTests.FestivalDay, () => { PlayCycleAutoLive("Cycle episode 1"); CycleResultToTop(); });
+            int points = (int)Me(State())["CyclePoints"]["1"];
+            Assert.True(points > 0, "the auto live's points");
             TapWhenShown("btnPRODUCE");
             TapWhenShown("subEventStoryButton");
-            WaitForScreen("ScreenCycleEvent");
-            int points = CyclePointsHeld(250);
-            ToMyPage();
-            AfterResults("cycles", () =>
-            {
-                TapWhenShown("btnPRODUCE");
-                WaitFor(() => Ui.TryFind("termLabelText")?.GetComponent<UnityEngine.UI.Text>().text == "Results" && Ui.InputOpen, "the events' results");
-                TapWhenShown("subEventStoryButton");
-                CeremonyShows("cycle_awards", "cycleId", points, Rank("CyclePoints/1", points), "ScreenCycleEvent");
-            });
+            CeremonyShows("cycle_awards", "cycleId", points, Rank("CyclePoints/1", points), "ScreenCycleEvent");
             ToMyPage();
         }
     }

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using Host;
 using UnityEngine;
@@ -6,17 +7,26 @@ using static Ixvevo.Tests.Play;
 
 namespace Ixvevo.Tests
 {
-    /// <summary>Gratuities of the cycle event: a second producer, entered in the event, leaves two for the first, who
-    /// receives it on arriving at My Page (the dialog names the sender; the produce points go to the present box), once;
-    /// the sender gets the points the game's send dialog tells him.</summary>
+    /// <summary>Gratuities of the cycle event: a second producer befriends the first and, on the festival's day, leaves him
+    /// one and plays an episode's party live with him as a supporter, which leaves him another; the first receives both on
+    /// arriving at My Page (the dialog names the sender; the produce points go to the present box), once; the sender gets
+    /// the points the game's send dialog tells him for each.</summary>
     [Collection(GameTest.Collection)]
     public class GratuityTests : GameTest
     {
         static int GratuityPresents() =>
             ServerUser().GetProperty("Presents").EnumerateArray().Count(p => p.GetProperty("Message").GetString().StartsWith("Gratuities from"));
 
+        /// <summary>The game's API call as its dialog sends it, waited for.</summary>
+        static void Call<T>(HpAPIDef.eAPITYPE api, object request) where T : class
+        {
+            bool done = false;
+            HpAPIManager.ReqAPI<T>(api, r => done = true, request);
+            WaitFor(() => done, api.ToString());
+        }
+
         [Fact]
-        public void GratuitiesAnotherProducerLeftAreReceivedOnceOnMyPage()
+        public void AFriendsGratuityAndTheOneHisPartyLiveLeftAreReceivedOnceOnMyPage()
         {
             ToMyPage();
             uint first = HpDef.GetUserID();
@@ -24,17 +34,24 @@ namespace Ixvevo.Tests
 
             ToTitleAs(0, null);
             ToMyPage();
+            uint second = HpDef.GetUserID();
+            string secondIdentifier = HpLocalDataManager.Get<string>("ClientId", string.Empty, "Auth");
             string sender = ServerUser().GetProperty("Name").GetString();
-            int senderPoints = ServerUser().GetProperty("ProducePoint").GetInt32();
-            TapWhenShown("btnPRODUCE");
-            TapWhenShown("subEventStoryButton");
-            WaitForScreen("ScreenCycleEvent");
-            int left = 0;
-            for (int i = 0; i < 2; i++)
-                HpAPIManager.ReqAPI<HpResponseNull>(HpAPIDef.eAPITYPE.CYCLE_SEND_GRATUITIES, r => left++,
-                    new HpRequestGratuities { cycleId = 1, receiverUserId = (int)first });
-            WaitFor(() => left == 2, "two gratuities left");
-            Assert.Equal(senderPoints + 2 * HpDialogSendGratuity.GetAcquisitionPoint(), ServerUser().GetProperty("ProducePoint").GetInt32());
+            Call<HpResponseFriendDetail>(HpAPIDef.eAPITYPE.FRIEND_REQUEST, new HpRequestFriendRequest { friendId = first });
+            ToTitleAs(first, identifier);
+            ToMyPage();
+            Call<HpResponseFriendDetail>(HpAPIDef.eAPITYPE.FRIEND_ACCEPT, new HpRequestFriendAccept { friendship_id = Math.Min(first, second) * 1000000UL + Math.Max(first, second) });
+
+            ToTitleAs(second, secondIdentifier);
+            OnCycleDay(CycleTests.FestivalDay, () =>
+            {
+                int senderPoints = ServerUser().GetProperty("ProducePoint").GetInt32();
+                Call<HpResponseNull>(HpAPIDef.eAPITYPE.CYCLE_SEND_GRATUITIES, new HpRequestGratuities { cycleId = 1, receiverUserId = (int)first });
+                var party = PlayCycleAutoLive("Cycle episode 1").partyLiveResult;
+                Assert.Contains(party.supporters, s => s.id == first);
+                Assert.Equal(senderPoints + 2 * HpDialogSendGratuity.GetAcquisitionPoint(), ServerUser().GetProperty("ProducePoint").GetInt32());
+                CycleResultToTop();
+            });
 
             ToTitleAs(first, identifier);
             int presents = GratuityPresents();

@@ -176,6 +176,97 @@ namespace Ixvevo.Tests
             TapWhenShown(next);
         }
 
+        /// <summary>The player starts the game again on a cycle event's day (the title fetches the events held then), the
+        /// clock two hours on (the AP has come back): My Page → produce → the event's button, then play; after, the clock
+        /// is set back and the game started again.</summary>
+        public static void OnCycleDay(long day, Action play)
+        {
+            ToMyPage();
+            long shift = GameServer.Server.ClockShift;
+            try
+            {
+                GameServer.Server.ClockShift = day - DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+                HpUIManager.ReqScreen(HpDef.eSCREENPATHTYPE.TITLE, HpLoadingManager.eLOADTYPE.SCREEN_SHORT);
+                WaitForScreen("ScreenTitle");
+                ToMyPage();
+                GameServer.Server.ClockShift += 2 * 3600;
+                TapWhenShown("btnPRODUCE");
+                TapWhenShown("eventStoryButton");
+                WaitForScreen("ScreenCycleEvent");
+                play();
+            }
+            finally
+            {
+                GameServer.Server.ClockShift = shift;
+                HpUIManager.ReqScreen(HpDef.eSCREENPATHTYPE.TITLE, HpLoadingManager.eLOADTYPE.SCREEN_SHORT);
+                WaitForScreen("ScreenTitle");
+                ToMyPage();
+            }
+        }
+
+        /// <summary>The cycle episode list's row showing that episode (the event top's produce button opens the list).</summary>
+        public static string EpisodeRow(string title)
+        {
+            Func<int, string> name = i => Ui.TryFind("Item-" + i + "/contentTitleText")?.GetComponent<Text>().text;
+            WaitFor(() => Enumerable.Range(0, 2).Any(i => name(i) == title) && Ui.InputOpen, title);
+            return "Item-" + Enumerable.Range(0, 2).First(i => name(i) == title);
+        }
+
+        /// <summary>Taps the button at path each half second it takes taps until done (a page's button that opens once its counting ends),
+        /// closing a level-up or a point reward shown on the way.</summary>
+        public static void TapUntil(string path, Func<bool> done) => WaitFor(() =>
+        {
+            var close = new[] { "DialogProducerLvUp/closeButton", "DialogRewardSingle/closeButton" }.FirstOrDefault(p => Ui.TryFind(p) != null);
+            if (close != null && Ui.InputOpen && Time.frameCount % 30 == 0) Ui.Tap(close);
+            else if (Ui.TryFind(path)?.GetComponent<HpButton>()?.enabled == true && Ui.InputOpen && Time.frameCount % 30 == 0) Ui.Tap(path);
+            return done();
+        }, path);
+
+        /// <summary>From the cycle event's top: the episode's week of work → the party live's set list and song (downloaded
+        /// first when not on the device) → the auto live's roulette, until the result shows; its answer is returned.</summary>
+        public static HpResponseLiveEnding PlayCycleAutoLive(string episode)
+        {
+            TapWhenShown("ScreenCycleEvent/eventProduceButton");
+            TapWhenShown(EpisodeRow(episode) + "/buttonEX");
+            WaitFor(() => Ui.TryFind("CycleConfirmPrepare(Clone)/unitNameText")?.GetComponent<Text>().text.Length > 0 && Ui.InputOpen, "the unit");
+            TapWhenShown("startProduceButton");
+            TapWhenShown("WorkSelectIdol(Clone)/idolList/Item-2/buttonSelectIdol");
+            TapWhenShown("WorkSheet(Clone)#1/buttonMove");
+            WaitFor(() =>
+            {
+                if (Ui.TryFind("WorkWorking(Clone)") != null) Flick(new Vector2(10, 10), new Vector2(10, 10));
+                return Ui.TryFind("buttonsToNextScreen2") != null;
+            }, "work result");
+            TapUntil("buttonsToNextScreen2", () => HpUIManager.GetCurrentScreen()?.name == "ScreenPartyLiveOpening");
+            TapWhenShown("ScreenPartyLiveOpening/touchScreenButton");
+            TapWhenShown("nextScreenButton");                   // the set list: the supporters and the user
+            WaitFor(() => Ui.TryFind("SongList(Clone)/groupLeft/HpMusicSelect(Clone)/textMusicName")?.GetComponent<Text>().text.Length > 0 && Ui.InputOpen, "the songs");
+            Func<bool> download = () => Ui.TryFind("DialogCommonAssetDownload/textDescription")?.GetComponent<Text>().text.StartsWith("Download Song data") == true;
+            TapUntil("liveStartButton", () => download() || Ui.TryFind("autoLiveButton") != null);
+            if (download())
+            {
+                TapWhenShown("DialogCommonAssetDownload/buttonOK");
+                WaitFor(() => Ui.TryFind("DialogCommonAssetDownload") == null && Ui.InputOpen, "the download");
+                TapUntil("liveStartButton", () => Ui.TryFind("autoLiveButton") != null);
+            }
+            TapUntil("autoLiveButton", () => HpUIManager.GetCurrentScreen()?.name != "ScreenCycleLiveTopGroup");
+            WaitForScreen("ScreenCycleAutoLive");
+            TapUntil("ScreenCycleAutoLive/moveNextButton", () => Ui.TryFind("instructionTextObject") == null);          // the roulette stopped
+            TapUntil("ScreenCycleAutoLive/moveNextButton", () => HpUIManager.GetCurrentScreen()?.name == "ScreenRhythmResultGroup");
+            WaitFor(() => HpScreenRhythmResultGroup.I?.GetResponseLiveEnding() != null && Ui.TryFind("ScreenRhythmResult(Clone)#1/buttonOK") != null, "the result");
+            return HpScreenRhythmResultGroup.I.GetResponseLiveEnding();
+        }
+
+        /// <summary>From the party live's result: its pages tapped on (the party's page once it shows) back to the event's top.</summary>
+        public static void CycleResultToTop(Action partyPage = null)
+        {
+            TapUntil("ScreenRhythmResult(Clone)#1/buttonOK", () => Ui.TryFind("ScreenRhythmResultParty(Clone)") != null);
+            partyPage?.Invoke();
+            TapUntil("ScreenRhythmResultParty(Clone)/okButton", () => Ui.TryFind("ScreenRhythmResultGetExp(Clone)") != null);
+            TapUntil("ScreenRhythmResultGetExp(Clone)/buttonOK", () => Ui.TryFind("ScreenRhythmResultGetReward(Clone)") != null);
+            TapUntil("ScreenRhythmResultGetReward(Clone)/buttonOK", () => HpUIManager.GetCurrentScreen()?.name == "ScreenCycleEvent" && Ui.InputOpen);
+        }
+
         /// <summary>The signed-in user as the server stand-in keeps it in its state file.</summary>
         public static JsonElement ServerUser() =>
             JsonDocument.Parse(File.ReadAllText(Path.Combine(Boot.StateDir, "state.json"))).RootElement
