@@ -570,6 +570,7 @@ public class OrRhythmView : MonoBehaviour
 			pPerform.bSelectCardTrigd = true;
 			if( pSelectCard != null && pSelectCard.pCardList != null && pModel.pCardParamList != null
 				&& pSelectCard.pCardList.Count <= pModel.pCardParamList.Count ) {
+				pSelectCard.gameObject.SetActive( true );
 				pSelectCard.Setup( pModel.pCardParamList, pPerform.sIndex == 0 );
 				pSelectCard.StartAnimation();
 			}
