@@ -581,7 +581,7 @@ public class OrRhythmView : MonoBehaviour
 			return;
 		}
 
-		if( !m_bResultStarted && ( OmniRhythmManager.IsGameEnd() || _IsLastGrooveEnd( pModel ) ) ) {
+		if( !m_bResultStarted && OmniRhythmManager.IsNotesEnd() && ( OmniRhythmManager.IsGameEnd() || _IsLastGrooveEnd( pModel ) ) ) {
 			m_bResultStarted = true;
 			_StopAllSlideSE();
 		}
