@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Ixvevo;
@@ -92,8 +93,9 @@ namespace Ixvevo.Tests
             Assert.False(ServerUser().GetProperty("BestScores").TryGetProperty("201", out _));
         }
 
-        /// <summary>Street live's week worked, the work result's next button opens LIVE_TOP with the server's songs; its LIVE
-        /// button starts the shown song's live, played to the result; the quest is over on the server.</summary>
+        /// <summary>Street live's week worked, the work result's next button opens LIVE_TOP with the server's songs; the song's
+        /// Regular chart picked, its LIVE button starts the live, played to the result with no error logged; the quest is over
+        /// on the server.</summary>
         [Fact]
         public void TheQuestsWorkResultLeadsThroughLiveTopToTheLiveAndItsResult()
         {
@@ -122,6 +124,11 @@ namespace Ixvevo.Tests
             TapWhenShown("buttonsToNextScreen0");
             WaitForScreen("ScreenLiveTop");
             Assert.Equal("First Song", TextAt("textMusicName"));
+            var errors = new List<string>();
+            Application.LogCallback onLog = (text, stack, type) => { if (type is LogType.Error or LogType.Exception) errors.Add(text); };
+            Application.logMessageReceived += onLog;
+            TapWhenShown("buttonRegular");
+            Assert.Equal("6", TextAt("textMusicDifficulty"));     // song 1's Regular level
             TapWhenShown("btnLIVE");                        // a song whose data is not on the device yet is downloaded first
             WaitFor(() => Host.Ui.TryFind("DialogCommonAssetDownload/textDescription")?.GetComponent<UnityEngine.UI.Text>().text.StartsWith("Download Song data") == true
                 || OmniRhythmManager.I != null, "the download's size or the live");
@@ -132,13 +139,18 @@ namespace Ixvevo.Tests
                 TapWhenShown("btnLIVE");
             }
             WaitFor(() => OmniRhythmManager.I != null && Model != null && Model.lNowSample > 0, "the song playing");
-            foreach (int tick in new[] { 30, 40 }) TapAt(tick);
+            Assert.Equal(102, ServerUser().GetProperty("LiveSongDifficultyId").GetInt32());
+            for (int tick = 30; tick <= 65; tick += 5) TapAt(tick);
             WaitForScreen("ScreenRhythmResultGroup");
-            // Two perfects of 1000 and four notes missed: rank A of song 1.
-            Assert.Equal("2000", TextAt("totalScoreValue"));
-            Assert.Equal("2", TextAt("countMaxChainValue"));
-            Assert.Equal("4", TextAt("countMissValue"));
+            Application.logMessageReceived -= onLog;
+            Assert.Empty(errors);
+            // All eight notes of the Regular chart perfect, one unbroken chain: 8000, rank SS.
+            Assert.Equal("REGULAR", TextAt("musicDifficulty"));
+            Assert.Equal("8000", TextAt("totalScoreValue"));
+            Assert.Equal("8", TextAt("countMaxChainValue"));
+            Assert.Equal("0", TextAt("countMissValue"));
             var user = ServerUser();
+            Assert.True(user.GetProperty("BestScores").GetProperty("102").GetInt32() >= 8000);
             Assert.Equal(0, user.GetProperty("QuestId").GetInt32());
             Assert.Contains(1, user.GetProperty("ClearedQuestIds").EnumerateArray().Select(e => e.GetInt32()));
             // On through the result's pages; their last OK leaves for the produce select (or the quest's closing story).
