@@ -570,6 +570,7 @@ public class OrRhythmView : MonoBehaviour
 			pPerform.bSelectCardTrigd = true;
 			if( pSelectCard != null && pSelectCard.pCardList != null && pModel.pCardParamList != null
 				&& pSelectCard.pCardList.Count <= pModel.pCardParamList.Count ) {
+				pSelectCard.gameObject.SetActive( true );
 				pSelectCard.Setup( pModel.pCardParamList, pPerform.sIndex == 0 );
 				pSelectCard.StartAnimation();
 			}
@@ -580,7 +581,7 @@ public class OrRhythmView : MonoBehaviour
 			return;
 		}
 
-		if( !m_bResultStarted && ( OmniRhythmManager.IsGameEnd() || _IsLastGrooveEnd( pModel ) ) ) {
+		if( !m_bResultStarted && OmniRhythmManager.IsNotesEnd() && ( OmniRhythmManager.IsGameEnd() || _IsLastGrooveEnd( pModel ) ) ) {
 			m_bResultStarted = true;
 			_StopAllSlideSE();
 		}
