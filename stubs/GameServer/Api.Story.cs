@@ -1,5 +1,5 @@
 // Stand-in for the game's server: the story endpoints (dramas: release, read marks, playback start and end,
-// the special stories and the login dramas). Plain replacement, answered from the drama master tables, the
+// the special stories, the login dramas and the event stories). Plain replacement, answered from the drama master tables, the
 // special stories of data/server.json ("extraStories") and the user state.
 using System;
 using System.Collections.Generic;
@@ -13,7 +13,8 @@ namespace GameServer
         sealed class DramaRow
         {
             public int Id, PreReleased, ByItem, ItemCount, RewardItemId, RewardQuantity, ExtraStoryId;
-            public string Type = "", Asset = "";
+            public int EventId;
+            public string Type = "", Asset = "", EventType = "";
         }
 
         Dictionary<int, DramaRow> dramas;
@@ -31,12 +32,39 @@ namespace GameServer
             Route("POST", "api/dramas/ending", c => EndDrama(c));
             Route("GET", "api/item_drama_events", c => new HpResponseItemDramaEvents());
             Route("GET", "api/extra_stories", c => ExtraStories());
-            Route("GET", "api/competitions/opened", c => new HpResponseEventsOpened());
+            Route("GET", "api/competitions/opened", c => EventsOpened());
             Route("GET", "api/user/login_dramas", c => LoginDramas(c.User));
         }
 
         // A drama is released when its master row says pre-released or the user released it; it is new until read.
-        List<int> Released(User u) => dramas.Values.Where(d => d.PreReleased == 1 || u.ReleasedDramas.Contains(d.Id)).Select(d => d.Id).OrderBy(id => id).ToList();
+        List<int> Released(User u) => dramas.Values.Where(d => d.PreReleased == 1 || u.ReleasedDramas.Contains(d.Id) || EventDramaReached(u, d)).Select(d => d.Id).OrderBy(id => id).ToList();
+
+        // An event episode's story (a marathon or cycle quest's drama) is released to a user who entered the event once his
+        // event points reach the episode's requiringPoint, the one after the episode once he cleared it.
+        static bool EventDramaReached(User u, DramaRow d)
+        {
+            bool marathon = d.EventType == "Marathon::Quest";
+            if (!marathon && d.EventType != "Cycle::Quest") return false;
+            var quest = MasterRows(marathon ? "marathon_quests" : "cycle_quests").FirstOrDefault(q => Int(q, "id") == d.EventId);
+            if (quest.ValueKind != JsonValueKind.Object) return false;
+            int eventId = Int(quest, marathon ? "marathonId" : "cycleId");
+            int? points = marathon ? u.Marathons.GetValueOrDefault(eventId)?.Point : u.CyclePoints.TryGetValue(eventId, out int p) ? p : null;
+            if (points == null) return false;
+            if (d.Type.EndsWith("::After")) return (marathon ? u.Marathons[eventId].ClearedQuests : u.CycleClearedQuestIds).Contains(d.EventId);
+            return points >= Int(quest, "requiringPoint");
+        }
+
+        // The events held (from their start until their results close) whose episodes have stories, for the event story list.
+        HpResponseEventsOpened EventsOpened()
+        {
+            bool Listed(JsonElement e, string quests, string key) => Long(e, "startAt") <= Now && Now < Long(e, "openCloseEndAt")
+                && MasterRows(quests).Any(q => Int(q, key) == Int(e, "id") && dramas.Values.Any(d => d.EventId == Int(q, "id") && d.EventType.StartsWith(key == "marathonId" ? "Marathon" : "Cycle")));
+            return new HpResponseEventsOpened
+            {
+                marathons = MasterRows("marathons").Where(e => Listed(e, "marathon_quests", "marathonId")).Select(e => { var m = new HpResponseMarathonData(); UnityEngine.JsonUtility.FromJsonOverwrite(e.GetRawText(), m); return m; }).ToList(),
+                cycles = MasterRows("cycles").Where(e => Listed(e, "cycle_quests", "cycleId")).Select(CycleData).ToList(),
+            };
+        }
 
         HpResponseUserDramas UserDramas(User u)
         {
@@ -129,7 +157,7 @@ namespace GameServer
                 {
                     Id = id, Type = e.GetProperty("type").GetString(), PreReleased = e.GetProperty("isPreReleased").GetInt32(),
                     ByItem = e.GetProperty("isReleasableByItem").GetInt32(), ItemCount = e.GetProperty("requiringItemCount").GetInt32(),
-                    ExtraStoryId = e.GetProperty("extraStoryId").GetInt32(),
+                    ExtraStoryId = e.GetProperty("extraStoryId").GetInt32(), EventType = e.GetProperty("eventType").GetString(), EventId = e.GetProperty("eventId").GetInt32(),
                     RewardItemId = reward.ValueKind == JsonValueKind.Object ? reward.GetProperty("itemId").GetInt32() : 0,
                     RewardQuantity = reward.ValueKind == JsonValueKind.Object ? reward.GetProperty("quantity").GetInt32() : 0,
                     Asset = assets.GetValueOrDefault(id, ""),

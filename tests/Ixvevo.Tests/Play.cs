@@ -127,6 +127,17 @@ namespace Ixvevo.Tests
             Engine.Step();
         }
 
+        /// <summary>On the story file: taps a story type, its own button while four types or fewer are open, else the grid's item
+        /// showing its label (labelKey; back to the saiko, null: its image).</summary>
+        public static void TapStoryType(string button, string labelKey)
+        {
+            HpStoryTypeSelectScrollItem Item() => UnityEngine.Object.FindObjectsOfType<HpStoryTypeSelectScrollItem>().FirstOrDefault(i => labelKey == null
+                ? i.buttonImage.sprite == HpScreenStoryGroup.I.GetPooledSprite(HpStoryTypeSelect.c_B_SAIKO_BUTTON_PATH)
+                : i.buttonText.text == HpLocalizeManager.GetMessage(labelKey).message);
+            WaitFor(() => (Ui.TryFind(button) != null || Item() != null) && Ui.InputOpen, button);
+            Ui.Tap(Item() is HpStoryTypeSelectScrollItem item ? item.transform.parent.name + "/" + item.name + "/button" : button);
+        }
+
         /// <summary>From My Page: produce → main story → chapter 1 → Street live (5 AP), started from its confirm screen.</summary>
         public static void StartStreetLive()
         {
@@ -161,12 +172,14 @@ namespace Ixvevo.Tests
             WaitForScreen("ScreenRhythmResultGroup");
         }
 
-        /// <summary>A quest's week from its idol select: the third idol takes the second work, the work is watched through to
-        /// its result, whose next button (the quest type's) is pressed.</summary>
+        /// <summary>A quest's week from its idol select (a new episode story before it let play on by itself): the third idol
+        /// takes the second work, the work is watched through to its result, whose next button (the quest type's) is pressed.</summary>
         public static void WorkOneWeek(HpDef.eQUEST_TYPE questType)
         {
-            string next = "buttonsToNextScreen" + (int)questType;
-            TapWhenShown("WorkSelectIdol(Clone)/idolList/Item-2/buttonSelectIdol");
+            string next = "buttonsToNextScreen" + (int)questType, idol = "WorkSelectIdol(Clone)/idolList/Item-2/buttonSelectIdol";
+            WaitFor(() => HpUIManager.GetCurrentScreen()?.name == "ScreenCharageki" || Ui.TryFind(idol) != null, "the episode's story or its week");
+            if (HpUIManager.GetCurrentScreen().name == "ScreenCharageki") { TapWhenShown("btnExpansionUI"); TapWhenShown("btnAuto"); }
+            TapWhenShown(idol);
             TapWhenShown("WorkSheet(Clone)#1/buttonMove");
             WaitFor(() =>
             {

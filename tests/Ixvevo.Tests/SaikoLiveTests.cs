@@ -173,7 +173,7 @@ namespace Ixvevo.Tests
             TapWhenShown("storyBtn");
             WaitForScreen("ScreenStoryFileGroup");
             Engine.Step(30);
-            TapWhenShown("backToSaikoButton");
+            TapStoryType("backToSaikoButton", null);
             WaitFor(() => Ui.TryFind("Cell-0/reqDialogButton") != null && Ui.InputOpen, "the voice dramas");
             Engine.Step(30);
             TapWhenShown("Cell-0/reqDialogButton");

@@ -29,12 +29,12 @@ namespace Ixvevo.Tests
             WaitForScreen("ScreenStoryFileGroup");
         }
 
-        /// <summary>Taps the button once the story file's list has switched in (its back button works again).</summary>
-        static void TapWhenSwitched(string path)
+        /// <summary>Taps once the story file's list has switched in (its back button works again).</summary>
+        static void TapWhenSwitched(System.Action tap)
         {
             WaitFor(() => Ui.TryFind("HpUIScreenTitle(Clone)/buttonBack")?.GetComponent<HpButton>().enabled == true, "the list switched in");
             Engine.Step(5);
-            TapWhenShown(path);
+            tap();
         }
 
         /// <summary>The episode item of the list that shows this title.</summary>
@@ -45,8 +45,8 @@ namespace Ixvevo.Tests
         public void AMainStoryEpisodePlayedThroughItsChoiceShowsTheChosenLineAndIsMarkedRead()
         {
             OpenStoryFile();
-            TapWhenSwitched("normalStoryButton");
-            TapWhenSwitched("buttonSelectChapter");
+            TapWhenSwitched(() => TapStoryType("normalStoryButton", "story/normal_story"));
+            TapWhenSwitched(() => TapWhenShown("buttonSelectChapter"));
             WaitFor(() => Episode("The Audition") != null && Ui.InputOpen, "the episode list");
             Assert.Equal(!Read(14001), Episode("The Audition").newImageIcon.activeSelf);
             TapWhenShown(Episode("The Audition").thisItem.name + "/thisButton");
@@ -71,7 +71,7 @@ namespace Ixvevo.Tests
         public void ALockedSpecialStoryWithTooFewKeysStaysLockedAndKeepsTheKeys()
         {
             OpenStoryFile();
-            TapWhenSwitched("specialStoryButton");
+            TapWhenSwitched(() => TapStoryType("specialStoryButton", "story/extra_story"));
             WaitForScreen("ScreenSpecialStorySelect");
             var drama = HpMasterManager.GetMasterDramas()[14006];
             int held = Held(StoryKey);
@@ -86,6 +86,53 @@ namespace Ixvevo.Tests
 
             Assert.False(Released(14006));
             Assert.Equal(held, Held(StoryKey));
+        }
+
+        /// <summary>The marathon top's event story button lists the events held; the open marathon's episodes show the stories
+        /// its points released (read in the Charageki, the read mark kept) and the next one locked with its condition, whose
+        /// tap opens nothing.</summary>
+        [Fact]
+        public void TheOpenMarathonsEventStoryIsReadFromItsTopAndALockedOneIsRefused()
+        {
+            ToMyPage();
+            TapWhenShown("btnPRODUCE");
+            WaitForScreen("ScreenProduceSelectGroup");
+            TapWhenShown("eventStoryButton");
+            WaitForScreen("ScreenMarathonEvent");
+            int points = ServerUser().GetProperty("Marathons").GetProperty("1").GetProperty("Point").GetInt32();
+            var quests = HpMasterManager.GetMasterData<HpMasterMarathonQuest>().Values.Where(q => q.marathonId == 1).ToDictionary(q => (int)q.keyId);
+            var stories = HpMasterManager.GetMasterDramas().Values.Where(d => d.eventType == "Marathon::Quest" && quests.ContainsKey(d.eventId)).ToList();
+            var open = stories.Where(d => quests[d.eventId].requiringPoint <= points).ToList();
+            var locked = stories.Except(open).OrderBy(d => quests[d.eventId].requiringPoint).FirstOrDefault();
+            Assert.True(open.Count > 0 && locked != null, "the first episode's story is open from the entry, the last's points are not reached");
+
+            TapWhenShown("ScreenMarathonEvent/eventStoryButton");
+            WaitForScreen("ScreenEventStorySelect");
+            var banner = Object.FindObjectsOfType<HpScreenEventStorySelectItem>().Single(b => b.imageBanner.sprite == HpScreenEventStorySelect.I.GetPooledSprite("Event/Marathon/01/top.png"));
+            Assert.Equal(open.Count * 100 / stories.Count + "%", banner.textPercentage.text);
+            TapWhenShown(banner.transform.parent.name + "/" + banner.name + "/button");
+            WaitForScreen("ScreenEventStoryEpisodeSelect");
+            var items = Object.FindObjectsOfType<HpScreenEventStoryEpisodeSelectItem>();
+            var lockedItem = items.Single(i => i.disableObject.activeSelf);
+            Assert.Equal(locked.releaseConditionText, lockedItem.textUnlockCondition.text);
+            Assert.Equal(open.Select(d => d.title).OrderBy(t => t), items.Where(i => !i.disableObject.activeSelf).Select(i => i.textTitle.text).OrderBy(t => t));
+
+            Ui.Tap(lockedItem.name + "/episodeButton");
+            Engine.Step(60);
+            Assert.Equal("ScreenEventStoryEpisodeSelect", HpUIManager.GetCurrentScreen().name);
+            Assert.False(Released((int)locked.keyId) || Read((int)locked.keyId));
+
+            var first = open.OrderBy(d => quests[d.eventId].requiringPoint).First();
+            var item = items.Single(i => i.textTitle.text == first.title);
+            Assert.Equal(!Read((int)first.keyId), item.newImageIcon.activeSelf);
+            TapWhenShown(item.name + "/episodeButton");
+            WaitForScreen("ScreenCharageki");
+            WaitFor(() => CharagekiManager.GetBacklog().FirstOrDefault()?.text == "Aoi: The snow is falling on the stage.", "the story's first line");
+            TapWhenShown("btnExpansionUI");
+            TapWhenShown("btnAuto");
+            WaitForScreen("ScreenEventStoryEpisodeSelect");
+            Assert.True(Read((int)first.keyId));
+            WaitFor(() => Object.FindObjectsOfType<HpScreenEventStoryEpisodeSelectItem>().Any(i => i.textTitle.text == first.title && !i.newImageIcon.activeSelf), "the story no longer new");
         }
     }
 }
