@@ -57,12 +57,13 @@ namespace GameServer
         // The events held (from their start until their results close) whose episodes have stories, for the event story list.
         HpResponseEventsOpened EventsOpened()
         {
-            bool Listed(JsonElement e, string quests, string key) => Long(e, "startAt") <= Now && Now < Long(e, "openCloseEndAt")
-                && MasterRows(quests).Any(q => Int(q, key) == Int(e, "id") && dramas.Values.Any(d => d.EventId == Int(q, "id") && d.EventType.StartsWith(key == "marathonId" ? "Marathon" : "Cycle")));
+            bool Listed(JsonElement e, string kind) => Long(e, "startAt") <= Now && Now < Long(e, "openCloseEndAt")
+                && MasterRows(kind.ToLowerInvariant() + "_quests").Any(q => Int(q, kind.ToLowerInvariant() + "Id") == Int(e, "id")
+                    && dramas.Values.Any(d => d.EventType == kind + "::Quest" && d.EventId == Int(q, "id")));
             return new HpResponseEventsOpened
             {
-                marathons = MasterRows("marathons").Where(e => Listed(e, "marathon_quests", "marathonId")).Select(e => { var m = new HpResponseMarathonData(); UnityEngine.JsonUtility.FromJsonOverwrite(e.GetRawText(), m); return m; }).ToList(),
-                cycles = MasterRows("cycles").Where(e => Listed(e, "cycle_quests", "cycleId")).Select(CycleData).ToList(),
+                marathons = MasterRows("marathons").Where(e => Listed(e, "Marathon")).Select(e => { var m = new HpResponseMarathonData(); UnityEngine.JsonUtility.FromJsonOverwrite(e.GetRawText(), m); return m; }).ToList(),
+                cycles = MasterRows("cycles").Where(e => Listed(e, "Cycle")).Select(CycleData).ToList(),
             };
         }
 
