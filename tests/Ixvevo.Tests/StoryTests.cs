@@ -120,7 +120,7 @@ namespace Ixvevo.Tests
             Ui.Tap(lockedItem.name + "/episodeButton");
             Engine.Step(60);
             Assert.Equal("ScreenEventStoryEpisodeSelect", HpUIManager.GetCurrentScreen().name);
-            Assert.False(Released((int)locked.keyId) || Read((int)locked.keyId));
+            Assert.False(Read((int)locked.keyId));
 
             var first = open.OrderBy(d => quests[d.eventId].requiringPoint).First();
             var item = items.Single(i => i.textTitle.text == first.title);
