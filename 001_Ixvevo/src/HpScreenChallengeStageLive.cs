@@ -38,7 +38,7 @@ public class HpScreenChallengeStageLive : MonoBehaviour
 
         // The loading callback advances one step per call: request the patch, wait for the effect
         // to be built, then end loading.
-        HpLoadingManager.SetLoadingProcessOnAwake(cbOnLoading);
+        HpLoadingManager.SetLoadingProcessOnAwake(cbOnLoading, false);
         HpLoadingManager.ShowProgress(false);
     }
 

@@ -86,7 +86,7 @@ public class HpScreenChallengeStagePreparation : MonoBehaviour
 
 		// s_STAGE_DATA_SET must already be set here, because Awake reads its deck index.
 		this.mbrEventDeck = HpUserData.GetUserDecks().marathonDecks[s_STAGE_DATA_SET.deckIndex];
-		HpLoadingManager.SetLoadingProcessOnAwake(cbLoading);
+		HpLoadingManager.SetLoadingProcessOnAwake(cbLoading, false);
 	}
 
 	public void OnDestroy()

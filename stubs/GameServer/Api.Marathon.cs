@@ -28,6 +28,10 @@ namespace GameServer
             Route("POST", "api/marathons/([0-9]+)/live/starting", c => MarathonLiveStarting(c.User, int.Parse(c.Match.Groups[1].Value), c.Read<HpRequestMarathonEventLiveStarting>()));
             Route("POST", "api/marathons/([0-9]+)/live/ending", c => MarathonLiveEnding(c.User, int.Parse(c.Match.Groups[1].Value), c.Read<HpRequestLiveEnding>().liveResult));
             Route("DELETE", "api/marathons/([0-9]+)/live", c => { if (c.User.Marathons.GetValueOrDefault(int.Parse(c.Match.Groups[1].Value)) is MarathonEntry e) e.LiveSongDifficultyId = 0; return new HpResponseNull(); });
+            Route("POST", "api/marathons/([0-9]+)/quests/current/stages/challenge", c => OpenChallengeStage(c.User, int.Parse(c.Match.Groups[1].Value), c.Read<HpRequestChallengeStageStart>()));
+            Route("PATCH", "api/marathons/([0-9]+)/quests/current/stages/(challenge|encore)", c => PlayChallengeStage(c.User, int.Parse(c.Match.Groups[1].Value), c.Match.Groups[2].Value == "encore", c.Read<HpRequestChallengeStagePatchPerformance>()));
+            Route("DELETE", "api/marathons/([0-9]+)/quests/current/stages/(challenge|encore)", c => { if (c.User.Marathons.GetValueOrDefault(int.Parse(c.Match.Groups[1].Value)) is MarathonEntry e) (c.Match.Groups[2].Value == "encore" ? e.Encore : e.Challenge).Given = false; return new HpResponseNull(); });
+            Route("PATCH", "api/marathons/([0-9]+)/quests/current/appeal_time", c => { if (c.User.Marathons.GetValueOrDefault(int.Parse(c.Match.Groups[1].Value)) is MarathonEntry e) e.AppealExtended = false; return MarathonDetail(c.User, int.Parse(c.Match.Groups[1].Value)); });
             Route("GET", "api/marathons/([0-9]+)/rankings/(top|myself|border|friend)", c => MarathonRanking(c.User, int.Parse(c.Match.Groups[1].Value), c.Match.Groups[2].Value));
         }
 
@@ -58,6 +62,7 @@ namespace GameServer
             id = Int(r, "id"), title = Text(r, "title"), startAt = Long(r, "startAt"), endAt = Long(r, "endAt"),
             collectingEndAt = Long(r, "collectingEndAt"), openCloseEndAt = Long(r, "openCloseEndAt"),
             storyPath = Text(r, "storyPath"), topImagePath = Text(r, "topImagePath"), episodeImagePath = Text(r, "episodeImagePath"), eventImagePath = Text(r, "eventImagePath"),
+            challengeImagePath = Text(r, "challengeImagePath"), encoreImagePath = Text(r, "encoreImagePath"),
             isRanking = r.TryGetProperty("isRanking", out var ranking) && ranking.GetBoolean(),
             levelSetId = Int(r, "levelSetId"), characterWordSetId = Int(r, "characterWordSetId"), boostSetId = Int(r, "boostSetId"),
             focusCardLevelSetId = Int(r, "focusCardLevelSetId"), performanceCoefficientSetId = Int(r, "performanceCoefficientSetId"),
@@ -93,7 +98,8 @@ namespace GameServer
             m.ranking = MarathonRank(u, id);
             m.clearedQuestIds = entry.ClearedQuests.ToList();
             m.isRuleExplanation = false;
-            m.appealTime = null;
+            m.appealTime = entry.AppealEndAt > Now ? AppealTime(entry) : null;
+            m.challenge = entry.Challenge.Info(Now); m.encore = entry.Encore.Info(Now);
             m.eventLive.levelId = MarathonLiveLevelId(row, entry);
             m.pointRewards = MasterRows("marathon_points").Where(p => Int(p, "marathonId") == id && Int(p, "requiringPoint") <= entry.Point)
                 .Select(p => new HpResponseEventPointReward { pointId = Int(p, "id") }).ToList();
@@ -159,12 +165,15 @@ namespace GameServer
                 e.QuestId = request.questId; e.QuestDeckId = request.deckId; e.QuestWeeksWorked = 0; e.QuestEnded = false;
                 e.Motivations = Enumerable.Repeat(0, QuestIdols).ToList();
                 e.Weeks = ReserveWeeks(quest, weights, motivation);
+                e.ChallengeWeeks = e.Weeks.Where(w => QuestRandom.NextDouble() * 100 < Float(quest, "challengeProbPercent")).Select(w => w.WeekNum).ToList();
+                e.Challenge = new ChallengeStage(); e.Encore = new ChallengeStage();
             }
             var r = new HpResponseWorkStart
             {
                 reservedWeeks = e.Weeks.Select(w => new HpResponseWorkStartReservedWeek
                 {
                     weekNum = w.WeekNum, assignments = w.Assignments.ToList(), feelings = w.Feelings.ToList(), desiredWorkTypes = w.DesiredWorks.ToList(), hasRewards = true, isUpgrade = w.IsUpgrade,
+                    hasChallenge = e.ChallengeWeeks.Contains(w.WeekNum),
                 }).ToList(),
             };
             r.user.ap = u.Ap; r.user.apMax = u.ApMax; r.user.apRestSec = ApRestSec(u);
@@ -220,6 +229,7 @@ namespace GameServer
             if (e == null) return;
             e.QuestId = 0; e.QuestDeckId = 0; e.QuestWeeksWorked = 0; e.QuestEnded = false;
             e.Weeks = new List<QuestWeek>(); e.Motivations = new List<int>();
+            e.ChallengeWeeks = new List<int>(); e.Challenge = new ChallengeStage(); e.Encore = new ChallengeStage();
         }
 
         /// <summary>A card's vocal, dance and visual at its level, from its master row's minimum to maximum.</summary>
@@ -254,6 +264,7 @@ namespace GameServer
             string rank = total >= Int(quest, "rankSsMinScore") ? "Ss" : total >= Int(quest, "rankSMinScore") ? "S" : total >= Int(quest, "rankAMinScore") ? "A" : "B";
             r.result.basePoint = Int(quest, "acquireBasePoint") + Int(quest, "acquireRank" + rank + "BasePoint");
             int before = e.Point, liveLevelBefore = MarathonLiveLevelId(row, e);
+            r.result.extraPoint = e.AppealEndAt > Now ? r.result.basePoint * e.AppealPercent / 100 : 0;
             e.Point += r.result.basePoint + r.result.extraPoint;
             GainMarathonExp(row, e, Int(quest, "acquireMarathonExp"));
             if (!e.ClearedQuests.Contains(e.QuestId)) e.ClearedQuests.Add(e.QuestId);
@@ -268,6 +279,117 @@ namespace GameServer
             r.user.characters = Characters(u).Where(ch => r.user.cards.Any(card => store.CardCharacter.GetValueOrDefault(card.cardId) == ch.characterId)).ToList();
             return r;
         }
+
+        /// <summary>The row of marathon_challenge_stages (server only) of the stage type for the user's live level: the one
+        /// of the highest level not above it.</summary>
+        static JsonElement? ChallengeStageRow(int id, HpDef.eEVENT_STAGE_TYPE type, int level) => MasterRows("marathon_challenge_stages")
+            .Where(r => Int(r, "marathonId") == id && Int(r, "stageType") == (int)type && Int(r, "level") <= level)
+            .OrderByDescending(r => Int(r, "level")).Cast<JsonElement?>().FirstOrDefault();
+
+        static ChallengeStage GiveChallengeStage(JsonElement row) => new ChallengeStage
+        {
+            Given = true, RowId = Int(row, "id"), Level = Int(row, "level"), RequiringScore = Int(row, "requiringScore"),
+            FirstTimeApDecrement = Int(row, "firstTimeApDecrement"), EndAt = Now + Int(row, "limitSeconds"),
+        };
+
+        // A worked week the quest's start drew a challenge for (the quest's challengeProbPercent) opens the challenge stage
+        // of the user's live level, for its limitSeconds; its encore is not given yet.
+        object OpenChallengeStage(User u, int id, HpRequestChallengeStageStart request)
+        {
+            var e = u.Marathons.GetValueOrDefault(id);
+            if (MarathonRow(id) == null || e == null || e.QuestId == 0) return Answer.Error(400, "CANCEL", "No quest is running");
+            if (!e.ChallengeWeeks.Contains(request.weekNum) || request.weekNum > e.QuestWeeksWorked) return Answer.Error(400, "CANCEL", "No challenge in week " + request.weekNum);
+            if (ChallengeStageRow(id, HpDef.eEVENT_STAGE_TYPE.CHALLENGE_STAGE, e.Level) is not JsonElement stage) return Answer.Error(400, "CANCEL", "No challenge stage");
+            e.ChallengeWeeks.Remove(request.weekNum);
+            e.Challenge = GiveChallengeStage(stage);
+            e.Encore = new ChallengeStage();
+            var r = new HpResponseMarathonChallengeStage { user = { marathon = ((HpResponseMarathonDetail)MarathonDetail(u, id)).user.marathon } };
+            SetStatusPoints(u, r.user);
+            return r;
+        }
+
+        void SetStatusPoints(User u, HpResponseStatusPoints p)
+        {
+            p.ap = u.Ap; p.apMax = u.ApMax; p.apRestSec = ApRestSec(u); p.lp = u.Lp; p.lpMax = u.LpMax; p.lpRestSec = LpRestSec(u);
+        }
+
+        // A play of the challenge (or encore) stage with a boost of the marathon's boostSetId (marathon_boosts of the stage
+        // type) takes the boost's AP (less the stage's firstTimeApDecrement on the first play). The unit's appeal is each
+        // card's vocal, dance and visual at its level, plus, for the member chosen to perform, her parameters again raised
+        // by her motivation and the rarity's performance coefficient for the stage type, all times the boost's
+        // coefficient; it adds to the stage's score. Reaching the requiringScore clears the stage: its acquirePoint (and
+        // the running appeal time's percent of it) and acquireExp are kept, a cleared challenge gives the encore by its
+        // encoreProbPercent, and the appeal time is drawn by appealTimeProbPercent (begun, or lengthened and raised).
+        object PlayChallengeStage(User u, int id, bool encore, HpRequestChallengeStagePatchPerformance request)
+        {
+            if (MarathonRow(id) is not JsonElement row) return Answer.Error(400, "FORCE_RELOAD_SCREEN", "No marathon " + id);
+            var e = u.Marathons.GetValueOrDefault(id);
+            var stage = encore ? e?.Encore : e?.Challenge;
+            var type = encore ? HpDef.eEVENT_STAGE_TYPE.ENCORE_STAGE : HpDef.eEVENT_STAGE_TYPE.CHALLENGE_STAGE;
+            if (stage == null || stage.Info(Now).status != 0) return Answer.Error(400, "CANCEL", "The stage is not open");
+            var boost = MasterRows("marathon_boosts").FirstOrDefault(b => Int(b, "id") == request.boostId && Int(b, "setId") == Int(row, "boostSetId") && Int(b, "targetType") == (int)type);
+            if (boost.ValueKind != JsonValueKind.Object) return Answer.Error(400, "CANCEL", "No such boost");
+            int ap = Math.Max(0, Int(boost, "ap") - (stage.PlaysCount == 0 ? stage.FirstTimeApDecrement : 0));
+            if (u.Ap < ap) return Answer.Error(400, "CANCEL", "Not enough stamina");
+            var deck = EventDecks(u).First(d => d.Id == e.QuestDeckId);
+            u.Ap -= ap;
+            var r = new HpResponseChallengeStageResult();
+            r.result.boost = new HpResponseEventStageBoost { id = request.boostId, coefficient = Float(boost, "coefficient") };
+            int appeal = 0;
+            for (int i = 0; i < QuestIdols; i++)
+            {
+                var card = Masters.Row("cards", (int)(deck.Cards[i] % 1000000UL));
+                var score = new HpResponseEventStageScore { userCardId = (long)deck.Cards[i], cardScore = CardParam(card, Growth(u, Int(card, "id")).Level) };
+                if (request.userCardId != 0 && request.userCardId == deck.Cards[i])
+                {
+                    var coefficient = MasterRows("marathon_performance_coefficients").FirstOrDefault(c => Int(c, "setId") == Int(row, "performanceCoefficientSetId")
+                        && Int(c, "targetType") == (int)type && Int(c, "rarity") == Int(card, "rarity"));
+                    float k = coefficient.ValueKind == JsonValueKind.Object ? Float(coefficient, "coefficient") : 1f;
+                    var performance = new HpResponseEventStageScore { userCardId = (long)deck.Cards[i], performanceCardScore = (int)Math.Ceiling(score.cardScore * (1 + e.Motivations[i] / 100f) * k) };
+                    stage.PerformanceUserCardId = deck.Cards[i];
+                    appeal += performance.performanceCardScore;
+                    r.result.scores.Add(performance);
+                }
+                appeal += score.cardScore;
+                r.result.scores.Insert(i, score);
+            }
+            r.result.totalScore = (int)Math.Ceiling(appeal * Float(boost, "coefficient"));
+            stage.TotalScore += r.result.totalScore;
+            stage.PlaysCount++;
+            HpResponseEventAppealTime elected = null;
+            if (stage.TotalScore >= stage.RequiringScore)
+            {
+                var rules = MasterRows("marathon_challenge_stages").First(s => Int(s, "id") == stage.RowId);
+                stage.Cleared = true;
+                r.result.basePoint = Int(rules, "acquirePoint");
+                r.result.extraPoint = e.AppealEndAt > Now ? r.result.basePoint * e.AppealPercent / 100 : 0;
+                int before = e.Point;
+                e.Point += r.result.basePoint + r.result.extraPoint;
+                GainMarathonExp(row, e, Int(rules, "acquireExp"));
+                GivePointRewards(u, row, before, e.Point, null);
+                if (!encore && QuestRandom.NextDouble() * 100 < Float(rules, "encoreProbPercent") && ChallengeStageRow(id, HpDef.eEVENT_STAGE_TYPE.ENCORE_STAGE, e.Level) is JsonElement next)
+                    e.Encore = GiveChallengeStage(next);
+                if (QuestRandom.NextDouble() * 100 < Float(rules, "appealTimeProbPercent"))
+                {
+                    int added = Int(rules, "appealTimeAdditionalPercent"), seconds = Int(rules, "appealTimeSeconds");
+                    e.AppealExtended = e.AppealEndAt > Now;
+                    e.AppealPercent = (e.AppealExtended ? e.AppealPercent : 0) + added;
+                    e.AppealEndAt = (e.AppealExtended ? e.AppealEndAt : Now) + seconds;
+                    elected = AppealTime(e);
+                    elected.additionalPercent = added; elected.durationSeconds = seconds;
+                }
+            }
+            r.user.marathon = ((HpResponseMarathonDetail)MarathonDetail(u, id)).user.marathon;
+            r.user.marathon.appealTime = elected;
+            SetStatusPoints(u, r.user);
+            return r;
+        }
+
+        HpResponseEventAppealTime AppealTime(MarathonEntry e) => new HpResponseEventAppealTime
+        {
+            isExtended = e.AppealExtended, totalAdditionalPercent = e.AppealPercent, endAt = e.AppealEndAt,
+            additionalPercent = e.AppealPercent, durationSeconds = (int)Math.Max(0, e.AppealEndAt - Now),
+        };
 
         /// <summary>The event live opens at the live levels that have songs (marathon_requiring_songs): the marathon_levels
         /// row of the highest such level the user has reached; -1 before.</summary>
@@ -398,5 +520,29 @@ namespace GameServer
         public List<QuestWeek> Weeks = new List<QuestWeek>();
         public List<int> Motivations = new List<int>();
         public List<int> ClearedQuests = new List<int>();
+        public List<int> ChallengeWeeks = new List<int>();
+        public ChallengeStage Challenge = new ChallengeStage(), Encore = new ChallengeStage();
+        public long AppealEndAt;
+        public int AppealPercent;
+        public bool AppealExtended;
+    }
+
+    /// <summary>A challenge or encore stage offered to the user in his event quest (a row of the server-only table
+    /// marathon_challenge_stages) and what his plays there have scored.</summary>
+    sealed class ChallengeStage
+    {
+        public bool Given, Cleared;
+        public int RowId, Level, RequiringScore, TotalScore, PlaysCount, FirstTimeApDecrement;
+        public long EndAt;
+        public ulong PerformanceUserCardId;
+
+        // Status 0 while it can be played (given, not cleared, its time not up), 2 once cleared, 1 when given up or
+        // timed out; -1 never given.
+        public HpResponseEventStageInfo Info(long now) => new HpResponseEventStageInfo
+        {
+            status = Cleared ? 2 : !Given ? (RowId == 0 ? -1 : 1) : EndAt > now ? 0 : 1,
+            totalScore = TotalScore, playsCount = PlaysCount, performanceUserCardId = PerformanceUserCardId, endAt = EndAt,
+            firstTimeApDecrement = FirstTimeApDecrement, stage = new HpResponseEventStageLevelInfo { level = Level, requiringScore = RequiringScore },
+        };
     }
 }

@@ -68,7 +68,12 @@ namespace Ixvevo.Tests
             TapWhenShown(episode + "/buttonEX");
             WaitFor(() => Host.Ui.TryFind("unitNameText")?.GetComponent<UnityEngine.UI.Text>().text.Length > 0 && Host.Ui.InputOpen, "the event unit");
             TapWhenShown("startProduceButton");
-            WorkOneWeek(HpDef.eQUEST_TYPE.MARATHON);
+            ToChallengePreparation();
+            TapWhenShown("ScreenChallengeStagePreparation/buttonCancel");
+            WaitFor(() => Host.Ui.TryFind("DialogChallengeStageCancelConfirm/V_TITLE")?.GetComponent<UnityEngine.UI.Text>().text.Length > 0 && Host.Ui.InputOpen, "the give-up dialog");
+            TapWhenShown("DialogChallengeStageCancelConfirm/buttonOK");
+            WaitFor(() => Host.Ui.TryFind("buttonsToNextScreen1")?.GetComponent<HpButtonEX>().enabled == true && Host.Ui.InputOpen, "the week's result");
+            TapWhenShown("buttonsToNextScreen1");
             WaitFor(() =>
             {
                 if (HpUIManager.GetCurrentScreen()?.name == "ScreenMarathonEventStage" && Host.Ui.InputOpen && UnityEngine.Time.frameCount % 10 == 0) Host.Ui.Tap("ScreenMarathonEventStage/buttonNext");
@@ -140,6 +145,55 @@ namespace Ixvevo.Tests
             }, "the event top after the result");
             Assert.Equal((before + score / 100).ToString(), TextAt("ScreenMarathonEvent/currentTotalPointText"));
             AssertRankingShowsTheUser();
+        }
+
+        /// <summary>Episode 1's week draws its challenge stage (challengeProbPercent 100): its opening, then its preparation.</summary>
+        static void ToChallengePreparation()
+        {
+            TapWhenShown("WorkSelectIdol(Clone)/idolList/Item-2/buttonSelectIdol");
+            TapWhenShown("WorkSheet(Clone)#1/buttonMove");
+            WaitFor(() =>
+            {
+                if (Host.Ui.TryFind("WorkWorking(Clone)") != null) Flick(new Vector2(10, 10), new Vector2(10, 10));
+                return HpUIManager.GetCurrentScreen()?.name == "ScreenMarathonStageOpening" && Host.Ui.InputOpen;
+            }, "the challenge stage's opening");
+            TapWhenShown("ScreenMarathonStageOpening/reqScreenButton");
+            WaitFor(() => HpUIManager.GetCurrentScreen()?.name == "ScreenChallengeStagePreparation" && Host.Ui.TryFind("ApButton(Clone)/V_SELECT_ADDITIONAL")?.GetComponent<UnityEngine.UI.Text>().text.Length > 0 && Host.Ui.InputOpen, "the preparation");
+            Engine.Step(30);
+        }
+
+        /// <summary>One appeal of the challenge stage with the plain boost (x1, its first play 5 AP less): the unit's score
+        /// reaching the stage's requiringScore (1500) clears it and adds its acquirePoint (120, raised by the percent of an
+        /// appeal time running) to the points the server keeps; the stage's AP is taken. The quest is then given up.</summary>
+        [Fact]
+        public void AChallengeStagesResultAddsThePointsItsRulesGive()
+        {
+            ToMyPage();
+            int ap = ServerUser().GetProperty("Ap").GetInt32();
+            if (ap < 20) GameServer.Server.ClockShift += (20 - ap) * 180 + 1;
+            ToEventTop();
+            TapWhenShown("ScreenMarathonEvent/eventProduceButton");
+            WaitFor(() => Host.Ui.TryFind("Item-0/contentTitleText") != null && Host.Ui.InputOpen, "the episodes");
+            string episode = Enumerable.Range(0, 2).Select(i => "Item-" + i).First(i => TextAt(i + "/contentTitleText") == "Opening Rehearsal");
+            TapWhenShown(episode + "/buttonEX");
+            WaitFor(() => Host.Ui.TryFind("unitNameText")?.GetComponent<UnityEngine.UI.Text>().text.Length > 0 && Host.Ui.InputOpen, "the event unit");
+            TapWhenShown("startProduceButton");
+            ToChallengePreparation();
+            var entry = ServerUser().GetProperty("Marathons").GetProperty("1");
+            int before = entry.GetProperty("Point").GetInt32(), apBefore = ServerUser().GetProperty("Ap").GetInt32();
+            bool appealTime = entry.GetProperty("AppealEndAt").GetInt64() > System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() + GameServer.Server.ClockShift + 5;
+            int percent = appealTime ? entry.GetProperty("AppealPercent").GetInt32() : 0;
+            TapWhenShown("ApButton(Clone)/thisButton");
+            TapWhenShown("ScreenChallengeStagePreparation/buttonPlayNow");
+            WaitFor(() => HpUIManager.GetCurrentScreen()?.name == "ScreenChallengeStage" && Host.Ui.TryFind("StageEffect(Clone)/totalAppeal")?.GetComponent<TMPro.TextMeshProUGUI>().text.Length > 0, "the stage's appeal");
+            int appeal = int.Parse(Host.Ui.TryFind("StageEffect(Clone)/totalAppeal").GetComponent<TMPro.TextMeshProUGUI>().text);
+            Assert.True(appeal >= 1500);
+            Assert.Equal(before + 120 + 120 * percent / 100, EventPoints().mine);
+            Assert.Equal(apBefore, ServerUser().GetProperty("Ap").GetInt32());
+            bool done = false;
+            HpAPIManager.ReqAPI<HpResponseBase>(HpDef.eQUEST_TYPE.MARATHON.GetCancelAPI(), r => done = true, new HpRequestWorkConfirm { eventId = 1 });
+            WaitFor(() => done, "the quest given up");
+            ToMyPage();
         }
 
         /// <summary>The top's ranking button lists the user with his points and rank among all who entered.</summary>
