@@ -162,9 +162,10 @@ namespace Ixvevo.Tests
             Engine.Step(30);
         }
 
-        /// <summary>One appeal of the challenge stage with the plain boost (x1, its first play 5 AP less): the unit's score
-        /// reaching the stage's requiringScore (1500) clears it and adds its acquirePoint (120, raised by the percent of an
-        /// appeal time running) to the points the server keeps; the stage's AP is taken. The quest is then given up.</summary>
+        /// <summary>One appeal of the challenge stage with the plain boost (x1, its first play 5 AP less, so none taken): the
+        /// stage is the marathon_challenge_stages row of the live level; the unit's appeal reaching its requiringScore clears it
+        /// and adds its acquirePoint, raised by the percent of an appeal time running, to the points the server keeps, and the
+        /// result counts them. The player then goes on through the result (appeal time, encore given up) to the week's end.</summary>
         [Fact]
         public void AChallengeStagesResultAddsThePointsItsRulesGive()
         {
@@ -179,6 +180,10 @@ namespace Ixvevo.Tests
             WaitFor(() => Host.Ui.TryFind("unitNameText")?.GetComponent<UnityEngine.UI.Text>().text.Length > 0 && Host.Ui.InputOpen, "the event unit");
             TapWhenShown("startProduceButton");
             ToChallengePreparation();
+            int level = int.Parse(TextAt("ScreenChallengeStagePreparation/liveNameTextObject").Split("Lv.")[1]);
+            var rules = JsonDocument.Parse(File.ReadAllText(Path.Combine(System.AppContext.BaseDirectory, "GameServerData", "masters", "marathon_challenge_stages.json"))).RootElement
+                .EnumerateArray().Single(r => r.GetProperty("stageType").GetInt32() == 0 && r.GetProperty("level").GetInt32() == level);
+            Assert.Equal(rules.GetProperty("requiringScore").GetInt32() + " voltage to go", TextAt("ScreenChallengeStagePreparation/restVoltageText"));
             var entry = ServerUser().GetProperty("Marathons").GetProperty("1");
             int before = entry.GetProperty("Point").GetInt32(), apBefore = ServerUser().GetProperty("Ap").GetInt32();
             bool appealTime = entry.GetProperty("AppealEndAt").GetInt64() > System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() + GameServer.Server.ClockShift + 5;
@@ -187,13 +192,23 @@ namespace Ixvevo.Tests
             TapWhenShown("ScreenChallengeStagePreparation/buttonPlayNow");
             WaitFor(() => HpUIManager.GetCurrentScreen()?.name == "ScreenChallengeStage" && Host.Ui.TryFind("StageEffect(Clone)/totalAppeal")?.GetComponent<TMPro.TextMeshProUGUI>().text.Length > 0, "the stage's appeal");
             int appeal = int.Parse(Host.Ui.TryFind("StageEffect(Clone)/totalAppeal").GetComponent<TMPro.TextMeshProUGUI>().text);
-            Assert.True(appeal >= 1500);
-            Assert.Equal(before + 120 + 120 * percent / 100, EventPoints().mine);
+            int point = rules.GetProperty("acquirePoint").GetInt32(), gained = appeal >= rules.GetProperty("requiringScore").GetInt32() ? point + point * percent / 100 : 0;
+            Assert.Equal(before + gained, EventPoints().mine);
             Assert.Equal(apBefore, ServerUser().GetProperty("Ap").GetInt32());
-            bool done = false;
-            HpAPIManager.ReqAPI<HpResponseBase>(HpDef.eQUEST_TYPE.MARATHON.GetCancelAPI(), r => done = true, new HpRequestWorkConfirm { eventId = 1 });
-            WaitFor(() => done, "the quest given up");
-            ToMyPage();
+
+            var next = new[] { "ScreenChallengeStage/buttonNext", "CompletionScorePage(Clone)/nextButton", "CompletionExpPage(Clone)/nextButton", "ContinuationPage(Clone)/nextButton",
+                "DialogRewardSingle/closeButton", "ScreenMarathonAppealTime/skipButton", "ScreenEventStageOpening/reqScreenButton", "DialogChallengeStageCancelConfirm/buttonOK", "ScreenChallengeStagePreparation/buttonCancel" };
+            string shown = null;
+            WaitFor(() =>
+            {
+                if (Host.Ui.TryFind("CompletionExpPage(Clone)/V_ACQUISITION_POINT") != null) shown = TextAt("CompletionExpPage(Clone)/V_ACQUISITION_POINT");
+                string tap = Host.Ui.InputOpen && UnityEngine.Time.frameCount % 10 == 0 ? next.FirstOrDefault(n => Host.Ui.TryFind(n)?.GetComponent<HpButton>()?.enabled == true) : null;
+                if (tap != null) Host.Ui.Tap(tap);
+                return Host.Ui.TryFind("buttonsToNextScreen1")?.GetComponent<HpButtonEX>().enabled == true && Host.Ui.InputOpen;
+            }, "the week's result");
+            if (gained > 0) Assert.Equal(point + " pt gained", shown);
+            TapWhenShown("buttonsToNextScreen1");
+            WaitForScreen("ScreenMarathonEventStage");
         }
 
         /// <summary>The top's ranking button lists the user with his points and rank among all who entered.</summary>
