@@ -272,6 +272,7 @@ namespace GameServer
             GivePointRewards(u, row, before, e.Point, r);
             r.user.marathon = ((HpResponseMarathonDetail)MarathonDetail(u, id)).user.marathon;
             if (r.user.marathon.eventLive.levelId == liveLevelBefore) r.user.marathon.eventLive.levelId = -1;   // only a live level newly opened
+            r.user.marathon.appealTime = null;   // a result carries only an appeal time it elects
             r.user.exp = u.Exp; r.user.level = u.Level;
             r.user.ap = u.Ap; r.user.apMax = u.ApMax; r.user.apRestSec = ApRestSec(u);
             r.user.lp = u.Lp; r.user.lpMax = u.LpMax; r.user.lpRestSec = LpRestSec(u);
@@ -446,6 +447,7 @@ namespace GameServer
             user.cards = DeckOf(u, deck).cards.Where(card => card.cardId != 0).ToList();
             user.characters = Characters(u).Where(ch => user.cards.Any(card => store.CardCharacter.GetValueOrDefault(card.cardId) == ch.characterId)).ToList();
             user.marathon = ((HpResponseMarathonDetail)MarathonDetail(u, id)).user.marathon;
+            user.marathon.appealTime = null;
             return r;
         }
 
