@@ -2,7 +2,8 @@
 // entry and the event's top: the user's event points, level and rank among all users who entered), from the master
 // tables marathons, marathon_levels and marathon_points; the start promotions on My Page (marathon_promotions); the
 // event quest (marathon_quests, _works, _motivations), its event stage and the event live (marathon_requiring_songs)
-// that earn the points. Plain replacement.
+// that earn the points; the quest's challenge and encore stages (server-only marathon_challenge_stages, marathon_boosts)
+// and the appeal time they elect. Plain replacement.
 using System;
 using System.Collections.Generic;
 using System.Linq;
