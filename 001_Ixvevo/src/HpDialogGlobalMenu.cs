@@ -138,6 +138,6 @@ public class HpDialogGlobalMenu : MonoBehaviour
 			s_MENU_DATA.SetBannerSprites(pSprites);
 			HpLoadingManager.SetProgress(1.0f, 1.0f);
 			HpLoadingManager.EndLoading();
-		}, HpSpriteManager.GetCurrentScreenName());
+		}, HpSpriteManager.GetCurrentScreenName(), string.Empty, true);
 	}
 }
