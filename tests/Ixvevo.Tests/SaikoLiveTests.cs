@@ -162,6 +162,29 @@ namespace Ixvevo.Tests
             ToMyPage();
         }
 
+        /// <summary>The top's Pro button chooses the song's Pro difficulty: the live plays its chart and the result shows PRO
+        /// (the Debut button chooses the live again).</summary>
+        [Fact]
+        public void TheProButtonPlaysTheSongsProChart()
+        {
+            ToMyPage();
+            EnsureAnotherProducer();
+            OpenTop();
+            TapWhenShown("PlayTypeButtonsWithMV(Clone)/Pro/button");
+            Engine.Step(10);
+            ToMyPage();
+            string key = StartSaikoLive();
+            PlayWithTheFinger(30, 60);
+            Assert.Equal("PRO", TextAt("musicDifficulty"));
+            Assert.EndsWith("03", key);
+            Assert.True(int.Parse(TextAt("totalScoreValue")) > 0);
+            ToMyPage();
+            OpenTop();
+            TapWhenShown("PlayTypeButtonsWithMV(Clone)/Debut/button");
+            Engine.Step(10);
+            ToMyPage();
+        }
+
         /// <summary>Menu → story file → back to the saiko lists the open voice dramas; the first opened shows its actors,
         /// plays its cue sheet once downloaded, and the server keeps it heard, so the list no longer marks it new.</summary>
         [Fact]
