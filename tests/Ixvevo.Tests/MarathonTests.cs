@@ -136,6 +136,8 @@ namespace Ixvevo.Tests
         /// <summary>Episode 1's week draws its challenge stage (challengeProbPercent 100): its opening, then its preparation.</summary>
         static void ToChallengePreparation()
         {
+            WaitFor(() => HpUIManager.GetCurrentScreen()?.name == "ScreenCharageki" || Host.Ui.TryFind("WorkSelectIdol(Clone)/idolList/Item-2/buttonSelectIdol") != null, "the episode's story or its week");
+            if (HpUIManager.GetCurrentScreen().name == "ScreenCharageki") { TapWhenShown("btnExpansionUI"); TapWhenShown("btnAuto"); }
             TapWhenShown("WorkSelectIdol(Clone)/idolList/Item-2/buttonSelectIdol");
             TapWhenShown("WorkSheet(Clone)#1/buttonMove");
             WaitFor(() =>
