@@ -16,13 +16,17 @@ namespace GameServer
             Route("GET", @"api/cycles/(\d+)/rankings/(top|myself|border|friend)", c => CycleRanking(c.User, int.Parse(c.Match.Groups[1].Value), c.Match.Groups[2].Value));
             Route("POST", "api/cycles/rewards/ranking/accepting", c => CycleRankingRewards(c.User));
             Route("GET", @"api/cycles/(\d+)/quests/current/", c => CycleWorkConfirm(c.User, int.Parse(c.Match.Groups[1].Value)));
-            Route("POST", @"api/cycles/(\d+)/quests/current/starting", c => CycleQuestOpen(c.User, int.Parse(c.Match.Groups[1].Value), c.Read<HpRequestWorkStart>().questId) ?? StartQuest(c.User, c.Read<HpRequestWorkStart>(), "cycle"));
+            Route("POST", @"api/cycles/(\d+)/quests/current/starting", c => CycleQuestOpen(c.User, int.Parse(c.Match.Groups[1].Value), c.Read<HpRequestWorkStart>().questId) ?? CycleStartQuest(c.User, int.Parse(c.Match.Groups[1].Value), c.Read<HpRequestWorkStart>()));
             Route("POST", @"api/cycles/(\d+)/quests/current/working", c => c.User.QuestKind == "cycle" ? WorkWeek(c.User, c.Read<HpRequestWorkUpdate>()) : Answer.Error(400, "CANCEL", "No event quest is running"));
             Route("POST", @"api/cycles/(\d+)/quests/current/ending", c => c.User.QuestKind == "cycle" ? FinishQuest(c.User, c.Read<HpRequestWorkEnd>()) : Answer.Error(400, "CANCEL", "No event quest is running"));
             Route("POST", @"api/cycles/(\d+)/party_live/entry", c => CyclePartyEntry(c.User, int.Parse(c.Match.Groups[1].Value)));
             Route("POST", @"api/cycles/(\d+)/auto_live", c => CycleAutoLive(c.User, c.Read<HpRequestCycleAutoLive>()));
             Route("POST", @"api/cycles/(\d+)/live/starting", c => CycleLiveStarting(c, int.Parse(c.Match.Groups[1].Value)));
             Route("POST", @"api/cycles/(\d+)/live/ending", c => CycleLiveEnding(c.User, int.Parse(c.Match.Groups[1].Value), c.Read<HpRequestLiveEnding>()));
+            Route("POST", @"api/cycles/(\d+)/quests/current/stages/challenge", c => OpenCycleChallenge(c.User, int.Parse(c.Match.Groups[1].Value), c.Read<HpRequestCycleChallengeStageStart>()));
+            Route("PATCH", @"api/cycles/(\d+)/quests/current/stages/(challenge|encore)", c => PlayCycleStage(c.User, int.Parse(c.Match.Groups[1].Value), c.Match.Groups[2].Value == "encore", c.Read<HpRequestCycleChallengeStagePatchPerformance>()));
+            Route("DELETE", @"api/cycles/(\d+)/quests/current/stages/(challenge|encore)", c => { if (c.User.CycleStages.GetValueOrDefault(int.Parse(c.Match.Groups[1].Value)) is MarathonEntry e) (c.Match.Groups[2].Value == "encore" ? e.Encore : e.Challenge).Given = false; return new HpResponseNull(); });
+            Route("PATCH", @"api/cycles/(\d+)/quests/current/appeal_time", c => { if (c.User.CycleStages.GetValueOrDefault(int.Parse(c.Match.Groups[1].Value)) is MarathonEntry e) e.AppealExtended = false; return CycleDetail(c.User, int.Parse(c.Match.Groups[1].Value), false); });
             Route("DELETE", @"api/cycles/(\d+)/quests/current/", c => { if (c.User.QuestKind == "cycle") EndQuest(c.User); return new HpResponseQuestResult(); });
         }
 
@@ -73,6 +77,7 @@ namespace GameServer
         {
             int points = u.CyclePoints.GetValueOrDefault(cycle.id);
             int exp = u.CycleExp.GetValueOrDefault(cycle.id);
+            var stages = u.CycleStages.GetValueOrDefault(cycle.id);
             return new HpResponseCycleUserDataDetail
             {
                 userId = u.Id,
@@ -82,7 +87,108 @@ namespace GameServer
                 level = CycleLevel(cycle.levelSetId, exp),
                 ranking = points > 0 ? CycleRank(cycle.id, points) : 0,
                 clearedQuestIds = new List<int>(u.CycleClearedQuestIds),
+                challenge = (stages?.Challenge ?? new ChallengeStage()).Info(Now),
+                encore = (stages?.Encore ?? new ChallengeStage()).Info(Now),
+                appealTime = stages != null && stages.AppealEndAt > Now ? CycleAppealTime(stages) : new HpResponseEventLimitedAppealTime(),
             };
+        }
+
+        HpResponseEventLimitedAppealTime CycleAppealTime(MarathonEntry e)
+        {
+            var a = new HpResponseEventLimitedAppealTime();
+            JsonUtility.FromJsonOverwrite(JsonUtility.ToJson(AppealTime(e)), a);
+            a.liveCount = a.remainLiveCount = e.AppealLiveCount;
+            return a;
+        }
+
+        /// <summary>The episode's start (Api.Produce's quest) draws the weeks its challenge stage opens in by the episode's
+        /// challengeProbPercent; the start taken again keeps them.</summary>
+        object CycleStartQuest(User u, int cycleId, HpRequestWorkStart request)
+        {
+            bool again = u.QuestId != 0;
+            var answer = StartQuest(u, request, "cycle");
+            if (answer is not HpResponseWorkStart r) return answer;
+            if (!u.CycleStages.TryGetValue(cycleId, out var e)) u.CycleStages[cycleId] = e = new MarathonEntry();
+            if (!again)
+            {
+                e.ChallengeWeeks = u.QuestWeeks.Where(w => QuestRandom.NextDouble() * 100 < Float(MainQuest(u.QuestId, "cycle").Value, "challengeProbPercent")).Select(w => w.WeekNum).ToList();
+                e.Challenge = new ChallengeStage(); e.Encore = new ChallengeStage();
+            }
+            foreach (var w in r.reservedWeeks) w.hasChallenge = e.ChallengeWeeks.Contains(w.weekNum);
+            return r;
+        }
+
+        /// <summary>A worked week of the episode drawn a challenge opens the challenge stage of the user's event level
+        /// (cycle_challenge_stages, server only), for its limitSeconds; its encore is not given yet.</summary>
+        object OpenCycleChallenge(User u, int cycleId, HpRequestCycleChallengeStageStart request)
+        {
+            var cycle = MasterRows("cycles").Select(CycleData).FirstOrDefault(d => d.id == cycleId);
+            var e = u.CycleStages.GetValueOrDefault(cycleId);
+            if (cycle == null || e == null || u.QuestKind != "cycle" || u.QuestId == 0) return Answer.Error(400, "CANCEL", "No episode of this event is running");
+            if (!e.ChallengeWeeks.Contains(request.weekNum) || request.weekNum > u.QuestWeeksWorked) return Answer.Error(400, "CANCEL", "No challenge in week " + request.weekNum);
+            if (ChallengeStageRow(cycleId, HpDef.eEVENT_STAGE_TYPE.CHALLENGE_STAGE, CycleLevel(cycle.levelSetId, u.CycleExp.GetValueOrDefault(cycleId)), "cycle") is not System.Text.Json.JsonElement stage)
+                return Answer.Error(400, "CANCEL", "No challenge stage");
+            e.ChallengeWeeks.Remove(request.weekNum);
+            e.Challenge = GiveChallengeStage(stage);
+            e.Encore = new ChallengeStage();
+            var r = new HpResponseCycleChallengeStagePost();
+            r.user.cycle = CycleUser(u, cycle);
+            SetStatusPoints(u, r.user);
+            return r;
+        }
+
+        /// <summary>A play of the challenge (or encore) stage, by the marathon's rules with the cycle's tables (cycle_boosts,
+        /// cycle_performance_coefficients, cycle_challenge_stages): the boost's AP taken, the unit's appeal added to the
+        /// stage's score; reaching its requiringScore adds its acquirePoint (and the running appeal time's percent of it) to
+        /// the event's points and its acquireExp, gives the encore by encoreProbPercent and the appeal time by
+        /// appealTimeProbPercent.</summary>
+        object PlayCycleStage(User u, int cycleId, bool encore, HpRequestCycleChallengeStagePatchPerformance request)
+        {
+            var cycle = MasterRows("cycles").Select(CycleData).FirstOrDefault(d => d.id == cycleId);
+            var e = u.CycleStages.GetValueOrDefault(cycleId);
+            var stage = encore ? e?.Encore : e?.Challenge;
+            var type = encore ? HpDef.eEVENT_STAGE_TYPE.ENCORE_STAGE : HpDef.eEVENT_STAGE_TYPE.CHALLENGE_STAGE;
+            if (cycle == null || stage == null || stage.Info(Now).status != 0 || u.QuestKind != "cycle" || u.QuestId == 0) return Answer.Error(400, "CANCEL", "The stage is not open");
+            var boost = MasterRows("cycle_boosts").FirstOrDefault(b => Int(b, "id") == request.boostId && Int(b, "setId") == cycle.boostSetId && Int(b, "targetType") == (int)type);
+            if (boost.ValueKind != System.Text.Json.JsonValueKind.Object) return Answer.Error(400, "CANCEL", "No such boost");
+            int ap = System.Math.Max(0, Int(boost, "ap") - (stage.PlaysCount == 0 ? stage.FirstTimeApDecrement : 0));
+            if (u.Ap < ap) return Answer.Error(400, "CANCEL", "Not enough stamina");
+            u.Ap -= ap;
+            var r = new HpResponseCycleChallengeStageResult();
+            r.result.boost = new HpResponseEventStageBoost { id = request.boostId, coefficient = Float(boost, "coefficient") };
+            var deck = EventDecks(u).First(d => d.Id == u.QuestDeckId);
+            r.result.totalScore = StageScore(u, deck, u.QuestMotivations, request.userCardId, "cycle", cycle.performanceCoefficientSetId, type, stage, r.result, Float(boost, "coefficient"));
+            stage.TotalScore += r.result.totalScore;
+            stage.PlaysCount++;
+            int before = u.CyclePoints.GetValueOrDefault(cycleId);
+            HpResponseEventLimitedAppealTime elected = null;
+            if (stage.TotalScore >= stage.RequiringScore)
+            {
+                var rules = MasterRows("cycle_challenge_stages").First(s => Int(s, "id") == stage.RowId);
+                stage.Cleared = true;
+                r.result.basePoint = Int(rules, "acquirePoint");
+                r.result.extraPoint = e.AppealEndAt > Now ? r.result.basePoint * e.AppealPercent / 100 : 0;
+                u.CyclePoints[cycleId] = before + r.result.basePoint + r.result.extraPoint;
+                u.CycleExp[cycleId] = u.CycleExp.GetValueOrDefault(cycleId) + Int(rules, "acquireExp");
+                int level = CycleLevel(cycle.levelSetId, u.CycleExp[cycleId]);
+                if (!encore && QuestRandom.NextDouble() * 100 < Float(rules, "encoreProbPercent") && ChallengeStageRow(cycleId, HpDef.eEVENT_STAGE_TYPE.ENCORE_STAGE, level, "cycle") is System.Text.Json.JsonElement next)
+                    e.Encore = GiveChallengeStage(next);
+                if (QuestRandom.NextDouble() * 100 < Float(rules, "appealTimeProbPercent"))
+                {
+                    int added = Int(rules, "appealTimeAdditionalPercent"), seconds = Int(rules, "appealTimeSeconds");
+                    e.AppealExtended = e.AppealEndAt > Now;
+                    e.AppealPercent = (e.AppealExtended ? e.AppealPercent : 0) + added;
+                    e.AppealEndAt = (e.AppealExtended ? e.AppealEndAt : Now) + seconds;
+                    e.AppealLiveCount = Int(rules, "appealTimeLiveCount");
+                    elected = CycleAppealTime(e);
+                    elected.additionalPercent = added; elected.durationSeconds = seconds;
+                }
+            }
+            r.user.cycle = CycleUser(u, cycle);
+            CyclePointRewards(u, cycle, before, u.CyclePoints.GetValueOrDefault(cycleId), r.user.cycle);
+            r.user.cycle.appealTime = elected;
+            SetStatusPoints(u, r.user);
+            return r;
         }
 
         /// <summary>The highest level of the event's level set whose exp the user has reached.</summary>

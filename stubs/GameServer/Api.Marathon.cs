@@ -282,10 +282,10 @@ namespace GameServer
             return r;
         }
 
-        /// <summary>The row of marathon_challenge_stages (server only) of the stage type for the user's live level: the one
+        /// <summary>The row of {event}_challenge_stages (server only) of the stage type for the user's live level: the one
         /// of the highest level not above it.</summary>
-        static JsonElement? ChallengeStageRow(int id, HpDef.eEVENT_STAGE_TYPE type, int level) => MasterRows("marathon_challenge_stages")
-            .Where(r => Int(r, "marathonId") == id && Int(r, "stageType") == (int)type && Int(r, "level") <= level)
+        static JsonElement? ChallengeStageRow(int id, HpDef.eEVENT_STAGE_TYPE type, int level, string kind = "marathon") => MasterRows(kind + "_challenge_stages")
+            .Where(r => Int(r, kind + "Id") == id && Int(r, "stageType") == (int)type && Int(r, "level") <= level)
             .OrderByDescending(r => Int(r, "level")).Cast<JsonElement?>().FirstOrDefault();
 
         static ChallengeStage GiveChallengeStage(JsonElement row) => new ChallengeStage
@@ -337,25 +337,7 @@ namespace GameServer
             u.Ap -= ap;
             var r = new HpResponseChallengeStageResult();
             r.result.boost = new HpResponseEventStageBoost { id = request.boostId, coefficient = Float(boost, "coefficient") };
-            int appeal = 0;
-            for (int i = 0; i < QuestIdols; i++)
-            {
-                var card = Masters.Row("cards", (int)(deck.Cards[i] % 1000000UL));
-                var score = new HpResponseEventStageScore { userCardId = (long)deck.Cards[i], cardScore = CardParam(card, Growth(u, Int(card, "id")).Level) };
-                if (request.userCardId != 0 && request.userCardId == deck.Cards[i])
-                {
-                    var coefficient = MasterRows("marathon_performance_coefficients").FirstOrDefault(c => Int(c, "setId") == Int(row, "performanceCoefficientSetId")
-                        && Int(c, "targetType") == (int)type && Int(c, "rarity") == Int(card, "rarity"));
-                    float k = coefficient.ValueKind == JsonValueKind.Object ? Float(coefficient, "coefficient") : 1f;
-                    var performance = new HpResponseEventStageScore { userCardId = (long)deck.Cards[i], performanceCardScore = (int)Math.Ceiling(score.cardScore * (1 + e.Motivations[i] / 100f) * k) };
-                    stage.PerformanceUserCardId = deck.Cards[i];
-                    appeal += performance.performanceCardScore;
-                    r.result.scores.Add(performance);
-                }
-                appeal += score.cardScore;
-                r.result.scores.Insert(i, score);
-            }
-            r.result.totalScore = (int)Math.Ceiling(appeal * Float(boost, "coefficient"));
+            r.result.totalScore = StageScore(u, deck, e.Motivations, request.userCardId, "marathon", Int(row, "performanceCoefficientSetId"), type, stage, r.result, Float(boost, "coefficient"));
             stage.TotalScore += r.result.totalScore;
             stage.PlaysCount++;
             HpResponseEventAppealTime elected = null;
@@ -385,6 +367,32 @@ namespace GameServer
             r.user.marathon.appealTime = elected;
             SetStatusPoints(u, r.user);
             return r;
+        }
+
+        /// <summary>A stage play's appeal (its scores kept in the result): each card's vocal, dance and visual at its level,
+        /// plus, for the member chosen to perform, her parameters again raised by her motivation and the rarity's
+        /// coefficient of the event's {event}_performance_coefficients for the stage type, all times the boost's coefficient.</summary>
+        int StageScore(User u, SavedDeck deck, List<int> motivations, ulong userCardId, string kind, int coefficientSetId, HpDef.eEVENT_STAGE_TYPE type, ChallengeStage stage, HpResponseEventStageResultInfo result, float boost)
+        {
+            int appeal = 0;
+            for (int i = 0; i < QuestIdols; i++)
+            {
+                var card = Masters.Row("cards", (int)(deck.Cards[i] % 1000000UL));
+                var score = new HpResponseEventStageScore { userCardId = (long)deck.Cards[i], cardScore = CardParam(card, Growth(u, Int(card, "id")).Level) };
+                if (userCardId != 0 && userCardId == deck.Cards[i])
+                {
+                    var coefficient = MasterRows(kind + "_performance_coefficients").FirstOrDefault(c => Int(c, "setId") == coefficientSetId
+                        && Int(c, "targetType") == (int)type && Int(c, "rarity") == Int(card, "rarity"));
+                    float k = coefficient.ValueKind == JsonValueKind.Object ? Float(coefficient, "coefficient") : 1f;
+                    var performance = new HpResponseEventStageScore { userCardId = (long)deck.Cards[i], performanceCardScore = (int)Math.Ceiling(score.cardScore * (1 + motivations[i] / 100f) * k) };
+                    stage.PerformanceUserCardId = deck.Cards[i];
+                    appeal += performance.performanceCardScore;
+                    result.scores.Add(performance);
+                }
+                appeal += score.cardScore;
+                result.scores.Insert(i, score);
+            }
+            return (int)Math.Ceiling(appeal * boost);
         }
 
         HpResponseEventAppealTime AppealTime(MarathonEntry e) => new HpResponseEventAppealTime
@@ -529,7 +537,7 @@ namespace GameServer
         public List<int> ChallengeWeeks = new List<int>();
         public ChallengeStage Challenge = new ChallengeStage(), Encore = new ChallengeStage();
         public long AppealEndAt;
-        public int AppealPercent;
+        public int AppealPercent, AppealLiveCount;
         public bool AppealExtended;
     }
 

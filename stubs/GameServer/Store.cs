@@ -88,6 +88,8 @@ namespace GameServer
         public string QuestKind = "main";
         // cycle event: the running party live takes the LP boost
         public bool CycleLpBoost;
+        // cycle event: each event's drawn challenge weeks, challenge and encore stages and appeal time (its Point unused)
+        public Dictionary<int, MarathonEntry> CycleStages = new Dictionary<int, MarathonEntry>();
     }
 
     sealed class Gratuity { public uint From; public int Points; }

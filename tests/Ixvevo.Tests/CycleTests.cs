@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Text.Json;
 using Host;
+using UnityEngine.UI;
 using UnityEngine;
 using Xunit;
 using static Ixvevo.Tests.Play;
@@ -81,6 +82,68 @@ namespace Ixvevo.Tests
             TapWhenShown("ScreenCycleEvent/rankingButton");
             WaitForScreen("ScreenEventRewardList");
             Assert.Equal((before + points) + " pt", TextAt("ScreenEventRewardList/userPointNumText"));
+        });
+
+        /// <summary>On the festival's day, its second episode (challengeProbPercent 100; opened by one auto live of the first
+        /// when short of its points): its week opens the challenge stage of the event level (cycle_challenge_stages); one
+        /// appeal with the plain boost (its first play 5 AP less, so none taken) reaching its requiringScore adds its
+        /// acquirePoint, raised by the percent of an appeal time running, to the points the server keeps.</summary>
+        [Fact]
+        public void ACycleChallengeStagesResultAddsThePointsItsRulesGive() => OnCycleDay(FestivalDay, () =>
+        {
+            if (Points(ServerUser()) < 40 || !ServerUser().GetProperty("CycleClearedQuestIds").EnumerateArray().Any(q => q.GetInt32() == 1001))
+            {
+                PlayCycleAutoLive("Cycle episode 1");
+                CycleResultToTop();
+                GameServer.Server.ClockShift += 3600;       // the AP back, read anew from the title
+                HpUIManager.ReqScreen(HpDef.eSCREENPATHTYPE.TITLE, HpLoadingManager.eLOADTYPE.SCREEN_SHORT);
+                WaitForScreen("ScreenTitle");
+                ToMyPage();
+                TapWhenShown("btnPRODUCE");
+                TapWhenShown("eventStoryButton");
+                WaitForScreen("ScreenCycleEvent");
+            }
+            TapWhenShown("ScreenCycleEvent/eventProduceButton");
+            TapWhenShown(EpisodeRow("Cycle episode 2") + "/buttonEX");
+            WaitFor(() => Ui.TryFind("CycleConfirmPrepare(Clone)/unitNameText")?.GetComponent<Text>().text.Length > 0 && Ui.InputOpen, "the unit");
+            TapWhenShown("startProduceButton");
+            TapWhenShown("WorkSelectIdol(Clone)/idolList/Item-2/buttonSelectIdol");
+            TapWhenShown("WorkSheet(Clone)#1/buttonMove");
+            WaitFor(() =>
+            {
+                if (Ui.TryFind("WorkWorking(Clone)") != null) Flick(new Vector2(10, 10), new Vector2(10, 10));
+                return HpUIManager.GetCurrentScreen()?.name == "ScreenEventStageOpening" && Ui.InputOpen;
+            }, "the challenge stage's opening");
+            TapWhenShown("ScreenEventStageOpening/reqScreenButton");
+            WaitFor(() => HpUIManager.GetCurrentScreen()?.name == "ScreenChallengeStagePreparation" && Ui.TryFind("ApButton(Clone)/V_SELECT_ADDITIONAL")?.GetComponent<Text>().text.Length > 0 && Ui.InputOpen, "the preparation");
+            Engine.Step(30);
+            int level = int.Parse(TextAt("ScreenChallengeStagePreparation/liveNameTextObject").Split("Lv.")[1]);
+            var rules = JsonDocument.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "GameServerData", "masters", "cycle_challenge_stages.json"))).RootElement
+                .EnumerateArray().Where(r => r.GetProperty("cycleId").GetInt32() == 1 && r.GetProperty("stageType").GetInt32() == 0 && r.GetProperty("level").GetInt32() <= level)
+                .OrderBy(r => r.GetProperty("level").GetInt32()).Last();
+            Assert.Equal(rules.GetProperty("requiringScore").GetInt32() + " voltage to go", TextAt("ScreenChallengeStagePreparation/restVoltageText"));
+            var stages = ServerUser().GetProperty("CycleStages").GetProperty("1");
+            int before = Points(ServerUser()), apBefore = ServerUser().GetProperty("Ap").GetInt32();
+            bool appealTime = stages.GetProperty("AppealEndAt").GetInt64() > DateTimeOffset.UtcNow.ToUnixTimeSeconds() + GameServer.Server.ClockShift + 5;
+            int percent = appealTime ? stages.GetProperty("AppealPercent").GetInt32() : 0;
+            TapWhenShown("ApButton(Clone)/thisButton");
+            TapWhenShown("ScreenChallengeStagePreparation/buttonPlayNow");
+            WaitFor(() => HpUIManager.GetCurrentScreen()?.name == "ScreenChallengeStage" && Ui.TryFind("StageEffect(Clone)/totalAppeal")?.GetComponent<TMPro.TextMeshProUGUI>().text.Length > 0, "the stage's appeal");
+            int appeal = int.Parse(Ui.TryFind("StageEffect(Clone)/totalAppeal").GetComponent<TMPro.TextMeshProUGUI>().text);
+            int point = rules.GetProperty("acquirePoint").GetInt32(), gained = appeal >= rules.GetProperty("requiringScore").GetInt32() ? point + point * percent / 100 : 0;
+            Assert.Equal(before + gained, Points(ServerUser()));
+            Assert.Equal(apBefore, ServerUser().GetProperty("Ap").GetInt32());
+
+            var next = new[] { "DialogRewardSingle/closeButton", "ScreenChallengeStage/buttonNext", "CompletionScorePage(Clone)/nextButton", "CompletionExpPage(Clone)/nextButton", "ContinuationPage(Clone)/nextButton",
+                "ScreenEventLimitedAppealTime/skipButton", "ScreenEventStageOpening/reqScreenButton", "DialogChallengeStageCancelConfirm/buttonOK", "ScreenChallengeStagePreparation/buttonCancel" };
+            WaitFor(() =>
+            {
+                string tap = Ui.InputOpen && Time.frameCount % 10 == 0 ? next.FirstOrDefault(n => Ui.TryFind(n) is GameObject g && g.GetComponent<HpButton>()?.enabled != false) : null;
+                if (tap != null) Ui.Tap(tap);
+                return Ui.TryFind("buttonsToNextScreen2") != null;
+            }, "the week's result");
+            CycleAutoLiveFromWorkResult();
+            CycleResultToTop();
         });
     }
 }

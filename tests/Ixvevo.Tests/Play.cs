@@ -229,7 +229,7 @@ namespace Ixvevo.Tests
         /// closing a level-up or a point reward shown on the way.</summary>
         public static void TapUntil(string path, Func<bool> done) => WaitFor(() =>
         {
-            var close = new[] { "DialogProducerLvUp/closeButton", "DialogRewardSingle/closeButton" }.FirstOrDefault(p => Ui.TryFind(p) != null);
+            var close = new[] { "DialogProducerLvUp/closeButton", "DialogRewardSingle/closeButton", "ScreenEventLimitedAppealTime/skipButton" }.FirstOrDefault(p => Ui.TryFind(p) != null);
             if (close != null && Ui.InputOpen && Time.frameCount % 30 == 0) Ui.Tap(close);
             else if (Ui.TryFind(path)?.GetComponent<HpButton>()?.enabled == true && Ui.InputOpen && Time.frameCount % 30 == 0) Ui.Tap(path);
             return done();
@@ -250,6 +250,12 @@ namespace Ixvevo.Tests
                 if (Ui.TryFind("WorkWorking(Clone)") != null) Flick(new Vector2(10, 10), new Vector2(10, 10));
                 return Ui.TryFind("buttonsToNextScreen2") != null;
             }, "work result");
+            return CycleAutoLiveFromWorkResult();
+        }
+
+        /// <summary>From an episode's week result: the party live's set list and song → the auto live's roulette, until the result shows.</summary>
+        public static HpResponseLiveEnding CycleAutoLiveFromWorkResult()
+        {
             TapUntil("buttonsToNextScreen2", () => HpUIManager.GetCurrentScreen()?.name == "ScreenPartyLiveOpening");
             TapWhenShown("ScreenPartyLiveOpening/touchScreenButton");
             TapWhenShown("nextScreenButton");                   // the set list: the supporters and the user
