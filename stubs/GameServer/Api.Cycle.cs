@@ -364,8 +364,8 @@ namespace GameServer
         /// <summary>A party live's end: each supporter scores its unit's appeal × the song difficulty's level; the party's
         /// total gives the rank of `cycle_party_live_score_ranks` (the event's partyLiveScoreRankSetId) it reaches, the
         /// user's score his rank by the episode's rankA/S/SsMinScore (else B); the points are the episode's
-        /// acquireRank{rank}BasePoint of the party's rank, raised by the LP boost's percent, its exp the episode's
-        /// acquireMarathonExp, the producer's exp its acquireUserExp; the episode is cleared and ends, and each supporter who is
+        /// acquireRank{rank}BasePoint of the party's rank, raised by the LP boost's percent and a running appeal time's (one of
+        /// its lives used), its exp the episode's acquireMarathonExp, the producer's exp its acquireUserExp; the episode is cleared and ends, and each supporter who is
         /// a producer (a friend) is left a gratuity from the user.</summary>
         HpResponseLiveEnding CyclePartyResult(User u, HpResponseCycleData cycle, System.Text.Json.JsonElement quest, System.Text.Json.JsonElement difficulty, int score, bool lpBoost, SavedDeck deck)
         {
@@ -386,8 +386,11 @@ namespace GameServer
             party.totalRank = MasterRows("cycle_party_live_score_ranks").Where(k => Int(k, "setId") == party.scoreRankSetId && Int(k, "minScore") <= party.totalScore)
                 .Select(k => Int(k, "rank")).DefaultIfEmpty((int)OrDef.eRANK_TYPE.RANK_B).Max();
             party.lpBoostAdditionalPercent = lpBoost ? CycleLpBoost(cycle) : 0;
+            var stages = u.CycleStages.GetValueOrDefault(cycle.id);
+            party.appealTimeAdditionalPercent = stages != null && stages.AppealEndAt > Now && stages.AppealLiveCount > 0 ? stages.AppealPercent : 0;
+            if (party.appealTimeAdditionalPercent > 0) stages.AppealLiveCount--;
             int basePoint = Int(quest, "acquireRank" + new[] { "B", "B", "A", "S", "Ss" }[party.totalRank] + "BasePoint");
-            int points = basePoint * (100 + party.lpBoostAdditionalPercent) / 100;
+            int points = basePoint * (100 + party.lpBoostAdditionalPercent + party.appealTimeAdditionalPercent) / 100;
             party.totalBonus = points - basePoint;
             r.liveResult.rank = party.user.rank;
             r.liveResult.score = new HpResponseLiveEndingScore { total = score, best = score };
