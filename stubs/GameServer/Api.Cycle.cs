@@ -173,16 +173,7 @@ namespace GameServer
                 int level = CycleLevel(cycle.levelSetId, u.CycleExp[cycleId]);
                 if (!encore && QuestRandom.NextDouble() * 100 < Float(rules, "encoreProbPercent") && ChallengeStageRow(cycleId, HpDef.eEVENT_STAGE_TYPE.ENCORE_STAGE, level, "cycle") is System.Text.Json.JsonElement next)
                     e.Encore = GiveChallengeStage(next);
-                if (QuestRandom.NextDouble() * 100 < Float(rules, "appealTimeProbPercent"))
-                {
-                    int added = Int(rules, "appealTimeAdditionalPercent"), seconds = Int(rules, "appealTimeSeconds");
-                    e.AppealExtended = e.AppealEndAt > Now;
-                    e.AppealPercent = (e.AppealExtended ? e.AppealPercent : 0) + added;
-                    e.AppealEndAt = (e.AppealExtended ? e.AppealEndAt : Now) + seconds;
-                    e.AppealLiveCount = Int(rules, "appealTimeLiveCount");
-                    elected = CycleAppealTime(e);
-                    elected.additionalPercent = added; elected.durationSeconds = seconds;
-                }
+                if (ElectAppealTime(e, rules)) { elected = CycleAppealTime(e); elected.additionalPercent = Int(rules, "appealTimeAdditionalPercent"); elected.durationSeconds = Int(rules, "appealTimeSeconds"); }
             }
             r.user.cycle = CycleUser(u, cycle);
             CyclePointRewards(u, cycle, before, u.CyclePoints.GetValueOrDefault(cycleId), r.user.cycle);

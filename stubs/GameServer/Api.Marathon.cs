@@ -353,20 +353,24 @@ namespace GameServer
                 GivePointRewards(u, row, before, e.Point, null);
                 if (!encore && QuestRandom.NextDouble() * 100 < Float(rules, "encoreProbPercent") && ChallengeStageRow(id, HpDef.eEVENT_STAGE_TYPE.ENCORE_STAGE, e.Level) is JsonElement next)
                     e.Encore = GiveChallengeStage(next);
-                if (QuestRandom.NextDouble() * 100 < Float(rules, "appealTimeProbPercent"))
-                {
-                    int added = Int(rules, "appealTimeAdditionalPercent"), seconds = Int(rules, "appealTimeSeconds");
-                    e.AppealExtended = e.AppealEndAt > Now;
-                    e.AppealPercent = (e.AppealExtended ? e.AppealPercent : 0) + added;
-                    e.AppealEndAt = (e.AppealExtended ? e.AppealEndAt : Now) + seconds;
-                    elected = AppealTime(e);
-                    elected.additionalPercent = added; elected.durationSeconds = seconds;
-                }
+                if (ElectAppealTime(e, rules)) { elected = AppealTime(e); elected.additionalPercent = Int(rules, "appealTimeAdditionalPercent"); elected.durationSeconds = Int(rules, "appealTimeSeconds"); }
             }
             r.user.marathon = ((HpResponseMarathonDetail)MarathonDetail(u, id)).user.marathon;
             r.user.marathon.appealTime = elected;
             SetStatusPoints(u, r.user);
             return r;
+        }
+
+        /// <summary>A cleared stage draws the appeal time by its appealTimeProbPercent: a running one is extended (its
+        /// percent added, its end put off), else one starts now; its lives are the row's appealTimeLiveCount.</summary>
+        static bool ElectAppealTime(MarathonEntry e, JsonElement rules)
+        {
+            if (QuestRandom.NextDouble() * 100 >= Float(rules, "appealTimeProbPercent")) return false;
+            e.AppealExtended = e.AppealEndAt > Now;
+            e.AppealPercent = (e.AppealExtended ? e.AppealPercent : 0) + Int(rules, "appealTimeAdditionalPercent");
+            e.AppealEndAt = (e.AppealExtended ? e.AppealEndAt : Now) + Int(rules, "appealTimeSeconds");
+            e.AppealLiveCount = Int(rules, "appealTimeLiveCount");
+            return true;
         }
 
         /// <summary>A stage play's appeal (its scores kept in the result): each card's vocal, dance and visual at its level,

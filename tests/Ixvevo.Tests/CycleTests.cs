@@ -103,12 +103,7 @@ namespace Ixvevo.Tests
                 TapWhenShown("eventStoryButton");
                 WaitForScreen("ScreenCycleEvent");
             }
-            TapWhenShown("ScreenCycleEvent/eventProduceButton");
-            TapWhenShown(EpisodeRow("Cycle episode 2") + "/buttonEX");
-            WaitFor(() => Ui.TryFind("CycleConfirmPrepare(Clone)/unitNameText")?.GetComponent<Text>().text.Length > 0 && Ui.InputOpen, "the unit");
-            TapWhenShown("startProduceButton");
-            TapWhenShown("WorkSelectIdol(Clone)/idolList/Item-2/buttonSelectIdol");
-            TapWhenShown("WorkSheet(Clone)#1/buttonMove");
+            StartCycleEpisode("Cycle episode 2");
             WaitFor(() =>
             {
                 if (Ui.TryFind("WorkWorking(Clone)") != null) Flick(new Vector2(10, 10), new Vector2(10, 10));

@@ -235,9 +235,8 @@ namespace Ixvevo.Tests
             return done();
         }, path);
 
-        /// <summary>From the cycle event's top: the episode's week of work → the party live's set list and song (downloaded
-        /// first when not on the device) → the auto live's roulette, until the result shows; its answer is returned.</summary>
-        public static HpResponseLiveEnding PlayCycleAutoLive(string episode)
+        /// <summary>From the cycle top: the episode's unit confirmed and started, its week's work assigned.</summary>
+        public static void StartCycleEpisode(string episode)
         {
             TapWhenShown("ScreenCycleEvent/eventProduceButton");
             TapWhenShown(EpisodeRow(episode) + "/buttonEX");
@@ -245,6 +244,13 @@ namespace Ixvevo.Tests
             TapWhenShown("startProduceButton");
             TapWhenShown("WorkSelectIdol(Clone)/idolList/Item-2/buttonSelectIdol");
             TapWhenShown("WorkSheet(Clone)#1/buttonMove");
+        }
+
+        /// <summary>From the cycle event's top: the episode's week of work → the party live's set list and song (downloaded
+        /// first when not on the device) → the auto live's roulette, until the result shows; its answer is returned.</summary>
+        public static HpResponseLiveEnding PlayCycleAutoLive(string episode)
+        {
+            StartCycleEpisode(episode);
             WaitFor(() =>
             {
                 if (Ui.TryFind("WorkWorking(Clone)") != null) Flick(new Vector2(10, 10), new Vector2(10, 10));
