@@ -17,7 +17,7 @@ namespace GameServer
             Route("POST", "api/main/quests/current/live/ending", c => LiveEnding(c));
             Route("GET", "api/lives/resume", c => new HpResponseLiveResume
             {
-                main = { questId = c.User.LiveSongDifficultyId != 0 ? c.User.QuestId : 0, songDifficultyId = c.User.LiveSongDifficultyId, deckId = c.User.LiveDeckId },
+                main = { questId = c.User.LiveSongDifficultyId != 0 && c.User.QuestKind == "main" ? c.User.QuestId : 0, songDifficultyId = c.User.LiveSongDifficultyId, deckId = c.User.LiveDeckId },
             });
             Route("POST", "api/user/status/level/reward_songs", c => { ReleaseSongsByLevel(c.User); return new HpResponseUpdateSongsByUserLevel(); });
         }

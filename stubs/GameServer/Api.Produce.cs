@@ -223,6 +223,8 @@ namespace GameServer
             u.QuestKizunaExp = new Dictionary<int, int>();
             u.QuestEnded = false;
             u.QuestKind = "main";
+            u.LiveSongDifficultyId = 0;     // a live cut off is given up with its quest
+            u.LiveDeckId = 0;
         }
     }
 }
