@@ -55,6 +55,7 @@ public sealed class CriAtomExPlayer : IDisposable
     {
         foreach (var p in playbacks) p.Stop();
         playbacks.Clear();
+        latest = null;      // stopped: Stop, even after a cue that had played to its end
     }
 
     public void Pause() { foreach (var p in playbacks) p.SetPaused(true); }
