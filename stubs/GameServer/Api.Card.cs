@@ -39,25 +39,32 @@ namespace GameServer
             return g;
         }
 
+        // The card's level is the highest card_levels row of its rarity that its exp reaches, up to its level cap
+        // (levelMax, raised by limitBreakingLevelUp for each limit break).
+        static CardGrowth GainCardExp(User u, int cardId, int exp)
+        {
+            var g = Growth(u, cardId);
+            var card = Masters.Row("cards", cardId);
+            int cap = Masters.Int(card, "levelMax") + Masters.Int(card, "limitBreakingLevelUp") * g.LimitBreaks;
+            g.Exp += exp;
+            g.Level = Masters.Rows("card_levels").Where(l => Masters.Int(l, "rarity") == Masters.Int(card, "rarity") && Masters.Int(l, "exp") <= g.Exp)
+                .Select(l => Masters.Int(l, "level")).DefaultIfEmpty(1).Max();
+            g.Level = Math.Min(g.Level, Math.Max(cap, 1));
+            return g;
+        }
+
         object CardAnswer(User u, int cardId) =>
             u.Cards.Contains(cardId) ? new HpResponseCardDetail { card = Cards(u).First(x => x.cardId == cardId) } : Answer.Error(404, "", "No such card");
 
-        // The points spent become the card's exp; its level is the highest card_levels row of its rarity that the exp
-        // reaches, up to its level cap (levelMax, raised by limitBreakingLevelUp for each limit break).
+        // The points spent become the card's exp.
         object Lesson(Call c)
         {
             int cardId = UserCard(c);
             var r = c.Read<HpRequestDoLesson>();
             if (!c.User.Cards.Contains(cardId)) return Answer.Error(404, "", "No such card");
             if (r.producePoint <= 0 || r.producePoint > c.User.ProducePoint) return Answer.Error(400, "", "Not enough produce points");
-            var g = Growth(c.User, cardId);
-            var card = Masters.Row("cards", cardId);
-            int cap = Masters.Int(card, "levelMax") + Masters.Int(card, "limitBreakingLevelUp") * g.LimitBreaks;
             c.User.ProducePoint -= r.producePoint;
-            g.Exp += r.producePoint;
-            g.Level = Masters.Rows("card_levels").Where(l => Masters.Int(l, "rarity") == Masters.Int(card, "rarity") && Masters.Int(l, "exp") <= g.Exp)
-                .Select(l => Masters.Int(l, "level")).DefaultIfEmpty(1).Max();
-            g.Level = Math.Min(g.Level, Math.Max(cap, 1));
+            var g = GainCardExp(c.User, cardId, r.producePoint);
             CountAction(c.User, LessonAction);
             return new HpResponseDoLesson
             {

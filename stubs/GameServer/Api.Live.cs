@@ -1,5 +1,5 @@
-// Stand-in for the game's server: the live's endpoints (song list, a main quest's live start and end, a live
-// cut off, songs given by the user's level), answered with the client's own response classes. Plain replacement.
+// Stand-in for the game's server: the live's endpoints (song list, a main quest's live start and end with the card exp
+// and fans it gives, a live cut off, songs given by the user's level), answered with the client's own response classes. Plain replacement.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -112,6 +112,15 @@ namespace GameServer
             var user = r.user;
             user.ap = points.ap; user.apMax = points.apMax; user.apRestSec = 0; user.lp = points.lp; user.lpMax = points.lpMax; user.lpRestSec = 0;
             user.id = (int)u.Id; user.exp = u.Exp; user.level = u.Level; user.producePoint = u.ProducePoint;
+            // The quest's acquireCardExp goes to each card of the unit, its acquireFansCount to each card's character.
+            var unit = Decks(u).First(d => d.Id == u.LiveDeckId).Cards.Select(id => (int)(id % 1000000UL)).Where(id => id != 0).ToList();
+            if (u.QuestId != 0 && MainQuest(u.QuestId, u.QuestKind) is JsonElement quest)
+                foreach (int cardId in unit)
+                {
+                    GainCardExp(u, cardId, Int(quest, "acquireCardExp"));
+                    int chara = store.CardCharacter.GetValueOrDefault(cardId);
+                    u.Fans[chara] = u.Fans.GetValueOrDefault(chara) + Int(quest, "acquireFansCount");
+                }
             // The unit's members, card by card in deck order, each with its character.
             var members = DeckOf(u, Decks(u).First(d => d.Id == u.LiveDeckId)).cards.Where(card => card.cardId != 0).ToList();
             var characters = Characters(u);
