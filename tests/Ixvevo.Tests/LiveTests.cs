@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.Json;
 using UnityEngine;
 using Ixvevo;
 using Xunit;
@@ -93,13 +94,9 @@ namespace Ixvevo.Tests
             Assert.False(ServerUser().GetProperty("BestScores").TryGetProperty("201", out _));
         }
 
-        /// <summary>Street live's week worked, the work result's next button opens LIVE_TOP with the server's songs; the song's
-        /// Regular chart picked, its LIVE button starts the live, played to the result with no error logged; the quest is over
-        /// on the server.</summary>
-        [Fact]
-        public void TheQuestsWorkResultLeadsThroughLiveTopToTheLiveAndItsResult()
+        /// <summary>Street live's week worked from My Page; the work result's next button opens LIVE_TOP.</summary>
+        static void StreetLiveWeekToLiveTop()
         {
-            ToMyPage();
             StartStreetLive();
             const string idol = "WorkSelectIdol(Clone)/idolList/Item-2/buttonSelectIdol";
             WaitFor(() => HpUIManager.GetCurrentScreen()?.name == "ScreenCharageki" || Host.Ui.TryFind(idol) != null, "the quest's story or its week");
@@ -123,13 +120,12 @@ namespace Ixvevo.Tests
             }, "work result");
             TapWhenShown("buttonsToNextScreen0");
             WaitForScreen("ScreenLiveTop");
-            Assert.Equal("First Song", TextAt("textMusicName"));
-            var errors = new List<string>();
-            Application.LogCallback onLog = (text, stack, type) => { if (type is LogType.Error or LogType.Exception) errors.Add(text); };
-            Application.logMessageReceived += onLog;
-            TapWhenShown("buttonRegular");
-            Assert.Equal("6", TextAt("textMusicDifficulty"));     // song 1's Regular level
-            TapWhenShown("btnLIVE");                        // a song whose data is not on the device yet is downloaded first
+        }
+
+        /// <summary>LIVE_TOP's LIVE button, a song whose data is not on the device yet downloaded first, until the song plays.</summary>
+        static void LiveFromLiveTop()
+        {
+            TapWhenShown("btnLIVE");
             WaitFor(() => Host.Ui.TryFind("DialogCommonAssetDownload/textDescription")?.GetComponent<UnityEngine.UI.Text>().text.StartsWith("Download Song data") == true
                 || OmniRhythmManager.I != null, "the download's size or the live");
             if (OmniRhythmManager.I == null)
@@ -139,6 +135,23 @@ namespace Ixvevo.Tests
                 TapWhenShown("btnLIVE");
             }
             WaitFor(() => OmniRhythmManager.I != null && Model != null && Model.lNowSample > 0, "the song playing");
+        }
+
+        /// <summary>Street live's week worked, the work result's next button opens LIVE_TOP with the server's songs; the song's
+        /// Regular chart picked, its LIVE button starts the live, played to the result with no error logged; the quest is over
+        /// on the server.</summary>
+        [Fact]
+        public void TheQuestsWorkResultLeadsThroughLiveTopToTheLiveAndItsResult()
+        {
+            ToMyPage();
+            StreetLiveWeekToLiveTop();
+            Assert.Equal("First Song", TextAt("textMusicName"));
+            var errors = new List<string>();
+            Application.LogCallback onLog = (text, stack, type) => { if (type is LogType.Error or LogType.Exception) errors.Add(text); };
+            Application.logMessageReceived += onLog;
+            TapWhenShown("buttonRegular");
+            Assert.Equal("6", TextAt("textMusicDifficulty"));     // song 1's Regular level
+            LiveFromLiveTop();
             Assert.Equal(102, ServerUser().GetProperty("LiveSongDifficultyId").GetInt32());
             for (int tick = 30; tick <= 65; tick += 5) TapAt(tick);
             WaitForScreen("ScreenRhythmResultGroup");
@@ -162,6 +175,41 @@ namespace Ixvevo.Tests
                         && Host.Ui.InputOpen && Time.frameCount % 10 == 0) Host.Ui.Tap(page + "/buttonOK");
                 return HpUIManager.GetCurrentScreen()?.name is "ScreenProduceSelectGroup" or "ScreenCharageki" && Host.Ui.InputOpen;
             }, "the produce select after the result");
+        }
+
+        /// <summary>A quest's live cut off (the device back at the title while the song plays, as an app started again comes to
+        /// it): My Page's first arrival offers it again; restart plays it to its result, which clears the quest and gives the
+        /// quest's card exp to each card of the unit.</summary>
+        [Fact]
+        public void ALiveCutOffIsOfferedAgainFromMyPageAndPlayedToItsResult()
+        {
+            ToMyPage();
+            StreetLiveWeekToLiveTop();
+            TapWhenShown("buttonDebut");
+            LiveFromLiveTop();
+            var user = ServerUser();
+            var unit = user.GetProperty("Decks").EnumerateArray().First(d => d.GetProperty("Id").GetUInt64() == user.GetProperty("QuestDeckId").GetUInt64())
+                .GetProperty("Cards").EnumerateArray().Select(c => (c.GetUInt64() % 1000000).ToString()).Where(id => id != "0").ToArray();
+            int CardExp(JsonElement u, string id) => u.GetProperty("CardGrowth").TryGetProperty(id, out var g) ? g.GetProperty("Exp").GetInt32() : 0;
+            var exp = unit.Select(id => CardExp(user, id)).ToArray();
+            WaitFor(() =>
+            {
+                HpUIManager.ReqScreen(HpDef.eSCREENPATHTYPE.TITLE, HpLoadingManager.eLOADTYPE.SCREEN_SHORT);
+                return HpUIManager.GetCurrentScreen()?.name == "ScreenTitle";
+            }, "the title, the song cut off");
+            ToMyPage();
+            Assert.Equal("Resume the live", TextAt("DialogLiveResume/titleText"));
+            TapWhenShown("DialogLiveResume/Buttons/Button(Clone)#1");      // Restart
+            WaitFor(() => OmniRhythmManager.I != null && Model != null && Model.lNowSample > 0, "the song playing again");
+            Assert.Equal(101, ServerUser().GetProperty("LiveSongDifficultyId").GetInt32());
+            for (int tick = 30; tick <= 80; tick += 10) TapAt(tick);
+            WaitForScreen("ScreenRhythmResultGroup");
+            Assert.Equal("6000", TextAt("totalScoreValue"));
+            user = ServerUser();
+            Assert.Equal(0, user.GetProperty("QuestId").GetInt32());
+            Assert.Equal(0, user.GetProperty("LiveSongDifficultyId").GetInt32());
+            Assert.Contains(1, user.GetProperty("ClearedQuestIds").EnumerateArray().Select(e => e.GetInt32()));
+            Assert.Equal(exp.Select(e => e + 10), unit.Select(id => CardExp(user, id)));     // Street live's acquireCardExp
         }
     }
 }
