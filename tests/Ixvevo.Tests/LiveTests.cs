@@ -41,6 +41,7 @@ namespace Ixvevo.Tests
                 if (Host.Ui.TryFind("DialogProducerLvUp/closeButton") != null && Host.Ui.InputOpen && Time.frameCount % 10 == 0) Host.Ui.Tap("DialogProducerLvUp/closeButton");
                 return Host.Ui.TryFind("DialogProducerLvUp") == null && Host.Ui.InputOpen;
             }, "the level-up dialog closed");
+            Engine.Step(10);        // what its close leads to opens before the next screen is asked for
         }
 
         [Fact]
@@ -166,16 +167,18 @@ namespace Ixvevo.Tests
             Assert.True(user.GetProperty("BestScores").GetProperty("102").GetInt32() >= 8000);
             Assert.Equal(0, user.GetProperty("QuestId").GetInt32());
             Assert.Contains(1, user.GetProperty("ClearedQuestIds").EnumerateArray().Select(e => e.GetInt32()));
-            // On through the result's pages; their last OK leaves for the produce select (or the quest's closing story).
-            WaitFor(() =>
-            {
-                foreach (var page in new[] { "ScreenRhythmResult(Clone)#1", "ScreenRhythmResultGetExp(Clone)", "ScreenRhythmResultGetReward(Clone)", "ScreenRhythmResultMission(Clone)" })
-                    if (Host.Ui.TryFind("DialogProducerLvUp/closeButton") != null && Host.Ui.InputOpen && Time.frameCount % 10 == 0) Host.Ui.Tap("DialogProducerLvUp/closeButton");
-                    else if (Host.Ui.TryFind(page + "/buttonSkip") == null && Host.Ui.TryFind(page + "/buttonOK")?.GetComponent<HpButton>().enabled == true
-                        && Host.Ui.InputOpen && Time.frameCount % 10 == 0) Host.Ui.Tap(page + "/buttonOK");
-                return HpUIManager.GetCurrentScreen()?.name is "ScreenProduceSelectGroup" or "ScreenCharageki" && Host.Ui.InputOpen;
-            }, "the produce select after the result");
+            ResultPagesToProduceSelect();
         }
+
+        /// <summary>On through a quest live's result pages; their last OK leaves for the produce select (or the quest's closing story).</summary>
+        static void ResultPagesToProduceSelect() => WaitFor(() =>
+        {
+            foreach (var page in new[] { "ScreenRhythmResult(Clone)#1", "ScreenRhythmResultGetExp(Clone)", "ScreenRhythmResultGetReward(Clone)", "ScreenRhythmResultMission(Clone)" })
+                if (Host.Ui.TryFind("DialogProducerLvUp/closeButton") != null && Host.Ui.InputOpen && Time.frameCount % 10 == 0) Host.Ui.Tap("DialogProducerLvUp/closeButton");
+                else if (Host.Ui.TryFind(page + "/buttonSkip") == null && Host.Ui.TryFind(page + "/buttonOK")?.GetComponent<HpButton>().enabled == true
+                    && Host.Ui.InputOpen && Time.frameCount % 10 == 0) Host.Ui.Tap(page + "/buttonOK");
+            return HpUIManager.GetCurrentScreen()?.name is "ScreenProduceSelectGroup" or "ScreenCharageki" && Host.Ui.InputOpen;
+        }, "the produce select after the result");
 
         /// <summary>A quest's live cut off (the device back at the title while the song plays, as an app started again comes to
         /// it): My Page's first arrival offers it again; restart plays it to its result, which clears the quest and gives the
@@ -210,6 +213,7 @@ namespace Ixvevo.Tests
             Assert.Equal(0, user.GetProperty("LiveSongDifficultyId").GetInt32());
             Assert.Contains(1, user.GetProperty("ClearedQuestIds").EnumerateArray().Select(e => e.GetInt32()));
             Assert.Equal(exp.Select(e => e + 10), unit.Select(id => CardExp(user, id)));     // Street live's acquireCardExp
+            ResultPagesToProduceSelect();
         }
     }
 }
