@@ -3,7 +3,8 @@
 // .bytes / .json / .csv (as TextAsset) or any other <path>.<ext> (a blank placeholder) under
 // Resources.RootPath; the file formats are described in PlainAssets.cs. Loaded assets are cached
 // per path. Asked-for art (Sprite, Texture2D, AudioClip, Material, ...) with no file is a blank
-// placeholder with its name; any other missing asset is null (with a warning).
+// placeholder with its name; any other missing asset is null (with a warning). Folder names match
+// ignoring case, as Unity's Resources paths do.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -66,7 +67,7 @@ namespace UnityEngine
             var full = Path.Combine(RootPath, key);
             var dir = Path.GetDirectoryName(full);
             var name = Path.GetFileName(full);
-            if (!Directory.Exists(dir)) return null;
+            if ((dir = FindDir(dir)) == null) return null;
             string best = null, bestExt = null;
             int bestRank = int.MaxValue;
             foreach (var f in Directory.EnumerateFiles(dir, name + ".*"))
@@ -78,6 +79,17 @@ namespace UnityEngine
             }
             if (best == null) return null;
             return PlainAssets.Build(name, bestExt, File.ReadAllBytes(best), type, Load, o => cache[key] = o);
+        }
+
+        /// <summary>The folder, its names matched ignoring case as Unity matches a Resources path; null if there is none.</summary>
+        static string FindDir(string dir)
+        {
+            if (Directory.Exists(dir)) return dir;
+            var parent = Path.GetDirectoryName(dir);
+            if (parent == null || (parent = FindDir(parent)) == null) return null;
+            foreach (var d in Directory.EnumerateDirectories(parent))
+                if (string.Equals(Path.GetFileName(d), Path.GetFileName(dir), StringComparison.OrdinalIgnoreCase)) return d;
+            return null;
         }
 
         public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(Object));
