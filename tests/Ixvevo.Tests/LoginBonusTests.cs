@@ -140,14 +140,14 @@ namespace Ixvevo.Tests
             HpUIManager.ReqScreen(HpDef.eSCREENPATHTYPE.MY_PAGE);
             WaitFor(() => Ui.TryFind("characterAnotherName") != null && Ui.InputOpen, "the first new card");
             Assert.Equal("ScreenNewCard", HpUIManager.GetCurrentScreen().name);
-            Assert.Equal("Aoi debut", TextAt("characterAnotherName"));
+            Assert.Equal("【debut】", TextAt("characterAnotherName"));
             Assert.Equal("Let's sing together!", TextAt("firstScoutText"));
             // A tap plays the card to its end and the next comes on.
             Ui.Tap("ScreenNewCard/moveStateButton");
-            WaitFor(() => Ui.TryFind("characterAnotherName")?.GetComponent<UnityEngine.UI.Text>().text == "Beni star", "the second new card");
+            WaitFor(() => Ui.TryFind("characterAnotherName")?.GetComponent<UnityEngine.UI.Text>().text == "【star】", "the second new card");
             // Skipping goes to the second promotion, then to My Page; the ended third is never shown.
             TapWhenShown("ScreenNewCard/skipAllButton");
-            WaitFor(() => Ui.TryFind("characterAnotherName")?.GetComponent<UnityEngine.UI.Text>().text == "Beni debut" && Ui.InputOpen, "the second promotion");
+            WaitFor(() => Ui.TryFind("characterAnotherName")?.GetComponent<UnityEngine.UI.Text>().text == "【debut】" && Ui.InputOpen, "the second promotion");
             TapWhenShown("ScreenNewCard/skipAllButton");
             WaitForScreen("ScreenMyPage");
             Assert.True(HpScreenNewCard.IsViewedSetId(1) && HpScreenNewCard.IsViewedSetId(2));

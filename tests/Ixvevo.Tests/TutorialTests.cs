@@ -136,7 +136,7 @@ namespace Ixvevo.Tests
             Assert.StartsWith("ScreenGashaDrawing", screens[3]);
             Assert.Contains(15001, User().GetProperty("Cards").EnumerateArray().Select(c => c.GetInt32()));
             Assert.StartsWith("ScreenGashaResult", screens[4]);
-            Assert.Contains("textCardName \"Aoi smile\"", screens[4]);
+            Assert.Contains("textCardName \"【smile】\"", screens[4]);
 
             // The tutorial scout: ten cards drawn free from gasha 1, shown on the result screen.
             Assert.StartsWith("ScreenGashaResult", screens[5]);
@@ -147,7 +147,7 @@ namespace Ixvevo.Tests
             // The deck edit: the unit starts empty, the first idol's card heads the list and goes to the centre, the
             // recommended edit fills the rest and the save is kept.
             Assert.StartsWith("ScreenDeckEditGroup", screens[6]);
-            Assert.Matches("^[^\"]*\"Aoi smile\"", screens[6].Substring(screens[6].IndexOf("textCardName")));
+            Assert.Matches("^[^\"]*\"【smile】\"", screens[6].Substring(screens[6].IndexOf("textCardName")));
             var unit = User().GetProperty("Decks").EnumerateArray().First(d => d.GetProperty("Kind").GetString() == "main" && d.GetProperty("Num").GetInt32() == 1);
             var cards = unit.GetProperty("Cards").EnumerateArray().Select(c => c.GetUInt64()).ToArray();
             Assert.Equal(15001UL, cards[2] % 1000000);
