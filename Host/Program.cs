@@ -12,7 +12,7 @@ namespace Host
             var input = args.Length > 0 ? new StreamReader(args[0]) : Console.In;
             Boot.Start();
             Engine.Step();
-            Console.WriteLine("ready: step N | tap <path> | type <path> <text> | press <x> <y> | move <x> <y> | release | screen | quit");
+            Console.WriteLine("ready: step N | tap <path> | hold <path> <frames> | type <path> <text> | press <x> <y> | move <x> <y> | release | screen | quit");
             for (string line; (line = input.ReadLine()) != null;)
                 if (!Execute(line)) return;
             Boot.Stop();
@@ -29,6 +29,7 @@ namespace Host
                 {
                     case "step": Engine.Step(w.Length > 1 ? int.Parse(w[1]) : 1); break;
                     case "tap": Ui.Tap(w[1]); Engine.Step(); break;
+                    case "hold": Ui.Hold(w[1], int.Parse(w[2])); break;
                     case "drag": Ui.Drag(w[1], w[2]); Engine.Step(); break;
                     case "type": Ui.Type(w[1], w.Length > 2 ? w[2] : ""); Engine.Step(); break;
                     case "press": Finger(TouchPhase.Began, w); break;

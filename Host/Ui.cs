@@ -49,6 +49,25 @@ namespace Host
             else throw new InvalidOperationException("no enabled button at " + path);
         }
 
+        /// <summary>Keeps a finger on the button at path for that many frames, then lifts it, as the button's own Update counts a
+        /// press: down, its hold action once the held time reaches its hold time, up (a click) unless a dialog opened over it.</summary>
+        public static void Hold(string path, int frames)
+        {
+            var hb = Find(path).GetComponent<HpButton>();
+            if (hb == null || !hb.enabled) throw new InvalidOperationException("no enabled button at " + path);
+            if (!InputOpen) throw new InvalidOperationException("input is blocked (screen change, loading or animation running)");
+            object Field(string name) => typeof(HpButton).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(hb);
+            (Field("mbrActOnClickDown") as Action)?.Invoke();
+            double holdTime = (double)Field("mbrHoldTime"), held = 0;
+            for (int i = 0; i < frames; i++)
+            {
+                Engine.Step();
+                if (holdTime > 0 && held < holdTime && (held += Time.deltaTime) >= holdTime) (Field("mbrActOnHold") as Action)?.Invoke();
+            }
+            if (!HpUIManager.IsDialogExistOnScreen()) (Field("mbrActOnClickUp") as Action)?.Invoke();
+            Engine.Step();
+        }
+
         /// <summary>Drags the scroll list at path by "dx dy" pixels, as a finger does over it.</summary>
         public static void Drag(string path, string by)
         {
