@@ -8,10 +8,12 @@ using System.Text.Json;
 
 namespace GameServer
 {
-    /// <summary>What a user's card has grown into: exp and level from lessons, limit breaks, the costumes worn.</summary>
+    /// <summary>What a user's card has grown into: exp and level from lessons, limit breaks, the costumes worn; when it was
+    /// obtained (Unix ms; 0: with the sign-up).</summary>
     sealed class CardGrowth
     {
         public int Exp, Level = 1, LimitBreaks, CostumeId, LiveCostumeId;
+        public long ObtainedAt;
         public List<LimitBreakLog> LimitBreakLogs = new List<LimitBreakLog>();
         public int VocalLessons, DanceLessons, VisualLessons;
         public bool Changed;
@@ -32,6 +34,13 @@ namespace GameServer
 
         /// <summary>The master id of the user's card named in the path (user card ids are userId * 1000000 + master id).</summary>
         static int UserCard(Call c) => (int)(ulong.Parse(c.Match.Groups[1].Value) % 1000000UL);
+
+        /// <summary>A card obtained (scout, trade, present) is held from now on the server's clock.</summary>
+        static void AddCard(User u, int cardId)
+        {
+            u.Cards.Add(cardId);
+            Growth(u, cardId).ObtainedAt = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() + Server.ClockShift * 1000;
+        }
 
         static CardGrowth Growth(User u, int cardId)
         {
@@ -64,7 +73,7 @@ namespace GameServer
                 user =
                 {
                     point = { pointId = (int)HpDef.ePOINT.PRODUCE_POINT, quantity = c.User.ProducePoint },
-                    card = { id = c.User.Id * 1000000UL + (ulong)cardId, userId = c.User.Id, cardId = cardId, exp = g.Exp, level = g.Level, createdAt = (ulong)c.User.CreatedAt },
+                    card = { id = c.User.Id * 1000000UL + (ulong)cardId, userId = c.User.Id, cardId = cardId, exp = g.Exp, level = g.Level, createdAt = (ulong)(g.ObtainedAt != 0 ? g.ObtainedAt : c.User.CreatedAt) },
                 },
             };
         }

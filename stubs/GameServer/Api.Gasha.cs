@@ -103,7 +103,7 @@ namespace GameServer
                 bool isNew = !u.Cards.Contains(card.id);
                 bool isNewCharacter = characters.Add(card.characterId);
                 if (isNewCharacter) newCharacters.Add(card.characterId);
-                if (isNew) u.Cards.Add(card.id);
+                if (isNew) AddCard(u, card.id);
                 else
                 {
                     if (!u.CardGrowth.TryGetValue(card.id, out var g)) u.CardGrowth[card.id] = g = new CardGrowth();

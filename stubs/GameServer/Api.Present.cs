@@ -117,7 +117,7 @@ namespace GameServer
         static void GiveReward(User u, string type, int id, int quantity)
         {
             if (type != "Card") { Give(u, type, id, quantity); return; }
-            if (!u.Cards.Contains(id)) { u.Cards.Add(id); return; }
+            if (!u.Cards.Contains(id)) { AddCard(u, id); return; }
             var g = Growth(u, id);
             g.LimitBreaks = Math.Min(g.LimitBreaks + quantity, Int(Masters.Row("cards", id), "limitBreakingsMaxCount"));
         }

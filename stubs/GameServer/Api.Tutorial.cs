@@ -40,7 +40,7 @@ namespace GameServer
         // A card is given as the gasha gives one: new, or a repeat raising the card's limit breaks.
         void GiveCard(User u, int cardId)
         {
-            if (!u.Cards.Contains(cardId)) { u.Cards.Add(cardId); return; }
+            if (!u.Cards.Contains(cardId)) { AddCard(u, cardId); return; }
             var g = Growth(u, cardId);
             g.LimitBreaks = Math.Min(g.LimitBreaks + 1, gashaCards[cardId].limitBreakingsMaxCount);
         }
