@@ -14,6 +14,7 @@ namespace GameServer
     {
         public int Exp, Level = 1, LimitBreaks, CostumeId, LiveCostumeId;
         public long ObtainedAt;
+        public List<int> LiveCostumes = new List<int>();
         public List<LimitBreakLog> LimitBreakLogs = new List<LimitBreakLog>();
         public int VocalLessons, DanceLessons, VisualLessons;
         public bool Changed;
@@ -121,13 +122,17 @@ namespace GameServer
             var r = c.Read<HpRequestChangeLiveCostume>();
             int costume = (int)(r.liveCostumeId % 1000000UL);
             if (!c.User.Cards.Contains(cardId)) return Answer.Error(404, "", "No such card");
-            if (costume != 0 && !CardLiveCostumes(cardId).Contains(costume)) return Answer.Error(400, "", "No such live costume");
+            if (costume != 0 && !HeldLiveCostumes(c.User, cardId).Contains(costume)) return Answer.Error(400, "", "No such live costume");
             Growth(c.User, cardId).LiveCostumeId = costume;
             return CardAnswer(c.User, cardId);
         }
 
         static List<int> CardCostumes(int cardId) =>
             Masters.Rows("card_costumes").Where(r => Masters.Int(r, "cardId") == cardId).Select(r => Masters.Int(r, "id")).ToList();
+
+        /// <summary>The card's live costumes held: its first card_live_costumes row, and those its special lesson released.</summary>
+        static List<int> HeldLiveCostumes(User u, int cardId) =>
+            CardLiveCostumes(cardId).Take(1).Concat(u.CardGrowth.GetValueOrDefault(cardId)?.LiveCostumes ?? new List<int>()).ToList();
 
         static List<int> CardLiveCostumes(int cardId) =>
             Masters.Rows("card_live_costumes").Where(r => Masters.Int(r, "cardId") == cardId).Select(r => Masters.Int(r, "id")).ToList();

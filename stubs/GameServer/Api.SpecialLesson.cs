@@ -15,7 +15,8 @@ namespace GameServer
 
         /// <summary>The card's next lesson of the type is the sp_lesson_menus row of that type after the ones taken; its
         /// menu condition rows are the items it takes. The lesson fills the next sp_lesson_cells row of the card and gives
-        /// that cell's sp_lesson_cell_rewards: items are given, the costume-change kit changes the card into its "change" costume.</summary>
+        /// that cell's sp_lesson_cell_rewards: items are given, the costume-change kit changes the card into its "change" costume,
+        /// the live costume kit (80000) releases its "change" live costumes.</summary>
         object SpLesson(Call c)
         {
             int cardId = UserCard(c);
@@ -48,6 +49,9 @@ namespace GameServer
                 int item = Masters.Int(r, "itemId");
                 if (r.GetProperty("itemType").GetString() == "Kit")
                 {
+                    if (item == (int)HpDef.eITEM_TYPE.LIVE_COSTUME)
+                        g.LiveCostumes.AddRange(Masters.Rows("card_live_costumes").Where(k => Masters.Int(k, "cardId") == cardId && k.GetProperty("type").GetString() == "change")
+                            .Select(k => Masters.Int(k, "id")).Except(g.LiveCostumes).ToList());
                     if (item != (int)HpDef.eKIT_ITEM_ID.SPECIALLESSON_CHANGECOSTUME) continue;
                     g.Changed = true;
                     int costume = Masters.Rows("card_costumes").Where(k => Masters.Int(k, "cardId") == cardId && k.GetProperty("type").GetString() == "change")

@@ -244,6 +244,7 @@ namespace GameServer
                 currentCostume = costume, limitBreakingsCount = g.LimitBreaks,
                 costumes = CardCostumes(id).Select(c => new HpResponseCardCostume { id = (ulong)u.Id * 1000000UL + (ulong)c, cardCostumeId = c }).ToList(),
                 currentLiveCostume = { id = liveWorn == 0 ? 0 : (ulong)u.Id * 1000000UL + (ulong)liveWorn, cardLiveCostumeId = liveWorn },
+                liveCostumes = HeldLiveCostumes(u, id).Select(c => new HpResponseCardLiveCostume { id = (ulong)u.Id * 1000000UL + (ulong)c, cardLiveCostumeId = c }).ToList(),
                 limitBreakingLogs = g.LimitBreakLogs.Select((l, i) => new HpResponseLimitBreakingLogs { id = (ulong)i + 1, beforeCount = l.Before, afterCount = l.After, updatedAt = l.At }).ToList(),
                 spLesson = { vocalLessonsCount = g.VocalLessons, danceLessonsCount = g.DanceLessons, visualLessonsCount = g.VisualLessons }, isChanged = g.Changed,
             };
