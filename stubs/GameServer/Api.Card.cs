@@ -20,6 +20,7 @@ namespace GameServer
         public bool Changed;
     }
 
+    /// <summary>A limit break: the count before and after, when (Unix seconds, as the client shows it).</summary>
     sealed class LimitBreakLog { public int Before, After; public long At; }
 
     sealed partial class Api
@@ -79,7 +80,8 @@ namespace GameServer
             };
         }
 
-        // Each break takes the items of the limit_breaking_conditions row of the card's rarity; the count is raised up to the card's maximum.
+        // Each break takes the items of the limit_breaking_conditions row of the card's rarity; the count is raised up to the card's maximum,
+        // each step logged.
         object LimitBreak(Call c)
         {
             int cardId = UserCard(c);
@@ -93,7 +95,8 @@ namespace GameServer
             if (r.additionalLimitBreakingsCount <= 0 || cost > held || g.LimitBreaks + r.additionalLimitBreakingsCount > Masters.Int(card, "limitBreakingsMaxCount"))
                 return Answer.Error(400, "", "Cannot limit break");
             c.User.Items[item] = held - cost;
-            g.LimitBreakLogs.Add(new LimitBreakLog { Before = g.LimitBreaks, After = g.LimitBreaks + r.additionalLimitBreakingsCount, At = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() });
+            for (int k = 0; k < r.additionalLimitBreakingsCount; k++)
+                g.LimitBreakLogs.Add(new LimitBreakLog { Before = g.LimitBreaks + k, After = g.LimitBreaks + k + 1, At = Now });
             g.LimitBreaks += r.additionalLimitBreakingsCount;
             return new HpResponseUseLimitBreakItem
             {
