@@ -8,15 +8,19 @@ using System.Text.Json;
 
 namespace GameServer
 {
-    /// <summary>What a user's card has grown into: exp and level from lessons, limit breaks, the costumes worn.</summary>
+    /// <summary>What a user's card has grown into: exp and level from lessons, limit breaks, the costumes worn; when it was
+    /// obtained (Unix ms; 0: with the sign-up).</summary>
     sealed class CardGrowth
     {
         public int Exp, Level = 1, LimitBreaks, CostumeId, LiveCostumeId;
+        public long ObtainedAt;
+        public List<int> LiveCostumes = new List<int>();
         public List<LimitBreakLog> LimitBreakLogs = new List<LimitBreakLog>();
         public int VocalLessons, DanceLessons, VisualLessons;
         public bool Changed;
     }
 
+    /// <summary>A limit break: the count before and after, when (Unix seconds, as the client shows it).</summary>
     sealed class LimitBreakLog { public int Before, After; public long At; }
 
     sealed partial class Api
@@ -32,6 +36,13 @@ namespace GameServer
 
         /// <summary>The master id of the user's card named in the path (user card ids are userId * 1000000 + master id).</summary>
         static int UserCard(Call c) => (int)(ulong.Parse(c.Match.Groups[1].Value) % 1000000UL);
+
+        /// <summary>A card obtained (scout, trade, present) is held from now on the server's clock.</summary>
+        static void AddCard(User u, int cardId)
+        {
+            u.Cards.Add(cardId);
+            Growth(u, cardId).ObtainedAt = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() + Server.ClockShift * 1000;
+        }
 
         static CardGrowth Growth(User u, int cardId)
         {
@@ -71,12 +82,13 @@ namespace GameServer
                 user =
                 {
                     point = { pointId = (int)HpDef.ePOINT.PRODUCE_POINT, quantity = c.User.ProducePoint },
-                    card = { id = c.User.Id * 1000000UL + (ulong)cardId, userId = c.User.Id, cardId = cardId, exp = g.Exp, level = g.Level, createdAt = (ulong)c.User.CreatedAt },
+                    card = { id = c.User.Id * 1000000UL + (ulong)cardId, userId = c.User.Id, cardId = cardId, exp = g.Exp, level = g.Level, createdAt = (ulong)(g.ObtainedAt != 0 ? g.ObtainedAt : c.User.CreatedAt) },
                 },
             };
         }
 
-        // Each break takes the items of the limit_breaking_conditions row of the card's rarity; the count is raised up to the card's maximum.
+        // Each break takes the items of the limit_breaking_conditions row of the card's rarity; the count is raised up to the card's maximum,
+        // each step logged.
         object LimitBreak(Call c)
         {
             int cardId = UserCard(c);
@@ -90,7 +102,8 @@ namespace GameServer
             if (r.additionalLimitBreakingsCount <= 0 || cost > held || g.LimitBreaks + r.additionalLimitBreakingsCount > Masters.Int(card, "limitBreakingsMaxCount"))
                 return Answer.Error(400, "", "Cannot limit break");
             c.User.Items[item] = held - cost;
-            g.LimitBreakLogs.Add(new LimitBreakLog { Before = g.LimitBreaks, After = g.LimitBreaks + r.additionalLimitBreakingsCount, At = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() });
+            for (int k = 0; k < r.additionalLimitBreakingsCount; k++)
+                g.LimitBreakLogs.Add(new LimitBreakLog { Before = g.LimitBreaks + k, After = g.LimitBreaks + k + 1, At = Now });
             g.LimitBreaks += r.additionalLimitBreakingsCount;
             return new HpResponseUseLimitBreakItem
             {
@@ -119,13 +132,17 @@ namespace GameServer
             var r = c.Read<HpRequestChangeLiveCostume>();
             int costume = (int)(r.liveCostumeId % 1000000UL);
             if (!c.User.Cards.Contains(cardId)) return Answer.Error(404, "", "No such card");
-            if (costume != 0 && !CardLiveCostumes(cardId).Contains(costume)) return Answer.Error(400, "", "No such live costume");
+            if (costume != 0 && !HeldLiveCostumes(c.User, cardId).Contains(costume)) return Answer.Error(400, "", "No such live costume");
             Growth(c.User, cardId).LiveCostumeId = costume;
             return CardAnswer(c.User, cardId);
         }
 
         static List<int> CardCostumes(int cardId) =>
             Masters.Rows("card_costumes").Where(r => Masters.Int(r, "cardId") == cardId).Select(r => Masters.Int(r, "id")).ToList();
+
+        /// <summary>The card's live costumes held: its first card_live_costumes row, and those its special lesson released.</summary>
+        static List<int> HeldLiveCostumes(User u, int cardId) =>
+            CardLiveCostumes(cardId).Take(1).Concat(u.CardGrowth.GetValueOrDefault(cardId)?.LiveCostumes ?? new List<int>()).ToList();
 
         static List<int> CardLiveCostumes(int cardId) =>
             Masters.Rows("card_live_costumes").Where(r => Masters.Int(r, "cardId") == cardId).Select(r => Masters.Int(r, "id")).ToList();
