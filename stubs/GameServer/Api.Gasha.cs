@@ -1,4 +1,4 @@
-// Stand-in for the game's server: the gasha endpoints (the open gashas, a course's draw, a gasha's items) and the
+// Stand-in for the game's server: the gasha endpoints (the open gashas, a course's draw with its bonus items, a gasha's items) and the
 // review prompt, answered with the client's own response classes from the user state and the gasha master tables
 // (data/masters/gashas, gasha_courses, gasha_items). Plain replacement.
 using System;
@@ -11,8 +11,8 @@ namespace GameServer
 {
     sealed partial class Api
     {
-        sealed class GashaRow { public int id; public string type = "", tabText = "", imagePath = ""; public bool hasItemsIndex; }
-        sealed class GashaCourseRow { public int id, gashaId, currencyId, price, drawingCount, buttonColorPattern; public string currencyType = "", text = ""; }
+        sealed class GashaRow { public int id, announcementId; public string type = "", tabText = "", imagePath = ""; public bool hasItemsIndex, hasFeaturedItems; }
+        sealed class GashaCourseRow { public int id, gashaId, currencyId, price, drawingCount, buttonColorPattern; public string currencyType = "", text = ""; public HpResponseGashaRewardItem[] bonusItems = new HpResponseGashaRewardItem[0]; }
         sealed class GashaItemRow { public int id, gashaId, cardId, rate; }
         sealed class GashaCardRow { public int id, characterId, rarity, limitBreakingsMaxCount = 1; }
 
@@ -58,6 +58,7 @@ namespace GameServer
             gashas = gashas.Select(g => new HpResponseGashaListItem
             {
                 id = g.id, type = g.type, tabText = g.tabText, images = new[] { new HpResponseGashaImage { imagePath = g.imagePath } }, hasItemsIndex = g.hasItemsIndex,
+                announcementId = g.announcementId, hasFeaturedItems = g.hasFeaturedItems,
                 startAt = Now - 24 * 3600, endAt = Now + 30 * 24 * 3600, isEndTimeDisplayed = true,
                 courses = gashaCourses.Where(k => k.gashaId == g.id).Select(k => new HpResponseGashaListCourse
                 {
@@ -85,11 +86,13 @@ namespace GameServer
                 u.PaidStone -= course.price - free;
             }
 
+            // The course's bonus items go to the present box with the draw.
+            foreach (var bonus in course.bonusItems) GivePresent(u, bonus.itemType, bonus.itemId, bonus.quantity, "Scout bonus");
             var rows = gashaItems.Where(i => i.gashaId == gashaId).ToList();
             var characters = u.Cards.Select(id => gashaCards[id].characterId).ToHashSet();
             var r = new HpResponseGashaDraw
             {
-                gashaRewardItems = new HpResponseGashaRewardItem[0],
+                gashaRewardItems = course.bonusItems,
                 user = new HpResponseGashaDrawUser { item = new HpResponseGashaDrawUserItem() },
             };
             var items = new List<HpResponseGashaDrawItem>();

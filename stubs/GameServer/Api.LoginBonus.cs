@@ -66,6 +66,14 @@ namespace GameServer
             return new Answer { ContentType = "text/html; charset=utf-8", Body = Encoding.UTF8.GetBytes(html.ToString()) };
         }
 
+        /// <summary>My Page's open recommendations (server only), each shown once by a device: its image under Sprite/, its button and link.</summary>
+        static List<HpResponseRecommendation> Recommendations() => MasterRows("recommendations").Where(Open).OrderBy(r => Int(r, "id"))
+            .Select(r => new HpResponseRecommendation
+            {
+                id = Int(r, "id"), imagePath = Text(r, "imagePath"), buttonType = Int(r, "buttonType"), buttonText = Text(r, "buttonText"),
+                buttonImagePath = Text(r, "buttonImagePath"), linkTo = Text(r, "linkTo"),
+            }).ToList();
+
         static string Text(JsonElement row, string name) => row.TryGetProperty(name, out var v) ? v.GetString() : string.Empty;
 
         static bool Open(JsonElement row) =>
@@ -97,6 +105,21 @@ namespace GameServer
                 var days = BonusDays(id);
                 if (days.Count == 0) continue;
                 u.LoginBonusStamps.TryGetValue(id, out int stamps);
+                if (type == "LoginBonus::Temporary")
+                {
+                    // A campaign's gifts: each day all the rows of that day (no stamp card, My Page lists them); it ends after its last day.
+                    var gifts = MasterRows("login_bonus_rewards").Where(r => Int(r, "loginBonusId") == id && Int(r, "day") == stamps + 1)
+                        .Select(r => new HpResponseLoginBonusItem { itemType = Text(r, "itemType"), itemId = Int(r, "itemId"), quantity = Int(r, "quantity") }).ToList();
+                    if (gifts.Count == 0) continue;
+                    u.LoginBonusStamps[id] = stamps + 1;
+                    foreach (var gift in gifts) GivePresent(u, gift.itemType, gift.itemId, gift.quantity, Text(bonus, "title"));
+                    answer.loginBonuses.Add(new HpResponseLoginBonuses
+                    {
+                        type = type, title = Text(bonus, "title"), description = Text(bonus, "description"),
+                        startAt = Int(bonus, "startAt"), endAt = Int(bonus, "endAt"), receivedItems = gifts,
+                    });
+                    continue;
+                }
                 if (type == "LoginBonus::Event" && stamps >= days.Count) continue;
                 u.LoginBonusStamps[id] = ++stamps;
                 var got = days[(stamps - 1) % days.Count];

@@ -1,4 +1,4 @@
-// Stand-in for the game's server: the present box (list, receive one or all), the use of an item and the
+// Stand-in for the game's server: the present box (list, receive one or all), the use of an item, a support producer ticket's name and the
 // recovery of AP and LP by stones, answered with the client's own response classes from the user state;
 // AP and LP also come back with the server's clock. Plain replacement.
 using System;
@@ -25,6 +25,23 @@ namespace GameServer
             Route("PATCH", @"api/user/items/(\d+)", c => UseItem(c.User, ulong.Parse(c.Match.Groups[1].Value), c.Read<HpRequestUseItem>().quantity));
             Route("POST", "api/user/status/ap/recovering", c => RecoverByStones(c.User, true));
             Route("POST", "api/user/status/lp/recovering", c => RecoverByStones(c.User, false));
+            Route("POST", "api/user/support_events", c => SupportProducer(c.User, c.Read<HpRequestConfirmSupportProducer>()));
+        }
+
+        // A support producer ticket (items.json type "support_producer") enters a name of at most 10 letters, kept
+        // with the user's; the ticket is used up.
+        static object SupportProducer(User u, HpRequestConfirmSupportProducer req)
+        {
+            var row = MasterRows("items").FirstOrDefault(r => Int(r, "id") == req.item_id);
+            if (row.ValueKind == System.Text.Json.JsonValueKind.Undefined || !row.TryGetProperty("type", out var type) || type.GetString() != "support_producer"
+                || u.Items.GetValueOrDefault(req.item_id) < 1)
+                return Answer.Error(400, "FORCE_RELOAD_SCREEN", "No support producer ticket is held.");
+            string name = (req.name ?? "").Trim();
+            if (name.Length == 0 || name.Length > ProducerNameMax)
+                return Answer.Error(400, "CANCEL", "This name cannot be entered.", (int)HpAPIError.CODE.INVALID_SUPPORTPRODUCER_NAME);
+            u.Items[req.item_id]--;
+            u.SupportProducerNames.Add(name);
+            return new HpResponseConfirmSupportProducer { items = { new HpResponseItemSub { id = u.Id * 1000000UL + (ulong)req.item_id, itemId = req.item_id, quantity = u.Items[req.item_id] } } };
         }
 
         /// <summary>Puts a present into the user's box (what other jobs give as a reward goes here too).</summary>

@@ -278,6 +278,7 @@ namespace GameServer
             d.ap = u.Ap; d.apMax = u.ApMax; d.apRestSec = ApRestSec(u); d.lp = u.Lp; d.lpMax = u.LpMax; d.lpRestSec = LpRestSec(u);
             d.presentsCount = u.Presents.Count(p => !Expired(p));
             desk.banners = Banners();
+            desk.recommendations = Recommendations();
             return desk;
         }
     }

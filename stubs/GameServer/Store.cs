@@ -51,6 +51,8 @@ namespace GameServer
         public List<int> BeginnerCellsRewarded = new List<int>(), BeginnerSheetsRewarded = new List<int>();
         // Producer profile and medals: the comment, the medals held (id: number) and the ones set on the profile.
         public string Comment = "";
+        // The names the user's support producer tickets have entered, oldest first.
+        public List<string> SupportProducerNames = new List<string>();
         public Dictionary<int, int> Medals;
         public List<int> ConfiguredMedals;
         // exchange shop: how often each exchange item was traded in its reset period
