@@ -312,6 +312,7 @@ public class HpScreenFriendSelect : MonoBehaviour
         // 決定押下時にスクロールリストの再構築メソッドをセットする
         HpDialogFriendSelectSort.I.SetOnDecideClicked(() =>
        {
+           SortingScrollList();
            scrollList.itemNumPerGroup = mbrFriendSetList.Count;
 
            scrollList.Create(0);

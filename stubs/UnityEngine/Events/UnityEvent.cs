@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: UnityEngine.Events (UnityAction, UnityEvent). Plain replacement, not Unity's code.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine.Events
@@ -19,13 +20,16 @@ namespace UnityEngine.Events
         {
             if (target == null || string.IsNullOrEmpty(methodName)) return;
             const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-            foreach (var m in target.GetType().GetMethods(flags))
-            {
-                if (m.Name != methodName) continue;
-                var ps = m.GetParameters();
-                if (ps.Length == args.Length) { m.Invoke(target, args); return; }
-                if (ps.Length == 0) { m.Invoke(target, null); return; }
-            }
+            // A prefab file points the target at an object; the method is then looked for on the object and its components.
+            var owners = target is GameObject go ? new Object[] { go }.Concat(go.GetComponents<Component>()) : new[] { target };
+            foreach (var owner in owners)
+                foreach (var m in owner.GetType().GetMethods(flags))
+                {
+                    if (m.Name != methodName) continue;
+                    var ps = m.GetParameters();
+                    if (ps.Length == args.Length) { m.Invoke(owner, args); return; }
+                    if (ps.Length == 0) { m.Invoke(owner, null); return; }
+                }
         }
     }
 

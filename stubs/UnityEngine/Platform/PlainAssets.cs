@@ -15,6 +15,8 @@
 //   array Type.member 3                  give an array or List field that many (empty) elements
 //   set Type.member[i].field = value     (or field ...) a member of the i-th element of an array or List field
 //   set Type.member.field = value        (or field ...) a member of a [Serializable] class held in a field
+//                                        (also Type.member.list[i].field, e.g. a Button's onClick persistent call:
+//                                        Button.m_OnClick.m_PersistentCalls[0].methodName)
 // Type is the component's type name on that object. An .asset file is a ScriptableObject: its first
 // statement is `type Full.TypeName`, then field/set/array lines name that type. An .anim file is an
 // AnimationClip whose set lines give what Unity's clip asset holds, e.g. `set AnimationClip.m_Length = 2`
@@ -234,7 +236,9 @@ namespace UnityEngine
         {
             int eq = arg.IndexOf('=');
             int open = arg.IndexOf('['), close = arg.IndexOf("].", StringComparison.Ordinal);
-            if (word != "array" && open > 0 && close > open && (eq < 0 || close < eq))
+            string head = open > 0 ? arg.Substring(0, open).Trim() : "";
+            // Type.member.list[i].field (a list inside a [Serializable] member) is left to the member's branch below.
+            if (word != "array" && open > 0 && close > open && (eq < 0 || close < eq) && head.LastIndexOf('.') > 0 && FindType(head.Substring(0, head.LastIndexOf('.'))) != null)
             {
                 // Type.member[i].field: the field of the i-th element of an array or List field (made if empty).
                 var owner = arg.Substring(0, open).Trim();
