@@ -123,6 +123,7 @@ namespace GameServer
             if (u.QuestId != 0 && u.QuestEnded)
             {
                 if (!u.ClearedQuestIds.Contains(u.QuestId)) u.ClearedQuestIds.Add(u.QuestId);
+                r.questResult.clearedConditionMissionIds = ClearConditionMissions(u, difficulty, score);
                 EndQuest(u);
             }
             CountAction(u, LiveClearAction);

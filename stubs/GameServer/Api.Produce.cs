@@ -1,5 +1,5 @@
-// Stand-in for the game's server: the produce (main quest) endpoints, answered with the client's own
-// response classes from the user state and the main-quest master data. Plain replacement.
+// Stand-in for the game's server: the produce (main quest) endpoints and the quest missions a quest's clearing live
+// clears, answered with the client's own response classes from the user state and the main-quest master data. Plain replacement.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -24,12 +24,40 @@ namespace GameServer
 
         partial void RouteProduce()
         {
-            Route("GET", "api/user/main/quests", c => new HpResponseMainQuests { quest = new HpResponseMainQuest { clearedIds = c.User.ClearedQuestIds.ToList(), clearedConditionMissionIds = new List<int>() } });
+            Route("GET", "api/user/main/quests", c => new HpResponseMainQuests { quest = new HpResponseMainQuest { clearedIds = c.User.ClearedQuestIds.ToList(), clearedConditionMissionIds = c.User.ClearedConditionMissionIds.ToList() } });
             Route("GET", "api/main/quests/current/", c => new HpResponseWorkConfirmNormal { questId = c.User.QuestKind == "main" ? c.User.QuestId : 0, deckId = c.User.QuestDeckId, isJustStarting = c.User.QuestId != 0 && c.User.QuestWeeksWorked == 0 });
             Route("DELETE", "api/main/quests/current/", c => { EndQuest(c.User); return new HpResponseQuestResult(); });
             Route("POST", "api/main/quests/current/starting", c => StartQuest(c.User, c.Read<HpRequestWorkStart>()));
             Route("POST", "api/main/quests/current/working", c => WorkWeek(c.User, c.Read<HpRequestWorkUpdate>()));
             Route("POST", "api/main/quests/current/ending", c => FinishQuest(c.User, c.Read<HpRequestWorkEnd>()));
+        }
+
+        /// <summary>The missions of a main quest its clearing live clears (main_quest_condition_missions): a
+        /// RequiringLiveSongDifficultyScore mission when the live was its song (and difficulty, if named) with at least
+        /// its totalScore, any other kind by the clear itself. Each is cleared once; its reward items go to the present box, a
+        /// song among them is released.</summary>
+        static List<int> ClearConditionMissions(User u, JsonElement songDifficulty, int score)
+        {
+            var cleared = new List<int>();
+            if (u.QuestKind != "main") return cleared;
+            foreach (var m in MasterRows("main_quest_condition_missions").Where(m => Int(m, "questId") == u.QuestId && !u.ClearedConditionMissionIds.Contains(Int(m, "id"))))
+            {
+                if (Text(m, "type") == "Main::Quest::ConditionMission::RequiringLiveSongDifficultyScore")
+                {
+                    var want = JsonDocument.Parse(Text(m, "condition")).RootElement;
+                    int Want(string key) => want.TryGetProperty(key, out var v) ? v.GetInt32() : -1;
+                    if ((Want("songId") >= 0 && Want("songId") != Int(songDifficulty, "songId")) || (Want("difficulty") >= 0 && Want("difficulty") != Int(songDifficulty, "difficulty"))
+                        || score < Want("totalScore")) continue;
+                }
+                cleared.Add(Int(m, "id"));
+                u.ClearedConditionMissionIds.Add(Int(m, "id"));
+                foreach (var item in MasterRows("main_quest_condition_mission_reward_items").Where(i => Int(i, "rewardSetId") == Int(m, "rewardSetId")))
+                {
+                    if (Text(item, "itemType") == "Song") { if (!u.Songs.Contains(Int(item, "itemId"))) u.Songs.Add(Int(item, "itemId")); }
+                    else GivePresent(u, Text(item, "itemType"), Int(item, "itemId"), Int(item, "quantity"), "Mission: " + Text(m, "title"));
+                }
+            }
+            return cleared;
         }
 
         static JsonElement? MainQuest(int id, string kind = "main") => MasterRows(kind + "_quests").Cast<JsonElement?>().FirstOrDefault(r => Int(r.Value, "id") == id);

@@ -27,7 +27,7 @@ namespace GameServer
         public List<OutworkRun> Outworks = new List<OutworkRun>();
         public int NextOutworkId = 1;
         public Dictionary<int, int> Fans = new Dictionary<int, int>();
-        public List<int> ClearedQuestIds = new List<int>();
+        public List<int> ClearedQuestIds = new List<int>(), ClearedConditionMissionIds = new List<int>();
         public Dictionary<int, int> FriendshipExp = new Dictionary<int, int>();
         public List<int> Songs = new List<int>();
         public Dictionary<int, int> BestScores = new Dictionary<int, int>();
