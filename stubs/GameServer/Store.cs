@@ -27,7 +27,7 @@ namespace GameServer
         public List<OutworkRun> Outworks = new List<OutworkRun>();
         public int NextOutworkId = 1;
         public Dictionary<int, int> Fans = new Dictionary<int, int>();
-        public List<int> ClearedQuestIds = new List<int>();
+        public List<int> ClearedQuestIds = new List<int>(), ClearedConditionMissionIds = new List<int>();
         public Dictionary<int, int> FriendshipExp = new Dictionary<int, int>();
         public List<int> Songs = new List<int>();
         public Dictionary<int, int> BestScores = new Dictionary<int, int>();
@@ -51,6 +51,8 @@ namespace GameServer
         public List<int> BeginnerCellsRewarded = new List<int>(), BeginnerSheetsRewarded = new List<int>();
         // Producer profile and medals: the comment, the medals held (id: number) and the ones set on the profile.
         public string Comment = "";
+        // The names the user's support producer tickets have entered, oldest first.
+        public List<string> SupportProducerNames = new List<string>();
         public Dictionary<int, int> Medals;
         public List<int> ConfiguredMedals;
         // exchange shop: how often each exchange item was traded in its reset period
