@@ -59,7 +59,7 @@ namespace GameServer
         }
 
         // The price (srcQuantity of the src item or point a trade) is taken for each of count trades and the goods
-        // (distQuantity a trade) go into the present box; refused past the stock left or when the user holds too little.
+        // (distQuantity a trade) go into the present box (a memorial card is released at once); refused past the stock left or when the user holds too little.
         static object Trade(User u, HpRequestExchangeTrade r)
         {
             var item = MasterRows("exchange_items").FirstOrDefault(i => Int(i, "id") == r.exchangeItemId);
@@ -72,7 +72,8 @@ namespace GameServer
 
             Take(u, srcType, srcId, price);
             int distId = Int(item, "distItemId"), quantity = Int(item, "distQuantity");
-            for (int i = 0; i < (distType == "Card" ? r.count * quantity : 1); i++)
+            if (distType == "MemorialCard") u.MemorialCards.TryAdd(distId, new string[0]);
+            else for (int i = 0; i < (distType == "Card" ? r.count * quantity : 1); i++)
                 GivePresent(u, distType, distId, distType == "Card" ? 1 : quantity * r.count, "From the exchange shop.");
             if (available >= 0)
             {

@@ -113,11 +113,9 @@ namespace GameServer
             return answer;
         }
 
-        /// <summary>Gives what a present carries: points and items added, a card held (a repeat one limit-broken up to its maximum),
-        /// a memorial card released.</summary>
+        /// <summary>Gives what a present carries: points and items added, a card held (a repeat one limit-broken up to its maximum).</summary>
         static void GiveReward(User u, string type, int id, int quantity)
         {
-            if (type == "MemorialCard") { u.MemorialCards.TryAdd(id, new string[0]); return; }
             if (type != "Card") { Give(u, type, id, quantity); return; }
             if (!u.Cards.Contains(id)) { u.Cards.Add(id); return; }
             var g = Growth(u, id);
