@@ -215,7 +215,12 @@ namespace GameServer
             foreach (var b in bundles)
             {
                 files["bundles/" + b.Key.ToLowerInvariant()] = b.Value;
-                manifest.Append(b.Key.ToLowerInvariant()).Append(' ').Append(Convert.ToHexString(MD5.HashData(b.Value)).ToLowerInvariant()).Append('\n');
+                manifest.Append(b.Key.ToLowerInvariant()).Append(' ').Append(Convert.ToHexString(MD5.HashData(b.Value)).ToLowerInvariant());
+                // A bundle that uses another's assets names it in its folder's ".dependencies" (one bundle path a line).
+                string deps = Path.Combine(dataDir, "assetbundles", b.Key, ".dependencies");
+                if (File.Exists(deps))
+                    foreach (var d in File.ReadAllLines(deps).Select(l => l.Trim()).Where(l => l.Length > 0)) manifest.Append(' ').Append(d.ToLowerInvariant());
+                manifest.Append('\n');
             }
             foreach (var platform in new[] { "android", "ios" })
                 files["bundles/" + platform] = Zip(new Dictionary<string, byte[]> { ["AssetBundleManifest"] = Encoding.UTF8.GetBytes(manifest.ToString()) });

@@ -22,7 +22,9 @@ namespace Ixvevo.Tests
             AssetBundleDef.BaseURL = new Uri(Path.Combine(folder.Root, "bundles")).AbsoluteUri;
             folder.WriteBundle("bundles/android", ("AssetBundleManifest",
                 "chara/idol " + HashA + " common/shader\ncommon/shader " + HashB + "\nchara/missing " + HashB + "\n"));
-            folder.WriteBundle("bundles/chara/idol", ("profile.txt", "Hinata"));
+            // Its dependency list points at the toon shader of the bundle it depends on, as a Charageki's at the shared name window.
+            folder.WriteBundle("bundles/chara/idol", ("profile.txt", "Hinata"), ("dependencies.asset", "type HpCharagekiDependencyHolder\n"
+                + "array HpCharagekiDependencyHolder.mbrCharagekiAssetsInfo 1\nfield HpCharagekiDependencyHolder.mbrCharagekiAssetsInfo[0].mbrAssetObject = @toon.txt\n"));
             folder.WriteBundle("bundles/common/shader", ("toon.txt", "shader"));
         }
 
@@ -56,6 +58,8 @@ namespace Ixvevo.Tests
             var dependency = Assert.Single(loaded.Dependencies);
             Assert.Equal("common/shader", dependency.AssetBundlePath);
             Assert.Equal(AssetBundleLoadStatus.AssetBundleLoaded, dependency.Status);
+            var shader = loaded.Get<HpCharagekiDependencyHolder>("dependencies").GetDependencyAssetInfo()[0].GetAssetObject();
+            Assert.Equal("shader", Assert.IsType<TextAsset>(shader).text);
         }
 
         [Fact]

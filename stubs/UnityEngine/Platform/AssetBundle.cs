@@ -5,7 +5,9 @@
 // (.txt .bytes .json .csv, or an unknown extension) a TextAsset, anything else a blank placeholder
 // of the asked-for type. An asset is found by its entry path, its file name, or its file name
 // without extension (case-insensitive). The bundle's name is the file name (without extension) it
-// was loaded from, or the text of an optional entry ".name".
+// was loaded from, or the text of an optional entry ".name". A reference an entry makes to an asset
+// its own bundle lacks is found, as Unity does, in the other bundles loaded at that time (its
+// dependencies), else under Resources.
 // The manifest bundle holds an entry named AssetBundleManifest (any extension), plain text, one
 // bundle a line: `<bundle path> <hash: 32 hex digits> [<dependency path> ...]`, '#' starts a comment.
 using System;
@@ -21,6 +23,7 @@ namespace UnityEngine
     public partial class AssetBundle : Object
     {
         const string NameEntry = ".name";
+        static readonly List<AssetBundle> Open = new List<AssetBundle>();
         readonly List<string> entries = new List<string>();
         readonly Dictionary<string, byte[]> data = new Dictionary<string, byte[]>(StringComparer.OrdinalIgnoreCase);
         readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
@@ -43,6 +46,7 @@ namespace UnityEngine
                         b.entries.Add(e.FullName);
                         b.data[e.FullName] = ms.ToArray();
                     }
+                Open.Add(b);
                 return b;
             }
             catch (InvalidDataException)
@@ -87,7 +91,9 @@ namespace UnityEngine
         Object LoadReference(string path, Type type)
         {
             var entry = Find(path);
-            return entry != null ? PlainAssets.As(Entry(entry, type), type) : Resources.Load(path, type);
+            if (entry != null) return PlainAssets.As(Entry(entry, type), type);
+            var other = Open.FirstOrDefault(b => b != this && b.Find(path) != null);
+            return other != null ? other.LoadAsset(path, type) : Resources.Load(path, type);
         }
 
         public Object LoadAsset(string name) => LoadAsset(name, typeof(Object));
@@ -125,6 +131,7 @@ namespace UnityEngine
             loaded.Clear();
             entries.Clear();
             data.Clear();
+            Open.Remove(this);
         }
     }
 
