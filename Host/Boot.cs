@@ -32,11 +32,13 @@ namespace Host
             if (Listening(Port)) modulus = GameServer.Server.ReadModulusHex(StateDir);
             else
             {
+                long start = DateTimeOffset.UtcNow.ToUnixTimeSeconds() - (long)Time.realtimeSinceStartup;
+                GameServer.Server.Clock = () => start + (long)Time.realtimeSinceStartup;
                 Server = GameServer.Server.Start(Port, StateDir);
                 url = Server.BaseUrl;
                 modulus = Server.ModulusHex;
             }
-            if (DateTimeOffset.TryParse(Environment.GetEnvironmentVariable("IXVEVO_SERVER_DATE"), out var date)) GameServer.Server.ClockShift = date.ToUnixTimeSeconds() - DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            if (DateTimeOffset.TryParse(Environment.GetEnvironmentVariable("IXVEVO_SERVER_DATE"), out var date)) GameServer.Server.ClockShift = date.ToUnixTimeSeconds() - GameServer.Server.Clock();
             HpAPIDef.s_SERVER[0] = url;
             Environment.SetEnvironmentVariable("IXVEVO_RSA_MODULUS", modulus);
             UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Boot")).name = "Boot";

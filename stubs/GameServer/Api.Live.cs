@@ -110,7 +110,7 @@ namespace GameServer
 
             var points = StatusPoints(u);
             var user = r.user;
-            user.ap = points.ap; user.apMax = points.apMax; user.apRestSec = 0; user.lp = points.lp; user.lpMax = points.lpMax; user.lpRestSec = 0;
+            user.ap = points.ap; user.apMax = points.apMax; user.apRestSec = points.apRestSec; user.lp = points.lp; user.lpMax = points.lpMax; user.lpRestSec = points.lpRestSec;
             user.id = (int)u.Id; user.exp = u.Exp; user.level = u.Level; user.producePoint = u.ProducePoint;
             // The unit's members, card by card in deck order, each with its character.
             var members = DeckOf(u, Decks(u).First(d => d.Id == u.LiveDeckId)).cards.Where(card => card.cardId != 0).ToList();
@@ -131,6 +131,6 @@ namespace GameServer
             return r;
         }
 
-        static HpResponseStatusPoints StatusPoints(User u) => new HpResponseStatusPoints { ap = u.Ap, apMax = u.ApMax, apRestSec = 0, lp = u.Lp, lpMax = u.LpMax, lpRestSec = 0 };
+        static HpResponseStatusPoints StatusPoints(User u) => Stamina(u, new HpResponseStatusPoints());
     }
 }

@@ -291,7 +291,7 @@ namespace GameServer
         static ChallengeStage GiveChallengeStage(JsonElement row) => new ChallengeStage
         {
             Given = true, RowId = Int(row, "id"), Level = Int(row, "level"), RequiringScore = Int(row, "requiringScore"),
-            FirstTimeApDecrement = Int(row, "firstTimeApDecrement"), EndAt = Now + Int(row, "limitSeconds"),
+            FirstTimeApDecrement = Int(row, "firstTimeApDecrement"), EndAt = Now + Int(row, "limitSeconds"), AcquireExp = Int(row, "acquireExp"),
         };
 
         // A worked week the quest's start drew a challenge for (the quest's challengeProbPercent) opens the challenge stage
@@ -550,7 +550,7 @@ namespace GameServer
     sealed class ChallengeStage
     {
         public bool Given, Cleared;
-        public int RowId, Level, RequiringScore, TotalScore, PlaysCount, FirstTimeApDecrement;
+        public int RowId, Level, RequiringScore, TotalScore, PlaysCount, FirstTimeApDecrement, AcquireExp;
         public long EndAt;
         public ulong PerformanceUserCardId;
 
@@ -560,7 +560,7 @@ namespace GameServer
         {
             status = Cleared ? 2 : !Given ? (RowId == 0 ? -1 : 1) : EndAt > now ? 0 : 1,
             totalScore = TotalScore, playsCount = PlaysCount, performanceUserCardId = PerformanceUserCardId, endAt = EndAt,
-            firstTimeApDecrement = FirstTimeApDecrement, stage = new HpResponseEventStageLevelInfo { level = Level, requiringScore = RequiringScore },
+            firstTimeApDecrement = FirstTimeApDecrement, stage = new HpResponseEventStageLevelInfo { level = Level, requiringScore = RequiringScore, acquireCompetitionExp = AcquireExp },
         };
     }
 }

@@ -109,7 +109,7 @@ namespace GameServer
                 rewards = rewards,
                 user = new HpResponseOutworkReceiveUser
                 {
-                    ap = u.Ap, apMax = u.ApMax, apRestSec = 0, lp = u.Lp, lpMax = u.LpMax, lpRestSec = 0,
+                    ap = u.Ap, apMax = u.ApMax, apRestSec = ApRestSec(u), lp = u.Lp, lpMax = u.LpMax, lpRestSec = LpRestSec(u),
                     characters = FanCharacters(u, Characters(u).Where(ch => charas.Contains(ch.characterId)).ToList()).ToArray(),
                 },
             };

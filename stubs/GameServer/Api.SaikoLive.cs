@@ -96,13 +96,31 @@ namespace GameServer
             };
         }
 
-        // The user's friends, and as supporters the other users who are not his friends.
+        // The user's friends, and as supporters the other users who are not his friends, then the server's own guests.
         HpResponseSaikoLiveGuests SaikoLiveGuests(User u) => new HpResponseSaikoLiveGuests
         {
             friends = u.Friends.Select(id => store.FindUser(id)).Where(o => o != null).Select(o => FriendInfo(u, o)).ToList(),
             supporters = store.State.Users.Where(o => o.Id != u.Id && !u.Friends.Contains(o.Id) && o.Name.Length > 0)
-                .Take(SaikoLiveSupporters).Select(o => FriendInfo(u, o)).ToList(),
+                .Select(o => FriendInfo(u, o)).Concat(ServerGuests().Select(g => new HpResponseFriendInfo(g) { configuredMedals = g.configuredMedals })).Take(SaikoLiveSupporters).ToList(),
         };
+
+        // The server's guest producers (saiko_live_guests, server only: id, name, level, comment, a unit's cardIds at cardLevel).
+        IEnumerable<HpResponseFriendDetail> ServerGuests() => MasterRows("saiko_live_guests").Select(g =>
+        {
+            uint id = (uint)Int(g, "id");
+            var cards = g.GetProperty("cardIds").EnumerateArray().Select(c => c.GetInt32()).ToList();
+            var deck = new HpResponseDecksSub
+            {
+                id = id, userId = id, num = 1, name = "Unit 1",
+                cards = cards.Select(c => new HpResponseCard { id = id * 1000000UL + (ulong)c, userId = id, cardId = c, level = Int(g, "cardLevel"), currentCostume = { cardCostumeId = store.CardCostume.GetValueOrDefault(c) } }).ToList(),
+                characters = cards.Select(c => store.CardCharacter.GetValueOrDefault(c)).Select(ch => new HpResponseCharacter { id = id * 1000000UL + (ulong)ch, userId = id, characterId = ch, level = 1 }).ToList(),
+            };
+            return new HpResponseFriendDetail
+            {
+                id = id, name = g.GetProperty("name").GetString(), level = Int(g, "level"), comment = g.GetProperty("comment").GetString(), lastLoginedAt = Now,
+                configuredMedals = new HpResponseMedal[0], deckFriend = deck, deckMyDesk = deck,
+            };
+        });
 
         // The saiko live decks, five units made the first time they are read (each holding the first main unit's cards),
         // beside the user's other decks.
@@ -133,14 +151,15 @@ namespace GameServer
             if (saved.Cards.All(id => id == 0)) return Answer.Error(400, "CANCEL", "The unit has no idols.");
             if (u.Lp < SaikoLiveLp) return Answer.Error(400, "CANCEL", "Not enough LP.");
             var guest = request.guest.id != 0 ? store.FindUser(request.guest.id) : null;
-            var guestCard = guest == null ? null : FriendDeck(guest).cards.FirstOrDefault(card => card.id == request.guest.cardId && card.id != 0);
-            if (request.guest.id != 0 && (guest == null || guest.Id == u.Id || guestCard == null)) return Answer.Error(400, "CANCEL", "Unknown guest");
+            var guestCard = guest != null ? FriendDeck(guest).cards.FirstOrDefault(card => card.id == request.guest.cardId && card.id != 0)
+                : ServerGuests().Where(g => g.id == request.guest.id).Select(g => g.deckFriend.GetCenterCard()).FirstOrDefault(card => card.id == request.guest.cardId);
+            if (request.guest.id != 0 && (guest?.Id == u.Id || guestCard == null)) return Answer.Error(400, "CANCEL", "Unknown guest");
 
             u.Lp -= SaikoLiveLp;
             u.SaikoLiveId = request.saikoLiveId;
             u.SaikoLiveSongDifficultyId = request.songDifficultyId;
             u.SaikoLiveDeckId = saved.Id;
-            u.SaikoLiveGuestId = guestCard != null ? guest.Id : 0;
+            u.SaikoLiveGuestId = guestCard != null ? request.guest.id : 0;
             var r = new HpResponseLiveStarting
             {
                 currentDeck = DeckOf(u, saved), baseScore = 1000, liveStageId = Int(MasterRows("live_stages").First(), "id"),
@@ -151,7 +170,7 @@ namespace GameServer
                 },
                 user = SaikoStatus(u),
             };
-            if (guestCard != null) r.guest = new HpResponseLiveStartingGuestInfo { isFriend = u.Friends.Contains(guest.Id), card = guestCard };
+            if (guestCard != null) r.guest = new HpResponseLiveStartingGuestInfo { isFriend = guest != null && u.Friends.Contains(guest.Id), card = guestCard };
             return r;
         }
 
@@ -199,6 +218,7 @@ namespace GameServer
             user.cards = members;
             user.characters = members.Select(card => characters.First(ch => ch.characterId == store.CardCharacter.GetValueOrDefault(card.cardId))).ToList();
             if (store.FindUser(u.SaikoLiveGuestId) is User guest) r.guest = FriendDetail(u, guest);
+            else if (ServerGuests().FirstOrDefault(g => g.id == u.SaikoLiveGuestId) is HpResponseFriendDetail serverGuest) r.guest = serverGuest;
             CountAction(u, LiveClearAction);
             u.SaikoLiveSongDifficultyId = 0;
             u.SaikoLiveDeckId = 0;

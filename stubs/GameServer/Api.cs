@@ -125,7 +125,7 @@ namespace GameServer
         void Route(string method, string path, Func<Call, object> handler) =>
             routes.Add((method, new Regex("^" + path + "$"), handler));
 
-        static long Now => DateTimeOffset.UtcNow.ToUnixTimeSeconds() + Server.ClockShift;
+        static long Now => Server.Now;
 
         public Answer Handle(string method, string path, NameValueCollection headers, byte[] body)
         {

@@ -20,8 +20,15 @@ namespace GameServer
         readonly Api api;
         readonly bool log = Environment.GetEnvironmentVariable("IXVEVO_SERVER_LOG") == "1";
 
-        /// <summary>Seconds the server's clock runs ahead of the real clock (moved only by a test's own call).</summary>
+        /// <summary>Seconds the server's clock runs ahead of Clock (IXVEVO_SERVER_DATE, or a test's own call).</summary>
         public static long ClockShift;
+
+        /// <summary>The clock the shift is added to: the wall clock, unless the one who starts the server sets another
+        /// (the Host: the game's frame clock).</summary>
+        public static Func<long> Clock = () => DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+
+        /// <summary>The server's time, Unix seconds.</summary>
+        public static long Now => Clock() + ClockShift;
 
         public string BaseUrl { get; }
         public string ModulusHex { get; }
@@ -126,7 +133,7 @@ namespace GameServer
                 var res = ctx.Response;
                 res.StatusCode = answer.Status;
                 res.ContentType = answer.ContentType;
-                res.Headers["x-server-unix-time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString();
+                res.Headers["x-server-unix-time"] = Now.ToString();
                 foreach (var h in answer.Headers) res.Headers[h.Key] = h.Value;
                 res.ContentLength64 = answer.Body.Length;
                 res.OutputStream.Write(answer.Body, 0, answer.Body.Length);

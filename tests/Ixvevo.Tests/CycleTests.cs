@@ -119,7 +119,7 @@ namespace Ixvevo.Tests
             Assert.Equal(rules.GetProperty("requiringScore").GetInt32() + " voltage to go", TextAt("ScreenChallengeStagePreparation/restVoltageText"));
             var stages = ServerUser().GetProperty("CycleStages").GetProperty("1");
             int before = Points(ServerUser()), apBefore = ServerUser().GetProperty("Ap").GetInt32();
-            bool appealTime = stages.GetProperty("AppealEndAt").GetInt64() > DateTimeOffset.UtcNow.ToUnixTimeSeconds() + GameServer.Server.ClockShift + 5;
+            bool appealTime = stages.GetProperty("AppealEndAt").GetInt64() > GameServer.Server.Now + 5;
             int percent = appealTime ? stages.GetProperty("AppealPercent").GetInt32() : 0;
             TapWhenShown("ApButton(Clone)/thisButton");
             TapWhenShown("ScreenChallengeStagePreparation/buttonPlayNow");

@@ -31,7 +31,7 @@ namespace Ixvevo.Tests
         {
             long shift = GameServer.Server.ClockShift;
             long resultsAt = Table(table).First(r => r.GetProperty("id").GetInt32() == 1).GetProperty("collectingEndAt").GetInt64();
-            GameServer.Server.ClockShift = resultsAt + 60 - DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            GameServer.Server.ClockShift = resultsAt + 60 - GameServer.Server.Clock();
             try { act(); }
             finally { GameServer.Server.ClockShift = shift; }
         }

@@ -30,7 +30,7 @@ namespace Ixvevo.Tests
                 TextAt("DialogRewardSingle/V_REWARD_NAME"));
             Assert.Equal("Card " + (stamps / 7 + 1), TextAt("StampCard(Clone)/sheetNumText"));
             // The birthday bonus comes on her birthday only.
-            var day = DateTimeOffset.UtcNow.AddSeconds(GameServer.Server.ClockShift);
+            var day = DateTimeOffset.FromUnixTimeSeconds(GameServer.Server.Now);
             if (day.Month != 4 || day.Day != 12) Assert.Equal(birthdays, Stamps(3));
 
             ToMyPage();
@@ -108,7 +108,7 @@ namespace Ixvevo.Tests
             ToMyPage();
             int stamps = Stamps(3);
             // The server's clock to the next 12 April (character 1's birthday), a day after the last arrival.
-            var now = DateTimeOffset.UtcNow.AddSeconds(GameServer.Server.ClockShift);
+            var now = DateTimeOffset.FromUnixTimeSeconds(GameServer.Server.Now);
             var birthday = new DateTimeOffset(now.Year, 4, 12, 12, 0, 0, TimeSpan.Zero);
             if (birthday.Date <= now.Date) birthday = birthday.AddYears(1);
             GameServer.Server.ClockShift += (long)(birthday - now).TotalSeconds;

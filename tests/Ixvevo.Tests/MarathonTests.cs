@@ -174,7 +174,7 @@ namespace Ixvevo.Tests
             Assert.Equal(rules.GetProperty("requiringScore").GetInt32() + " voltage to go", TextAt("ScreenChallengeStagePreparation/restVoltageText"));
             var entry = ServerUser().GetProperty("Marathons").GetProperty("1");
             int before = entry.GetProperty("Point").GetInt32(), apBefore = ServerUser().GetProperty("Ap").GetInt32();
-            bool appealTime = entry.GetProperty("AppealEndAt").GetInt64() > System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() + GameServer.Server.ClockShift + 5;
+            bool appealTime = entry.GetProperty("AppealEndAt").GetInt64() > GameServer.Server.Now + 5;
             int percent = appealTime ? entry.GetProperty("AppealPercent").GetInt32() : 0;
             TapWhenShown("ApButton(Clone)/thisButton");
             TapWhenShown("ScreenChallengeStagePreparation/buttonPlayNow");

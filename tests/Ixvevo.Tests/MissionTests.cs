@@ -27,7 +27,7 @@ namespace Ixvevo.Tests
         public void AnOutworkCollectedClearsTheDailyOutworkMissionAndItsRewardIsGivenOnce()
         {
             ToMyPage();
-            long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + GameServer.Server.ClockShift;
+            long now = GameServer.Server.Now;
             GameServer.Server.ClockShift += 86400 - now % 86400 + 1;
             const string reward = "Mission reward: Finish an outwork";
             int given = PresentsFor(reward);

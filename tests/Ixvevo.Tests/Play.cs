@@ -198,7 +198,7 @@ namespace Ixvevo.Tests
             long shift = GameServer.Server.ClockShift;
             try
             {
-                GameServer.Server.ClockShift = day - DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+                GameServer.Server.ClockShift = day - GameServer.Server.Clock();
                 HpUIManager.ReqScreen(HpDef.eSCREENPATHTYPE.TITLE, HpLoadingManager.eLOADTYPE.SCREEN_SHORT);
                 WaitForScreen("ScreenTitle");
                 ToMyPage();
