@@ -84,6 +84,34 @@ namespace Ixvevo.Tests
             Assert.Equal((before + points) + " pt", TextAt("ScreenEventRewardList/userPointNumText"));
         });
 
+        /// <summary>On the festival's day, its first episode's party live on the song's Regular chart (the event's roulettes of
+        /// that difficulty): the auto live ends on its result and the server adds the episode's base point of the party's rank
+        /// (raised by a running appeal time's percent).
+        /// Back at the top, a minute of frames is a minute of the server's clock too: the time the client counts until the AP
+        /// is full is the server's.</summary>
+        [Fact]
+        public void ARegularAutoLiveEndsOnItsResultWithTheRanksPoints() => OnCycleDay(FestivalDay, () =>
+        {
+            int before = Math.Max(0, Points(ServerUser()));
+            var party = PlayCycleAutoLive("Cycle episode 1", "buttonRegular").partyLiveResult;
+            Assert.Equal("REGULAR", TextAt("ScreenRhythmResult(Clone)#1/musicDifficulty"));
+            var quest = HpMasterManager.GetMasterData<HpMasterCycleQuest>().Values.Single(q => q.name == "Cycle episode 1");
+            int points = new[] { 0, quest.acquireRankBBasePoint, quest.acquireRankABasePoint, quest.acquireRankSBasePoint, quest.acquireRankSsBasePoint }[Math.Max(1, party.totalRank)];
+            Assert.Equal(before + points * (100 + party.appealTimeAdditionalPercent) / 100, Points(ServerUser()));
+            CycleResultToTop();
+
+            Engine.Step(3600);
+            var client = HpUserData.GetUserDataCommon();
+            double rest = client.GetApRestSec();
+            var server = ServerUser();
+            int ap = server.GetProperty("Ap").GetInt32(), apMax = server.GetProperty("ApMax").GetInt32();
+            Assert.True(ap < apMax, "the episode took AP");
+            long serverToFull = (apMax - ap) * 180L - (GameServer.Server.Now - server.GetProperty("ApCountedAt").GetInt64());
+            double clientToFull = (client.apMax - client.ap - 1) * 180d + 180d - rest;
+            // The client's clock restarts from the server's time when it reads an answer, a few frames after the server stamped it.
+            Assert.InRange(clientToFull, serverToFull - 10, serverToFull + 10);
+        });
+
         /// <summary>On the festival's day, its second episode (challengeProbPercent 100; opened by one auto live of the first
         /// when short of its points): its week opens the challenge stage of the event level (cycle_challenge_stages); one
         /// appeal with the plain boost (its first play 5 AP less, so none taken) reaching its requiringScore adds its

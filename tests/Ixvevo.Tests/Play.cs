@@ -247,8 +247,8 @@ namespace Ixvevo.Tests
         }
 
         /// <summary>From the cycle event's top: the episode's week of work → the party live's set list and song (downloaded
-        /// first when not on the device) → the auto live's roulette, until the result shows; its answer is returned.</summary>
-        public static HpResponseLiveEnding PlayCycleAutoLive(string episode)
+        /// first when not on the device; its difficulty button tapped when given) → the auto live's roulette, until the result shows; its answer is returned.</summary>
+        public static HpResponseLiveEnding PlayCycleAutoLive(string episode, string difficulty = null)
         {
             StartCycleEpisode(episode);
             WaitFor(() =>
@@ -256,16 +256,17 @@ namespace Ixvevo.Tests
                 if (Ui.TryFind("WorkWorking(Clone)") != null) Flick(new Vector2(10, 10), new Vector2(10, 10));
                 return Ui.TryFind("buttonsToNextScreen2") != null;
             }, "work result");
-            return CycleAutoLiveFromWorkResult();
+            return CycleAutoLiveFromWorkResult(difficulty);
         }
 
         /// <summary>From an episode's week result: the party live's set list and song → the auto live's roulette, until the result shows.</summary>
-        public static HpResponseLiveEnding CycleAutoLiveFromWorkResult()
+        public static HpResponseLiveEnding CycleAutoLiveFromWorkResult(string difficulty = null)
         {
             TapUntil("buttonsToNextScreen2", () => HpUIManager.GetCurrentScreen()?.name == "ScreenPartyLiveOpening");
             TapWhenShown("ScreenPartyLiveOpening/touchScreenButton");
             TapWhenShown("nextScreenButton");                   // the set list: the supporters and the user
             WaitFor(() => Ui.TryFind("SongList(Clone)/groupLeft/HpMusicSelect(Clone)/textMusicName")?.GetComponent<Text>().text.Length > 0 && Ui.InputOpen, "the songs");
+            if (difficulty != null) TapWhenShown(difficulty);
             Func<bool> download = () => Ui.TryFind("DialogCommonAssetDownload/textDescription")?.GetComponent<Text>().text.StartsWith("Download Song data") == true;
             TapUntil("liveStartButton", () => download() || Ui.TryFind("autoLiveButton") != null);
             if (download())
