@@ -35,13 +35,15 @@ namespace Ixvevo.Tests
             WaitForScreen("ScreenLessonTop");
             if (Ui.TryFind("DialogImageDescription") != null) TapWhenShown("DialogImageDescription/buttonClose");
             TapWhenShown("ScreenLessonTop/buttonLevelUp");
-            Assert.Equal("50", TextAt("textUseProducePoint"));
+            int rarity = HpDef.GetMasterCardByCardID(cardId).rarity;
+            int cost = HpMasterManager.GetMasterData<HpMasterCardLevel>().Values.Single(l => l.rarity == rarity && l.level == level + 1).exp - exp;
+            Assert.Equal(cost.ToString(), TextAt("textUseProducePoint"));
             TapWhenShown("ScreenLessonTop/buttonLessonStart");
-            WaitFor(() => TextAt("textCurrentProducePoint") == (points - 50).ToString() && Ui.TryFind("ScreenLessonTop/buttonAnimationSkip") == null && Ui.InputOpen, "lesson done");
+            WaitFor(() => TextAt("textCurrentProducePoint") == (points - cost).ToString() && Ui.TryFind("ScreenLessonTop/buttonAnimationSkip") == null && Ui.InputOpen, "lesson done");
 
-            Assert.Equal(exp + 50, Growth(cardId, "Exp"));
+            Assert.Equal(exp + cost, Growth(cardId, "Exp"));
             Assert.Equal(level + 1, Growth(cardId, "Level"));
-            Assert.Equal(points - 50, ServerUser().GetProperty("ProducePoint").GetInt32());
+            Assert.Equal(points - cost, ServerUser().GetProperty("ProducePoint").GetInt32());
 
             TapWhenShown("ScreenLessonTop/headerParent/HpUIScreenTitle(Clone)/buttonBack");
             WaitForScreen("ScreenCardDetail");
