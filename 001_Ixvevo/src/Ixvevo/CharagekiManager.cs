@@ -376,7 +376,7 @@ namespace Ixvevo
 			isSkipping = false;
 			isClosing = true;
 			ResetWait();
-			RemoveStage();
+			RemoveStage(true);
 			Destroy(gameObject);
 			if (s_OnEnd != null)
 			{
@@ -409,6 +409,10 @@ namespace Ixvevo
 
 		private void BuildStage(ScriptVM vm)
 		{
+			if (s_EndedStage != null)
+			{
+				Destroy(s_EndedStage);
+			}
 			rootPrefab = new GameObject("CharagekiRoot");
 			rootPrefab.AddComponent<TweenManager>();
 			rootPrefab.AddComponent<CommandMove>().Register(vm);
@@ -423,6 +427,11 @@ namespace Ixvevo
 			GameObject cameraObject = new GameObject("CharagekiCamera");
 			cameraObject.transform.SetParent(rootPrefab.transform, false);
 			charagekiCamera = cameraObject.AddComponent<Camera>();
+			// The stage's readings of a touch (the buttons, the tap effect) cast the screen point onto the z = 0 plane, where
+			// the screen's canvases lie in screen pixels: the camera looks at it from behind, one world unit a pixel.
+			charagekiCamera.orthographic = true;
+			charagekiCamera.orthographicSize = Screen.height / 2f;
+			cameraObject.transform.position = new Vector3(Screen.width / 2f, Screen.height / 2f, -1000f);
 
 			foreach (CommonDef.eBASEID id in Enum.GetValues(typeof(CommonDef.eBASEID)))
 			{
@@ -446,7 +455,13 @@ namespace Ixvevo
 			return obj;
 		}
 
-		private void RemoveStage()
+		/// <summary>
+		/// The stage of the story that ended stays, hidden, until the next story builds its own: the screen that played it
+		/// keeps its buttons on the stage's canvas until it closes.
+		/// </summary>
+		private static GameObject s_EndedStage;
+
+		private void RemoveStage(bool keepHidden = false)
 		{
 			CharagekiSelectorDefault.EndAndDestroy();
 			// At once, so a script started in the same frame gets its own fade manager.
@@ -454,7 +469,12 @@ namespace Ixvevo
 			{
 				DestroyImmediate(CharagekiFadeManager.Instance.gameObject);
 			}
-			if (rootPrefab != null)
+			if (rootPrefab != null && keepHidden)
+			{
+				rootPrefab.SetActive(false);
+				s_EndedStage = rootPrefab;
+			}
+			else if (rootPrefab != null)
 			{
 				Destroy(rootPrefab);
 			}

@@ -12,7 +12,22 @@ namespace UnityEngine
         public int sortingOrder { get; set; }
         public string sortingLayerName { get; set; } = "Default";
         public bool overrideSorting { get; set; }
-        internal float scaleFactor { get; set; } = 1f;
+        float m_ScaleFactor = 1f;
+        internal float scaleFactor { get => m_ScaleFactor; set { m_ScaleFactor = value; Place(); } }
+
+        void OnEnable() => Place();
+
+        /// <summary>A root canvas (screen space overlay, the mode a new canvas has) covers the screen: its rect is the screen's
+        /// size over the scale factor, centred on the screen, scaled by the factor, so its children lie in screen pixels.</summary>
+        void Place()
+        {
+            if (!isActiveAndEnabled || rootCanvas != this || !(transform is RectTransform rt)) return;
+            rt.anchorMin = rt.anchorMax = rt.pivot = new Vector2(0.5f, 0.5f);
+            rt.sizeDelta = new Vector2(Screen.width / m_ScaleFactor, Screen.height / m_ScaleFactor);
+            rt.localScale = new Vector3(m_ScaleFactor, m_ScaleFactor, m_ScaleFactor);
+            rt.rotation = Quaternion.identity;
+            rt.position = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+        }
 
         /// <summary>The outermost enabled canvas above (or this one).</summary>
         internal Canvas rootCanvas
