@@ -1,5 +1,5 @@
 // Stand-in for the game's server: the story endpoints (dramas: release, read marks, playback start and end,
-// the special stories, the login dramas and the event stories). Plain replacement, answered from the drama master tables, the
+// the special stories, the login dramas, the event stories and the idol memories released by trust). Plain replacement, answered from the drama master tables, the
 // special stories of data/server.json ("extraStories") and the user state.
 using System;
 using System.Collections.Generic;
@@ -37,7 +37,18 @@ namespace GameServer
         }
 
         // A drama is released when its master row says pre-released or the user released it; it is new until read.
-        List<int> Released(User u) => dramas.Values.Where(d => d.PreReleased == 1 || u.ReleasedDramas.Contains(d.Id) || EventDramaReached(u, d)).Select(d => d.Id).OrderBy(id => id).ToList();
+        List<int> Released(User u) => dramas.Values.Where(d => d.PreReleased == 1 || u.ReleasedDramas.Contains(d.Id) || EventDramaReached(u, d) || TrustDramaReached(u, d)).Select(d => d.Id).OrderBy(id => id).ToList();
+
+        // A character's trust level: the highest character_trust_levels row his trust exp reaches.
+        static int TrustLevel(int exp) => MasterRows("character_trust_levels").Where(l => Int(l, "exp") <= exp).Select(l => Int(l, "level")).DefaultIfEmpty(1).Max();
+
+        // An idol memory (a character_trust_events drama) is released once the character's trust reaches the event's level.
+        static bool TrustDramaReached(User u, DramaRow d)
+        {
+            if (d.EventType != "Character::Trust::Event::Drama") return false;
+            var e = MasterRows("character_trust_events").FirstOrDefault(t => Int(t, "id") == d.EventId);
+            return e.ValueKind == JsonValueKind.Object && TrustLevel(u.TrustExp.GetValueOrDefault(Int(e, "characterId"))) >= Int(e, "level");
+        }
 
         // An event episode's story (a marathon or cycle quest's drama) is released to a user who entered the event once his
         // event points reach the episode's requiringPoint, the one after the episode once he cleared it.

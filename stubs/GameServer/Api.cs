@@ -251,7 +251,7 @@ namespace GameServer
 
         List<HpResponseCharacter> Characters(User u) => u.Cards
             .Select(id => store.CardCharacter.TryGetValue(id, out int chara) ? chara : 0).Where(ch => ch != 0).Distinct()
-            .Select(ch => new HpResponseCharacter { id = (ulong)u.Id * 1000000UL + (ulong)ch, userId = u.Id, characterId = ch, level = 1 }).ToList();
+            .Select(ch => new HpResponseCharacter { id = (ulong)u.Id * 1000000UL + (ulong)ch, userId = u.Id, characterId = ch, level = TrustLevel(u.TrustExp.GetValueOrDefault(ch)), exp = u.TrustExp.GetValueOrDefault(ch) }).ToList();
 
         static HpResponseItem Items(User u) => new HpResponseItem
         {
