@@ -41,8 +41,17 @@ namespace Ixvevo.Tests
         static HpStoryEpisodeSelectListScrollItem Episode(string title) =>
             Object.FindObjectsOfType<HpStoryEpisodeSelectListScrollItem>().LastOrDefault(e => e.titleText.text == title);
 
+        /// <summary>A finger's touch at that screen point: down on one frame, lifted on the next.</summary>
+        static void Touch(Vector2 at)
+        {
+            Flick(at, at);
+            Engine.Step(30);
+        }
+
+        /// <summary>The episode read by touches alone: a touch where no button lies reads each line on, the choice is the
+        /// button under the finger; the story ends back on the episode list with no error logged, marked read.</summary>
         [Fact]
-        public void AMainStoryEpisodePlayedThroughItsChoiceShowsTheChosenLineAndIsMarkedRead()
+        public void AMainStoryEpisodeReadByTouchesShowsTheChosenLineAndIsMarkedRead()
         {
             OpenStoryFile();
             TapWhenSwitched(() => TapStoryType("normalStoryButton", "story/normal_story"));
@@ -54,14 +63,26 @@ namespace Ixvevo.Tests
             WaitForScreen("ScreenCharageki");
             WaitFor(() => Ui.TryFind("Message")?.GetComponent<UnityEngine.UI.Text>().text == "Today is the audition.", "the first line");
             Assert.Equal("Aoi", TextAt("Name"));
-            TapWhenShown("btnExpansionUI");
-            TapWhenShown("btnAuto");
-            WaitFor(() => CharagekiSelectorDefault.I != null, "the choice");
-            Assert.Equal(new[] { "Sing first", "Dance first" }, CharagekiSelectorDefault.I.selectTexts.Select(t => t.text));
-            Ui.Tap("BUTTON[1]");
-            WaitFor(() => TextAt("Message") == "Then we dance first!", "the chosen branch's line");
-
-            WaitForScreen("ScreenStoryFileGroup");
+            var errors = new System.Collections.Generic.List<string>();
+            Application.LogCallback onLog = (text, stack, type) => { if (type is LogType.Error or LogType.Exception) errors.Add(text); };
+            Application.logMessageReceived += onLog;
+            try
+            {
+                var away = new Vector2(100, 100);
+                Touch(away);
+                WaitFor(() => TextAt("Message") == "Are you ready?", "the second line");
+                Touch(away);
+                WaitFor(() => CharagekiSelectorDefault.I != null && CharagekiSelectorDefault.I.selectButtons.Count == 2, "the choice");
+                Assert.Equal(new[] { "Sing first", "Dance first" }, CharagekiSelectorDefault.I.selectTexts.Select(t => t.text));
+                Touch(RectTransformUtility.WorldToScreenPoint(null, CharagekiSelectorDefault.I.selectButtons[1].transform.position));
+                WaitFor(() => TextAt("Message") == "Then we dance first!", "the chosen branch's line");
+                Touch(away);
+                WaitFor(() => TextAt("Message") == "Let's go.", "the last line");
+                Touch(away);
+                WaitForScreen("ScreenStoryFileGroup");
+            }
+            finally { Application.logMessageReceived -= onLog; }
+            Assert.Empty(errors);
             Assert.True(Read(14001));
             WaitFor(() => Episode("The Audition") != null && Ui.InputOpen, "the episode list again");
             Assert.False(Episode("The Audition").newImageIcon.activeSelf);
@@ -133,6 +154,92 @@ namespace Ixvevo.Tests
             WaitForScreen("ScreenEventStoryEpisodeSelect");
             Assert.True(Read((int)first.keyId));
             WaitFor(() => Object.FindObjectsOfType<HpScreenEventStoryEpisodeSelectItem>().Any(i => i.textTitle.text == first.title && !i.newImageIcon.activeSelf), "the story no longer new");
+        }
+
+        const int Aoi = 1, AoisFirstMemory = 20001, AoisSecondMemory = 20002;
+
+        static int Trust(int character) => ServerUser().GetProperty("TrustExp").TryGetProperty(character.ToString(), out var t) ? t.GetInt32() : 0;
+
+        /// <summary>The dramas the server has released to the user, as the story file asks for them.</summary>
+        static System.Collections.Generic.List<int> ReleasedDramas()
+        {
+            System.Collections.Generic.List<int> ids = null;
+            HpAPIManager.ReqAPI<HpResponseUserDramas>(HpAPIDef.eAPITYPE.USER_DRAMAS, r => ids = r.dramaIds, new HpRequestGeneric());
+            WaitFor(() => ids != null, "the user's dramas");
+            return ids;
+        }
+
+        /// <summary>Street live's week with Aoi chosen and sent to a work no other idol has (as the work sheets show it), so she
+        /// works alone and gains the quest's trust; true when the work result opened the trust level-up dialog (closed then).
+        /// The quest's end (the live top) hands the trust to her, and the work menu then cancels the quest.</summary>
+        static bool WorkStreetLiveWithAoiAlone()
+        {
+            StartStreetLive();
+            const string aoi = "WorkSelectIdol(Clone)/idolList/Item-0/buttonSelectIdol";
+            WaitFor(() =>
+            {
+                if (HpUIManager.GetCurrentScreen()?.name == "ScreenCharageki" && Ui.InputOpen && Time.frameCount % 20 == 0)
+                {
+                    var choice = CharagekiSelectorDefault.I?.selectButtons.FirstOrDefault();
+                    Touch(choice != null ? RectTransformUtility.WorldToScreenPoint(null, choice.transform.position) : new Vector2(100, 100));
+                }
+                return Ui.TryFind(aoi) != null && Ui.InputOpen;
+            }, "the idols of the week");
+            Ui.Tap(aoi);
+            int free = ServerUser().GetProperty("QuestWeeks")[0].GetProperty("Assignments").EnumerateArray().Select(a => a.GetInt32()).ToList().IndexOf(0);
+            TapWhenShown("WorkSheet(Clone)" + (free > 0 ? "#" + free : "") + "/buttonMove");     // none free: she works with others
+            bool levelUp = false;
+            WaitFor(() =>
+            {
+                if (Ui.TryFind("WorkWorking(Clone)") != null) Flick(new Vector2(10, 10), new Vector2(10, 10));
+                if (Ui.TryFind("DialogWorkGroupTrustLevelUp/btnClose") != null && Ui.InputOpen && Object.FindObjectsOfType<HpDialogReleasedStoryItem>().Length > 0)
+                {
+                    levelUp = true;
+                    Assert.Equal(new[] { "Aoi" }, Object.FindObjectsOfType<HpDialogReleasedStoryItem>().Select(i => i.GetComponentsInChildren<UnityEngine.UI.Text>().Single(t => t.name == "textCharacterName").text));
+                    Ui.Tap("DialogWorkGroupTrustLevelUp/btnClose");
+                }
+                return Ui.TryFind("buttonsToNextScreen0")?.GetComponent<HpButtonEX>().enabled == true && Ui.InputOpen;
+            }, "the work result");
+            TapWhenShown("buttonsToNextScreen0");
+            WaitForScreen("ScreenLiveTop");
+            TapWhenShown("ScreenLiveTop/btnMenu");
+            TapUntil("DialogWorkGroupMenu/buttonCancelProduce", () => Ui.TryFind("DialogMessageWindowSS/Buttons/Button(Clone)#1") != null);
+            TapWhenShown("DialogMessageWindowSS/Buttons/Button(Clone)#1");
+            WaitForScreen("ScreenMyPage");
+            return levelUp;
+        }
+
+        /// <summary>Aoi's memories stay locked while her trust is below their levels (character_trust_levels: 100 for level 2);
+        /// the Street live weeks she works alone raise it, the work result that takes it to level 2 opens the trust level-up
+        /// dialog naming her, and from the quest's end her level-2 memory is released, the level-3 one not. The player
+        /// starts the game again before each quest, an hour later (the AP has come back).</summary>
+        [Fact]
+        public void AnIdolsMemoryIsReleasedOnceHerTrustReachesItsLevel()
+        {
+            ToMyPage();
+            Assert.True(Trust(Aoi) < 100, "Aoi's first memory is still to come");
+            long shift = GameServer.Server.ClockShift;
+            bool levelUp = false;
+            try
+            {
+                for (int quest = 0; quest < 10 && Trust(Aoi) < 100; quest++)
+                {
+                    Assert.DoesNotContain(AoisFirstMemory, ReleasedDramas());
+                    GameServer.Server.ClockShift += 3600;
+                    HpUIManager.ReqScreen(HpDef.eSCREENPATHTYPE.TITLE, HpLoadingManager.eLOADTYPE.SCREEN_SHORT);
+                    WaitForScreen("ScreenTitle");
+                    ToMyPage();
+                    int before = Trust(Aoi);
+                    bool shown = WorkStreetLiveWithAoiAlone();
+                    Assert.Equal(before < 100 && Trust(Aoi) >= 100, shown);
+                    levelUp |= shown;
+                }
+            }
+            finally { GameServer.Server.ClockShift = shift; }
+            Assert.True(levelUp);
+            var released = ReleasedDramas();
+            Assert.Contains(AoisFirstMemory, released);
+            Assert.DoesNotContain(AoisSecondMemory, released);
         }
     }
 }
