@@ -78,24 +78,24 @@ namespace Host
             if (screen) Write(sb, screen.transform, 1);
             foreach (var d in HpUIManager.GetCurrentDialogs() ?? new System.Collections.Generic.List<HpDialog>())
                 if (d) { sb.AppendLine("dialog: " + d.name); Write(sb, d.transform, 1); }
-            // The stages on canvases of their own (a story's lines and its choices), a button with the screen point a finger presses.
+            // The stages on canvases of their own: a story's lines and its choices.
             foreach (var root in UnityEngine.Object.FindObjectsOfType<Canvas>().Select(c => { var t = c.transform; while (t.parent) t = t.parent; return t; }).Distinct())
-                if (!root.GetComponentInChildren<HpUIManager>()) { sb.AppendLine("stage: " + root.name); for (int i = 0; i < root.childCount; i++) Write(sb, root.GetChild(i), 1, true); }
+                if (!root.GetComponentInChildren<HpUIManager>()) { sb.AppendLine("stage: " + root.name); for (int i = 0; i < root.childCount; i++) Write(sb, root.GetChild(i), 1); }
             return sb.ToString();
         }
 
-        static void Write(StringBuilder sb, Transform t, int depth, bool at = false)
+        static void Write(StringBuilder sb, Transform t, int depth)
         {
             if (!t.gameObject.activeSelf) return;
             var text = t.GetComponent<Text>()?.text ?? t.GetComponent<TMPro.TMP_Text>()?.text;
             var button = t.GetComponent<HpButton>() != null || t.GetComponent<Button>() != null ? " [button]" : "";
-            if (at && button != "" && t is RectTransform r)
+            if (button != "" && t is RectTransform r)
             {
                 var p = RectTransformUtility.WorldToScreenPoint(null, r.TransformPoint(new Vector3(r.rect.x + r.rect.width / 2, r.rect.y + r.rect.height / 2)));
                 button += " @" + Mathf.RoundToInt(p.x) + "," + Mathf.RoundToInt(p.y);
             }
             sb.Append(' ', depth * 2).Append(PathOf(t).Substring(PathOf(t.parent).Length + 1)).Append(button).AppendLine(string.IsNullOrEmpty(text) ? "" : " \"" + text + "\"");
-            for (int i = 0; i < t.childCount; i++) Write(sb, t.GetChild(i), depth + 1, at);
+            for (int i = 0; i < t.childCount; i++) Write(sb, t.GetChild(i), depth + 1);
         }
     }
 }
