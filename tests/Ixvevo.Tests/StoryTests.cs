@@ -212,7 +212,7 @@ namespace Ixvevo.Tests
         /// <summary>Aoi's memories stay locked while her trust is below their levels (character_trust_levels: 100 for level 2);
         /// the Street live weeks she works alone raise it, the work result that takes it to level 2 opens the trust level-up
         /// dialog naming her, and from the quest's end her level-2 memory is released, the level-3 one not. The player
-        /// starts the game again before each quest, an hour later (the AP has come back).</summary>
+        /// starts the game again before each quest, an hour later (the AP has come back), and once more after the last.</summary>
         [Fact]
         public void AnIdolsMemoryIsReleasedOnceHerTrustReachesItsLevel()
         {
@@ -234,6 +234,10 @@ namespace Ixvevo.Tests
                     Assert.Equal(before < 100 && Trust(Aoi) >= 100, shown);
                     levelUp |= shown;
                 }
+                GameServer.Server.ClockShift += 3600;     // the AP back to full before the clock is set back
+                HpUIManager.ReqScreen(HpDef.eSCREENPATHTYPE.TITLE, HpLoadingManager.eLOADTYPE.SCREEN_SHORT);
+                WaitForScreen("ScreenTitle");
+                ToMyPage();
             }
             finally { GameServer.Server.ClockShift = shift; }
             Assert.True(levelUp);
