@@ -97,6 +97,8 @@ namespace Host
             if (screen) Write(sb, screen.transform, 1);
             foreach (var d in HpUIManager.GetCurrentDialogs() ?? new System.Collections.Generic.List<HpDialog>())
                 if (d) { sb.AppendLine("dialog: " + d.name); Write(sb, d.transform, 1); }
+            // The tutorial's guide (its words and pointer), while it shows.
+            if (HpTutorialContainer.I && HpTutorialContainer.I.transform.childCount > 0) { sb.AppendLine("tutorial: " + HpTutorialContainer.I.name); Write(sb, HpTutorialContainer.I.transform, 1); }
             // The stages on canvases of their own: a story's lines and its choices.
             foreach (var root in UnityEngine.Object.FindObjectsOfType<Canvas>().Select(c => { var t = c.transform; while (t.parent) t = t.parent; return t; }).Distinct())
                 if (!root.GetComponentInChildren<HpUIManager>()) { sb.AppendLine("stage: " + root.name); for (int i = 0; i < root.childCount; i++) Write(sb, root.GetChild(i), 1); }

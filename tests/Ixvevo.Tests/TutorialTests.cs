@@ -59,20 +59,18 @@ namespace Ixvevo.Tests
         static string[] TapUntilResult(int times) =>
             Enumerable.Range(0, times).SelectMany(_ => new[] { "tap ScreenGashaDrawing/buttonToNext", "step 60" }).Append("step 300").ToArray();
 
-        static string[] TapScreen(int times) =>
-            Enumerable.Range(0, times).SelectMany(_ => new[] { "press 568 320", "step 3", "release", "step 90" }).ToArray();
-
+        /// <summary>Touches where no button lies (the tutorial reads a touch anywhere there).</summary>
         static string[] Touch(int times, int wait) =>
             Enumerable.Range(0, times).SelectMany(_ => new[] { "press 568 600", "step 3", "release", "step " + wait }).ToArray();
 
         const string Navi = "tap TutorialNaviChara(Clone)/nextButton", Vocal = "lessonButtonParentUpper/SpLessonButtonVocal(Clone)";
 
         // A week of the tutorial's work: the guide, the centre idol, the guide, her wished-for work (the one sheet enabled),
-        // the working skipped by touches, the guide and the picture pages of the result.
-        static string[] Week() => new[] { Navi, "WorkSelectIdol(Clone)/idolList/Item-2/buttonSelectIdol", Navi }
+        // the working skipped by a touch, then what the week's end shows.
+        static string[] Week(params string[] end) => new[] { Navi, "WorkSelectIdol(Clone)/idolList/Item-2/buttonSelectIdol", Navi }
             .Concat(new[] { "", "#1", "#2", "#3" }.Select(n => "WorkSheet(Clone)" + n + "/buttonMove"))
             .SelectMany(t => new[] { t.StartsWith("tap") ? t : "tap " + t, "step 200" }).Append("step 400")
-            .Concat(Touch(4, 200)).Concat(new[] { Navi, "step 200", "tap DialogImageDescription/buttonClose", "step 200" }).ToArray();
+            .Concat(Touch(1, 400)).Concat(end.SelectMany(t => new[] { t, "step 200" })).ToArray();
 
         [Fact]
         public void ANewUserChoosingTheFirstIdolInTheFirstScoutHoldsHerCardAtTheEndOfTheTutorial()
@@ -81,7 +79,7 @@ namespace Ixvevo.Tests
             {
                 "step 60", "tap ScreenTitle/titleButton", "step 60", "tap DialogMessageWindowSM/Buttons/Button(Clone)#1",
                 "step 60", "tap DialogTermsOfServiceConsent/agreeBtn", "step 1200", "screen",
-            }.Concat(TapScreen(4)).Concat(new[]
+            }.Concat(Touch(4, 90)).Concat(new[]
             {
                 "step 600", "tap TutorialNaviChara(Clone)/nextButton", "step 120", "tap TutorialNaviChara(Clone)/nextButton", "step 120", "screen",
                 "tap DialogImageDescription/buttonNext", "step 30", "tap DialogImageDescription/buttonClose", "step 400",
@@ -101,23 +99,29 @@ namespace Ixvevo.Tests
             }).Concat(new[]
             {
                 "step 120", "tap TutorialNaviChara(Clone)/nextButton", "step 120", "tap TutorialNaviChara(Clone)/nextButton", "step 120",
-            }).Concat(TapScreen(1)).Concat(new[]
+            }).Concat(Touch(1, 90)).Concat(new[]
             {
                 "tap TutorialNaviChara(Clone)/nextButton", "step 120", "tap ScreenMyPage/btnPRODUCE", "step 600",
                 "tap TutorialNaviChara(Clone)/nextButton", "step 120", "tap mainStoryButton", "step 600", "tap Item-0/buttonGoToNext", "step 600",
                 "tap Item-0/button", "step 600", "tap TutorialNaviChara(Clone)/nextButton", "step 120", "tap buttonStartProduceByAP", "step 900", "screen",
-            }).Concat(Week()).Concat(Week()).Concat(new[] { Navi, "step 1500" }).Concat(Touch(4, 600).Prepend("step 600").SkipLast(1)).Concat(new[]
+            }).Concat(Week(Navi)).Concat(Week("tap buttonsToNextScreen0", Navi, "tap DialogImageDescription/buttonClose")).Concat(new[]
             {
-                "step 600", Navi, "step 300", "tap DialogConfirmToLiveSetting/btnCancel", "step 300", Navi, "step 1500",
+                "step 1300", Navi, "step 900",
+            }).Concat(Touch(2, 600)).Concat(new[]
+            {
+                "tap DialogConfirmToLiveSetting/btnCancel", "step 300", Navi, "step 300", "tap DialogSetOperationType/btnOK", "step 600", Navi,
+                "step 100", "tap btnLIVE", "step 2700",
             }).Concat(Touch(6, 300)).Concat(new[]
             {
-                Navi, "step 200", "tap " + Vocal, "step 200", "tap DialogSpecialLessonStartConfirm/" + Vocal, "step 400", "tap ScreenSpecialLesson/lessonSkipButton",
-                "step 200", "tap DialogSpecialLessonPresent/closeButton", "step 300", Navi, "step 1800", "tap " + Vocal, "step 200",
+                "tap buttonOK", "step 300", "tap buttonOK", "step 300", "tap buttonOK", "step 300", "tap DialogImageDescription/buttonClose", "step 300",
+                Navi, "step 300", Navi, "step 200", "tap " + Vocal, "step 200", "tap DialogSpecialLessonStartConfirm/" + Vocal, "step 400",
+                "tap ScreenSpecialLesson/lessonSkipButton", "step 300", Navi, "step 1800", "tap " + Vocal, "step 200",
                 "tap DialogSpecialLessonStartConfirm/" + Vocal, "step 400", "tap ScreenSpecialLesson/lessonSkipButton", "step 300",
-            }).Concat(Touch(3, 300)).Concat(new[]
+            }).Concat(new[]
             {
                 "tap changeEffect/skipButton", "step 700", Navi, "step 200", "tap DialogImageDescription/buttonNext", "step 60",
-                "tap DialogImageDescription/buttonClose", "step 1200", "type DialogProducerRegist/producerInputText", "step 30",
+                "tap DialogImageDescription/buttonClose", "step 1200", Navi, "step 200",
+                "type DialogProducerRegist/producerInputText", "step 30",
                 "tap DialogProducerRegist/decisionButton", "step 200", "screen", "tap DialogMessageWindowSM/Buttons/Button(Clone)", "step 200",
                 "type DialogProducerRegist/producerInputText Mika", "step 30", "tap DialogProducerRegist/decisionButton", "step 300", Navi, "step 300", "screen",
             }).ToArray());
