@@ -41,7 +41,7 @@ namespace GameServer
         static void AddCard(User u, int cardId)
         {
             u.Cards.Add(cardId);
-            Growth(u, cardId).ObtainedAt = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() + Server.ClockShift * 1000;
+            Growth(u, cardId).ObtainedAt = Server.Now * 1000;
         }
 
         static CardGrowth Growth(User u, int cardId)

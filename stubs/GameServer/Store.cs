@@ -157,7 +157,7 @@ namespace GameServer
                 Level = Int("level"), Exp = Int("exp"), Money = Int("money"), FreeStone = Int("freeStone"),
                 PaidStone = Int("paidStone"), ProducePoint = Int("producePoint"), Ap = Int("apMax"), ApMax = Int("apMax"),
                 Lp = Int("lpMax"), LpMax = Int("lpMax"), TutorialFinished = start.GetProperty("tutorialFinished").GetBoolean() || Environment.GetEnvironmentVariable("IXVEVO_TUTORIAL") == "finished",
-                TutorialStatus = Int("tutorialStatus"), CreatedAt = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(),
+                TutorialStatus = Int("tutorialStatus"), CreatedAt = Server.Now * 1000,
                 Cards = start.GetProperty("cards").EnumerateArray().Select(e => e.GetInt32()).ToList(),
                 Items = start.TryGetProperty("items", out var items) ? items.EnumerateObject().ToDictionary(i => int.Parse(i.Name), i => i.Value.GetInt32()) : new Dictionary<int, int>(),
             };
