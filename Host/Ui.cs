@@ -97,6 +97,9 @@ namespace Host
             if (screen) Write(sb, screen.transform, 1);
             foreach (var d in HpUIManager.GetCurrentDialogs() ?? new System.Collections.Generic.List<HpDialog>())
                 if (d) { sb.AppendLine("dialog: " + d.name); Write(sb, d.transform, 1); }
+            // The voice that is sounding, if any.
+            var voice = HpAudioManager.I ? HpAudioManager.I.sourceVOICE : null;
+            if (voice && voice.IsPlayingVoice()) sb.AppendLine("voice: " + voice.cueSheet + " " + voice.cueName);
             // The tutorial's guide (its words and pointer), while it shows.
             if (HpTutorialContainer.I && HpTutorialContainer.I.transform.childCount > 0) { sb.AppendLine("tutorial: " + HpTutorialContainer.I.name); Write(sb, HpTutorialContainer.I.transform, 1); }
             // The stages on canvases of their own: a story's lines and its choices.

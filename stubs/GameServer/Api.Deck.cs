@@ -64,7 +64,7 @@ namespace GameServer
         }
 
         // A new user's decks: five main units, the first holding the first five of the user's cards, and the
-        // My Desk deck holding the first of them.
+        // My Desk deck holding the same five (as the tutorial's deck edit leaves it).
         List<SavedDeck> Decks(User u)
         {
             if (u.Decks.Count > 0) return u.Decks;
@@ -72,7 +72,7 @@ namespace GameServer
             List<ulong> Slots(int n) => Enumerable.Range(0, DeckSlots).Select(i => i < n && i < cards.Count ? cards[i] : 0UL).ToList();
             for (int num = 1; num <= MainUnits; num++)
                 u.Decks.Add(new SavedDeck { Id = (ulong)u.Id * 100UL + (ulong)num, Kind = "main", Num = num, Name = "Unit " + num, Cards = Slots(num == 1 ? DeckSlots : 0) });
-            u.Decks.Add(new SavedDeck { Id = (ulong)u.Id * 100UL + 11UL, Kind = "myDesk", Num = 1, Name = "My Desk", Cards = Slots(1) });
+            u.Decks.Add(new SavedDeck { Id = (ulong)u.Id * 100UL + 11UL, Kind = "myDesk", Num = 1, Name = "My Desk", Cards = Slots(DeckSlots) });
             return u.Decks;
         }
 

@@ -156,6 +156,38 @@ namespace Ixvevo.Tests
             WaitFor(() => Object.FindObjectsOfType<HpScreenEventStoryEpisodeSelectItem>().Any(i => i.textTitle.text == first.title && !i.newImageIcon.activeSelf), "the story no longer new");
         }
 
+        /// <summary>My Page's idol touched: once her greeting has sounded, the finger on her balloon plays her words' voice
+        /// again; in the full view a touch on her closes the balloons and the next brings them back, with no error logged.</summary>
+        [Fact]
+        public void TouchingMyPagesIdolPlaysHerWordsAgainAndSwitchesTheView()
+        {
+            ToMyPage();
+            HpAudioSource voice() => HpAudioManager.I.sourceVOICE;
+            WaitFor(() => voice().IsPlayingVoice(), "her greeting");
+            WaitFor(() => !voice().IsPlayingVoice() && HpScreenMyPage.I.GetItem().IsEndAllCutinAnimation(), "her greeting's end");
+            var word = HpScreenMyPage.I.GetCutinDataList()[HpScreenMyPage.I.charaInertList.GetCurrentItemIndex()].mainCutData.characterWord;
+            var serif = HpScreenMyPage.I.GetItem().serifWindow;
+            var errors = new System.Collections.Generic.List<string>();
+            Application.LogCallback onLog = (text, stack, type) => { if (type is LogType.Error or LogType.Exception) errors.Add(text); };
+            Application.logMessageReceived += onLog;
+            try
+            {
+                Touch(RectTransformUtility.WorldToScreenPoint(null, serif.btnPlayVoice.transform.position));
+                Assert.True(voice().IsPlayingVoice());
+                Assert.Equal(word.cueName, voice().cueName);
+
+                Ui.Tap("ScreenMyPage/btnEXPAND");
+                Engine.Step(60);
+                var idol = new Vector2(300, 200);
+                Touch(idol);
+                Assert.Equal(0f, serif.transform.localScale.x);
+                Touch(idol);
+                WaitFor(() => serif.transform.localScale.x == 1f, "her balloon back");
+            }
+            finally { Application.logMessageReceived -= onLog; }
+            Assert.Empty(errors);
+        }
+
         const int Aoi = 1, AoisFirstMemory = 20001, AoisSecondMemory = 20002;
 
         static int Trust(int character) => ServerUser().GetProperty("TrustExp").TryGetProperty(character.ToString(), out var t) ? t.GetInt32() : 0;

@@ -99,7 +99,7 @@ namespace Ixvevo.Tests
             }).Concat(new[]
             {
                 "step 120", "tap TutorialNaviChara(Clone)/nextButton", "step 120", "tap TutorialNaviChara(Clone)/nextButton", "step 120",
-            }).Concat(Touch(1, 90)).Concat(new[]
+            }).Concat(Touch(1, 240)).Concat(new[]
             {
                 "tap TutorialNaviChara(Clone)/nextButton", "step 120", "tap ScreenMyPage/btnPRODUCE", "step 600",
                 "tap TutorialNaviChara(Clone)/nextButton", "step 120", "tap mainStoryButton", "step 600", "tap Item-0/buttonGoToNext", "step 600",
