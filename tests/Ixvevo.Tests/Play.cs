@@ -229,7 +229,7 @@ namespace Ixvevo.Tests
         /// closing a level-up or a point reward shown on the way.</summary>
         public static void TapUntil(string path, Func<bool> done) => WaitFor(() =>
         {
-            var close = new[] { "DialogProducerLvUp/closeButton", "DialogRewardSingle/closeButton", "ScreenEventLimitedAppealTime/skipButton" }.FirstOrDefault(p => Ui.TryFind(p) != null);
+            var close = new[] { "DialogProducerLvUp/closeButton", "DialogWorkGroupTrustLevelUp/btnClose", "DialogRewardSingle/closeButton", "ScreenEventLimitedAppealTime/skipButton" }.FirstOrDefault(p => Ui.TryFind(p) != null);
             if (close != null && Ui.InputOpen && Time.frameCount % 30 == 0) Ui.Tap(close);
             else if (Ui.TryFind(path)?.GetComponent<HpButton>()?.enabled == true && Ui.InputOpen && Time.frameCount % 30 == 0) Ui.Tap(path);
             return done();
