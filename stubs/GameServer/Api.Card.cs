@@ -44,6 +44,9 @@ namespace GameServer
             Growth(u, cardId).ObtainedAt = Server.Now * 1000;
         }
 
+        /// <summary>When the card was obtained (Unix ms): a card held since the sign-up was obtained with it.</summary>
+        static long ObtainedAt(User u, CardGrowth g) => g.ObtainedAt != 0 ? g.ObtainedAt : u.CreatedAt;
+
         static CardGrowth Growth(User u, int cardId)
         {
             if (!u.CardGrowth.TryGetValue(cardId, out var g)) u.CardGrowth[cardId] = g = new CardGrowth();
@@ -82,7 +85,7 @@ namespace GameServer
                 user =
                 {
                     point = { pointId = (int)HpDef.ePOINT.PRODUCE_POINT, quantity = c.User.ProducePoint },
-                    card = { id = c.User.Id * 1000000UL + (ulong)cardId, userId = c.User.Id, cardId = cardId, exp = g.Exp, level = g.Level, createdAt = (ulong)(g.ObtainedAt != 0 ? g.ObtainedAt : c.User.CreatedAt) },
+                    card = { id = c.User.Id * 1000000UL + (ulong)cardId, userId = c.User.Id, cardId = cardId, exp = g.Exp, level = g.Level, createdAt = (ulong)ObtainedAt(c.User, g) },
                 },
             };
         }

@@ -240,7 +240,7 @@ namespace GameServer
             int liveWorn = g.LiveCostumeId != 0 ? g.LiveCostumeId : CardLiveCostumes(id).FirstOrDefault();
             return new HpResponseCard
             {
-                id = (ulong)u.Id * 1000000UL + (ulong)id, userId = u.Id, cardId = id, level = g.Level, exp = g.Exp, createdAt = g.ObtainedAt != 0 ? g.ObtainedAt : u.CreatedAt,
+                id = (ulong)u.Id * 1000000UL + (ulong)id, userId = u.Id, cardId = id, level = g.Level, exp = g.Exp, createdAt = ObtainedAt(u, g),
                 currentCostume = costume, limitBreakingsCount = g.LimitBreaks,
                 costumes = CardCostumes(id).Select(c => new HpResponseCardCostume { id = (ulong)u.Id * 1000000UL + (ulong)c, cardCostumeId = c }).ToList(),
                 currentLiveCostume = { id = liveWorn == 0 ? 0 : (ulong)u.Id * 1000000UL + (ulong)liveWorn, cardLiveCostumeId = liveWorn },
