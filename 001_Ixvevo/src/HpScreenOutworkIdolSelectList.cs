@@ -902,7 +902,7 @@ public class HpScreenOutworkIdolSelectList : MonoBehaviour
 				{
 					return SecondSortCompare( a, b, delegate()
 					{
-						return sOrder * (int)( a.GetCreatedAt() - b.GetCreatedAt() );
+						return sOrder * Math.Sign( a.GetCreatedAt() - b.GetCreatedAt() );
 					} );
 				} );
 				break;

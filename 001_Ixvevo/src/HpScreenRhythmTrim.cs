@@ -222,7 +222,7 @@ public class HpScreenRhythmTrim : MonoBehaviour
 				long		 sample_one_period		= (long)OrDef.s_sSampleRate * 60L / (long)c_sBPM;	// 一拍が何サンプルか
 				long		 sample_offset_between	= e / sample_one_period;							// 一つ前の拍
 				long		 sample_offset			= e - sample_offset_between * sample_one_period;	// 一つ前とのズレ
-				long		 sample_offset_next		= (sample_offset_between + 1) * sample_one_period - e;	// 次とのズレ
+				long		 sample_offset_next		= e - (sample_offset_between + 1) * sample_one_period;	// 次とのズレ
 
 				// 最も近い拍を踏んでいる場合は、ずれが小さい方を採用する
 				long		 sample_abs_offset		= System.Math.Abs(sample_offset);

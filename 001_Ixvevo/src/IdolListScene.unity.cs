@@ -549,7 +549,7 @@ public class HpScreenIdolList : MonoBehaviour
                     (HpIdolDataSet a, HpIdolDataSet b) =>
                     {
                         return SecondSortCompare(a, b,
-                            () => { return sOrder * (int)(a.GetCreatedAt() - b.GetCreatedAt()); }
+                            () => { return sOrder * Math.Sign(a.GetCreatedAt() - b.GetCreatedAt()); }
                         );
                     });
                 break;
