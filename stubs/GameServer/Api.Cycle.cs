@@ -389,7 +389,7 @@ namespace GameServer
             u.CyclePoints[cycle.id] = before + points;
             u.CycleExp[cycle.id] = u.CycleExp.GetValueOrDefault(cycle.id) + Int(quest, "acquireMarathonExp");
             u.Exp += Int(quest, "acquireUserExp");
-            u.Level = MasterRows("levels").Where(l => Int(l, "exp") <= u.Exp).Select(l => Int(l, "level")).DefaultIfEmpty(u.Level).Max();
+            LevelByExp(u);
             if (!u.CycleClearedQuestIds.Contains(u.QuestId)) u.CycleClearedQuestIds.Add(u.QuestId);
             r.questResult.clearedQuestId = u.QuestId;
             EndQuest(u);

@@ -103,7 +103,7 @@ namespace GameServer
             r.rewards.Add(new HpResponseLiveEndingReward { rewardType = reward.GetProperty("rewardType").GetString(), item = { itemType = "Money", quantity = money } });
             u.Exp += Int(reward, "exp");
             int level = u.Level;
-            u.Level = MasterRows("levels").Where(l => Int(l, "exp") <= u.Exp).Select(l => Int(l, "level")).DefaultIfEmpty(u.Level).Max();
+            LevelByExp(u);
             if (u.Level > level) u.Lp = Math.Max(u.Lp, u.LpMax);
             var songs = u.Songs.ToList();
             ReleaseSongsByLevel(u);

@@ -55,5 +55,14 @@ namespace GameServer
         }
 
         static List<int> ConfiguredMedals(User u) => u.ConfiguredMedals ??= Enumerable.Repeat(0, MedalSlots).ToList();
+
+        // The level follows the exp (the levels master's highest row reached); the level's row gives the AP maximum.
+        static void LevelByExp(User u)
+        {
+            var reached = MasterRows("levels").Where(l => Int(l, "exp") <= u.Exp).OrderBy(l => Int(l, "level")).ToList();
+            if (reached.Count == 0) return;
+            u.Level = Int(reached[^1], "level");
+            u.ApMax = Int(reached[^1], "apMax");
+        }
     }
 }
