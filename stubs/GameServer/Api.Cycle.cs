@@ -324,10 +324,12 @@ namespace GameServer
             var u = c.User;
             var request = c.Read<HpRequestCycleEventLiveStarting>();
             if (CycleQuestOf(u, cycleId) == null) return Answer.Error(400, "CANCEL", "No episode of this event is running");
-            if (request.isLpBoost && u.Lp < 1) return Answer.Error(400, "CANCEL", "Not enough LP");
+            // The running boosted live started again (cut off and resumed from My Page) was paid at its first start.
+            bool paid = u.CycleLpBoost && u.LiveSongDifficultyId == request.songDifficultyId;
+            if (request.isLpBoost && !paid && u.Lp < 1) return Answer.Error(400, "CANCEL", "Not enough LP");
             var answer = LiveStarting(c);
             if (answer is Answer) return answer;
-            if (request.isLpBoost) u.Lp--;
+            if (request.isLpBoost && !paid) u.Lp--;
             u.CycleLpBoost = request.isLpBoost;
             ((HpResponseLiveStarting)answer).user = Stamina(u, new HpResponseStatusPoints());
             return answer;

@@ -1,5 +1,6 @@
 // Stand-in for the game's server: the live's endpoints (song list, a main quest's live start and end with the card exp
-// and fans it gives, a live cut off, songs given by the user's level), answered with the client's own response classes. Plain replacement.
+// and fans it gives, a live cut off (a main quest's, the saiko live, a marathon's or a cycle event's), songs given by the
+// user's level), answered with the client's own response classes. Plain replacement.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -15,13 +16,31 @@ namespace GameServer
             Route("GET", "api/user/songs", c => c.Read<HpRequestSongAll>().targetType == "saiko_live" ? SaikoLiveSongs(c.User) : Songs(c.User));
             Route("POST", "api/main/quests/current/live/starting", c => LiveStarting(c));
             Route("POST", "api/main/quests/current/live/ending", c => LiveEnding(c));
-            Route("GET", "api/lives/resume", c => new HpResponseLiveResume
-            {
-                main = { questId = c.User.LiveSongDifficultyId != 0 && c.User.QuestKind == "main" ? c.User.QuestId : 0, songDifficultyId = c.User.LiveSongDifficultyId, deckId = c.User.LiveDeckId },
-            });
+            Route("GET", "api/lives/resume", c => LiveResume(c.User));
             Route("POST", "api/user/status/level/reward_songs", c => { ReleaseSongsByLevel(c.User); return new HpResponseUpdateSongsByUserLevel(); });
         }
 
+
+        // The lives the user started and never ended (cut off): a main quest's live, the saiko live, an event live of a
+        // marathon and a cycle event quest's party live, each with what its start needs again.
+        static HpResponseLiveResume LiveResume(User u)
+        {
+            var r = new HpResponseLiveResume
+            {
+                main = { questId = u.LiveSongDifficultyId != 0 && u.QuestKind == "main" ? u.QuestId : 0, songDifficultyId = u.LiveSongDifficultyId, deckId = u.LiveDeckId },
+            };
+            if (u.SaikoLiveSongDifficultyId != 0)
+                r.saikoLive = new HpResponseLiveResumeInfoSaiko
+                {
+                    saikoLiveId = u.SaikoLiveId, songDifficultyId = u.SaikoLiveSongDifficultyId, deckId = u.SaikoLiveDeckId,
+                    guest = { id = u.SaikoLiveGuestId, cardId = u.SaikoLiveGuestCardId },
+                };
+            foreach (var (id, e) in u.Marathons.Where(m => m.Value.LiveSongDifficultyId != 0))
+                r.marathon = new HpResponseLiveResumeInfoMarathon { marathonId = id, songDifficultyId = e.LiveSongDifficultyId, deckId = e.LiveDeckId };
+            if (u.LiveSongDifficultyId != 0 && u.QuestKind == "cycle" && MainQuest(u.QuestId, "cycle") is JsonElement quest)
+                r.cycle = new HpResponseLiveResumeInfoCycle { cycleId = Int(quest, "cycleId"), songDifficultyId = u.LiveSongDifficultyId, deckId = u.LiveDeckId, isLpBoost = u.CycleLpBoost };
+            return r;
+        }
 
         // The songs whose "releaseLevel" (songs.json, default 1) the user's level has reached are his.
         static void ReleaseSongsByLevel(User u)

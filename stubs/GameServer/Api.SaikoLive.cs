@@ -20,7 +20,7 @@ namespace GameServer
             Route("GET", "api/saiko_lives/current/guests", c => SaikoLiveGuests(c.User));
             Route("POST", "api/saiko_lives/current/live/starting", c => SaikoLiveStarting(c));
             Route("POST", "api/saiko_lives/current/live/ending", c => SaikoLiveEnding(c));
-            Route("DELETE", "api/saiko_lives/current", c => { c.User.SaikoLiveSongDifficultyId = 0; c.User.SaikoLiveDeckId = 0; c.User.SaikoLiveGuestId = 0; return new HpResponseNull(); });
+            Route("DELETE", "api/saiko_lives/current", c => { c.User.SaikoLiveSongDifficultyId = 0; c.User.SaikoLiveDeckId = 0; c.User.SaikoLiveGuestId = 0; c.User.SaikoLiveGuestCardId = 0; return new HpResponseNull(); });
             Route("POST", "api/mv/starting", c => MvStarting(c));
             Route("GET", "api/saiko_lives/current/rankings", c => SaikoLiveRanking(c.Read<HpRequestSaikoLiveRanking>().songDifficultyId));
             Route("GET", "api/user/voice_dramas", c => VoiceDramas(c.User));
@@ -149,17 +149,20 @@ namespace GameServer
             var saved = SaikoLiveDecks(u).FirstOrDefault(d => d.Id == request.deckId && d.Kind == "saikoLive");
             if (saved == null) return Answer.Error(400, "CANCEL", "Unknown deck");
             if (saved.Cards.All(id => id == 0)) return Answer.Error(400, "CANCEL", "The unit has no idols.");
-            if (u.Lp < SaikoLiveLp) return Answer.Error(400, "CANCEL", "Not enough LP.");
+            // The running live started again (cut off and resumed from My Page) was paid at its first start.
+            bool resumed = u.SaikoLiveId == request.saikoLiveId && u.SaikoLiveSongDifficultyId == request.songDifficultyId && u.SaikoLiveDeckId == saved.Id;
+            if (!resumed && u.Lp < SaikoLiveLp) return Answer.Error(400, "CANCEL", "Not enough LP.");
             var guest = request.guest.id != 0 ? store.FindUser(request.guest.id) : null;
             var guestCard = guest != null ? FriendDeck(guest).cards.FirstOrDefault(card => card.id == request.guest.cardId && card.id != 0)
                 : ServerGuests().Where(g => g.id == request.guest.id).Select(g => g.deckFriend.GetCenterCard()).FirstOrDefault(card => card.id == request.guest.cardId);
             if (request.guest.id != 0 && (guest?.Id == u.Id || guestCard == null)) return Answer.Error(400, "CANCEL", "Unknown guest");
 
-            u.Lp -= SaikoLiveLp;
+            if (!resumed) u.Lp -= SaikoLiveLp;
             u.SaikoLiveId = request.saikoLiveId;
             u.SaikoLiveSongDifficultyId = request.songDifficultyId;
             u.SaikoLiveDeckId = saved.Id;
             u.SaikoLiveGuestId = guestCard != null ? request.guest.id : 0;
+            u.SaikoLiveGuestCardId = guestCard != null ? request.guest.cardId : 0;
             var r = new HpResponseLiveStarting
             {
                 currentDeck = DeckOf(u, saved), baseScore = 1000, liveStageId = Int(MasterRows("live_stages").First(), "id"),

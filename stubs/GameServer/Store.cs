@@ -79,9 +79,9 @@ namespace GameServer
         public Dictionary<int, int> CyclePoints = new Dictionary<int, int>(), CycleExp = new Dictionary<int, int>();
         public List<int> CycleClearedQuestIds = new List<int>();
         public List<int> CycleRankingRewarded = new List<int>();
-        // saiko live: the running saiko live (season, song difficulty, deck, guest) and the high score of each season's song difficulty
+        // saiko live: the running saiko live (season, song difficulty, deck, guest and his card) and the high score of each season's song difficulty
         public int SaikoLiveId, SaikoLiveSongDifficultyId;
-        public ulong SaikoLiveDeckId;
+        public ulong SaikoLiveDeckId, SaikoLiveGuestCardId;
         public uint SaikoLiveGuestId;
         public Dictionary<string, int> SaikoHighScores = new Dictionary<string, int>();
         // back to the saiko: the voice dramas the user has opened

@@ -215,5 +215,36 @@ namespace Ixvevo.Tests
             Assert.Equal(exp.Select(e => e + 10), unit.Select(id => CardExp(user, id)));     // Street live's acquireCardExp
             ResultPagesToProduceSelect();
         }
+
+        /// <summary>A saiko live cut off as the quest's is: My Page's first arrival offers it again (the server's resume answer
+        /// carries the running saiko live, its unit and guest); restart plays it to its result without taking the LP again,
+        /// and the result keeps the season's high score.</summary>
+        [Fact]
+        public void ASaikoLiveCutOffIsOfferedAgainFromMyPageAndPlayedToItsResult()
+        {
+            ToMyPage();
+            string key = StartSaikoLive();
+            WaitFor(() =>
+            {
+                HpUIManager.ReqScreen(HpDef.eSCREENPATHTYPE.TITLE, HpLoadingManager.eLOADTYPE.SCREEN_SHORT);
+                return HpUIManager.GetCurrentScreen()?.name == "ScreenTitle";
+            }, "the title, the song cut off");
+            ToMyPage();
+            Assert.Equal("Resume the saiko live", TextAt("DialogLiveResume/titleText"));
+            int lp = ServerUser().GetProperty("Lp").GetInt32();
+            TapWhenShown("DialogLiveResume/Buttons/Button(Clone)#1");      // Restart
+            WaitFor(() => OmniRhythmManager.I != null && Model != null && Model.lNowSample > 0, "the song playing again");
+            var user = ServerUser();
+            Assert.Equal(key, user.GetProperty("SaikoLiveId").GetInt32() + "/" + user.GetProperty("SaikoLiveSongDifficultyId").GetInt32());
+            Assert.Equal(lp, user.GetProperty("Lp").GetInt32());             // paid at its first start
+            foreach (int tick in new[] { 30, 60 }) TapAt(tick);
+            WaitForScreen("ScreenRhythmResultGroup");
+            int score = int.Parse(TextAt("totalScoreValue"));
+            Assert.True(score > 0, "the finger hit no note");
+            user = ServerUser();
+            Assert.Equal(0, user.GetProperty("SaikoLiveSongDifficultyId").GetInt32());
+            Assert.True(user.GetProperty("SaikoHighScores").GetProperty(key).GetInt32() >= score);
+            ToMyPage();
+        }
     }
 }

@@ -151,6 +151,45 @@ namespace Ixvevo.Tests
             TapWhenShown("buttonStartProduceByAP");
         }
 
+        /// <summary>My Page's saiko live button opens the top (its rules shown on the first visit are closed).</summary>
+        public static void OpenSaikoLiveTop()
+        {
+            TapWhenShown("afterStartingOutworkMenuButtons/btnSaikoLive");
+            WaitFor(() => (Ui.TryFind("Top(Clone)/buttonLive") != null || Ui.TryFind("DialogImageDescription/buttonClose") != null) && Ui.InputOpen, "the saiko live top");
+            if (Ui.TryFind("DialogImageDescription/buttonClose") != null) { Engine.Step(10); TapWhenShown("DialogImageDescription/buttonClose"); }
+            Engine.Step(30);
+        }
+
+        /// <summary>The saiko live top's live button, the song's data downloaded first when asked.</summary>
+        public static void TapSaikoLive()
+        {
+            TapWhenShown("Top(Clone)/buttonLive");
+            Engine.Step(30);
+            if (Ui.TryFind("DialogCommonAssetDownload/buttonOK") != null)
+            {
+                TapWhenShown("DialogCommonAssetDownload/buttonOK");
+                WaitFor(() => Ui.TryFind("DialogCommonAssetDownload") == null && Ui.InputOpen, "the song downloaded");
+                TapWhenShown("Top(Clone)/buttonLive");
+            }
+        }
+
+        /// <summary>From My Page: the saiko live top's live button, the first guest and the deck select's live start; returns
+        /// the key of the season's song difficulty running.</summary>
+        public static string StartSaikoLive()
+        {
+            OpenSaikoLiveTop();
+            TapSaikoLive();
+            WaitFor(() => Ui.TryFind("Item-0/buttonProfile") != null && Ui.InputOpen, "the guests");
+            Engine.Step(30);
+            TapWhenShown("Item-0/buttonProfile");
+            WaitFor(() => Ui.TryFind("DeckSelect(Clone)/textCurrentUnitName") != null && Ui.InputOpen, "the deck select");
+            Engine.Step(30);
+            TapWhenShown("DeckSelect(Clone)/buttonLiveStart");
+            WaitFor(() => OmniRhythmManager.I != null && Model != null && Model.lNowSample > 0, "the song playing");
+            var u = ServerUser();
+            return u.GetProperty("SaikoLiveId").GetInt32() + "/" + u.GetProperty("SaikoLiveSongDifficultyId").GetInt32();
+        }
+
         /// <summary>From the marathon's top: its event live (a song whose data is not on the device yet is downloaded first),
         /// the finger tapping at each chart tick, until the result.</summary>
         public static void PlayMarathonEventLive(params int[] ticks)

@@ -41,50 +41,11 @@ namespace Ixvevo.Tests
             Assert.Equal(first, HpDef.GetUserID());
         }
 
-        /// <summary>My Page's saiko live button opens the top (its rules shown on the first visit are closed).</summary>
-        static void OpenTop()
-        {
-            TapWhenShown("afterStartingOutworkMenuButtons/btnSaikoLive");
-            WaitFor(() => (Ui.TryFind("Top(Clone)/buttonLive") != null || Ui.TryFind("DialogImageDescription/buttonClose") != null) && Ui.InputOpen, "the saiko live top");
-            if (Ui.TryFind("DialogImageDescription/buttonClose") != null) { Engine.Step(10); TapWhenShown("DialogImageDescription/buttonClose"); }
-            Engine.Step(30);
-        }
-
-        /// <summary>The top's live button, the song's data downloaded first when asked.</summary>
-        static void TapLive()
-        {
-            TapWhenShown("Top(Clone)/buttonLive");
-            Engine.Step(30);
-            if (Ui.TryFind("DialogCommonAssetDownload/buttonOK") != null)
-            {
-                TapWhenShown("DialogCommonAssetDownload/buttonOK");
-                WaitFor(() => Ui.TryFind("DialogCommonAssetDownload") == null && Ui.InputOpen, "the song downloaded");
-                TapWhenShown("Top(Clone)/buttonLive");
-            }
-        }
-
-        /// <summary>The top's live button, the first guest and the deck select's live start; returns the key of the
-        /// season's song difficulty running.</summary>
-        static string StartSaikoLive()
-        {
-            OpenTop();
-            TapLive();
-            WaitFor(() => Ui.TryFind("Item-0/buttonProfile") != null && Ui.InputOpen, "the guests");
-            Engine.Step(30);
-            TapWhenShown("Item-0/buttonProfile");
-            WaitFor(() => Ui.TryFind("DeckSelect(Clone)/textCurrentUnitName") != null && Ui.InputOpen, "the deck select");
-            Engine.Step(30);
-            TapWhenShown("DeckSelect(Clone)/buttonLiveStart");
-            WaitFor(() => OmniRhythmManager.I != null && Model != null && Model.lNowSample > 0, "the song playing");
-            var u = ServerUser();
-            return u.GetProperty("SaikoLiveId").GetInt32() + "/" + u.GetProperty("SaikoLiveSongDifficultyId").GetInt32();
-        }
-
         /// <summary>The top shows the high score of its song; its high score button opens that song's ranking, whose row
         /// of the user (framed) shows his high score.</summary>
         static void AssertTopAndRankingShow(int high)
         {
-            OpenTop();
+            OpenSaikoLiveTop();
             Assert.Equal(high.ToString(), TextAt("Top(Clone)/musicSeletParent/HpMusicSelect(Clone)/textHiScore"));
             TapWhenShown("Top(Clone)/buttonHiScore");
             WaitForScreen("ScreenHiScoreRanking");
@@ -147,11 +108,11 @@ namespace Ixvevo.Tests
         {
             ToMyPage();
             int lp = ServerUser().GetProperty("Lp").GetInt32();
-            OpenTop();
+            OpenSaikoLiveTop();
             TapWhenShown("PlayTypeButtonsWithMV(Clone)/MV/button");
             Engine.Step(10);
             Assert.Equal(" -", TextAt("Top(Clone)/musicSeletParent/HpMusicSelect(Clone)/textHiScore"));
-            TapLive();
+            TapSaikoLive();
             TapWhenShown("DeckSelectForMV(Clone)/buttonMVStart");
             WaitFor(() => OmniRhythmManager.I != null && Model != null && Model.lNowSample > 0, "the MV playing");
             Assert.True(OmniRhythmManager.I.bMovieMode);
@@ -169,7 +130,7 @@ namespace Ixvevo.Tests
         {
             ToMyPage();
             EnsureAnotherProducer();
-            OpenTop();
+            OpenSaikoLiveTop();
             TapWhenShown("PlayTypeButtonsWithMV(Clone)/Pro/button");
             Engine.Step(10);
             ToMyPage();
@@ -179,7 +140,7 @@ namespace Ixvevo.Tests
             Assert.EndsWith("03", key);
             Assert.True(int.Parse(TextAt("totalScoreValue")) > 0);
             ToMyPage();
-            OpenTop();
+            OpenSaikoLiveTop();
             TapWhenShown("PlayTypeButtonsWithMV(Clone)/Debut/button");
             Engine.Step(10);
             ToMyPage();
