@@ -180,6 +180,18 @@ namespace Ixvevo.Tests
             return HpUIManager.GetCurrentScreen()?.name is "ScreenProduceSelectGroup" or "ScreenCharageki" && Host.Ui.InputOpen;
         }, "the produce select after the result");
 
+        /// <summary>The song cut off (the device back at the title while it plays, as an app started again comes to it), then
+        /// My Page's first arrival.</summary>
+        static void CutOffToMyPage()
+        {
+            WaitFor(() =>
+            {
+                HpUIManager.ReqScreen(HpDef.eSCREENPATHTYPE.TITLE, HpLoadingManager.eLOADTYPE.SCREEN_SHORT);
+                return HpUIManager.GetCurrentScreen()?.name == "ScreenTitle";
+            }, "the title, the song cut off");
+            ToMyPage();
+        }
+
         /// <summary>A quest's live cut off (the device back at the title while the song plays, as an app started again comes to
         /// it): My Page's first arrival offers it again; restart plays it to its result, which clears the quest and gives the
         /// quest's card exp to each card of the unit.</summary>
@@ -195,12 +207,7 @@ namespace Ixvevo.Tests
                 .GetProperty("Cards").EnumerateArray().Select(c => (c.GetUInt64() % 1000000).ToString()).Where(id => id != "0").ToArray();
             int CardExp(JsonElement u, string id) => u.GetProperty("CardGrowth").TryGetProperty(id, out var g) ? g.GetProperty("Exp").GetInt32() : 0;
             var exp = unit.Select(id => CardExp(user, id)).ToArray();
-            WaitFor(() =>
-            {
-                HpUIManager.ReqScreen(HpDef.eSCREENPATHTYPE.TITLE, HpLoadingManager.eLOADTYPE.SCREEN_SHORT);
-                return HpUIManager.GetCurrentScreen()?.name == "ScreenTitle";
-            }, "the title, the song cut off");
-            ToMyPage();
+            CutOffToMyPage();
             Assert.Equal("Resume the live", TextAt("DialogLiveResume/titleText"));
             TapWhenShown("DialogLiveResume/Buttons/Button(Clone)#1");      // Restart
             WaitFor(() => OmniRhythmManager.I != null && Model != null && Model.lNowSample > 0, "the song playing again");
@@ -224,12 +231,7 @@ namespace Ixvevo.Tests
         {
             ToMyPage();
             string key = StartSaikoLive();
-            WaitFor(() =>
-            {
-                HpUIManager.ReqScreen(HpDef.eSCREENPATHTYPE.TITLE, HpLoadingManager.eLOADTYPE.SCREEN_SHORT);
-                return HpUIManager.GetCurrentScreen()?.name == "ScreenTitle";
-            }, "the title, the song cut off");
-            ToMyPage();
+            CutOffToMyPage();
             Assert.Equal("Resume the saiko live", TextAt("DialogLiveResume/titleText"));
             int lp = ServerUser().GetProperty("Lp").GetInt32();
             TapWhenShown("DialogLiveResume/Buttons/Button(Clone)#1");      // Restart
