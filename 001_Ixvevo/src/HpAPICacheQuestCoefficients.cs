@@ -75,9 +75,16 @@ public class HpAPICacheQuestCoefficients : HpAPICacheTableBase
 			}
 
 			var targetQuestSets = targetQuestEnumerable.Select(quest => new KeyValuePair<int, HpResponseQuestCoefficient>((int)quest.keyId, pCoefficient));
-			// ToDictionary throws on a duplicate key, so two coefficients covering the same quest
-			// make SetData throw.
-			mbrTargetQuestSets = mbrTargetQuestSets.Concat(targetQuestSets).ToDictionary(kvp => kvp.Key, kvp => kvp.Value);
+			// When two coefficients cover the same quest, the one within its term is kept; otherwise
+			// the first in server order stays.
+			foreach (var kvp in targetQuestSets)
+			{
+				HpResponseQuestCoefficient existing;
+				if (!mbrTargetQuestSets.TryGetValue(kvp.Key, out existing) || (!existing.ValidateTerm() && kvp.Value.ValidateTerm()))
+				{
+					mbrTargetQuestSets[kvp.Key] = kvp.Value;
+				}
+			}
 		}
 	}
 
