@@ -72,6 +72,10 @@ public class HpAPICacheSafetyNet : HpAPICacheSingle
           // Attest開始したのでもういらない。
           mbrCurrentCache.RemoveCachedRequestToken();
         }
+        else
+        {
+          mbrState = eSTATE.VALIDATION;
+        }
       }
       else if(mbrCurrentCache.IsTimedOut())
       {
@@ -175,6 +179,10 @@ public class HpAPICacheSafetyNet : HpAPICacheSingle
       case eSTATE.SEND_JWT:
         return base.DetermineProcessType();
       default:
+        if(mbrSafetyNet == null)
+        {
+          return base.DetermineProcessType();
+        }
         if(mbrSafetyNet.IsFailed())
         {
           return HpAPIManager.ePROCESS_TYPE.HANDLE_ERROR;
