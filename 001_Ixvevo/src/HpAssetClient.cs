@@ -68,9 +68,16 @@ public class HpAssetClient
 	{
 		Unload();
 		
-		// If the file is missing, this is null and the callback is never called.
+		// If the file is missing, this is null and the callback is called at once with no bundle.
 		mbrAssetRequest = HpAssetBundle.LoadAssetBundleAsync(pFullPath);
 		mbrCbOnRequestEnd = pCbOnLoadEnd;
+		
+		if(mbrAssetRequest == null)
+		{
+			mbrCbOnRequestEnd = null;
+			if(pCbOnLoadEnd != null)
+				pCbOnLoadEnd(this);
+		}
 	}
 
 	/// <summary>
