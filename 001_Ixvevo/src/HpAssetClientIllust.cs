@@ -15,6 +15,11 @@ public class HpAssetClientIllust : HpAssetClient
 	//--------------------------------------------------------------------------
 	protected override void _Init()
 	{
+		if (mbrTheAssetBundle == null)
+		{
+			return;
+		}
+
 		Texture2D[] objs = mbrTheAssetBundle.LoadAllAssets<Texture2D>();
 
 		if (objs.Length > 0)
