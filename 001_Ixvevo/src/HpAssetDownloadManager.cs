@@ -368,7 +368,12 @@ public class HpAssetDownloadManager : MonoBehaviour
             InitLoadAssetVersionCST(assetMetaData, nameWithoutExtension);
         }
 
-        return I.mbrCachedAssetVersion[nameWithoutExtension];
+        HpClientAssetTable cachedTable;
+        if (I.mbrCachedAssetVersion.TryGetValue(nameWithoutExtension, out cachedTable))
+        {
+            return cachedTable;
+        }
+        return new HpClientAssetTable(new Dictionary<int, HpClientAssetInfo>());
     }
 
     /// <summary>
@@ -412,7 +417,7 @@ public class HpAssetDownloadManager : MonoBehaviour
         masterMetaData.SetBaseUrl(resp.masters.baseUrl);
         if (isMasterNeedUpdating)
         {
-            var url = masterMetaData.GetBaseURL() + resp.assets.summary.path;
+            var url = masterMetaData.GetBaseURL() + resp.masters.summary.path;
             masterMetaData.BeginDownload(url, CbFinishDownloadingCheckSums);
             mbrDownloadingAssetList.Add(masterMetaData);
         }
