@@ -18,6 +18,7 @@ public class HpAudioSource : MonoBehaviour
 
     private HpValueAnimator mbrFadeAnimatior = new HpValueAnimator();    //!< フェード用のアニメーター
     private bool mbrIsFadeAnimation = false;            //!< フェードアニメーションを行うかどうかのフラグ
+    private bool mbrIsFadeOut = false;                  //!< 現在のフェードがフェードアウトかどうか
 
     /// <summary>
     /// The player and 3D source are built in Awake so Play or Prepare may be called on the same
@@ -172,6 +173,7 @@ public class HpAudioSource : MonoBehaviour
     private void SetFadeTime(float fSrc, float fDst, float fDuration, HpAnimPlayer.eEASETYPE eEaseType, float fEaseVal)
     {
         mbrIsFadeAnimation = true;
+        mbrIsFadeOut = (fDst < fSrc);
 
         // フェードアニメーション
         mbrFadeAnimatior.Stop(false);    // Animation動作を終了
@@ -197,6 +199,11 @@ public class HpAudioSource : MonoBehaviour
 
             // Stopping first lets one player be reused for a new cue without overlap.
             theAtomPlayer.StopWithoutReleaseTime();
+            if (mbrIsFadeOut)
+            {
+                mbrIsFadeAnimation = false;
+                mbrIsFadeOut = false;
+            }
 
             // ネイティブレンダラーで再生
             if (isNative)
@@ -232,6 +239,11 @@ public class HpAudioSource : MonoBehaviour
             }
 
             theAtomPlayer.StopWithoutReleaseTime();
+            if (mbrIsFadeOut)
+            {
+                mbrIsFadeAnimation = false;
+                mbrIsFadeOut = false;
+            }
 
             // ネイティブレンダラーで再生
             if (isNative)
