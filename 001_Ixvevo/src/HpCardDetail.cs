@@ -181,8 +181,8 @@ public class HpCardDetail : MonoBehaviour
             break;
         case HpDef.eSAIKO_LIVE_CONDITION.GOOD:
             conditionImage.SetActive(true);
-            // GOOD adds this whole card object to the blinking set, not only the condition image.
-            AddIcon(this.gameObject);
+            // GOOD adds the condition image to the blinking set.
+            AddIcon(conditionImage);
             break;
         }
     }
