@@ -25,8 +25,8 @@ public class HpCharagekiAsset
             UnityEngine.GameObject.Destroy(listSprite[spriteid]);
             listSprite[spriteid] = null;
         }
-        // The sprite ids are not cleared here, so an id list kept from an earlier load can point
-        // past the new listSprite.
+        // The sprite ids are cleared here together with listSprite, so they always match it.
+        mbrDestroySpriteIds.Clear();
         listSprite.Clear();
     }
 
