@@ -133,9 +133,8 @@ public class HpCharagekiAudio
             awbNameList.Add(filename);
         }
 
-        // This checks the accumulated list, not just this folder. When appending, a folder with no
-        // .acf of its own can still reach acfFiles[0] and fail with an out-of-range error.
-        if (acfNameList.Count > 0)
+        // This checks only the files found in this folder.
+        if (acfFiles.Length > 0)
         {
             // CriAtomの初期化
             string criAtomConfigFilePath = acfFiles[0];
@@ -221,9 +220,8 @@ public class HpCharagekiAudio
         {
             for (int i = 0; i < mbrFileAsyncReq.Count; i++)
             {
-                // This pairs acbNameList[i] with request i, which holds only if the name list held
-                // nothing before this load. An appending async load would shift those indices.
-                HpAudioAcb acb = HpAudioManager.LoadAcbData(acbNameList[i], mbrFileAsyncReq[i].bytes, mbrAsyncAwb[i]);
+                // Request i pairs with the name at the same position among the names added by this load.
+                HpAudioAcb acb = HpAudioManager.LoadAcbData(acbNameList[acbNameList.Count - mbrFileAsyncReq.Count + i], mbrFileAsyncReq[i].bytes, mbrAsyncAwb[i]);
                 acbData.Add(acb);
             }
             mbrFileAsyncReq.Clear();
