@@ -184,8 +184,9 @@ public class HpDialogCharagekiBackLog : HpScreenCharagekiDialogBase
             {
                 speakerLog = log;   // 参照渡し
                 i++;
-                // A speaker entry at the very end of the log has no following entry and would go
-                // out of range here.
+                // A speaker entry at the very end of the log has no following entry and is left
+                // out here.
+                if (j + i >= orgList.Count) break;
                 wordLog = orgList [j + i];   // 参照渡し
                 pSpeakerLogs.Add( speakerLog );
                 pWordLogs.Add( wordLog );
