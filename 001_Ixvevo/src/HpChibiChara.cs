@@ -52,6 +52,7 @@ public class HpChibiChara : MonoBehaviour
 	public static void Load(GameObject pParent, HpMasterCharacter pMstChara, Action<HpChibiChara> pCallback, bool bShadow = false, bool bBirthday = false)
 	{
 		HpChibiChara pChibiChara = null;
+		HpChibiCharaShadow lpLoadedShadow = null;
 		// Counts loads still pending. Initialize runs once the count returns to zero.
 		int sCount = 0;
 
@@ -61,6 +62,8 @@ public class HpChibiChara : MonoBehaviour
 
 			if (sCount == 0)
 			{
+				pChibiChara.mbrShadow = lpLoadedShadow;
+
 				if (pCallback != null)
 				{
 					pChibiChara.Initialize(pMstChara, delegate
@@ -82,7 +85,6 @@ public class HpChibiChara : MonoBehaviour
 		{
 			pChibiChara = pObject.GetComponent<HpChibiChara>();
 			pObject.transform.SetParent(pParent.transform, false);
-			pCount();
 
 			if (bBirthday)
 			{
@@ -97,6 +99,8 @@ public class HpChibiChara : MonoBehaviour
 					pCount();
 				});
 			}
+
+			pCount();
 		});
 
 		if (bShadow)
@@ -104,9 +108,8 @@ public class HpChibiChara : MonoBehaviour
 			sCount++;
 			HpChibiCharaShadow.Load(pParent, delegate(HpChibiCharaShadow pShadow)
 			{
-				// This writes into pChibiChara, which stays null until the prefab callback has
-				// run.
-				pChibiChara.mbrShadow = pShadow;
+				// The shadow is kept here and handed to the figure once every load is in.
+				lpLoadedShadow = pShadow;
 				pCount();
 			});
 		}
