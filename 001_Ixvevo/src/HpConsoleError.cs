@@ -41,7 +41,10 @@ public class HpConsoleError : MonoBehaviour
 
 	public void Awake()
 	{
-		Destroy( gameObject );
+		if ( I != null && I != this ) {
+			Destroy( gameObject );
+			return;
+		}
 
 		I = this;
 	}
@@ -59,7 +62,9 @@ public class HpConsoleError : MonoBehaviour
 	{
 		CleanUp();
 
-		I = null;
+		if ( I == this ) {
+			I = null;
+		}
 	}
 
 	public void Update()
