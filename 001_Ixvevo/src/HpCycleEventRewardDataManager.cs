@@ -166,9 +166,9 @@ public class HpCycleEventRewardDataManager : HpEventRewardDataManager
     
     public override int CalcHighestRequiringPoint()
     {
-        // This takes the maximum over the milestone rows of every cycle, not only this event's
-        // cycle. It throws if the master table is empty.
-        return HpMasterManager.GetMasterData<HpMasterCyclePoints>().Values.Select((HpMasterCyclePoints pPoint) => pPoint.requiringPoint).Max();
+        // This takes the maximum over the milestone rows of this event's cycle only.
+        // It throws if this cycle has no milestone rows.
+        return HpMasterManager.GetMasterData<HpMasterCyclePoints>().Values.Where((HpMasterCyclePoints pPoint) => pPoint.cycleId == this.mbrEventData.GetId()).Select((HpMasterCyclePoints pPoint) => pPoint.requiringPoint).Max();
     }
     
     public override void ReqRankingApi(HpScreenEventRankingList.eRANKINGTYPE eRankingType, Action<HpResponseEventRanking> cbSetRankingData)

@@ -182,9 +182,8 @@ public class HpMarathonEventRewardDataManager : HpEventRewardDataManager
 
     public override int CalcHighestRequiringPoint()
     {
-        // Unlike the point list, this reads every event's goals, not just this event's, and Max
-        // throws when the table is empty.
-        return HpMasterManager.GetMasterData<HpMasterMarathonPoints>().Values.Select(pPoint => pPoint.requiringPoint).Max();
+        // Like the point list, this reads only this event's goals, and Max throws when it has none.
+        return HpMasterManager.GetMasterData<HpMasterMarathonPoints>().Values.Where(pPoint => pPoint.marathonId == mbrMarathonDetailData.marathon.id).Select(pPoint => pPoint.requiringPoint).Max();
     }
 
     public override void ReqRankingApi(HpScreenEventRankingList.eRANKINGTYPE eRankingType , System.Action<HpResponseEventRanking> cbSetRankingData)
