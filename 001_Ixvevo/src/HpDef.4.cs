@@ -963,6 +963,10 @@ public partial class HpDef
                                                    float fMotivation = 0, eLIVE_TYPE eLive = eLIVE_TYPE.STANDARD, int sEventId = -1 )
     {
         var masterPerformanceEffect = HpDef.FindPerformanceEffect( sPerformanceEffectId );
+        if( masterPerformanceEffect == null )
+        {
+            return 0;
+        }
         // The master type string must exist in performanceTypeDict; the dictionary indexer throws
         // KeyNotFoundException for an unknown key.
         ePERFORMANCE_TYPE eType = HpDef.performanceTypeDict[masterPerformanceEffect.type];
