@@ -209,12 +209,12 @@ public partial class HpDef {
     /// <summary>
     /// コスチュームの変更お着替えアニメ名
     /// </summary>
-    public const string c_COSTUME_CHANGE_AFTER_ANIM_NAME = "cardchange_before";
+    public const string c_COSTUME_CHANGE_AFTER_ANIM_NAME = "cardchange_after";
 
     /// <summary>
     /// コスチュームの変更お着替えアニメ名
     /// </summary>
-    public const string c_COSTUME_CHANGE_BEFORE_ANIM_NAME = "cardchange_after";
+    public const string c_COSTUME_CHANGE_BEFORE_ANIM_NAME = "cardchange_before";
 
     /// <summary>
     /// BGM初期値.
