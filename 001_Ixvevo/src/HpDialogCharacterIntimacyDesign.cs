@@ -294,21 +294,25 @@ public class HpKizunaSets
         int sChara1ID = (int)pUserKizuna.GetMstChara1().keyId;
         int sChara2ID = (int)pUserKizuna.GetMstChara2().keyId;
         
-        int sCount = 0;
+        bool bHasChara1 = false;
+        bool bHasChara2 = false;
         foreach (HpUserCard pCard in pUserDeck.GetCards())
         {
             if (pCard.cardId > 0)
             {
                 int charaId = pCard.GetMasterCard().characterId;
-                if (sChara1ID == charaId || sChara2ID == charaId)
+                if (sChara1ID == charaId)
                 {
-                    ++sCount;
+                    bHasChara1 = true;
+                }
+                if (sChara2ID == charaId)
+                {
+                    bHasChara2 = true;
                 }
             }
         }
-        // Two cards of the same character also reach 2, so a pair can pass with only one member
-        // present.
-        return sCount >= 2;
+        // Both members of the pair must be present in the deck.
+        return bHasChara1 && bHasChara2;
     }
 
     /// <summary>
