@@ -72,7 +72,13 @@ public class HpDialogCharagekiBackLogItem : MonoBehaviour
     {
         List<csvRow> csvDataRows = Ixvevo.csvFunc.GetRowFromCode(mbrWordLog.csvPath);
         // The play button only shows when the voice bank named in the word's CSV row is loaded.
-        string acbName = csvDataRows[0].GetCell("acbFileName").value;
+        csvCell acbCell = csvDataRows[0].GetCell("acbFileName");
+        if (acbCell == null)
+        {
+            btnPlayVoise.gameObject.SetActive(false);
+            return;
+        }
+        string acbName = acbCell.value;
 
         // ボタンによる再生イベント
         bool isExecButton = HpDialogCharagekiBackLog.I.IsLoadedAudio( acbName );
