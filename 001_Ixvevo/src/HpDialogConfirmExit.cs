@@ -72,6 +72,12 @@ public class HpDialogConfirmExit : MonoBehaviour
     // プロデュース終了
     public void CbExitProduce()
     {
+        // 進行中は再リクエストを無視する。
+        if (mbrState != eSTATE.NORMAL)
+        {
+            return;
+        }
+
         HpRequestQuestsDelete pReq = new HpRequestQuestsDelete();
         pReq.user_id        = HpDef.GetUserID();
         pReq.eventId        = HpProducePartManager.CurrentQuest().GetEventId();
