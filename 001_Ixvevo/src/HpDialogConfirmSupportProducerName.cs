@@ -144,6 +144,7 @@ public class HpDialogConfirmSupportProducerName : MonoBehaviour
 			// 入力ダイアログの初期表示名を空にする
 			HpDialogInputSupportProducerName.SetDefaultSupportProducerName( string.Empty );
 			// Invalid or filtered names clear the name the input dialog will show next.
+			HpUIManager.ReqDialog( HpDef.eDIALOGPATHTYPE.SUPPORT_PRODUCER_INPUT_PRODUCER_NAME );
 			return true;
 		}
 		// 禁止ワードチェック
