@@ -92,6 +92,7 @@ public class HpDialogFriendRequest : MonoBehaviour
 		s_requestUserName	= string.Empty;
 		s_friendshipId		= 0;
 		s_onCloseResult		= null;
+		s_onSuccessResult	= null;
 	}
 
 	void RequestAPI()
