@@ -290,9 +290,8 @@ public class HpDialogFriendRequestDetail : MonoBehaviour
                 var pMedal = HpMasterManager.GetMasterData<HpMasterMedals>().Values.FirstOrDefault(
                     (medal) => medal.keyId == s_friendInfo.configuredMedals[i].id);
 
-                // Runs before the null check on pMedal, so a medal id missing from master data
-                // makes this dereference null.
-                medalRank[i].Enable(pMedal.IsNumbered(), s_friendInfo.configuredMedals[i].num);
+                // A medal id missing from master data is treated as not numbered.
+                medalRank[i].Enable(pMedal != null && pMedal.IsNumbered(), s_friendInfo.configuredMedals[i].num);
 
                 if (pMedal != null)
                 {
