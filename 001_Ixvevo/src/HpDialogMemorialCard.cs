@@ -239,13 +239,13 @@ public class HpDialogMemorialCard : MonoBehaviour
 			if (this == null) {
 				return;
 			}
-			// When another word was picked meanwhile, this stale load is dropped. Note that it
-			// unloads the current word's file, not the original one.
+			// When another word was picked meanwhile, this stale load is dropped and its own file
+			// is unloaded unless the current word shares it.
 			if (sMasterWordId == mbrCurrentWord.keyId) {
 				mbrPlayingVoiceSource = HpUIAudioPlayer.PlayVoice(mbrCurrentWord.fileName, mbrCurrentWord.cueName, false, 0L, 0f, HpAnimPlayer.eEASETYPE.EASE_OUT, 1f);
 			}
-			else {
-				HpUIAudioPlayer.UnloadVoice(mbrCurrentWord.fileName);
+			else if (!hpMasterWords.fileName.Equals(mbrCurrentWord.fileName)) {
+				HpUIAudioPlayer.UnloadVoice(hpMasterWords.fileName);
 			}
 		}, gameObject.name);
 	}
