@@ -222,9 +222,12 @@ public class HpDialogMissionInfo : MonoBehaviour
 	private void LoadSprite()
 	{
 		mbrCurrentState = eLoadingState.SPRITE_WAIT;
-		// With zero rewards nothing calls CbOnCompLoad, so the state stays at SPRITE_WAIT and
-		// loading never ends.
+		// With zero rewards nothing calls CbOnCompLoad, so the state moves straight to END.
 		mbrRemainingCount = mbrMstRewardItems.Length;
+		if(mbrRemainingCount <= 0)
+		{
+			mbrCurrentState = eLoadingState.END;
+		}
 
 		for(int i = 0; i < mbrMstRewardItems.Length; ++i)
 		{
