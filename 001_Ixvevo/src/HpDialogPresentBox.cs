@@ -411,13 +411,6 @@ public class HpDialogPresentBox : MonoBehaviour
 				s_CachePresentList.presents.RemoveAt(num);
 			}
 		}
-		// The history is cut to its first 500 entries before sorting, so which entries are dropped
-		// depends on the current order and not on age.
-		if (receivedPresents.Count > 500)
-		{
-			int num2 = receivedPresents.Count - 500;
-			receivedPresents.RemoveRange(receivedPresents.Count - num2, num2);
-		}
 		receivedPresents.Sort(delegate(HpResponsePresent a, HpResponsePresent b)
 		{
 			// Newest received comes first, and ties are broken by newest created. The long
@@ -425,6 +418,13 @@ public class HpDialogPresentBox : MonoBehaviour
 			int num3 = (int)(b.receivedAt - a.receivedAt);
 			return (num3 != 0) ? num3 : ((int)(b.createdAt - a.createdAt));
 		});
+		// The history is cut to its first 500 entries after sorting, so the oldest entries are
+		// dropped.
+		if (receivedPresents.Count > 500)
+		{
+			int num2 = receivedPresents.Count - 500;
+			receivedPresents.RemoveRange(receivedPresents.Count - num2, num2);
+		}
 	}
 
 	/// <summary>
