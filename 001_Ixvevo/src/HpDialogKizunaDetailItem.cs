@@ -10,7 +10,7 @@ public class HpDialogKizunaDetailItem : MonoBehaviour {
   public void Awake() {
     I = this;
   }
-  public void OnDestory() {
+  public void OnDestroy() {
     I = null;
   }
 

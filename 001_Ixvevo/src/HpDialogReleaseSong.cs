@@ -49,13 +49,13 @@ public class HpDialogReleaseSong : MonoBehaviour
 
     /* ----------------------------------------------------- */
     /**
-     * name    : OnDestory
+     * name    : OnDestroy
      * date    : 2016/08/30
-     * brief   : 終了処理(OnDestory).
+     * brief   : 終了処理(OnDestroy).
      * @return none
      */
     /* ----------------------------------------------------- */
-    void OnDestory()
+    void OnDestroy()
     {
         // Statics are reset so a later dialog does not reuse this song or close callback.
         s_SONGID = 0;
