@@ -100,6 +100,7 @@ public class HpDialogSpecialLessonBoardItem : MonoBehaviour {
         HpDef.eSP_LESSON_TYPE lessonType = this.GetCellLessonType((eCELL_TYPE)cellIndex);
         string displayValueSting = string.Empty;
         int lessonIndex = -1;
+        mbrLessonMenu = null;
         switch ((eCELL_TYPE)cellIndex)
         {
             case eCELL_TYPE.COUNT: // レッスン回数
@@ -243,12 +244,14 @@ public class HpDialogSpecialLessonBoardItem : MonoBehaviour {
         if (sLessonIndex != -1)
         {
             completeStamp.SetActive(isFilter);
+            nonDataCellObject.SetActive(false);
         }
         else
         {
             // -1は限界突破の対応していないボーカルかダンスかビジュアルレッスンなので、
             // dataがないことを描画する
             nonDataCellObject.SetActive(true);
+            completeStamp.SetActive(false);
         }
     }
 
