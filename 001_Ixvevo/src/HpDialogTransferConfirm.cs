@@ -58,7 +58,7 @@ public class HpDialogTransferConfirm : MonoBehaviour
             // 機種変更
             cbOnSingUp();
         };
-        HpAPIManager.ReqAPI<HpResponseChangeServer>(HpAPIDef.eAPITYPE.CHECK_CHANGE_SERVER, onSucceeded, null, null, null);
+        HpAPIManager.ReqAPI<HpResponseChangeServer>(HpAPIDef.eAPITYPE.CHECK_CHANGE_SERVER, onSucceeded, null, cbOnApiError, null);
 
     }
 
