@@ -389,8 +389,8 @@ public class HpDialogUseLimitBreakItem : MonoBehaviour
         //演出が終わった後に呼ぶコールバック
         System.Action cbAfterShowEffect = () =>
         {
-            // The back key is enabled again only once the effect finishes; without animation it
-            // stays off here.
+            // The back key is enabled again once the effect finishes; without animation it is
+            // enabled in the branch below.
             HpUIManager.I.InternalSetEnableBackkey(true);
             ReqLimitBreakDialog(limitBreakCard);
         };
@@ -418,6 +418,7 @@ public class HpDialogUseLimitBreakItem : MonoBehaviour
                 thisDialog.CloseDialog();
             }
 
+            HpUIManager.I.InternalSetEnableBackkey(true);
             ReqLimitBreakDialog(limitBreakCard);
         }
     }
