@@ -53,7 +53,10 @@ public class HpDialogWorkGroupMenu : MonoBehaviour {
 	}
 
 	private void OpenCancelProduceDialog() {
-		// Needs mbrInputParam to have loaded, unlike BackToEventTop, which checks for null.
+		// Without saved parameters there is no quest to cancel, so no dialog is opened.
+		if( mbrInputParam == null ) {
+			return;
+		}
 		HpDef.eQUEST_TYPE fQuestType = mbrInputParam.MakeQuestInfo().GetQuestType();
 		HpWorkPartCancelPack fCancelPack = fQuestType.GetWorkCancelPack( HpDef.eCANCEL_WORK_SCENE.WORK );
 		HpDialogMessageWindow.SetCodes( "work/confirm" , fCancelPack.pMessageCode );
@@ -98,6 +101,9 @@ public class HpDialogWorkGroupMenu : MonoBehaviour {
 	private void OpenProduceMissionDialog() {
 		// トップレベルで保存していた、hpWorkPartDataStoreから参照しても良い。ここでロードするほどではないので
 		HpWorkPartInputParam pWorkParam = HpScreenWorkGroup.LoadInputParamByLocal();
+		if( pWorkParam == null ) {
+			return;
+		}
 		// Every mission whose quest ID matches the current quest; MakeQuestInfo is rebuilt for
 		// each mission.
 		List<HpMasterMainQuestConditionMission> fMissionData = HpMasterManager.GetMasterData<HpMasterMainQuestConditionMission>().Values
