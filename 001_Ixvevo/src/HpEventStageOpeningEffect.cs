@@ -33,12 +33,18 @@ public class HpEventStageOpeningEffect : HpAnimSkipController
 	public void LoadResource(Action cbSuccess,HpChallengeStageDataSet pStageDataSet)
 	{
 		HpMasterCardCostume masterCardCostume = null;
-		// For EVENT_STAGE no costume is chosen and the level stays 0, yet GetSpriteStanding is
-		// still called on the costume.
+		// For EVENT_STAGE no costume is chosen and the level stays 0, so loading continues
+		// without a sprite.
 		if ( stageType != HpDef.eEVENT_STAGE_TYPE.EVENT_STAGE )
 		{
 			mbrStageLevel    = pStageDataSet.stageData.stage.level;
 			masterCardCostume = pStageDataSet.GetLevelFocusCardCostume();
+		}
+
+		if ( masterCardCostume == null )
+		{
+			cbSuccess();
+			return;
 		}
 
 		masterCardCostume.GetSpriteStanding(pSprite =>
