@@ -60,7 +60,24 @@ public class HpFileAsync : MonoBehaviour
       yield return 0;
 
       // Setup
-      FileStream pFile = File.Open( pFullPath, FileMode.Open, FileAccess.Read, FileShare.Read );
+      FileStream pFile = null;
+      try
+      {
+        pFile = File.Open( pFullPath, FileMode.Open, FileAccess.Read, FileShare.Read );
+      }
+      catch ( System.Exception )
+      {
+        pFile = null;
+      }
+
+      // Open failed : finish with no bytes
+      if ( pFile == null )
+      {
+        m_bIsEnd = true;
+        m_pRequest.isDone = m_bIsEnd;
+        m_bDestroySelf = true;
+        yield break;
+      }
       BinaryReader pReader = new BinaryReader( pFile );
 
       // Loop
