@@ -129,6 +129,8 @@ public class HpGlobalMenuBanner : MonoBehaviour
     // 7 月キャン ローディング終了通知
     private Action mbrCbOnLoadSuccess = null;
 
+    private bool mbrStarted = false;
+
     #endregion
 
     #region METHOD
@@ -146,8 +148,13 @@ public class HpGlobalMenuBanner : MonoBehaviour
 
     private void Start()
     {
-		// Start runs after MakeBannerItems has filled mbrBanners; both LoadGlobalBanner paths must
-		// fill it first, or Length throws here.
+		// Builds once MakeBannerItems has filled mbrBanners; if the sprites are still loading, the
+		// sprite response calls Start again.
+		this.mbrStarted = true;
+		if(this.mbrBanners == null)
+		{
+			return;
+		}
 		this.bannerList.itemNumPerGroup = this.mbrBanners.Length;
 		this.bannerList.spacePerItem = this.spacePerBannerItem;
 		this.bannerList.Create();
@@ -163,7 +170,10 @@ public class HpGlobalMenuBanner : MonoBehaviour
 		}
 
 		// Page dots all get the basic sprite first, then the dot at currentIndex is highlighted.
-		this.SetCurrentBannerImage(this.currentPageImage);
+		if(this.mbrBanners.Length > 0)
+		{
+			this.SetCurrentBannerImage(this.currentPageImage);
+		}
     }
 
     private void Update()
@@ -245,6 +255,11 @@ public class HpGlobalMenuBanner : MonoBehaviour
     private void cbResponseBannerSprites(List<Sprite> sprites)
     {
         this.MakeBannerItems(sprites);
+
+		if(this.mbrStarted)
+		{
+			this.Start();
+		}
 
 		if(this.mbrCbOnLoadSuccess != null)
 		{
