@@ -68,8 +68,11 @@ public class HpLimitBreakCardData
         }
 
         // Running the constructor's own after count through the setter counts an over-max break
-        // when the target already reaches the master max.
-        SetLimitBreakCount(sAfterCount);
+        // only when the start already reaches the master max.
+        if (sBeforeCount >= mbrMasterCard.limitBreakingsMaxCount)
+        {
+            SetLimitBreakCount(sAfterCount);
+        }
     }
 
     /// <summary>
