@@ -60,14 +60,14 @@ public class HpLvAndExp<T> where T : HpMasterLevelBase {
 
 	/// <summary>計算式による最大経験値を取得</summary>
 	public int CalcMaxExp() {
-		return mbrLvAndExpList.Last().exp;
+		return CalcExpByLevel( CalcMaxLevel() );
 	}
 
 	/// <summary>指定した経験値から、現在のレベルを計算する</summary>
 	public int CalcLevelByExp( int sExp ) {
 		int tmpLevel = 0;
 		for ( int i = 0; i < mbrLvAndExpList.Count(); i++ ) {
-			if ( mbrLvAndExpList[i].exp <= sExp ) {
+			if ( mbrLvAndExpList[i].exp <= sExp && mbrLvAndExpList[i].level <= mbrMaxLevel ) {
 				tmpLevel = mbrLvAndExpList[i].level;
 			}
 		}
@@ -127,7 +127,7 @@ public class HpLvAndExp<T> where T : HpMasterLevelBase {
 
 	/// <summary>指定したレベルが最大レベルであるかどうかを判定</summary>
 	bool IsMaxLevel( int sLevel ) {
-		// A sMaxLv below the table's top makes this true before the experience reaches that row's
+		// A sMaxLv below the table's top makes this true once the experience reaches that row's
 		// exp.
 		return CalcMaxLevel() == sLevel;
 	}
