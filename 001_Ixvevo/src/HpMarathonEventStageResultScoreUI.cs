@@ -132,6 +132,11 @@ public class HpMarathonEventStageResultScoreUI : MonoBehaviour {
 	private Action		mbrOnCompleteCount;
 
 	/// <summary>
+	/// 再生中のボルテージランク演出
+	/// </summary>
+	private HpUnityAnimation	mbrRankAnim;
+
+	/// <summary>
 	/// カウント中の観客動員数表示フォーマット
 	/// </summary>
 	private string		mbrAudienceNumFormat	= string.Empty;
@@ -353,6 +358,7 @@ public class HpMarathonEventStageResultScoreUI : MonoBehaviour {
 		var eRank = GetScoreRank( sScore );
 
 		var classRankEffObj = CreateScoreRankAnimation( eRank );
+		mbrRankAnim = classRankEffObj;
 		classRankEffObj.Play(()=>{
 			CbCompltedScoreRankEffect( eRank );
 		},
@@ -442,9 +448,13 @@ public class HpMarathonEventStageResultScoreUI : MonoBehaviour {
 	/// </summary>
 	private void SkipRankAndBonusEffect()
 	{
+		if( mbrCurrentState == ePROCESS_STATE.ALL_END )
+		{
+			return;
+		}
 		var sScore = mbrStageResult.result.totalScore;
 		var eRank = GetScoreRank( sScore );
-		var classRankAnim = CreateScoreRankAnimation( eRank );
+		var classRankAnim = ( mbrCurrentState == ePROCESS_STATE.UPDATE_SCORE_RANK && mbrRankAnim != null ) ? mbrRankAnim : CreateScoreRankAnimation( eRank );
 		// A second rank animation is created and set to its last frame. It is never played, so its
 		// end callback does not run.
 		var sAnimName = classRankAnim.objAnim.clip.name;
@@ -469,12 +479,15 @@ public class HpMarathonEventStageResultScoreUI : MonoBehaviour {
 	/// <param name="eRank">ボルテージランク</param>
 	private void CbCompltedScoreRankEffect( HpDef.eVOLTAGE_RANK eRank )
 	{
+		if( mbrCurrentState != ePROCESS_STATE.UPDATE_SCORE_RANK )
+		{
+			return;
+		}
 		if( eRank == HpDef.eVOLTAGE_RANK.SS )
 		{
 			// ランクSSの場合のみ報酬獲得演出
 			bonusGetIcon.gameObject.SetActive( true );
-			// For rank SS, the completion callback runs here and again after the bonus animation.
-			mbrOnCompleteCount();
+			// For rank SS, the completion callback runs after the bonus animation.
 			bonusGetIcon.Play(()=>{
 				CbOnCompletedScoreCount();
 			},
@@ -491,6 +504,10 @@ public class HpMarathonEventStageResultScoreUI : MonoBehaviour {
 	/// </summary>
 	private void CbOnCompletedScoreCount()
 	{
+		if( mbrCurrentState == ePROCESS_STATE.ALL_END )
+		{
+			return;
+		}
 		mbrCurrentState = ePROCESS_STATE.ALL_END;
 
 		if( mbrOnCompleteCount != null )
