@@ -89,9 +89,8 @@ public class HpMasterCharacter : HpMasterData
 	}
 
 	/// <summary>
-	/// Only the normal cache is checked. A type first loaded with isLoadingSprite true is not found
-	/// there, so each such request builds a new HpSpriteCache and overwrites the entry in the
-	/// loading cache.
+	/// The cache that matches isLoadingSprite is checked, so each type is created once per cache
+	/// and reused on later requests.
 	/// </summary>
 	private void LoadSprite(eSPRITE_TYPE		spriteType,
 							Action<Sprite>	cbLoadCompleted,
@@ -99,7 +98,7 @@ public class HpMasterCharacter : HpMasterData
 	{
 		HpSpriteCache cache = null;
 		
-		bool isValid = mbrCachedSprites.TryGetValue(spriteType, out cache);
+		bool isValid = (isLoadingSprite ? mbrCachedLoadingSprites : mbrCachedSprites).TryGetValue(spriteType, out cache);
 		if(isValid == false)
 		{
 			string spriteAssetPath = GenerateSpriteAssetPath(spriteType);
