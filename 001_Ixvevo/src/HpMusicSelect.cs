@@ -333,6 +333,7 @@ public class HpMusicSelect : MonoBehaviour
 		tickerMusicName.SetTickerMode(HpTicker.eTickerMode.Auto);
 
 		missionSongIcon.gameObject.SetActive( IsMissionTargetSong( pSongSet.sSongID ) );
+		missionSongIcon.alpha = 1;
 		SetMissionDifficultyIcon( pSongSet.sSongID );
 		
 		UpdatePickupIcon( pSongSet );
@@ -615,7 +616,7 @@ public class HpMusicSelect : MonoBehaviour
 			// A difficulty of -1 means the mission names a song but no particular difficulty, so
 			// the difficulty icon stays hidden.
 			bool bIsMissionTarget = ( pRL.difficulty != -1 );
-			bool bIsTargetSong = IsMissionTargetSong( sSongId );
+			bool bIsTargetSong = ( pRL.songId == sSongId );
 			// Visibility is set again on every pass, so the last mission checked decides the
 			// result unless a matching mission breaks out first.
 			missionDifficultyIcon.SetActive( bIsMissionTarget && bIsTargetSong );
