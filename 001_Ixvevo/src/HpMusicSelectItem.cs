@@ -110,8 +110,8 @@ public class HpMusicSelectItem : MonoBehaviour
             iconList.Add( this.missionTargetIcon );
         }
 
-        // With zero or one icon there is nothing to cycle, and the current and next icons stay as
-        // they were.
+        // With zero or one icon there is nothing to cycle, so the current and next icons are
+        // cleared and a lone icon is shown fully.
         if ( iconList.Count > 1 ) {
             // Modulo wraps the shared index into this item's own list length. For example, index 4
             // with 3 icons shows icon 1 and fades toward icon 2.
@@ -124,6 +124,12 @@ public class HpMusicSelectItem : MonoBehaviour
                 if ( i != mbrCurrentIconIndex && iconList[i].alpha != 0 ) {
                     iconList[i].alpha = 0;
                 }
+            }
+        } else {
+            mbrCurrentIcon = null;
+            mbrNextIcon = null;
+            for ( int i = 0; i < iconList.Count; i++ ) {
+                iconList[i].alpha = 1.0f;
             }
         }
     }
