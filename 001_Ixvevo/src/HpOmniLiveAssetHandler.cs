@@ -48,7 +48,10 @@ public class HpOmniLiveAssetHandler : MonoBehaviour
 			}
 
 		}else if( mbrFlow == eFLOW.LOAD_WAIT ){
-			if( mbrAssetReqNow.isDone ){
+			if( mbrAssetReqNow.isDone && mbrAssetReqNow.assetBundle == null ){
+				// A bundle that fails to load is skipped like a missing file, with no callback.
+				mbrFlow				= eFLOW.ITERATE;
+			}else if( mbrAssetReqNow.isDone ){
 				string sFileName = Path.GetFileNameWithoutExtension( mbrPathToLoad[0] );
 				// The bundle takes the file name without extension, so "stage.unity3d" becomes
 				// "stage".
