@@ -51,7 +51,7 @@ public class HpResSyncUgui : MonoBehaviour {
 			float tmpRate = ( float )GetScreenWidth() / ( float )GetScreenHeight();
 			float tmpResolution = c_SCREEN_RESOLUTION_DEFAULT.x / c_SCREEN_RESOLUTION_DEFAULT.y;
 			float tmpMaxResolution = c_SCREEN_RESOLUTION_MAX.x / c_SCREEN_RESOLUTION_MAX.y;
-			if ( tmpRate > tmpMaxResolution ) {
+			if ( tmpRate < tmpMaxResolution ) {
 				tmpRate = tmpMaxResolution;
 			}
 			return tmpRate / tmpResolution;
