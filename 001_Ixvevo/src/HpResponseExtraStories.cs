@@ -54,10 +54,11 @@ public class HpResponseExtraStory {
     /// </summary>
     /// <returns>コピー</returns>
     public HpResponseExtraStory Copy() {
-        // displayType is not copied, so the copy keeps its default of 0.
+        // displayType is copied along with the other stored fields.
         HpResponseExtraStory extra = new HpResponseExtraStory();
 
         extra.id = this.id;
+        extra.displayType = this.displayType;
         extra.title = this.title;
         extra.imagePath = this.imagePath;
         // Each drama is copied through HpExtraDrama.Copy, which takes only id and the period.
