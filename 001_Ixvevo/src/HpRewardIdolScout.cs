@@ -25,8 +25,11 @@ public class HpRewardIdolScout : MonoBehaviour
 
     private void OnDestroy()
     {
-        // Assumes InitLoading found a word; a missing match leaves it null.
-        HpUIAudioPlayer.UnloadVoice(mbrScoutWord.fileName);
+        // A missing match in InitLoading leaves the word null.
+        if (mbrScoutWord != null)
+        {
+            HpUIAudioPlayer.UnloadVoice(mbrScoutWord.fileName);
+        }
     }
 
     private void Start()
@@ -102,6 +105,11 @@ public class HpRewardIdolScout : MonoBehaviour
         var costume = HpMasterManager.GetMasterData<HpMasterCardCostume>().Values.FirstOrDefault( pCostume =>
             pCostume.cardId == (int)mbrMstCard.keyId &&
             pCostume.GetCostumeTypeId () == 1);
+        if (mbrScoutWord == null || costume == null)
+        {
+            FinishWithoutScene();
+            return;
+        }
 
         HpUIAudioPlayer.RequestVoice(
             mbrScoutWord.fileName,
@@ -111,6 +119,17 @@ public class HpRewardIdolScout : MonoBehaviour
             },
             gameObject.name
         );
+    }
+
+    private void FinishWithoutScene()
+    {
+        HpLoadingManager.HideLoading(HpLoadingManager.eLOADTYPE.DIALOG);
+        mbrIsCompleted = true;
+        if (s_OnCompleted != null)
+        {
+            s_OnCompleted();
+        }
+        Destroy(gameObject);
     }
 
     private void CbOnLoadCostumeSprite(Sprite pSprite)
