@@ -139,6 +139,7 @@ public class HpRouletteScroll : MonoBehaviour
 
 		mbrTappedAnchorPos 	= contentRectTransform.anchoredPosition.x;
 
+		mbrStopElapsedTime	= 0f;
 		mbrState			= eSTATE.DECELERATION;
 
 		// The result is read from the same list by the same modulo as SetItem, so it matches what
@@ -225,8 +226,8 @@ public class HpRouletteScroll : MonoBehaviour
 		}
 		else
 		{
-			// The elapsed time is not cleared before this phase, so a second lottery without
-			// reinitializing would start mid-curve.
+			// The elapsed time is cleared when the lottery starts, so each lottery starts the
+			// curve from the beginning.
 			mbrStopElapsedTime		+= Time.deltaTime;
 			float raito				= mbrStopElapsedTime / decelerationTime;
 			float raitoAsCurve		= decelerationCurve.Evaluate(raito);
@@ -316,13 +317,13 @@ public class HpRouletteScroll : MonoBehaviour
 
 			mbrItems.AddFirst(lastObj);
 			
+			mbrCurrentItemIndex--;
+			mbrItemIndex--;
+
 			float nextPosition = mbrItemWidth * mbrCurrentItemIndex;
 			lastObj.anchoredPosition = new Vector2(nextPosition, 0);
 
-			SetItem(lastObj.GetComponent<HpRouletteItem>(), mbrItemIndex);
-
-			mbrCurrentItemIndex--;
-			mbrItemIndex--;
+			SetItem(lastObj.GetComponent<HpRouletteItem>(), mbrCurrentItemIndex);
 		}
 
 	}
