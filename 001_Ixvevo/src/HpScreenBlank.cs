@@ -14,9 +14,13 @@ public class HpScreenBlank : MonoBehaviour
     /// </summary>
     private static System.Action s_OnLoadFinished = null;
 
+    // The callback that was set when this screen started.
+    private System.Action m_OnLoadFinished = null;
+
     // Start is called before the first frame update.
     void Start()
     {
+        m_OnLoadFinished = s_OnLoadFinished;
         // Give it a suitable wait and call it.
         HpWait.WaitSeconds(0.3f, () => {
             // The callback runs 0.3 seconds after Start if one was set; with none, the blank
@@ -29,8 +33,10 @@ public class HpScreenBlank : MonoBehaviour
 
     void OnDestroy()
     {
-        // Cleared so a callback is not carried over to the next blank screen.
-        s_OnLoadFinished = null;
+        // Cleared only if it is still this screen's callback, so it is not carried over to the next blank screen.
+        if (s_OnLoadFinished == m_OnLoadFinished) {
+            s_OnLoadFinished = null;
+        }
     }
 
     /// <summary>
