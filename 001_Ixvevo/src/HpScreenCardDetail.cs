@@ -464,6 +464,7 @@ public class HpScreenCardDetail : MonoBehaviour {
 		{
 			HpLoadingManager.ShowLoading(HpLoadingManager.eLOADTYPE.DIALOG);
 			mbrSendingRequest = true;
+			mbrTransitionRequestProgress = 0;
 			s_UserCard.RequestChangeCurrentCostume(() => cbEndProcessingScreenTransition(cbTransitionAction));
 			s_UserCard.RequestChangeCurrentLiveCostume(() => cbEndProcessingScreenTransition(cbTransitionAction));
 		}
