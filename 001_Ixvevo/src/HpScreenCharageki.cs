@@ -185,8 +185,7 @@ public class HpScreenCharageki : MonoBehaviour
         if (mbrBGMRequetQueue.Count > 0)
         {
             // BGM requests run strictly in order. A play request waits until the current BGM has
-            // stopped, and a stop request waits until BGM is actually playing, so a stop queued
-            // before the matching play can hold every later request in the queue.
+            // stopped, and a stop request with no BGM playing is simply dropped.
             HpScreenCharagekiBGMRequest request = mbrBGMRequetQueue.Peek();
 
             if (request.isPlayRequest)
@@ -204,8 +203,8 @@ public class HpScreenCharageki : MonoBehaviour
                 if (HpAudioManager.I.sourceBGM.IsPlayingBGM())
                 {
                     HpAudioManager.StopByCharagekiSoundType(CommonDef.eSOUNDTYPE.BGM, request.fadeOutTime);
-                    mbrBGMRequetQueue.Dequeue();
                 }
+                mbrBGMRequetQueue.Dequeue();
             }
         }
     }
@@ -793,6 +792,7 @@ public class HpScreenCharageki : MonoBehaviour
         // server.
         if (!IsAssetExists())
         {
+            mbrLoadState = eLOADSTATE.TERMINATED;
             ExitScreenCharageki();
             return;
         }
