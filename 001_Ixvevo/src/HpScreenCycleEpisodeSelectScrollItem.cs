@@ -65,6 +65,7 @@ public class HpScreenCycleEpisodeSelectScrollItem : MonoBehaviour
 
         if (isReleasedIncludingPoint)
         {
+            buttonEX.enabled = true;
             buttonEX.OnClickUp(CbOnClickUpContent);
         }
         else
