@@ -141,8 +141,8 @@ public class HpScreenCycleEvent : MonoBehaviour
 
         //抽象パフォーマンスキャッシュ
 		int _sTargetId = mbrResCycleData.performanceCoefficientSetId;
-        // The coefficients are appended to static lists and never cleared here. Each visit to the
-        // screen adds the matching master rows again.
+        // The coefficients are stored in static lists. Each visit to the screen clears them and
+        // adds the matching master rows again.
         CachePerformanceCoeffientList(_sTargetId);
 
         //セッション中はフレンド管理ボタンを表示
@@ -348,6 +348,10 @@ public class HpScreenCycleEvent : MonoBehaviour
     private void CachePerformanceCoeffientList(int sCoeffientSetId)
     {
         var _pDataList = HpMasterManager.GetMasterData<HpMasterCyclePerformanceCoefficients>().Where(pData => { return pData.Value.setId == sCoeffientSetId; }).Select(pData => { return pData.Value; }).ToList();
+
+        s_ChallengePerformanceCoefficients.Clear();
+        s_EncorePerformanceCoefficients.Clear();
+        s_EventPerformanceCoefficients.Clear();
 
         //対象IDで分類する
         for(int i = 0; i < _pDataList.Count; ++i)
