@@ -247,6 +247,11 @@ public class HpScreenCycleLiveSongSelect : MonoBehaviour
             return;
         }
 
+        if (mbrMusicSelect == null)
+        {
+            return;
+        }
+
         //--
         //ライブ開始時に必要なデータを保存する
         HpScreenCycleLiveTopGroup.I.dataManager.selectedSongSet = mbrMusicSelect.GetCurrentSong();
