@@ -116,7 +116,7 @@ public class HpScreenCycleLiveTopGroup : MonoBehaviour
         {
             // An asked-for screen wins over the stored type; the flag is cleared so the next entry
             // falls back to the default.
-            switchList.SetIndex(s_NextScreen);
+            SetCurrentScreen((eSCREENTYPE)s_NextScreen);
             s_EnableSetIndex = false;
             s_NextScreen = 0;
         }
