@@ -77,6 +77,9 @@ public class HpScreenEventStoryEpisodeSelectItem : MonoBehaviour {
         // Rows are reused by the scroll list, so every branch sets its own visibility.
         if(!bIsLocked) {
             textTitle.text = mbrMstDrama.title;
+            textTitle.gameObject.SetActive(true);
+            disableObject.SetActive(false);
+            unlockButton.gameObject.SetActive(false);
             newImageIcon.SetActive(bIsNew);
 
             episodeButton.OnClickUp(cbOnClickedEpisodeButton);
