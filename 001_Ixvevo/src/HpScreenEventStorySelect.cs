@@ -133,7 +133,7 @@ public class HpScreenEventStorySelect : MonoBehaviour {
     /// </summary>
     public int GetReleaseRateFromDramaId(List<int> dramaIds) {
         // Guards the division; an event with no dramas reads as 0%.
-        if( dramaIds.Count == 0) {
+        if( dramaIds == null || dramaIds.Count == 0) {
             return 0;
         }
 
@@ -148,6 +148,9 @@ public class HpScreenEventStorySelect : MonoBehaviour {
     /// 新着ドラマかどうかチャックする
     /// </summary>
     public bool HasNewDramaIds(List<int> dramaId) {
+        if( dramaId == null) {
+            return false;
+        }
         List<int> newIds = mbrResponseDramas.newDramaIds;
         foreach(int id in dramaId) {
             if( newIds.Contains(id) ) {
