@@ -58,6 +58,7 @@ public class HpScreenEventStorySelectItem : MonoBehaviour
         bool sIsNew = HpScreenEventStorySelect.I.HasNewDramaIds(sDramaIds);
         // New takes priority over Complete, so a fully unlocked event with an unwatched drama
         // still shows New.
+        this.imageLabel.gameObject.SetActive(true);
         if(sIsNew) {
             this.imageLabel.sprite = this.spriteNew;
             this.imageLabel.SetNativeSize();
