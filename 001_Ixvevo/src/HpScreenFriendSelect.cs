@@ -415,17 +415,17 @@ public class HpFriendDataSet
 
     public int GetVocal()
     {
-        return pMaster.GetVocal(pUserCard.level);
+        return pMaster == null ? 0 : pMaster.GetVocal(pUserCard.level);
     }
 
     public int GetDance()
     {
-        return pMaster.GetDance(pUserCard.level);
+        return pMaster == null ? 0 : pMaster.GetDance(pUserCard.level);
     }
 
     public int GetVisual()
     {
-        return pMaster.GetVisual(pUserCard.level);
+        return pMaster == null ? 0 : pMaster.GetVisual(pUserCard.level);
     }
 
     public bool IsFriend()
