@@ -86,8 +86,8 @@ public class HpScreenFriendSelectScrollItem : HpScreenFriendScrollItemBase
             return;
         }
 
-        // The face icon is created only here. SetItem reuses it, so a row whose Init returned
-        // early has no icon.
+        // The face icon is created here. SetItem reuses it, and creates it only for a row whose
+        // Init returned early.
         mbrFaceIcon = HpFaceIcon.LoadFaceIconXS(faceIconParent);
 		mbrFaceIcon.SetCardData(new HpUserCard(responseCard), false, false, null);
         mbrFaceIcon.SetClickUp(CbFriendSelect);
@@ -121,8 +121,8 @@ public class HpScreenFriendSelectScrollItem : HpScreenFriendScrollItemBase
     }
 
     /// <summary>
-    /// Called on reuse for a new index. It refreshes the icon's data instead of creating a new
-    /// icon.
+    /// Called on reuse for a new index. It refreshes the icon's data, creating the icon only if
+    /// the row has none yet.
     /// </summary>
     private void SetItem(int itemIndex)
     {
@@ -143,6 +143,13 @@ public class HpScreenFriendSelectScrollItem : HpScreenFriendScrollItemBase
         if (!data.ContainsKey(nCardID))
         {
             return;
+        }
+
+        if (mbrFaceIcon == null)
+        {
+            mbrFaceIcon = HpFaceIcon.LoadFaceIconXS(faceIconParent);
+            mbrFaceIcon.SetClickUp(CbFriendSelect);
+            mbrFaceIcon.SetHold(CbOpenDialogIdleDetail);
         }
 
 		mbrFaceIcon.SetCardData(new HpUserCard(responseCard), false, false, null);
