@@ -147,8 +147,6 @@ public class HpScreenGashaResult : MonoBehaviour {
 				HpUIAudioPlayer.UnloadSystemVoice(mbrIdolDataSets[i].userCard.GetMasterCard().characterId);
 			}
 		}
-		// Cleared so a later screen cannot reuse this draw's gasha id.
-		s_gashaId = -1;
 		I = null;
 	}
 
