@@ -34,20 +34,23 @@ public class HpScreenGashaZoomInIdleEffect : MonoBehaviour
 		// アニメーションが終了したならアニメーション格納変数をnullにして以下の処理を実行しない
 		if (!mbrPlayingAnimation.isPlaying)
 		{
-			// The callback runs before the state is cleared, so a new zoom started from inside it
-			// is overwritten by the null on the next line.
+			// The state is cleared before the callback runs, so a new zoom started from inside it
+			// is kept.
+			GameObject endedObject = mbrPlayingAnimationObject;
+			mbrPlayingAnimation = null;
 			if (mbrAnimationEndCallBack != null)
 			{
 				mbrAnimationEndCallBack();
 			}
-			mbrPlayingAnimation = null;
 
 			// DoTweenなどとともに使うとアニメーションが最後に戻るので、1フレーム遅らせて、それでも戻るなら2フレームにする
 			HpWait.WaitFrame(1, () =>
 			{
-				// This uses the object field at the time the frame passes, so a zoom started
-				// within that frame can have its object hidden.
-				mbrPlayingAnimationObject.SetActive(false);
+				// This hides the ended object unless a zoom started since then is playing on it.
+				if (mbrPlayingAnimation == null || mbrPlayingAnimationObject != endedObject)
+				{
+					endedObject.SetActive(false);
+				}
 			});
 		}
 	}
@@ -65,14 +68,14 @@ public class HpScreenGashaZoomInIdleEffect : MonoBehaviour
 			return;
 		}
 
+		mbrPlayingAnimation = null;
+		// 再生中のアニメーションを終了させる
+		mbrPlayingAnimationObject.SetActive(false);
+
 		if (mbrAnimationEndCallBack != null)
 		{
 			mbrAnimationEndCallBack();
 		}
-
-		mbrPlayingAnimation = null;
-		// 再生中のアニメーションを終了させる
-		mbrPlayingAnimationObject.SetActive(false);
 	}
 	/// <summary>
 	/// ジャスト乗算演出の開始
