@@ -173,6 +173,7 @@ public class HpScreenIdolFileIdolView : MonoBehaviour {
 		HpChibiChara.Load (chibiCharaTempParent, pCharacter, delegate(HpChibiChara pObj) {
 			// ローディング中にキャラが変わってた場合は破棄する
 			if (mbrIsCharaChangedOnLoading && (lCharaId != mbrCurrentCharaId)) {
+				uiService.HideLoading(HpLoadingManager.eLOADTYPE.DIALOG);
 				Destroy(pObj);
 				return;
 			}
