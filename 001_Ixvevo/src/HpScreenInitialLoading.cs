@@ -225,12 +225,12 @@ public class HpScreenInitialLoading : MonoBehaviour
 					HpScreenAssetDownload.SetOnFinishDownload(
 						() => {
 							// The download screen's callback ends loading directly; the state
-							// stays at CHECK_ASSET_DOWNLOAD, which may request the screen again on
-							// later frames while this object lives.
+							// stays at WAIT, so the screen is requested only once.
 							mbrProgressRate = 1.0f;
 							cbOnScreenEnd();
 						} );
 
+					mbrState = eSTATE.WAIT;
 					HpUIManager.ReqScreen( HpDef.eSCREENPATHTYPE.ASSET_DOWNLOAD, HpLoadingManager.eLOADTYPE.SCREEN_SHORT );
 				}
 				else
