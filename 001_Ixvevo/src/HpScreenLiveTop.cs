@@ -19,7 +19,7 @@ public class HpScreenLiveTop : MonoBehaviour
 
     /// <summary>
     /// Loading starts at the tutorial step; cbInitialLoading walks REQUEST_TUTORIAL_STATE,
-    /// REQUEST_WORK_END, REQUEST_SONGS, REQUEST_QUEST and END, parking in WAIT while a request is
+    /// REQUEST_WORK_END, REQUEST_QUEST, REQUEST_SONGS and END, parking in WAIT while a request is
     /// pending.
     /// </summary>
     private eLOADING_STATE mbrLoadingState = eLOADING_STATE.REQUEST_TUTORIAL_STATE;
@@ -397,7 +397,7 @@ public class HpScreenLiveTop : MonoBehaviour
             // ブラウザで実施されていたら、API呼ばない
             if ( HpScreenWorkGroup.CheckIsCompletedByLocal() )
             {
-                mbrLoadingState = eLOADING_STATE.REQUEST_SONGS;
+                mbrLoadingState = eLOADING_STATE.REQUEST_QUEST;
                 mbrMotivationDict = HpDef.MakeMotivationDict( null );
             }
             else
@@ -429,12 +429,12 @@ public class HpScreenLiveTop : MonoBehaviour
                 HpAPIManager.ReqAPI<HpResponseMainQuests>( HpAPIDef.eAPITYPE.QUESTS, delegate( HpResponseMainQuests pRes )
                 {
                     HpAPICacheData.GetQuestsCache().SetQuests( pRes );
-                    mbrLoadingState = eLOADING_STATE.END;
+                    mbrLoadingState = eLOADING_STATE.REQUEST_SONGS;
                 } );
             }
             else
             {
-                mbrLoadingState = eLOADING_STATE.END;
+                mbrLoadingState = eLOADING_STATE.REQUEST_SONGS;
             }
         }
         else if ( mbrLoadingState == eLOADING_STATE.END )
@@ -518,9 +518,9 @@ public class HpScreenLiveTop : MonoBehaviour
                                          pRequiringSongIds,
                                          delegate()
                                          {
-                                             // Quest loading continues only after the music list
+                                             // Loading ends only after the music list
                                              // reports it is ready.
-                                             mbrLoadingState = eLOADING_STATE.REQUEST_QUEST;
+                                             mbrLoadingState = eLOADING_STATE.END;
                                          } );
 
             mbrMusicSelect.SetOnPlayTypeChanged( delegate( HpPlayType pPlayType )
@@ -588,8 +588,8 @@ public class HpScreenLiveTop : MonoBehaviour
         // ワーク完了を記録
         HpScreenWorkGroup.Completion();
 
-        // 楽曲一覧リクエスト遷移
-        mbrLoadingState = eLOADING_STATE.REQUEST_SONGS;
+        // クエスト一覧リクエスト遷移
+        mbrLoadingState = eLOADING_STATE.REQUEST_QUEST;
     }
 
     /// <summary>
