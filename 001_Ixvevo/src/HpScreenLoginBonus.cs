@@ -393,8 +393,8 @@ public class HpScreenLoginBonus : MonoBehaviour
 		mbrResponseLoginBonuses = s_ReceivedLogInBonus.loginBonuses.Where(pData => pData.type == "LoginBonus::Event" || pData.type == "LoginBonus::Normal" || pData.type == "LoginBonus::Comeback").ToList();
 		int totalLoadItemNum = CalcLoginBonusesItemNum();
 
-		// With no stamp items this adds one tick now; background and voice callbacks add the rest.
-		if (totalLoadItemNum <= 0)
+		// With no bonuses at all this adds one tick now so loading ends; otherwise the callbacks add every tick.
+		if (totalLoadItemNum + this.mbrResponseLoginBonuses.Count <= 0)
 		{
 			UpdateLoadingProgress();
 		}
