@@ -65,6 +65,7 @@ public class HpScreenMarathonEpisodeSelectScrollItem : MonoBehaviour
         grayOutImage.gameObject.SetActive(!isReleasedQuest);
         if (isReleasedQuest)
         {
+            buttonEX.enabled = true;
             buttonEX.OnClickUp(CbOnClickUpContent);
         }
         else
