@@ -104,10 +104,13 @@ public class HpScreenMarathonEventNextReward : MonoBehaviour
     {
         mbrAnimationEndCallback = endCallBack;
         
-        // With zero or negative points no animation starts and the callback is stored but never
-        // called.
+        // With zero or negative points the count stays and the callback is called on the next
+        // update.
         if (getEventPoint <= 0)
         {
+            mbrRequiringPointDecreased = mbrRequiringPoint;
+            mbrElapsedTime = c_POINT_GET_ANIMATION_TIME;
+            mbrIsPlayingAnim = true;
             return;
         }
         
