@@ -50,9 +50,9 @@ public class HpScreenOmniLiveInitRhythmParam
     HpUIAudioPlayer.GetVolume(out vol, out se, out voice, HpUIAudioPlayer.eVOLUME_TYPE.LIVE);
     Dictionary<int, HpMasterSongTiming> masterDataSongTiming = HpMasterManager.GetMasterDataSongTiming();
     Dictionary<int, HpMasterSongDifficulty> masterDataSongDifficulty = HpMasterManager.GetMasterDataSongDifficulty();
-    // First throws when no difficulty row matches this song and difficulty, so the null check
-    // further down never sees a missing row.
-    KeyValuePair<int, HpMasterSongDifficulty> keyValuePair = masterDataSongDifficulty.First<KeyValuePair<int, HpMasterSongDifficulty>>((Func<KeyValuePair<int, HpMasterSongDifficulty>, bool>) (e =>
+    // FirstOrDefault gives a null Value when no difficulty row matches this song and difficulty,
+    // which the null check further down handles.
+    KeyValuePair<int, HpMasterSongDifficulty> keyValuePair = masterDataSongDifficulty.FirstOrDefault<KeyValuePair<int, HpMasterSongDifficulty>>((Func<KeyValuePair<int, HpMasterSongDifficulty>, bool>) (e =>
     {
       if (e.Value.songId == sMusicId)
         return e.Value.difficulty == (int) eDifficulty;
