@@ -520,6 +520,8 @@ public class HpScreenOutworkDomain
     {
         // Must be set before the loops, since the filter below reads the job set id.
         mbrResponse = pResponse;
+        // Held until every load below has been counted, then released at the end.
+        mbrMaxLoadingCount++;
 
         //全お仕事マスタ取得
         var lAllOutWork = this.mbrServiceLocator.pMasterDataService.GetMasterData<HpMasterOutwork>();
@@ -587,6 +589,7 @@ public class HpScreenOutworkDomain
             mbrResponseClearedMissions = pRes;
             UpdateLoadingProgress(cbFinish);
         });
+        UpdateLoadingProgress(cbFinish);
     }
 
     /**
