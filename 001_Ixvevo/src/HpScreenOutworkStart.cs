@@ -213,8 +213,8 @@ public class HpScreenOutworkStart : MonoBehaviour
             var pWords = pWordsList.Where( pWord => pWord.EqualsScene( HpMasterWords.eSCENE.OUTWORK ) && pWord.EqualsTargetType( HpMasterWords.eTARGET_TYPE.CHARACTER ) ).ToArray();
 			var pSerif = pWords.FirstOrDefault( pWord => pWord.targetId == pSerifCharacter.keyId );
 
-            // With no line for that character the bubble is never shown, and touchObj is never
-            // switched back on by this code.
+            // With no line for that character the bubble is never shown, and touch is allowed
+            // at once.
             if ( pSerif != null )
 			{
 				// 検索キャラがみつかれば、吹き出しを画面に表示
@@ -235,6 +235,11 @@ public class HpScreenOutworkStart : MonoBehaviour
 					// タッチ許可
 					this.touchObj.SetActive( true );
 				} );
+			}
+			else
+			{
+				// タッチ許可
+				this.touchObj.SetActive( true );
 			}
 		} );
 	}
