@@ -179,11 +179,16 @@ public class HpScreenPartyLiveStartingEffect : MonoBehaviour
                      pSelfCenterCardId != displayCard.cardId
                     )
                 {
-                    // When every card is excluded, null is added, which keeps the list aligned
+                    // One costume is added per supporter, which keeps the list aligned
                     // with the supporter indices.
                     targetCostume = costumeDic[displayCard.costumeId];
                     break;
                 }
+            }
+            // When every card is excluded, the most preferred card is shown anyway.
+            if (targetCostume == null && resSupporter.cards.Length > 0)
+            {
+                targetCostume = costumeDic[resSupporter.cards[preferenceTable[0]].costumeId];
             }
             resultsCostumeList.Add(targetCostume);
         }
