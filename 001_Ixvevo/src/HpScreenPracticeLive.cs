@@ -298,10 +298,9 @@ public class HpScreenPracticeLive : MonoBehaviour
 
 	private void _LoadIngameVoices(System.Action pCallback)
 	{
-		// Counts outstanding voice loads; EndLoading runs when the last one reports back. With no
-		// characters at all the count never reaches zero from a callback, so loading would only
-		// end if some request completes.
-		int sRemainingCount = 0;
+		// Counts outstanding voice loads; EndLoading runs when the last one reports back. The count
+		// starts at one for the issuing pass itself, released once every request has been made.
+		int sRemainingCount = 1;
 		System.Action pApiCallback = () =>
 		{
 			sRemainingCount--;
@@ -332,6 +331,9 @@ public class HpScreenPracticeLive : MonoBehaviour
 				sRemainingCount++;
 				HpUIAudioPlayer.RequestLiveVoice(pCharacterID, pApiCallback, "ScreenPracticeLive");
 			});
+
+		// All requests have been issued; release the count held for the issuing pass.
+		pApiCallback();
 	}
 
 

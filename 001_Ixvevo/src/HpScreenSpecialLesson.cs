@@ -1268,9 +1268,9 @@ public class HpScreenSpecialLesson : MonoBehaviour {
     private void LoadLessonAsset()
     {
         // This counts outstanding asynchronous loads. cbLoadedLessonAsset fires when the last
-        // callback brings the count to zero, or directly at the end when nothing was queued. If a
-        // callback ran synchronously before a later increment, the count could hit zero early.
-        int sRemainingLoadsCnt = 0;
+        // callback brings the count to zero. The count starts at one for the issuing pass itself,
+        // released at the end once every load has been requested.
+        int sRemainingLoadsCnt = 1;
         Action pLoadCount = () => {
             sRemainingLoadsCnt--;
             if (sRemainingLoadsCnt == 0) {
@@ -1352,10 +1352,7 @@ public class HpScreenSpecialLesson : MonoBehaviour {
         }
 
         // 読み込むものが無い場合はここで完了とする
-        if (sRemainingLoadsCnt == 0)
-        {
-            cbLoadedLessonAsset();
-        }
+        pLoadCount();
     }
 
     /// <summary>
