@@ -313,14 +313,20 @@ public class HpScreenRhythmResultGetExp : MonoBehaviour
             var unitMemberCard = GetUnitMemberCard( i );
             unitMemberCard.exp = mbrLiveEnding.user.cards[i].exp;
             unitMemberCard.level = mbrLiveEnding.user.cards[i].level;
-            unitMemberCard.GetUserCharacter().fansCount = mbrLiveEnding.user.characters[i].fansCount;
+            unitMemberCard.GetUserCharacter().fansCount = GetFansCountAfter( i );
         }
 
         if (mbrLiveParams.CanAcquireKizunaAndTrustExp())
         {
             for (int i = 0; i < mbrLiveEnding.user.characters.Count(); i++)
             {
-                var character = GetUnitMemberCard( i ).GetUserCharacter();
+                HpUserCard memberCard = mbrLiveParams.deck.GetCards().FirstOrDefault(
+                    (HpUserCard card2) => card2.GetUserCharacter().characterId == mbrLiveEnding.user.characters[i].characterId );
+                if (memberCard == null)
+                {
+                    continue;
+                }
+                var character = memberCard.GetUserCharacter();
                 // AcquireTrustExp takes a delta, so the difference from the stored value is passed
                 // to reach the response's total.
                 character.AcquireTrustExp( mbrLiveEnding.user.characters[i].exp - character.GetTrustExp() );
