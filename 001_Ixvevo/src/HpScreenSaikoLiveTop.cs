@@ -419,9 +419,9 @@ public class HpScreenSaikoLiveTop : MonoBehaviour
 	void DownloadDescriptionSprites()
 	{
 		HpDescriptionSet.CreateList( HpDescriptionSet.eDESCRIPTION_TYPE.SAIKO_LIVE, ( pDescriptionList ) => {
-			// The downloaded list replaces the initial empty list. Any sets created before this
-			// point are not destroyed.
-			mbrDescriptionSetList = pDescriptionList;
+			// The downloaded sets are added to the initial list, so holders of that list see them.
+			// Any sets created before this point are not destroyed.
+			mbrDescriptionSetList.AddRange( pDescriptionList );
 
 			UpdateLoadingProgress();
 		} );
