@@ -1248,6 +1248,9 @@ public class HpScreenSpecialLesson : MonoBehaviour {
         mbrReleaseSongList.Clear();
         mbrReleaseSongList.AddRange(pUser.releasedSongs);
 
+        mbrSupporterList.Clear();
+        mbrSupporterList.AddRange(pSupporters);
+
         // ミッション達成報酬をリクエスト
         HpAPIManager.ReqAPI<HpResponseClearedMissions>(HpAPIDef.eAPITYPE.MISSIONS_REWARDS, cbResponseMission);
     }
