@@ -477,11 +477,11 @@ public class HpScreenSpecialStorySelect : HpDramScrollViewScrollBase {
 
     //新しく解放したドラマをローカルの解放済みリストに加える
     public void AddNewReleasedDrama(int dramaId) {
-        // Changes the shared static response, so it has an effect only while s_resUserDramas is
-        // set; the drama is also marked new for its badge.
-        if (!s_resUserDramas.dramaIds.Contains(dramaId)) {
-            s_resUserDramas.dramaIds.Add(dramaId);
-            s_resUserDramas.newDramaIds.Add(dramaId);
+        // Changes the loaded response, which is the shared static one when it was preset; the
+        // drama is also marked new for its badge.
+        if (!mbrResUserDramas.dramaIds.Contains(dramaId)) {
+            mbrResUserDramas.dramaIds.Add(dramaId);
+            mbrResUserDramas.newDramaIds.Add(dramaId);
         }
     }
 }//====================
