@@ -79,10 +79,14 @@ public class HpScreenTutorialMypage : HpScreenTutorialBase
             // 一瞬ボイスが鳴るのでカットインしない状態に変更
             HpScreenMyPage.I.GetItem().SetCutInProcess(HpScreenMyPageCharaItem.eCUTIN_PROCESS.PROCESS_PLAY_VOICE);
             // Either the voice finishing or a tap advances this step.
-            HpScreenMyPage.I.GetItem().SetOnPlayingVoiceFinished(action);
+            HpScreenMyPage.I.GetItem().SetOnPlayingVoiceFinished(() =>
+                {
+                    mbrTapDisplayAction = null;
+                    action();
+                });
 
-            // Both paths call action, so a tap right as the voice ends could advance the queue
-            // twice.
+            // Both paths call action; the voice path clears the tap action so it cannot advance
+            // the queue again.
             mbrTapDisplayAction = () =>
                 {
                     // ボイスの停止
