@@ -320,7 +320,7 @@ public class HpScreenWorkGroupWorkResult : HpScreenWorkGroupBase {
 			if (cLvAndEventType != null) {
 				HpDialogImageDescription.SetEventType(cLvAndEventType.eventType,0);
 				HpUIManager.ReqDialog(HpDef.eDIALOGPATHTYPE.IMAGE_DESCRIPTION);
-				mbrKizunaLevelHighest++;
+				mbrKizunaLevelHighest = mbrKizunaLevelTarget;
 			} else {
 				HpDialogWorkGroupKizunaLevelUp.SetKizunaLevel(mbrKizunaLevelTarget);
 				HpUIManager.ReqDialog(HpDef.eDIALOGPATHTYPE.WORK_KIZUNA_LEVEL_UP);
