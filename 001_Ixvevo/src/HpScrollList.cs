@@ -420,7 +420,7 @@ public class HpScrollList : MonoBehaviour {
             return;
         }
 
-        if (Input.GetMouseButton(0) == true)
+        if (Input.GetMouseButton(0) == true || mbrMainGroup == null)
         {
             return;
         }
@@ -491,7 +491,7 @@ public class HpScrollList : MonoBehaviour {
             float fItemAreaWidth = svItemAreaWH.x - svScrollRectWH.x;
 
             // Out of bound
-            if (TargetPos.x + svScrollRectWH.x > -svScrollRectWH.x)
+            if (TargetPos.x + svScrollRectWH.x > svScrollRectWH.x)
             {
                 return;
             }
