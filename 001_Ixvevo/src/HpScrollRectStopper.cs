@@ -54,9 +54,10 @@ public class HpScrollRectStopper : MonoBehaviour {
 	}
 
 	void RegistPopUpEndEvent( HpDialog dialog ) {
-		// s_TargetDialog is only read here, so every stopper registers again and sets the flag
-		// back to false.
+		// s_TargetDialog records the registered dialog, so a stopper for the same dialog neither
+		// registers again nor sets the flag back to false.
 		if ( s_TargetDialog != dialog ) {
+			s_TargetDialog = dialog;
 			s_PopUpEnd = false;
 			dialog.SetOnPopUpEnd( () => {
 				s_PopUpEnd = true;
