@@ -63,7 +63,7 @@ public struct HpSecureInt : IFormattable, IEquatable<HpSecureInt>
 		{
 			Encrypt(0);
 			mbrFakeValue	= 0;
-			mbrIsInited		= false;
+			mbrIsInited		= true;
 			return 0;
 		}
 		
