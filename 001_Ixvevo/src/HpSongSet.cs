@@ -145,7 +145,7 @@ public class HpSongSet
 
 		// The list holds raw difficulty values, compared against the enum's integer value.
 		foreach ( int pDifficulty in pCampaignTargetDifficultyList ) {
-			if ( pDifficulty == (int)pPlayType.GetDifficulty() ) {
+			if ( pPlayType != null && pDifficulty == (int)pPlayType.GetDifficulty() ) {
 				return true;
 			}
 		}
