@@ -230,8 +230,8 @@ public class HpSwitchList : MonoBehaviour
 			// Throws KeyNotFoundException for an index outside the prefab list.
 			aSwitchItem = this.mbrCachedGameObjectDic[sIndex];
 		}else{		
-			// With caching off, a new copy is made on every switch and the previous one is only
-			// deactivated.
+			// With caching off, a new copy is made on every switch; SwitchScreen destroys the
+			// previous one.
 			aSwitchItem = this.CreateScreen(sIndex);
 		}
 		this.mbrCurrentItem = aSwitchItem.GetComponent<HpSwitchListItem>();
@@ -421,6 +421,9 @@ public class HpSwitchList : MonoBehaviour
 				// mbrCurrentItem is still the old item here, so the item's switch-out end event
 				// goes to the screen that is leaving.
 				this.FireSwitchOutEndEvent();
+				if (!this.isObjectCacheEnabled) {
+					GameObject.DestroyImmediate(this.mbrCurrentItem.gameObject);
+				}
 
 				// 切り替え完了まで再度押下不可取り消し
 				HpUIManager.I.InternalSetEnableBackkey(true);
