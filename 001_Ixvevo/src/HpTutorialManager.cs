@@ -122,8 +122,8 @@ public class HpTutorialManager : MonoBehaviour
 		case eTUTORIAL.SP_LESSON:
 		case eTUTORIAL.SP_LESSON_SECOND:
 			var cardId = GetFirstScoutIdolCardId();
-			// First throws if the stored first-scout card is not among the user's cards.
-			var userCard = HpUserData.GetUserCards().cards.First(card => card.cardId == cardId);//!! ここでは古いデータが渡ってくるよ
+			// The user's first card is used if the stored first-scout card is not among the user's cards.
+			var userCard = HpUserData.GetUserCards().cards.FirstOrDefault(card => card.cardId == cardId) ?? HpUserData.GetUserCards().cards.First();//!! ここでは古いデータが渡ってくるよ
 			HpScreenSpecialLesson.SetInputParam(userCard);
 
 			return HpDef.eSCREENPATHTYPE.SPECIAL_LESSON;
