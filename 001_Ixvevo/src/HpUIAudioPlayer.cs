@@ -571,10 +571,18 @@ public class HpUIAudioPlayer : MonoBehaviour
 	public static void PlayBgmAfterLoading( eBGM_TYPE eType, string pScreenName, int sCueId, bool bIsLoop = false, long lStartMs = 0, float fFadeIn = c_CHANGE_FADEOUT_TIME )
 	{
 		// The cue is queued only from the load callback, so PLAY looks up a sheet that is already
-		// loaded. RequestBgm sets mbrRequestBgmType right away, though, before the load finishes.
+		// loaded. The type is set together with the cue, and kept as before until the load finishes.
+		eBGM_TYPE ePrevType = I.mbrRequestBgmType;
+		bool bLoaded = false;
 		RequestBgm( eType, () => {
+			bLoaded = true;
+			I.mbrRequestBgmType = eType;
 			PlayBgm( sCueId, bIsLoop, lStartMs, fFadeIn );
 		}, pScreenName );
+		if ( !bLoaded )
+		{
+			I.mbrRequestBgmType = ePrevType;
+		}
 	}
 	#endregion
 
