@@ -117,10 +117,9 @@ public class HpUIManager : MonoBehaviour
 		animFadeIn.animKeys[0].tweenTo = new Color( fadeColor.r, fadeColor.g, fadeColor.b, 1.0f );
 
 		animFadeOut.animKeys[0].animDuration = fadeDuration * 0.5f;
-		// Fade out uses the same transparent-to-opaque tween as fade in; the direction comes from
-		// how animFadeOut plays its keys, not from these colors.
-		animFadeOut.animKeys[0].tweenFrom = new Color( fadeColor.r, fadeColor.g, fadeColor.b, 0.0f );
-		animFadeOut.animKeys[0].tweenTo = new Color( fadeColor.r, fadeColor.g, fadeColor.b, 1.0f );
+		// Fade out tweens from opaque back to transparent, the reverse of fade in.
+		animFadeOut.animKeys[0].tweenFrom = new Color( fadeColor.r, fadeColor.g, fadeColor.b, 1.0f );
+		animFadeOut.animKeys[0].tweenTo = new Color( fadeColor.r, fadeColor.g, fadeColor.b, 0.0f );
 
 		// 全部終わったらフラグを立てる
 		animFadeIn.SetOnEndAll( delegate()
@@ -787,15 +786,17 @@ public class HpUIManager : MonoBehaviour
 				EnableTopBarrier( true ); // 誤タップ防止用
 
 				// 待ちを開始
-				I.mbrRemainingTime = I.endAnimDelay;
 				I.mbrActionForWait = delegate()
 				{
 					// 待ち完了して、次画面へ
 					I.Internal_ReqScreen( pScreenPath, eLoadType );
 				};
 
-				// Clears any end callback so that only the timed wait starts the transition.
-				animEnd.SetOnEndAll( null );
+				// The timed wait starts once the end animation has finished.
+				animEnd.SetOnEndAll( delegate()
+				{
+					I.mbrRemainingTime = I.endAnimDelay;
+				} );
 				animEnd.PlayAll();
 			}
 			else
