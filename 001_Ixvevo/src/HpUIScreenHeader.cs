@@ -316,7 +316,12 @@ public class HpUIScreenHeader : MonoBehaviour
             if (mbrCacheLpRestSec >= 1800d)
             {
                 // LPを加算する
-                mbrUserDataCommon.lp++;
+                int recoverLp = (int)(mbrCacheLpRestSec / 1800d);
+                if (mbrUserDataCommon.lp + recoverLp > mbrUserDataCommon.lpMax) {
+                    mbrUserDataCommon.lp = mbrUserDataCommon.lpMax;
+                } else {
+                    mbrUserDataCommon.lp += recoverLp;
+                }
 
                 // Sec情報を初期化
                 mbrCacheLpRestSec = 0;
