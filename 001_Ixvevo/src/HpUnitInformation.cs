@@ -216,6 +216,12 @@ public class HpUnitInformation : MonoBehaviour
         // ChangeCurrentDeck rejects the same index, so the UI is refreshed directly in that case.
         if (this.mbrCurrentIndex == this.mbrInputParam.sInitialDeckIndex) {
             this.UpdateDeckInformationUI();
+        } else if (!this.IsUpdatable()) {
+            // 動いている最中でも初期indexへ直接切り替える
+            bool bDoLeftScroll = this.mbrInputParam.sInitialDeckIndex > this.mbrCurrentIndex;
+            this.mbrCurrentIndex = this.mbrInputParam.sInitialDeckIndex;
+            this.UpdateDeckInformationUI();
+            this.inertList.GoToIndex(bDoLeftScroll, this.mbrCurrentIndex);
         } else {
             // 視点変更
             this.ChangeCurrentDeck(this.mbrInputParam.sInitialDeckIndex);
