@@ -575,7 +575,7 @@ public class HpUserCard
         tmpRetProgress = Mathf.Min(tmpCalcProgress, tmpProgress);
 
         //限界突破で解放されるスペシャルレッスンの進捗
-        if (tmpMenuMaxSP <= tmpMenuResultSP)
+        if (0 < tmpLimitBreakLesson && tmpMenuMaxSP <= tmpMenuResultSP)
         {
             float tmpUnlockMenuRate = tmpMenuResultSP - tmpMenuMaxSP;
             int tmpCalcLimitBreakProgress = Mathf.FloorToInt(HpDef.ToFloor(tmpUnlockMenuRate / tmpLimitBreakLesson, 2) * tmpProgress);
