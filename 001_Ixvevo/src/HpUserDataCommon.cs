@@ -99,13 +99,17 @@ public class HpUserDataCommon : HpUserTableBase
         double restSec = 0.0f;
         long ctime = HpDef.GetCurrentClientTime();
 
-        // Once the full-recovery time has passed, ap stays unchanged here.
+        // Once the full-recovery time has passed, ap is set to apMax here.
         if (ap < apMax && ctime < apFullRecoveryTime)
         {
             double remainingTimeSec = (double) (apFullRecoveryTime - ctime);
             int remainingHealCount = (int) (remainingTimeSec / 180d) + 1;
             restSec = 180d - (remainingTimeSec % 180d);
             ap = apMax - remainingHealCount;
+        }
+        else if (ap < apMax)
+        {
+            ap = apMax;
         }
 
         return restSec;
