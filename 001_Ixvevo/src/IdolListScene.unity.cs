@@ -632,8 +632,8 @@ public class HpScreenIdolList : MonoBehaviour
     private int TutorialSortCompare(HpIdolDataSet a, HpIdolDataSet b, Func<int> cbCompare)
     {
         // IDが一致してるならば0、それ以外ならば1を格納、IDが一致してるならば先頭になるように比較する.
-        int sCompareIndexA = ( a.pUserCard.cardId == HpTutorialManager.GetFirstScoutIdolCardId() ) ? 0 : 1;
-        int sCompareIndexB = ( b.pUserCard.cardId == HpTutorialManager.GetFirstScoutIdolCardId() ) ? 0 : 1;
+        int sCompareIndexA = ( null != a.pUserCard && a.pUserCard.cardId == HpTutorialManager.GetFirstScoutIdolCardId() ) ? 0 : 1;
+        int sCompareIndexB = ( null != b.pUserCard && b.pUserCard.cardId == HpTutorialManager.GetFirstScoutIdolCardId() ) ? 0 : 1;
 
         int sCompare = sCompareIndexA - sCompareIndexB;
 
