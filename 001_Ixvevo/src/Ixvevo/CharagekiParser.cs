@@ -382,7 +382,7 @@ namespace Ixvevo
 				string sl = leftSymbol;
 				if( liSymbol != null )
 				{
-					isNumericL = (liSymbol.varType != VarClass.eVARTYPE.STRING);		// 数値ならtrue
+					isNumericL = (liSymbol.varType != VarClass.eVARTYPE.STRING) && !(liSymbol.varValue is bool);		// 数値ならtrue
 					if( isNumericL )
 					{
 						 // Numeric values go through ToString and double.Parse, so for example int
@@ -391,7 +391,7 @@ namespace Ixvevo
 					}
 					else
 					{
-						sl = (string)liSymbol.varValue ;
+						sl = (liSymbol.varValue is bool) ? ((bool)liSymbol.varValue ? "true" : "false") : (string)liSymbol.varValue ;
 					}
 				}
 				else
@@ -408,7 +408,7 @@ namespace Ixvevo
 				string sr = rightSymbol;
 				if(riSymbol != null)
 				{
-					isNumericR = (riSymbol.varType != VarClass.eVARTYPE.STRING);		// 数値ならtrue
+					isNumericR = (riSymbol.varType != VarClass.eVARTYPE.STRING) && !(riSymbol.varValue is bool);		// 数値ならtrue
 
 					if( isNumericR )
 					{
@@ -416,7 +416,7 @@ namespace Ixvevo
 					}
 					else
 					{
-						sr = (string)riSymbol.varValue ;
+						sr = (riSymbol.varValue is bool) ? ((bool)riSymbol.varValue ? "true" : "false") : (string)riSymbol.varValue ;
 					}
 				}
 				else
