@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace Ixvevo
 {
@@ -34,10 +35,10 @@ namespace Ixvevo
 				}	
 			}
 			
-			// The value must have at least two characters: for name="Al" endIndex is 1 and the
-			// result is "Al", but name="A" gives endIndex 0 and returns false, as does an empty
-			// value.
-			if (startIndex < endIndex && startIndex >= 0 && endIndex >= 0) {
+			// The value must have at least one character: for name="Al" endIndex is 1 and the
+			// result is "Al", name="A" gives endIndex 0 and "A", and an empty value returns
+			// false.
+			if (startIndex <= endIndex && startIndex >= 0 && endIndex >= 0) {
 				result = string.Empty;
 				for(int i=startIndex;i<=endIndex;i++) {
 					result += s[1][i];
@@ -208,8 +209,8 @@ namespace Ixvevo
 		{
 			string formattedText = FormatText(pTextNoQuotes);
 			// Throws FormatException when the text does not parse, including an unresolved
-			// "{N/A}". float.Parse follows the current culture.
-			return float.Parse(formattedText);
+			// "{N/A}". float.Parse uses the invariant culture.
+			return float.Parse(formattedText, CultureInfo.InvariantCulture);
 		}
 		
 		public static int HpFormatVarToInt(string pTextNoQuotes)
