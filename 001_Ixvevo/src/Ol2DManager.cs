@@ -199,9 +199,9 @@ public class Ol2DManager : MonoBehaviour
         // caller.
         if( pEffect2D.pTheEffect != null )
         {
-			// The returned instance is discarded. When bInstantiatePrefab is true, pTheEffect
-			// still refers to the prefab, not to the instantiated copy.
-			_AttachNPrepareFxObject( pEffect2D.pTheEffect, eType, bInstantiatePrefab );
+			// The returned object is stored. When bInstantiatePrefab is true, pTheEffect
+			// then refers to the instantiated copy, not to the prefab.
+			pEffect2D.pTheEffect = _AttachNPrepareFxObject( pEffect2D.pTheEffect, eType, bInstantiatePrefab );
 
 			m_pFxList.Add( pEffect2D );
 		}
