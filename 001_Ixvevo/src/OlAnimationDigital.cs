@@ -103,7 +103,7 @@ public class OlAnimationDigital : MonoBehaviour
 			UpdateClipComponent( m_pTheAnimation.clip );
 		}
 
-		if( m_pTheAnimation.playAutomatically == true )
+		if( m_pActiveClip != null && m_pTheAnimation.playAutomatically == true )
 		{
 			Play();
         }
