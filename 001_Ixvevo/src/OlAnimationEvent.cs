@@ -197,7 +197,7 @@ public class OlAnimationEvent
 						pParams.Add( pEvent.stringParameter );
 					}
 					else
-					if ( pTheInfos[i].ParameterType.IsByRef == true )
+					if ( pTheInfos[i].ParameterType.IsByRef == true || typeof(UnityEngine.Object).IsAssignableFrom( pTheInfos[i].ParameterType ) )
 					{
 						//--	reference
 						pParams.Add( pEvent.objectReferenceParameter );
