@@ -109,9 +109,9 @@ public class OlAssetBundleDef
 			string		pSkelSizeStr	= pMatch.Value;
 			pSkelSizeStr					= pSkelSizeStr.Replace( "p", "." );
 			
-			// float.TryParse uses the current culture, so under a comma-decimal culture "100.5"
-			// may fail and fall back to 1.
-			if( float.TryParse( pSkelSizeStr, out fSkeletonSize ) == false )
+			// float.TryParse uses the invariant culture, so "100.5" reads the same under any
+			// device locale; an unparsable value falls back to 1.
+			if( float.TryParse( pSkelSizeStr, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out fSkeletonSize ) == false )
 			{
 				fSkeletonSize				= 1f;	//--	set back to default
 			}
