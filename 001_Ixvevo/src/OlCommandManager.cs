@@ -206,7 +206,11 @@ public class OlCommandManager : MonoBehaviour
 		// Timelineコマンドを分解
 		string[]	pSplittedCommand	= pSingleLine.Split(new string[]{" "}, 2, System.StringSplitOptions.RemoveEmptyEntries);
 		// Only the first space splits the line, so the rest stays intact for the argument regex; a
-		// line that is blank or only spaces fails here.
+		// line that is blank or only spaces is skipped here.
+		if ( pSplittedCommand.Length == 0 )
+		{
+			return;
+		}
 		pCommand.pCommand	= pSplittedCommand[0];
 
 		// Lines whose name is not registered are dropped silently.
@@ -297,13 +301,13 @@ public class OlCommandManager : MonoBehaviour
 		float fLiveTimeNow	= OmniLiveManager.GetLiveTime();
 		float fLiveTimeRecv	= 0.0f;
 
-		// The reference point is the next pending trigger time, or the last fired one when nothing
-		// is pending; with both lists empty it is 0, and no rewind is detected.
-		if (m_pCommandItems_Sorted.Count > 0) {
-			fLiveTimeRecv	= m_pCommandItems_Sorted[0].fTriggerTime;
-		}
-		else if (m_pCommandItems_Trash.Count > 0) {
+		// The reference point is the last fired trigger time, or the next pending one when nothing
+		// has fired; with both lists empty it is 0, and no rewind is detected.
+		if (m_pCommandItems_Trash.Count > 0) {
 			fLiveTimeRecv	= m_pCommandItems_Trash[m_pCommandItems_Trash.Count-1].fTriggerTime;
+		}
+		else if (m_pCommandItems_Sorted.Count > 0) {
+			fLiveTimeRecv	= m_pCommandItems_Sorted[0].fTriggerTime;
 		}
 
 		// 時間を戻したら
