@@ -136,9 +136,9 @@ public class OlCommandStage : OlCommandBase
 		{
 			if( m_sIndex < pStageControllers.Count )
 			{
-				// Unlike the other stage types, a single light target never receives the override
-				// flag or the elapsed time, so it always tweens from its own start.
-				pStageControllers[m_sIndex].TweenColor( m_Color, m_fDuration, m_bEaseIn, m_fEaseVal, false, 0f );
+				// Like the other stage types, a single light target receives the override flag and
+				// the elapsed time.
+				pStageControllers[m_sIndex].TweenColor( m_Color, m_fDuration, m_bEaseIn, m_fEaseVal, bisOverrideTweenTime, fElapsedTime );
 			}
 		}
 	}
