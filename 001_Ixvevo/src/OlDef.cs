@@ -590,12 +590,17 @@ public class OlDef
 		{
 			// Clears the default clip before removing clips, so it never points at a removed clip.
 			pModel.clip = null;
+			List<AnimationClip> list = new List<AnimationClip>();
 			foreach (AnimationState item in pModel)
 			{
-				if (item.clip != null)
+				if (item.clip != null && !list.Contains(item.clip))
 				{
-					pModel.RemoveClip(item.clip);
+					list.Add(item.clip);
 				}
+			}
+			for (int i = 0; i < list.Count; i++)
+			{
+				pModel.RemoveClip(list[i]);
 			}
 			pModel.AddClip(pTheClip, pTheClip.name);
 			pModel.clip = pTheClip;
