@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 //---------------------------------
@@ -43,7 +44,7 @@ public class OlKizunaTxt
     public bool bHideStage;
 
     // Path to actual const resource files
-    public string pPath_SeAcb;
+    public string pPath_SeAcb = string.Empty;
     public string pPath_CamAnim = string.Empty;
     public float fCamPers = 60f;
     public string pCamBoneName = "BoneCamera";
@@ -100,11 +101,11 @@ public class OlKizunaTxt
 
     static string Vector3ToString(Vector3 vVec)
     {
-        // ToString uses the current culture, so a comma decimal separator would break the
+        // ToString uses the invariant culture, so a comma decimal separator cannot break the
         // comma-separated vector.
-        return vVec.x.ToString() + c_VEC_SEPARATOR +
-               vVec.y.ToString() + c_VEC_SEPARATOR +
-               vVec.z.ToString();
+        return vVec.x.ToString(CultureInfo.InvariantCulture) + c_VEC_SEPARATOR +
+               vVec.y.ToString(CultureInfo.InvariantCulture) + c_VEC_SEPARATOR +
+               vVec.z.ToString(CultureInfo.InvariantCulture);
     }
 
     static string Vector2ToString(Vector2 vVec)
@@ -120,9 +121,9 @@ public class OlKizunaTxt
         string[] pSeparated = pStr.Split(new string[] { c_VEC_SEPARATOR }, StringSplitOptions.RemoveEmptyEntries);
         if (pSeparated.Length >= 3)
         {
-            float fX = float.Parse(pSeparated[0]);
-            float fY = float.Parse(pSeparated[1]);
-            float fZ = float.Parse(pSeparated[2]);
+            float fX = float.Parse(pSeparated[0], CultureInfo.InvariantCulture);
+            float fY = float.Parse(pSeparated[1], CultureInfo.InvariantCulture);
+            float fZ = float.Parse(pSeparated[2], CultureInfo.InvariantCulture);
             return new Vector3(fX, fY, fZ);
         }
 
@@ -143,10 +144,10 @@ public class OlKizunaTxt
     {
         List<string> pStringList = new List<string>();
 
-        pStringList.Add(fDuration.ToString());
+        pStringList.Add(fDuration.ToString(CultureInfo.InvariantCulture));
         pStringList.Add(bHideStage.ToString());
         pStringList.Add(pPath_CamAnim);
-        pStringList.Add(fCamPers.ToString());
+        pStringList.Add(fCamPers.ToString(CultureInfo.InvariantCulture));
         pStringList.Add(pCamBoneName);
 
         pStringList.Add(pChara_Pos.Count.ToString());
@@ -178,7 +179,7 @@ public class OlKizunaTxt
 
         pStringList.Add(pSerif.pAnimPath);
         pStringList.Add(pSerif.pSerifObjName);
-        pStringList.Add(pSerif.fDelay.ToString());
+        pStringList.Add(pSerif.fDelay.ToString(CultureInfo.InvariantCulture));
 
         pStringList.Add(pPath_TexForBG2D.ToString());
         pStringList.Add(pPath_Fx2D.ToString());
@@ -243,11 +244,11 @@ public class OlKizunaTxt
             }
         }
 
-        fDuration = float.Parse(pStringsFromByteArray[sIdx++]);
+        fDuration = float.Parse(pStringsFromByteArray[sIdx++], CultureInfo.InvariantCulture);
         // bool.ToString writes "True"/"False", and bool.Parse accepts them regardless of case.
         bHideStage = bool.Parse(pStringsFromByteArray[sIdx++]);
         pPath_CamAnim = pStringsFromByteArray[sIdx++];
-        fCamPers = float.Parse(pStringsFromByteArray[sIdx++]);
+        fCamPers = float.Parse(pStringsFromByteArray[sIdx++], CultureInfo.InvariantCulture);
         pCamBoneName = pStringsFromByteArray[sIdx++];
 
         int sCharaCount = int.Parse(pStringsFromByteArray[sIdx++]);
@@ -285,7 +286,7 @@ public class OlKizunaTxt
 
         pSerif.pAnimPath = pStringsFromByteArray[sIdx++];
         pSerif.pSerifObjName = pStringsFromByteArray[sIdx++];
-        pSerif.fDelay = float.Parse(pStringsFromByteArray[sIdx++]);
+        pSerif.fDelay = float.Parse(pStringsFromByteArray[sIdx++], CultureInfo.InvariantCulture);
 
         pPath_TexForBG2D = pStringsFromByteArray[sIdx++];
         pPath_Fx2D = pStringsFromByteArray[sIdx++];
