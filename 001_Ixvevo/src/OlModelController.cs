@@ -276,7 +276,11 @@ public class OlModelController : MonoBehaviour
     /// </summary>
     private void _ForceUpdateClothSimulation()
     {
-        // Throws if no Animation component was found in Init, since m_pAnimation stays null then.
+        // Skipped if no Animation component was found in Init, since m_pAnimation stays null then.
+        if (m_pAnimation == null)
+        {
+            return;
+        }
         m_pAnimation.ForceUpdateAnim();
 
         for (int i = 0; i < m_pClothManagers.Count; i++)
