@@ -318,7 +318,7 @@ public class OlPerformanceCut : MonoBehaviour
 
 		// Facial clips are applied only when there is exactly one entry per object. null entries
 		// skip that object, and any count mismatch skips them all.
-		if (pFacialClips.Count == m_pObjAnims.Count)
+		if (pFacialClips != null && pFacialClips.Count == m_pObjAnims.Count)
 		{
 			for (int ii=0; ii < pFacialClips.Count; ii++)
 			{
