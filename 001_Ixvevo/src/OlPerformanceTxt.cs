@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Text;
 using UnityEngine;
@@ -80,11 +81,11 @@ public class OlPerformanceTxt
 			}
 			else if (pos == 2)
 			{
-				perfTxt.fDuration = Convert.ToSingle(line);
+				perfTxt.fDuration = Convert.ToSingle(line, CultureInfo.InvariantCulture);
 			}
 			else if (pos == 3)
 			{
-				perfTxt.fCamPers = Convert.ToSingle(line);
+				perfTxt.fCamPers = Convert.ToSingle(line, CultureInfo.InvariantCulture);
 			}
 			else if (pos == 4)
 			{
@@ -172,7 +173,7 @@ public class OlPerformanceTxt
 			}
 			else if (pos == posBegin+4)
 			{
-				perfTxt.fCamOffsetHeightScale = Convert.ToSingle(line);
+				perfTxt.fCamOffsetHeightScale = Convert.ToSingle(line, CultureInfo.InvariantCulture);
 			}
 
 			line = sr.ReadLine();
