@@ -108,7 +108,7 @@ public class OlStageControllerCyalume : OlStageControllerBase
 		// With zero duration the override colour is applied at once, so the first frame already
 		// shows it.
 		if( true == m_bOverrideColor )
-			TweenColor( m_ColorToOverride, 0.0f, false, 0.0f );
+			TweenColor( Color.white, 0.0f, false, 0.0f );
 	}
 
 
@@ -155,7 +155,7 @@ public class OlStageControllerCyalume : OlStageControllerBase
 	void _OverrideCyalumeColor( ref Vector4 vInOutColSrc, ref Vector4 vInOutColDst )
 	{
 		// RGB is replaced on both ends, so only alpha still animates. Alpha is scaled: override
-		// alpha 0.5 and source alpha 1 give 0.5.
+		// alpha 0.5 and destination alpha 1 give 0.5.
 		if( true == m_bOverrideColor )
 		{
 			Vector4		vOver		=	OlDef.ColorToVec4( m_ColorToOverride );
@@ -171,7 +171,7 @@ public class OlStageControllerCyalume : OlStageControllerBase
 			vInOutColDst.z		=	vOver.z;
 
 			//
-			vInOutColSrc.w		*=	vOver.w;
+			// Source alpha comes from m_ColorNow, which already carries the override alpha.
 			vInOutColDst.w		*=	vOver.w;
 		}
 	}
