@@ -52,7 +52,7 @@ public class OlUtility
 
 		foreach( PropertyInfo prop in propInfo )
 		{
-			if( true == prop.CanWrite )
+			if( true == prop.CanWrite && 0 == prop.GetIndexParameters().Length )
 			{
 				//
 				if( true == prop.PropertyType.IsValueType || true == prop.PropertyType.IsEnum || true == prop.PropertyType.Equals(typeof(System.String)))
@@ -88,7 +88,7 @@ public class OlUtility
 
 		foreach( PropertyInfo prop in propInfo )
 		{
-			if( true == prop.CanWrite )
+			if( true == prop.CanWrite && 0 == prop.GetIndexParameters().Length )
 			{
 				//
 				if( true == prop.PropertyType.IsValueType || true == prop.PropertyType.IsEnum || true == prop.PropertyType.Equals(typeof(System.String)))
