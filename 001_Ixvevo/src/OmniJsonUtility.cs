@@ -129,13 +129,11 @@ public class OmniJsonUtility
                         _Dict2Class(valueList[i] as Dictionary<string, object>, ref elemobj);
                         list.SetValue(elemobj, i);
                     }
-                    //If the type is an array, then call _DeserializeField on it passing the array list[i] as the list to fill
-                    //and create a temporary object of type list[i] then assign list[i] to it to act as the deserialization target
+                    //If the type is an array, then deserialize it into the element type through a temporary holder object
+                    //and insert the result
                     else
                     {
-                        object elemobj = Activator.CreateInstance(valueList[i].GetType());
-                        _DeserializeField(field, elemobj, valueList[i]);
-                        list.SetValue(elemobj, i);
+                        list.SetValue(_DeserializeElement(elem, valueList[i]), i);
                     }
                 }
                 //Set the field to the new list
@@ -174,17 +172,35 @@ public class OmniJsonUtility
                     _Dict2Class(valueList[i] as Dictionary<string, object>, ref dictobj);
                     list1.Add(dictobj);
                 }
-                //If the type is an array, then call _DeserializeField on it passing the array list[i] as the list to fill
-                //and create a temporary object of type list[i] then assign list[i] to it to act as the deserialization target
+                //If the type is an array, then deserialize it into the element type through a temporary holder object
+                //and insert the result
                 else
                 {
-                    object elemobj = Activator.CreateInstance(valueList[i].GetType());
-                    _DeserializeField(field, elemobj, valueList[i]);
-                    list1.Add(elemobj);
+                    list1.Add(_DeserializeElement(generic, valueList[i]));
                 }
             }
             field.SetValue(pOutTarget, list1);
         } while (false);
+    }
+
+    /// <summary>
+    /// Holds a single value so that a list element can be deserialized through a field
+    /// </summary>
+    private class _ElementHolder<T>
+    {
+        public T Value;
+    }
+
+    /// <summary>
+    /// Deserializes a single list element into the given element type
+    /// </summary>
+    private static object _DeserializeElement(Type elemType, object value)
+    {
+        Type holderType = typeof(_ElementHolder<>).MakeGenericType(elemType);
+        object holder = Activator.CreateInstance(holderType);
+        FieldInfo valueField = holderType.GetField("Value");
+        _DeserializeField(valueField, holder, value);
+        return valueField.GetValue(holder);
     }
 
     /// <summary>
