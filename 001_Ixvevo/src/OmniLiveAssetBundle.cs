@@ -153,18 +153,21 @@ public class OmniLiveAssetBundle
             sParam.pObjAnim = pObjAnim;
             sParam.pObjSkeletonSize = pObjSkeletonSize;
             sParam.pFacialAnimClip = pFacialAnimClip;
-            // The sound bank supplies exactly one sound-effect key at time 0, using the first cue
-            // in the bank. The bank must load and contain at least one cue.
+            // When the sound bank loads, it supplies exactly one sound-effect key at time 0, using
+            // the first cue in the bank. The bank must contain at least one cue.
             if (pPerformTxt.pPath_AcbFile != string.Empty)
             {
                 TextAsset pAcbText = _LoadTypeByName<TextAsset>(pAssetObjs, pPerformTxt.pPath_AcbFile, true);
-                sParam.pAudioAcb = HpAudioManager.LoadAcbData(pAcbText.name, pAcbText.bytes, string.Empty);
-                OlAudioKey pAudioKey = new OlAudioKey();
-                pAudioKey.eType = OlAudioPlayer.eAUDIOTYPE.SE;
-                pAudioKey.fStartTime = 0.0f;
-                pAudioKey.pCueName = sParam.pAudioAcb.cueNameList[0];
-                sParam.pAudioKeyList = new List<OlAudioKey>();
-                sParam.pAudioKeyList.Add(pAudioKey);
+                if (pAcbText != null)
+                {
+                    sParam.pAudioAcb = HpAudioManager.LoadAcbData(pAcbText.name, pAcbText.bytes, string.Empty);
+                    OlAudioKey pAudioKey = new OlAudioKey();
+                    pAudioKey.eType = OlAudioPlayer.eAUDIOTYPE.SE;
+                    pAudioKey.fStartTime = 0.0f;
+                    pAudioKey.pCueName = sParam.pAudioAcb.cueNameList[0];
+                    sParam.pAudioKeyList = new List<OlAudioKey>();
+                    sParam.pAudioKeyList.Add(pAudioKey);
+                }
             }
             sParam.bCamOffsetEnable = pPerformTxt.bCamOffsetEnable;
             sParam.sCamOffsetObjId = pPerformTxt.sCamOffsetObjId;
