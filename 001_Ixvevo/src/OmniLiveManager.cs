@@ -155,7 +155,7 @@ public class OmniLiveManager : MonoBehaviour
 		// Must run after _UpdatePerformState so the camera sees this frame's perform state;
 		// _ProcessPerformanceMode then compares that state against m_ePerformStatePrev, which it
 		// rewrites at its end.
-		m_pControlCamera.MainUpdate();
+		if(m_pControlCamera != null) m_pControlCamera.MainUpdate();
 		_ProcessPerformanceMode();
 	}
 
@@ -1454,7 +1454,7 @@ public class OmniLiveManager : MonoBehaviour
 		if(m_bIsInitialized == true)
 		{
 			_UpdatePerformState();
-			m_pControlCamera.MainUpdate();
+			if(m_pControlCamera != null) m_pControlCamera.MainUpdate();
 			_ProcessPerformanceMode();
 		}
 	}
