@@ -150,10 +150,10 @@ public class OmniParticleMinMaxCurve  {
     public void FromParticleMinMaxCurve(ParticleSystem.MinMaxCurve pIn) 
     {
         if (pIn.mode == ParticleSystemCurveMode.Constant) {
-            SetConstant(pIn.constantMin);
+            SetConstant(pIn.constant);
         }
         else if (pIn.mode == ParticleSystemCurveMode.Curve) {
-            SetCurve(pIn.curveScalar, pIn.curveMin);
+            SetCurve(pIn.curveScalar, pIn.curve);
         }
         else if (pIn.mode == ParticleSystemCurveMode.TwoConstants) {
             SetConstant(pIn.constantMin, pIn.constantMax);
@@ -162,7 +162,7 @@ public class OmniParticleMinMaxCurve  {
             SetCurve(pIn.curveScalar, pIn.curveMin, pIn.curveMax);
         }
         else {
-            SetConstant(pIn.constantMin);
+            SetConstant(pIn.constant);
         }
     }
 

@@ -19,6 +19,8 @@ namespace UnityEngine
             public ParticleSystemCurveMode mode;
             public float curveScalar, constantMin, constantMax;
             public AnimationCurve curveMin, curveMax;
+            public float constant { get => constantMax; set => constantMax = value; }
+            public AnimationCurve curve { get => curveMax; set => curveMax = value; }
 
             public MinMaxCurve(float constant) : this() { mode = ParticleSystemCurveMode.Constant; constantMin = constantMax = constant; curveScalar = 1f; }
             public MinMaxCurve(float min, float max) : this() { mode = ParticleSystemCurveMode.TwoConstants; constantMin = min; constantMax = max; curveScalar = 1f; }
