@@ -39,7 +39,7 @@ public class OmniParticleModules
 		initialModule.AddStartColor(m_pSystem.startColor);
 		_InitRandom();
 		shape.allowOverride = false;
-		shape.enabled = false;
+		shape.enabled = m_pSystem.shape.enabled;
 		shape.Internal_Init(m_pSystem);
 		ParticleSystem.EmissionModule emission = pParticle.emission;
 		this.emission.enabled = emission.enabled;
