@@ -1136,7 +1136,7 @@ public class OmniRhythmManager : MonoBehaviour
         long lDiff = pN.lKeyOn - pTheModel.lNowSample;
 
         //新規タップがあったか検査
-        bool bNewTapExist = OrDef.TapTypeContains(pNowInputRaw, OrDef.eTAP_INPUT_TYPE.BEGIN);
+        bool bNewTapExist = OrDef.TapTypeContains(pNowInputList, OrDef.eTAP_INPUT_TYPE.BEGIN);
 
         //始点の判定
         OrDef.eNOTE_JUDGE_TYPE eJudgeForStart = _JudgeUtil(lDiff, bNewTapExist);
