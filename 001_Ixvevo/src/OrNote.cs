@@ -162,8 +162,8 @@ public class OrNote {
 	/// 必要なステップ数を返却.
 	/// </summary>
 	public Int32 GetNeedTapCount() {
-		// Both FLICK_UP_DOUBLE and FLICK_LEFT_RIGHT need two touches, while LONG_TRIPLE is not
-		// listed and falls back to one.
+		// Both FLICK_UP_DOUBLE and FLICK_LEFT_RIGHT need two touches, while LONG_TRIPLE needs
+		// three like TRIPLE.
 		Int32 sRet = 1;
 		switch ( eType ) {
 		case OrDef.eNOTE_TYPE.FLICK_UP_DOUBLE:
@@ -173,6 +173,7 @@ public class OrNote {
 			sRet = 2;
 			break;
 		case OrDef.eNOTE_TYPE.TRIPLE:
+		case OrDef.eNOTE_TYPE.LONG_TRIPLE:
 			sRet = 3;
 			break;
 		default:
