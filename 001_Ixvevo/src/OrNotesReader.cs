@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 
 /// <summary>
@@ -304,7 +305,7 @@ public class OrNotesReaderText
                 return false;
             }
 
-            fOutBPM = float.Parse(_ReadAttributeVaule(tStreamReader));
+            fOutBPM = float.Parse(_ReadAttributeVaule(tStreamReader), CultureInfo.InvariantCulture);
 
             sLaneNum = int.Parse(_ReadAttributeVaule(tStreamReader));
 
@@ -458,7 +459,7 @@ public class OrNotesReaderText
                     }
 
                     // A first line of just "BPM" has no second token and throws here.
-                    fOutBPM = float.Parse(tLineSplit[1]);
+                    fOutBPM = float.Parse(tLineSplit[1], CultureInfo.InvariantCulture);
                 }
                 else if(i == 6)
                 {
