@@ -79,7 +79,7 @@ public class OrNotesTraceLine : MonoBehaviour {
           long lSampleNow = lLineBegin + (long)((sID * (lLineEnd - lLineBegin)) / (float)(sDivide));
 
           // 終端補正
-          if ((sDivide - 1) == sID) {
+          if (sDivide == sID) {
             lSampleNow--;
           }
 
