@@ -359,7 +359,7 @@ public class OrNotesTraceSpline : OrNotesTraceBase {
 		lSegmentLength = null;
 
 		// 各セグメントに該当するXの範囲を求める
-		float fRate = 1.0f / (float)(pSplinePoints.Count);
+		float fRate = 1.0f / (float)(pSplinePoints.Count - 1);
     fYPluseTotal = 0.0f;
     fYPluseNext = 0.0f;
     for (int i = 0; i < (pSplinePoints.Count-1); i++) {
