@@ -69,15 +69,15 @@ public class OrTapInput
                 m_pTapPosPrev[tTouch.fingerId] = tNowMousePos;
             }
 
-            // A touch inside the pause button ends processing for this and all later touches this
-            // frame. Their previous positions are not updated.
+            // A touch inside the pause button is skipped for this frame, and later touches are
+            // still processed. Its previous position is not updated.
             if (null != pPauseButton)
             {
                 Vector3 tPauseLocalPos;
                 tPauseLocalPos = pPauseButton.transform.InverseTransformPoint(tNowMousePos);
                 if (((RectTransform)pPauseButton.transform).rect.Contains(tPauseLocalPos))
                 {
-                    break;
+                    continue;
                 }
             }
 
