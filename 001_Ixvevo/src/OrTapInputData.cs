@@ -122,7 +122,7 @@ public class OrTapInputData
                 // フリックしているならフリック先のレーンを調べる
                 Vector3 vFlickEnd = vTapPosDown + this.vFlickVec;
                 int iLaneIndex_From = iLaneIndex;
-                int iLaneIndex_To = 0;
+                int iLaneIndex_To = (pLaneLeftAndRight.Count > 0 && vFlickEnd.x > pLaneLeftAndRight[pLaneLeftAndRight.Count - 1].y) ? sLaneNum - 1 : 0;
                 for (int i = 0; i < pLaneLeftAndRight.Count; i++)
                 {
                     if (vFlickEnd.x >= pLaneLeftAndRight[i].x)
@@ -135,8 +135,8 @@ public class OrTapInputData
                         }
                     }
                 }
-                // A flick ending off-screen to the right still finds no lane, leaves the index at
-                // 0, and so covers lanes back to 0.
+                // A flick ending past the last lane's right edge targets the last lane; one ending
+                // to the left of every lane leaves the index at 0.
                 iLaneIndex_To = Mathf.Clamp(iLaneIndex_To, 0, sLaneNum - 1);
 
                 // レーンIDは始点と終点の間のレーンを追加
