@@ -217,8 +217,9 @@ public class OrVisualizedLongNote : Graphic
 
     protected override void OnPopulateMesh( VertexHelper pVh )
     {
-        // With fewer than two points nothing is cleared or added, so the earlier mesh contents are
-        // left as they were.
+        // With fewer than two points nothing is added, so the mesh is left empty.
+        pVh.Clear();
+
         if ( 2 <= pPoints.Count )
         {
             Color pColor = color;
