@@ -127,6 +127,8 @@ public class OrVisualizedLongNoteOutline : Graphic
 
     protected override void OnPopulateMesh( VertexHelper pVh )
     {
+        pVh.Clear();
+
         if ( 2 <= pPoints.Count )
         {
             Color pColor = color;
