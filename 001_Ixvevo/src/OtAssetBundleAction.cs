@@ -311,8 +311,8 @@ public class OtAssetBundleHandler
                 {
                     if(tblCharaIds[j] == iCharaId_LOOK)
                     {
-                        // Index is the position in pAssetName_CHARA; it matches positions in
-                        // tex_CHARA only when no entry of pAssets_CHARA was null and skipped.
+                        // Index is the position in pAssetName_CHARA; the caller leaves out names of
+                        // null packages, so it matches positions in tex_CHARA.
                         pOutput.Add(j); // add with the index in the asset bundle list
                         break;
                     }
@@ -393,7 +393,19 @@ public class OtAssetBundleHandler
         if(pParam_KIZUNA != null)
         {
             // match the character ids
-            List<int> tblKizunaIndex = _ProcessCharaListId_KIZUNA(pParam_KIZUNA, pAssetName_CHARA);
+            List<string> tblName_VALID = new List<string>();
+
+            for(int i = 0; i < pAssetName_CHARA.Count; i++)
+            {
+                if(pAssets_CHARA[i] == null)
+                {
+                    continue;
+                }
+
+                tblName_VALID.Add(pAssetName_CHARA[i]);
+            }
+
+            List<int> tblKizunaIndex = _ProcessCharaListId_KIZUNA(pParam_KIZUNA, tblName_VALID);
 
             // Fewer than two matched performers leaves both kizuna indices at their defaults.
             if(tblKizunaIndex.Count >= 2)
