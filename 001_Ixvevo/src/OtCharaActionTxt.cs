@@ -72,20 +72,20 @@ public class OtCharaActionTxt
 		string[] pSplit	= pStr.Split( new string[] { "," }, System.StringSplitOptions.RemoveEmptyEntries );
 		if( pSplit.Length >= 2 )
 		{
-			vResult.x	= float.Parse( pSplit[ 0 ] );
-			vResult.y	= float.Parse( pSplit[ 1 ] );
+			vResult.x	= float.Parse( pSplit[ 0 ], System.Globalization.CultureInfo.InvariantCulture );
+			vResult.y	= float.Parse( pSplit[ 1 ], System.Globalization.CultureInfo.InvariantCulture );
 		}
 		return vResult;
 	}
 
 
 	/// <summary>
-	/// The x,y pair uses a comma, so a culture whose decimal separator is a comma would break
-	/// _DecodeVector2.
+	/// The x,y pair uses a comma, so the values are written with the invariant culture to keep
+	/// _DecodeVector2 working.
 	/// </summary>
 	private static string _EncodeVector2( Vector2 vVec )
 	{
-		return vVec.x.ToString() + "," + vVec.y.ToString();
+		return vVec.x.ToString( System.Globalization.CultureInfo.InvariantCulture ) + "," + vVec.y.ToString( System.Globalization.CultureInfo.InvariantCulture );
 	}
 	
 	
