@@ -61,6 +61,7 @@ public class ZaldeTixAssetResolverEntry
 		if(!mbrDataExAssetPaths.TryGetValue(characterId, out ret))
 		{
 			// キャラクター追加データアセットは無くてもいい
+			ret = string.Empty;
 		}
 
 		return ret;
