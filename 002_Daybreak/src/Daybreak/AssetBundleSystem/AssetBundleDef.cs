@@ -170,7 +170,7 @@ namespace Daybreak.AssetBundleSystem
                 }
                 case RuntimePlatform.WindowsPlayer:
                 case RuntimePlatform.OSXPlayer: {
-                    return Application.dataPath + "/StreamingAssets/" + assetbundlePath;
+                    return Application.streamingAssetsPath + "/" + assetbundlePath;
                 }
                 default:
                     // Other platforms, WebGL among them, have no StreamingAssets location here.
