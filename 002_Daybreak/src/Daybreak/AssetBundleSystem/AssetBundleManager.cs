@@ -336,6 +336,11 @@ namespace Daybreak.AssetBundleSystem {
             }
 
             // Uses the manifest, so it needs a successful manifest load outside Simulation.
+            if (AssetBundleDef.Manifest == null)
+            {
+                assetHandle.Status = AssetBundleLoadStatus.Error;
+                return;
+            }
             var dependencies = AssetBundleDef.Manifest.GetAllDependencies(assetHandle.AssetBundlePath);
             foreach (var dependency in dependencies)
             {
@@ -417,9 +422,9 @@ namespace Daybreak.AssetBundleSystem {
                 }
                 else if (assetHandle.Status == AssetBundleLoadStatus.AssetBundleLoading)
                 {
-                    // This waits on the numeric order of the status enum; Error is negative, so a
-                    // failed download makes the waiter hang.
-                    yield return new WaitUntil(() => assetHandle.Status >= AssetBundleLoadStatus.AssetBundleLoaded);
+                    // This waits on the numeric order of the status enum; Error is negative, so it
+                    // is checked separately to end the wait on a failed download.
+                    yield return new WaitUntil(() => assetHandle.Status >= AssetBundleLoadStatus.AssetBundleLoaded || assetHandle.Status == AssetBundleLoadStatus.Error);
                 }
             }
             else
