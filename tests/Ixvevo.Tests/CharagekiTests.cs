@@ -86,6 +86,18 @@ namespace Ixvevo.Tests
         }
 
         [Fact]
+        public void ABoolVariableComparedInAnIfTakesItsBranch()
+        {
+            Start("label: start", "var bool met = true", "if met == true", "'Met", "else", "'Not met", "endif", "'Bye");
+            Tap();
+            Tap();
+
+            Assert.Equal(new[] { "Met", "Bye" }, Backlog());
+            Assert.Equal(1, ends);
+            Assert.Empty(errors);
+        }
+
+        [Fact]
         public void AnUnknownCommandStopsTheScriptAndReachesTheErrorCallback()
         {
             Start("label: start", "'Before", "noSuchCommand x=1", "'After");
