@@ -119,6 +119,25 @@ namespace Ixvevo.Tests
         }
 
         [Fact]
+        public void AFingerRestingOnThePauseButtonLeavesAnotherFingersTapJudged()
+        {
+            StartLive(Bnt(15));
+            var pause = new GameObject("pauseButton", typeof(RectTransform));
+            ((RectTransform)pause.transform).sizeDelta = new Vector2(100, 100);
+            pause.transform.position = new Vector3(1200, 650, 0);
+            OrRhythmView.I.pPauseButton = pause;
+            Assert.True(Engine.RunUntil(() => Model.lNowSample + Frame >= 15 * Tick - Frame / 2, 1200), "song time stands still");
+            var resting = new Touch { fingerId = 2, position = new Vector2(1200, 650), phase = TouchPhase.Stationary };
+            Input.SetTouches(resting, new Touch { fingerId = 1, position = new Vector2(640, 300), phase = TouchPhase.Began });
+            Engine.Step();
+            Input.SetTouches(resting, new Touch { fingerId = 1, position = new Vector2(640, 300), phase = TouchPhase.Ended });
+            Engine.Step(10);
+
+            Assert.Empty(errors);
+            Assert.Equal(J.PERFECT, Model.pNotes[0][0].eJudgeKeyOff);
+        }
+
+        [Fact]
         public void PauseAndResumeKeepTheSongTime()
         {
             StartLive(Bnt(300));
