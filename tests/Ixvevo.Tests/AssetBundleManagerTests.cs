@@ -101,5 +101,24 @@ namespace Ixvevo.Tests
                 AssetBundleManager.OnNetworkError -= onError;
             }
         }
+
+        [Fact]
+        public void TwoLoadsOfAMissingBundleEachRaiseTheNetworkError()
+        {
+            StartManager();
+            int errors = 0;
+            Action<AssetBundleErrorInfo> onError = e => errors++;
+            AssetBundleManager.OnNetworkError += onError;
+            try
+            {
+                AssetBundleManager.LoadAsync("chara/missing", h => { });
+                AssetBundleManager.LoadAsync("chara/missing", h => { });
+                Assert.True(Engine.RunUntil(() => errors == 2, 600));
+            }
+            finally
+            {
+                AssetBundleManager.OnNetworkError -= onError;
+            }
+        }
     }
 }
