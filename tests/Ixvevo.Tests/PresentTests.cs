@@ -74,5 +74,25 @@ namespace Ixvevo.Tests
             TapWhenShown("DialogStaminaLpRecoveryComplete/okButton");
             WaitFor(() => Ui.TryFind("DialogStaminaLpRecoveryComplete") == null && Ui.InputOpen, "dialog closed");
         }
+
+        /// <summary>A support ticket's name the server refuses (blank) opens the name input again; the ticket stays held.</summary>
+        [Fact]
+        public void ARefusedSupportProducerNameOpensTheNameInputAgainAndKeepsTheTicket()
+        {
+            ToMyPage();
+            int tickets = Held(ServerUser(), "Item", 17000);
+            TapWhenShown("afterStartingOutworkMenuButtons/btnMenu");
+            WaitForScreen("ScreenMenu");
+            TapWhenShown("itemListBtn");
+            WaitForScreen("ScreenItemList");
+            string row = null;
+            WaitFor(() => (row = Enumerable.Range(0, 20).Select(i => "Item-" + i).FirstOrDefault(r => Ui.TryFind(r + "/itemNameText")?.GetComponent<UnityEngine.UI.Text>().text == "Support Ticket")) != null && Ui.InputOpen, "the ticket");
+            TapWhenShown(row + "/useButton");
+            TypeWhenShown("DialogInputSupportProducerName/inputProducerNameField/buttonArea", "   ");
+            TapWhenShown("DialogInputSupportProducerName/confirmButton");
+            TapWhenShown("DialogConfirmSupportProducerName/confirmButton");
+            WaitFor(() => Ui.TryFind("DialogConfirmSupportProducerName") == null && Ui.TryFind("DialogInputSupportProducerName") != null && Ui.InputOpen, "the name input again");
+            Assert.Equal(tickets, Held(ServerUser(), "Item", 17000));
+        }
     }
 }
