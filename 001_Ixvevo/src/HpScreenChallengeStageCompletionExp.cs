@@ -133,8 +133,8 @@ public class HpScreenChallengeStageCompletionExp : MonoBehaviour
         var performanceCharacter = HpScreenChallengeStageResultGroup.I.GetPerformanceCharacter();
         performanceIdolComment.text = s_STAGE_DATA_SET.FindCharacterWord(performanceCharacter.characterId, true);
 
-        string tmp1 = HpLocalizeManager.GetMessage("marathon/challenge_stage_name").message;
-        V_STAGE_NAME.text = string.Format(tmp1, stageType, mbrStageData.stage.level);
+        string stageNameFormat = HpLocalizeManager.GetMessage("marathon/challenge_stage_name").message;
+        V_STAGE_NAME.text = string.Format(stageNameFormat, stageType, mbrStageData.stage.level);
 
         mbrMotivationGauge = HpMotivationGauge.Load(
             motivationGaugeParent);
@@ -150,15 +150,15 @@ public class HpScreenChallengeStageCompletionExp : MonoBehaviour
         mbrMotivationGauge.SetFeatureMotivation(resultMotivation);
         mbrMotivationGauge.Play();
 
-        string tmp2 = HpLocalizeManager.GetMessage("marathon/acquisition_point").message;
-        V_ACQUISITION_POINT.text = string.Format(tmp2, 0);
+        string acquisitionPointFormat = HpLocalizeManager.GetMessage("marathon/acquisition_point").message;
+        V_ACQUISITION_POINT.text = string.Format(acquisitionPointFormat, 0);
         mbrAcquisitionPointValue.sFrom = 0;
         mbrAcquisitionPointValue.sTo = s_STAGE_DATA_SET.resultData.resultInfo.basePoint;
         mbrAcquisitionPointValue.fDuration = mbrAnimTime;
         mbrAcquisitionPointValue.Reset();
 
-        string tmp3 = HpLocalizeManager.GetMessage("marathon/total_point").message;
-        V_TOTAL_POINT.text = string.Format(tmp3, s_STAGE_DATA_SET.totalPoint);
+        string totalPointFormat = HpLocalizeManager.GetMessage("marathon/total_point").message;
+        V_TOTAL_POINT.text = string.Format(totalPointFormat, s_STAGE_DATA_SET.totalPoint);
         mbrTotalPointValue.sFrom = s_STAGE_DATA_SET.totalPoint;
         mbrTotalPointValue.sTo = s_STAGE_DATA_SET.resultData.GetTotalPoint();
         mbrTotalPointValue.fDuration = mbrAnimTime;

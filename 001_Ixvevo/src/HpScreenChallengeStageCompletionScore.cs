@@ -101,11 +101,11 @@ public class HpScreenChallengeStageCompletionScore : MonoBehaviour
 
         focusIdolComment.text = s_STAGE_DATA_SET.FindFocusCardWord(true);
 
-        string tmp1 = HpLocalizeManager.GetMessage("marathon/challenge_stage_name").message;
-        V_STAGE_NAME.text = string.Format(tmp1, stageType, resultStage.stage.level);
+        string stageNameFormat = HpLocalizeManager.GetMessage("marathon/challenge_stage_name").message;
+        V_STAGE_NAME.text = string.Format(stageNameFormat, stageType, resultStage.stage.level);
 
-        string tmp2 = HpLocalizeManager.GetMessage("marathon/audience_recruitment_unit").message;
-        V_SPECTATORS_NUM.text = string.Format(tmp2, 0);
+        string spectatorsFormat = HpLocalizeManager.GetMessage("marathon/audience_recruitment_unit").message;
+        V_SPECTATORS_NUM.text = string.Format(spectatorsFormat, 0);
         mbrSpectatorsValue = new HpFromToValue();
         mbrSpectatorsValue.sFrom = 0;
         mbrSpectatorsValue.sTo = resultStage.stage.acquireCompetitionExp;
@@ -118,14 +118,14 @@ public class HpScreenChallengeStageCompletionScore : MonoBehaviour
         s_STAGE_DATA_SET.InitLevelAndExp(mbrAnimTime);
         liveLevelExpGauge.UpdateGauge(s_STAGE_DATA_SET.GetLevelAndExpCurrentExpRate());
 
-        string tmp3 = HpLocalizeManager.GetMessage("common/percentage").message;
+        string voltageFormat = HpLocalizeManager.GetMessage("common/percentage").message;
         int preVoltage = currentStage.totalScore;
         int afterVoltage = resultStage.totalScore;
         // Voltage is the stage score as a whole percent of requiringScore, rounded toward zero.
         // For example, 750 out of 1000 gives 75. requiringScore must not be zero.
         int iPreVoltage = (int)((float)preVoltage / resultStage.stage.requiringScore * 100.0f);
         int iAfterVoltage = (int)((float)afterVoltage / (float)resultStage.stage.requiringScore * 100.0f);
-        V_VOLTAGE.text = string.Format(tmp3, iPreVoltage);
+        V_VOLTAGE.text = string.Format(voltageFormat, iPreVoltage);
         voltageGauge.UpdateGauge(iPreVoltage / 100.0f );
 
         mbrVoltageValue = new HpFromToValueFloat();
@@ -156,8 +156,8 @@ public class HpScreenChallengeStageCompletionScore : MonoBehaviour
     void ProcessSpectators()
     {
         mbrSpectatorsValue.Progress();
-        string tmp1 = HpLocalizeManager.GetMessage("marathon/audience_recruitment_unit").message;
-        V_SPECTATORS_NUM.text = string.Format(tmp1, mbrSpectatorsValue.sNow);
+        string spectatorsFormat = HpLocalizeManager.GetMessage("marathon/audience_recruitment_unit").message;
+        V_SPECTATORS_NUM.text = string.Format(spectatorsFormat, mbrSpectatorsValue.sNow);
 
         mbrGaugeUpTime += Time.deltaTime;
         if (mbrGaugeUpTime >= c_GAUGE_UP_PLAY_SE_TIME)
@@ -201,9 +201,9 @@ public class HpScreenChallengeStageCompletionScore : MonoBehaviour
     {
         mbrVoltageValue.Progress();
         
-        string tmp3 = HpLocalizeManager.GetMessage("common/percentage").message;
+        string voltageFormat = HpLocalizeManager.GetMessage("common/percentage").message;
         float iVoltage = mbrVoltageValue.fNow / 100.0f;
-        V_VOLTAGE.text = string.Format(tmp3, (int)mbrVoltageValue.fNow);
+        V_VOLTAGE.text = string.Format(voltageFormat, (int)mbrVoltageValue.fNow);
 
 
         mbrGaugeUpTime2 += Time.deltaTime;
@@ -225,8 +225,8 @@ public class HpScreenChallengeStageCompletionScore : MonoBehaviour
     {
         if ( mbrAnimProcess == eANIM_PROCESS.SPECTATORS )
         {
-            string tmp1 = HpLocalizeManager.GetMessage("marathon/audience_recruitment_unit").message;
-            V_SPECTATORS_NUM.text = string.Format(tmp1, mbrSpectatorsValue.sTo);
+            string spectatorsFormat = HpLocalizeManager.GetMessage("marathon/audience_recruitment_unit").message;
+            V_SPECTATORS_NUM.text = string.Format(spectatorsFormat, mbrSpectatorsValue.sTo);
             mbrAnimProcess = eANIM_PROCESS.LIVE_LEVEL;
         }
         else if ( mbrAnimProcess == eANIM_PROCESS.LIVE_LEVEL )
@@ -247,9 +247,9 @@ public class HpScreenChallengeStageCompletionScore : MonoBehaviour
         }
         else if ( mbrAnimProcess == eANIM_PROCESS.VOLTAGE )
         {
-            string tmp3 = HpLocalizeManager.GetMessage("common/percentage").message;
+            string voltageFormat = HpLocalizeManager.GetMessage("common/percentage").message;
             float iVoltage = mbrVoltageValue.fTo / 100.0f;
-            V_VOLTAGE.text = string.Format(tmp3, (int)mbrVoltageValue.fTo);
+            V_VOLTAGE.text = string.Format(voltageFormat, (int)mbrVoltageValue.fTo);
             voltageGauge.UpdateGauge(iVoltage);
             
             mbrAnimProcess = eANIM_PROCESS.END;

@@ -112,27 +112,27 @@ public class HpScreenChallengeStageContinuation : MonoBehaviour
         focusIdolImage.sprite = s_FOCUS_IDOL;
         focusIdolImage.SetNativeSize();
 
-        string tmp1 = HpLocalizeManager.GetMessage("marathon/challenge_stage_name").message;
-        V_STAGE_NAME.text = string.Format(tmp1, stageType, mbrStageData.stage.level);
+        string stageNameFormat = HpLocalizeManager.GetMessage("marathon/challenge_stage_name").message;
+        V_STAGE_NAME.text = string.Format(stageNameFormat, stageType, mbrStageData.stage.level);
 
-        string tmp3 = HpLocalizeManager.GetMessage("common/percentage").message;
+        string voltageFormat = HpLocalizeManager.GetMessage("common/percentage").message;
         int preVoltage = currentStage.totalScore;
         int afterVoltage = mbrStageData.totalScore;
         // Same percent conversion as the score screen: 750 out of 1000 gives 75. requiringScore
         // must not be zero.
         int iPreVoltage = (int)((float)preVoltage / mbrStageData.stage.requiringScore * 100.0f);
         int iAfterVoltage = (int)((float)afterVoltage / (float)mbrStageData.stage.requiringScore * 100.0f);
-        V_VOLTAGE.text = string.Format(tmp3, iPreVoltage);
+        V_VOLTAGE.text = string.Format(voltageFormat, iPreVoltage);
         voltageGauge.UpdateGauge(iPreVoltage / 100.0f );
         mbrVoltageValue.fFrom = iPreVoltage;
         mbrVoltageValue.fTo = Mathf.Min(100, iAfterVoltage);
         mbrVoltageValue.fDuration = mbrAnimTime;
         mbrVoltageValue.Reset();
 
-        string tmp4 = HpLocalizeManager.GetMessage("marathon/challenge_stage_rest_voltage").message;
+        string restVoltageFormat = HpLocalizeManager.GetMessage("marathon/challenge_stage_rest_voltage").message;
         // Remaining voltage is in raw score, not percent, and is not capped. It is negative once
         // the score passes requiringScore.
-        V_REST_VOLTAGE.text = string.Format(tmp4, mbrStageData.stage.requiringScore - preVoltage);
+        V_REST_VOLTAGE.text = string.Format(restVoltageFormat, mbrStageData.stage.requiringScore - preVoltage);
         mbrRestVoltageValue.sFrom = mbrStageData.stage.requiringScore - preVoltage;
         mbrRestVoltageValue.sTo = mbrStageData.stage.requiringScore - afterVoltage;
         mbrRestVoltageValue.fDuration = mbrAnimTime;
@@ -148,9 +148,9 @@ public class HpScreenChallengeStageContinuation : MonoBehaviour
         if ( mbrAnimProcess == eANIM_PROCESS.VOLTAGE )
         {
             mbrVoltageValue.Progress();
-            string tmp3 = HpLocalizeManager.GetMessage("common/percentage").message;
+            string voltageFormat = HpLocalizeManager.GetMessage("common/percentage").message;
             float iVoltage = mbrVoltageValue.fNow / 100.0f;
-            V_VOLTAGE.text = string.Format(tmp3, (int)mbrVoltageValue.fNow);
+            V_VOLTAGE.text = string.Format(voltageFormat, (int)mbrVoltageValue.fNow);
             
 
             mbrGaugeUpTime += Time.deltaTime;
@@ -163,8 +163,8 @@ public class HpScreenChallengeStageContinuation : MonoBehaviour
 
 
             mbrRestVoltageValue.Progress();
-            string tmp4 = HpLocalizeManager.GetMessage("marathon/challenge_stage_rest_voltage").message;
-            V_REST_VOLTAGE.text = string.Format(tmp4, mbrRestVoltageValue.sNow);
+            string restVoltageFormat = HpLocalizeManager.GetMessage("marathon/challenge_stage_rest_voltage").message;
+            V_REST_VOLTAGE.text = string.Format(restVoltageFormat, mbrRestVoltageValue.sNow);
 
             if ( mbrVoltageValue.IsEnd() && mbrRestVoltageValue.IsEnd() )
             {
@@ -189,20 +189,20 @@ public class HpScreenChallengeStageContinuation : MonoBehaviour
         int minutes = 0;
         int seconds = 0;
         HpDef.DevideSecondToMinuteAndSeconds(mbrLimitSeconds, out minutes, out seconds);
-        string tmp1 = HpLocalizeManager.GetMessage("marathon/limit_tile").message;
-        V_LIMIT_TIME.text = string.Format(tmp1, minutes, seconds);
+        string limitTimeFormat = HpLocalizeManager.GetMessage("marathon/limit_tile").message;
+        V_LIMIT_TIME.text = string.Format(limitTimeFormat, minutes, seconds);
     }
 
     void NextProcess()
     {
         if ( mbrAnimProcess == eANIM_PROCESS.VOLTAGE )
         {
-            string tmp3 = HpLocalizeManager.GetMessage("common/percentage").message;
+            string voltageFormat = HpLocalizeManager.GetMessage("common/percentage").message;
             float iVoltage = mbrVoltageValue.fTo / 100.0f;
-            V_VOLTAGE.text = string.Format(tmp3, (int)mbrVoltageValue.fTo);
+            V_VOLTAGE.text = string.Format(voltageFormat, (int)mbrVoltageValue.fTo);
             voltageGauge.UpdateGauge(iVoltage);
-            string tmp4 = HpLocalizeManager.GetMessage("marathon/challenge_stage_rest_voltage").message;
-            V_REST_VOLTAGE.text = string.Format(tmp4, mbrRestVoltageValue.sTo);
+            string restVoltageFormat = HpLocalizeManager.GetMessage("marathon/challenge_stage_rest_voltage").message;
+            V_REST_VOLTAGE.text = string.Format(restVoltageFormat, mbrRestVoltageValue.sTo);
             
             mbrAnimProcess = eANIM_PROCESS.END;
         }
