@@ -126,20 +126,20 @@ public partial class HpDef
 
 	public static bool TryCreateCharagekiParamByQuestId(HpDef.eCHARAGEKI eCharageki, int sQuestId, out HpCharagekiInputParam pCharagekiParam)
 	{
-		int num = -1;
-		int num2 = HpDef.FindDramaIdByQuestId(eCharageki, sQuestId, num);
+		int noDramaId = -1;
+		int dramaId = HpDef.FindDramaIdByQuestId(eCharageki, sQuestId, noDramaId);
 		// -1 is the miss sentinel passed as the default. A real drama id equal to -1 would be read
 		// as not found.
-		if (num2 != num)
+		if (dramaId != noDramaId)
 		{
 			HpCharagekiInputParam hpCharagekiInputParam = new HpCharagekiInputParam();
 			hpCharagekiInputParam.charagekiType = HpScreenCharageki.eCHARAGEKITYPE.DRAMA_ID;
 			hpCharagekiInputParam.characterId = -1;
-			hpCharagekiInputParam.dramaId = num2;
+			hpCharagekiInputParam.dramaId = dramaId;
 			hpCharagekiInputParam.nextScreen = HpDef.eSCREENPATHTYPE.PRODUCE_SELECT;
 			// Indexes the drama master directly. The id was just found in GetMasterDramas, so this
 			// assumes both calls read the same table.
-			hpCharagekiInputParam.hasVoice = HpMasterManager.GetMasterData<HpMasterDrama>()[num2].HasVoice();
+			hpCharagekiInputParam.hasVoice = HpMasterManager.GetMasterData<HpMasterDrama>()[dramaId].HasVoice();
 			hpCharagekiInputParam.disableSkipButton = false;
 			hpCharagekiInputParam.checkIsNew = true;
 			hpCharagekiInputParam.breaktimeInfo = null;
@@ -174,55 +174,55 @@ public partial class HpDef
 
 	public static List<int> FindDramaIdsByMarathonId(int marathonId)
 	{
-		List<int> list = (from q in HpMasterManager.GetMasterData<HpMasterMarathonQuest>().Values
+		List<int> questIds = (from q in HpMasterManager.GetMasterData<HpMasterMarathonQuest>().Values
 		where q.marathonId == marathonId
 		select (int)q.keyId).ToList<int>();
-		List<int> list2 = new List<int>();
-		foreach (int current in list)
+		List<int> dramaIds = new List<int>();
+		foreach (int current in questIds)
 		{
 			if (HpDef.CheckIfQuestHasDrama(current, HpDef.eCHARAGEKI_EVENT.MARATHON_QUEST))
 			{
-				int num = HpDef.FindDramaIdByQuestId(HpDef.eCHARAGEKI.MARATHON_QUEST_BEFORE, current, -1);
+				int beforeDramaId = HpDef.FindDramaIdByQuestId(HpDef.eCHARAGEKI.MARATHON_QUEST_BEFORE, current, -1);
 				// Only positive ids are collected, so both the -1 miss sentinel and an id of 0 are
 				// dropped. A quest may add none, one, or two ids, with before added ahead of
 				// after.
-				if (num > 0)
+				if (beforeDramaId > 0)
 				{
-					list2.Add(num);
+					dramaIds.Add(beforeDramaId);
 				}
-				int num2 = HpDef.FindDramaIdByQuestId(HpDef.eCHARAGEKI.MARATHON_QUEST_AFTER, current, -1);
-				if (num2 > 0)
+				int afterDramaId = HpDef.FindDramaIdByQuestId(HpDef.eCHARAGEKI.MARATHON_QUEST_AFTER, current, -1);
+				if (afterDramaId > 0)
 				{
-					list2.Add(num2);
+					dramaIds.Add(afterDramaId);
 				}
 			}
 		}
-		return list2;
+		return dramaIds;
 	}
 
 	public static List<int> FindDramaIdsByCycleId(int cycleId)
 	{
-		List<int> list = (from q in HpMasterManager.GetMasterData<HpMasterCycleQuest>().Values
+		List<int> questIds = (from q in HpMasterManager.GetMasterData<HpMasterCycleQuest>().Values
 		where q.cycleId == cycleId
 		select (int)q.keyId).ToList<int>();
-		List<int> list2 = new List<int>();
-		foreach (int current in list)
+		List<int> dramaIds = new List<int>();
+		foreach (int current in questIds)
 		{
 			if (HpDef.CheckIfQuestHasDrama(current, HpDef.eCHARAGEKI_EVENT.CYCLE_QUEST))
 			{
-				int num = HpDef.FindDramaIdByQuestId(HpDef.eCHARAGEKI.CYCLE_QUEST_BEFORE, current, -1);
-				if (num > 0)
+				int beforeDramaId = HpDef.FindDramaIdByQuestId(HpDef.eCHARAGEKI.CYCLE_QUEST_BEFORE, current, -1);
+				if (beforeDramaId > 0)
 				{
-					list2.Add(num);
+					dramaIds.Add(beforeDramaId);
 				}
-				int num2 = HpDef.FindDramaIdByQuestId(HpDef.eCHARAGEKI.CYCLE_QUEST_AFTER, current, -1);
-				if (num2 > 0)
+				int afterDramaId = HpDef.FindDramaIdByQuestId(HpDef.eCHARAGEKI.CYCLE_QUEST_AFTER, current, -1);
+				if (afterDramaId > 0)
 				{
-					list2.Add(num2);
+					dramaIds.Add(afterDramaId);
 				}
 			}
 		}
-		return list2;
+		return dramaIds;
 	}
 
 	public static HpMasterLive FindMasterLiveBySongId(int sMasterSongId)
@@ -510,16 +510,16 @@ public partial class HpDef
 		{
 			array[i] = pArray[i];
 		}
-		int num = array.Length;
+		int length = array.Length;
 		for (int j = 0; j < array.Length; j++)
 		{
 			// Fisher-Yates shuffle on a copy: slot j is swapped with a random index in [j, n-1],
 			// since Random.Range(int, int) excludes its upper bound. The input array is never
 			// modified; an empty array returns an empty copy.
-			int num2 = j + UnityEngine.Random.Range(0, num - j);
-			int num3 = array[num2];
-			array[num2] = array[j];
-			array[j] = num3;
+			int swapIndex = j + UnityEngine.Random.Range(0, length - j);
+			int swapped = array[swapIndex];
+			array[swapIndex] = array[j];
+			array[j] = swapped;
 		}
 		return array;
 	}
@@ -651,14 +651,14 @@ public partial class HpDef
 
 	public static bool CheckHitByPercentage(float fPercent)
 	{
-		float num = Mathf.Clamp(fPercent, 0f, 1f);
-		int num2 = 10000;
-		int num3 = UnityEngine.Random.Range(0, num2);
+		float percent = Mathf.Clamp(fPercent, 0f, 1f);
+		int rollRange = 10000;
+		int roll = UnityEngine.Random.Range(0, rollRange);
 		// Hit when a roll in [0, 9999] reaches (1 - p) * 10000. Example: p = 0.25 gives a
 		// threshold of 7500, so rolls 7500..9999 hit, which is 2500 of 10000 outcomes. p is
 		// clamped first, so 0 never hits and 1 always hits.
-		float num4 = (1f - num) * (float)num2;
-		return num3 >= (int)num4;
+		float threshold = (1f - percent) * (float)rollRange;
+		return roll >= (int)threshold;
 	}
 
 	public static bool CheckAccessibleMarathonEvent(int sMarathonsId)
