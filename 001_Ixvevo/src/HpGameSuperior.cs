@@ -34,7 +34,7 @@ public class HpGameSuperior : MonoBehaviour
 
 	public void Start()
 	{
-		Application.targetFrameRate = 30;
+		Application.targetFrameRate = HpDef.c_OUTGAME_FRAME_RATE;
 	}
 
 	public void OnDestroy()

@@ -324,7 +324,7 @@ public class HpLoadingManager : MonoBehaviour
 		I.progressMax = 1.0f;
 		ShowProgress( true );
 		// -1 uses the platform default frame rate while loading; EndLoading sets it back to 30.
-		Application.targetFrameRate = -1;
+		Application.targetFrameRate = HpDef.c_LOADING_FRAME_RATE;
 	}
 
 	/// <summary>
@@ -354,7 +354,7 @@ public class HpLoadingManager : MonoBehaviour
 	
 		I.processUpdate = false;
 		I.callbackLoading = null;
-		Application.targetFrameRate = 30;
+		Application.targetFrameRate = HpDef.c_OUTGAME_FRAME_RATE;
 	}
 
 	/// <summary>

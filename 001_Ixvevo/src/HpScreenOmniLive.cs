@@ -164,7 +164,7 @@ public class HpScreenOmniLive : MonoBehaviour
     public void OnDestroy()
     {
         //フレームレート 開放
-        Application.targetFrameRate = 30;
+        Application.targetFrameRate = HpDef.c_OUTGAME_FRAME_RATE;
 
         //感情絆用　テキスト
         if (s_pTextureKizunaSerif != null)
