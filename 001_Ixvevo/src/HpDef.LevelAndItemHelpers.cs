@@ -927,7 +927,7 @@ public partial class HpDef
 	public static bool ValidateTransferPassword(string pPassword)
 	{
 		// 文字数チェック
-		if (pPassword.Length < 8)
+		if (pPassword.Length < c_TRANSFER_PASSWORD_LENGTH_MIN)
 		{
 			return false;
 		}

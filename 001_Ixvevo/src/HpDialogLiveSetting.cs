@@ -272,9 +272,9 @@ public class HpDialogLiveSetting : MonoBehaviour
         {
             // Restore sets all three volumes to 0.7; if SetVolume fires the change callback, the
             // live volume follows at once.
-            sliderMusic.SetVolume( 0.7f );
-            sliderSound.SetVolume( 0.7f );
-            sliderVoice.SetVolume( 0.7f );
+            sliderMusic.SetVolume( HpDef.c_DEFAULT_BGM_VOLUME );
+            sliderSound.SetVolume( HpDef.c_DEFAULT_SE_VOLUME );
+            sliderVoice.SetVolume( HpDef.c_DEFAULT_VOICE_VOLUME );
             HpDialogCommonWindowBase.Close();
         } );
         HpUIManager.ReqDialog( HpDef.eDIALOGPATHTYPE.MESSAGE_WINDOW_SS );

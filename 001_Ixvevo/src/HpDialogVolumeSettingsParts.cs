@@ -74,9 +74,9 @@ public class HpDialogVolumeSettingsParts : MonoBehaviour
 			{
 				// Setting the sliders is expected to fire their change callbacks, which save the
 				// defaults of 0.7.
-				bgmSlider.SetVolume(0.7f);
-				soundEffectSlider.SetVolume(0.7f);
-				voiceSlider.SetVolume(0.7f);
+				bgmSlider.SetVolume(HpDef.c_DEFAULT_BGM_VOLUME);
+				soundEffectSlider.SetVolume(HpDef.c_DEFAULT_SE_VOLUME);
+				voiceSlider.SetVolume(HpDef.c_DEFAULT_VOICE_VOLUME);
 
 				HpDialogCommonWindowBase.Close();
 			});
