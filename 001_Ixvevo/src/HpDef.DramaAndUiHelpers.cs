@@ -358,7 +358,7 @@ public partial class HpDef
 		byte[] array = new byte[strToConvert.Length / 2];
 		for (int i = 0; i < strToConvert.Length; i += 2)
 		{
-			array[i / 2] = Convert.ToByte(strToConvert.Substring(i, 2), HpDef.c_TRANSFER_PASSWORD_LENGTH_MAX);
+			array[i / 2] = Convert.ToByte(strToConvert.Substring(i, 2), 16);
 		}
 		return array;
 	}
