@@ -657,7 +657,7 @@ public partial class HpDef
 		// Hit when a roll in [0, 9999] reaches (1 - p) * 10000. Example: p = 0.25 gives a
 		// threshold of 7500, so rolls 7500..9999 hit, which is 2500 of 10000 outcomes. p is
 		// clamped first, so 0 never hits and 1 always hits.
-		float threshold = (1f - percent) * (float)rollRange;
+		float threshold = (1f - percent) * rollRange;
 		return roll >= (int)threshold;
 	}
 

@@ -124,7 +124,7 @@ public class HpScreenChallengeStageCompletionScore : MonoBehaviour
         // Voltage is the stage score as a whole percent of requiringScore, rounded toward zero.
         // For example, 750 out of 1000 gives 75. requiringScore must not be zero.
         int iPreVoltage = (int)((float)preVoltage / resultStage.stage.requiringScore * 100.0f);
-        int iAfterVoltage = (int)((float)afterVoltage / (float)resultStage.stage.requiringScore * 100.0f);
+        int iAfterVoltage = (int)((float)afterVoltage / resultStage.stage.requiringScore * 100.0f);
         V_VOLTAGE.text = string.Format(voltageFormat, iPreVoltage);
         voltageGauge.UpdateGauge(iPreVoltage / 100.0f );
 

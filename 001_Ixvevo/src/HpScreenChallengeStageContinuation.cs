@@ -121,7 +121,7 @@ public class HpScreenChallengeStageContinuation : MonoBehaviour
         // Same percent conversion as the score screen: 750 out of 1000 gives 75. requiringScore
         // must not be zero.
         int iPreVoltage = (int)((float)preVoltage / mbrStageData.stage.requiringScore * 100.0f);
-        int iAfterVoltage = (int)((float)afterVoltage / (float)mbrStageData.stage.requiringScore * 100.0f);
+        int iAfterVoltage = (int)((float)afterVoltage / mbrStageData.stage.requiringScore * 100.0f);
         V_VOLTAGE.text = string.Format(voltageFormat, iPreVoltage);
         voltageGauge.UpdateGauge(iPreVoltage / 100.0f );
         mbrVoltageValue.fFrom = iPreVoltage;

@@ -263,7 +263,7 @@ public class HpScreenIdolFileIdolDetailView : MonoBehaviour
 			if (num2 > 0)
 			{
 				this.trustLevelExpText.text = string.Format("{0}/{1}", num, num2);
-				float ratio = (float)num / (float)num2;
+				float ratio = (float)num / num2;
 				this.trustLevelBaseExpGauge.UpdateGauge(ratio);
 			}
 			else
