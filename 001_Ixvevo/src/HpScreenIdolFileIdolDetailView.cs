@@ -225,16 +225,16 @@ public class HpScreenIdolFileIdolDetailView : MonoBehaviour
 	private void SetReleaseRate(int sKizunaReleaseRate, int sIdolMemoryReleaseRate)
 	{
 		// The localized format is expected to take the rate as {0}.
-		string text = HpLocalizeManager.GetMessage("common/percentage").message;
-		string text2 = string.Format(text, sKizunaReleaseRate);
+		string rateFormat = HpLocalizeManager.GetMessage("common/percentage").message;
+		string kizunaReleaseRateText = string.Format(rateFormat, sKizunaReleaseRate);
 		for (int i = 0; i < this.kizunaReleaseRateTexts.Length; i++)
 		{
-			this.kizunaReleaseRateTexts[i].text = text2;
+			this.kizunaReleaseRateTexts[i].text = kizunaReleaseRateText;
 		}
-		string text3 = string.Format(text, sIdolMemoryReleaseRate);
+		string idolMemoryReleaseRateText = string.Format(rateFormat, sIdolMemoryReleaseRate);
 		for (int j = 0; j < this.idolMemoryReleaseRateTexts.Length; j++)
 		{
-			this.idolMemoryReleaseRateTexts[j].text = text3;
+			this.idolMemoryReleaseRateTexts[j].text = idolMemoryReleaseRateText;
 		}
 	}
 
@@ -256,14 +256,14 @@ public class HpScreenIdolFileIdolDetailView : MonoBehaviour
 		if (userCharacter != null)
 		{
 			this.trustLevelText.text = userCharacter.GetTrustLevel().ToString();
-			int num = userCharacter.CalculateCurrentTrustExp();
-			int num2 = userCharacter.CalculateNextTrustLevelExp();
+			int trustExp = userCharacter.CalculateCurrentTrustExp();
+			int nextTrustLevelExp = userCharacter.CalculateNextTrustLevelExp();
 			// A next-level requirement of zero or less is treated as max level. This also avoids
 			// dividing by zero in the ratio.
-			if (num2 > 0)
+			if (nextTrustLevelExp > 0)
 			{
-				this.trustLevelExpText.text = string.Format("{0}/{1}", num, num2);
-				float ratio = (float)num / num2;
+				this.trustLevelExpText.text = string.Format("{0}/{1}", trustExp, nextTrustLevelExp);
+				float ratio = (float)trustExp / nextTrustLevelExp;
 				this.trustLevelBaseExpGauge.UpdateGauge(ratio);
 			}
 			else
