@@ -278,12 +278,12 @@ public class HpScreenLessonTop : MonoBehaviour
 			this.mbrUseProducePoint = 0;
 		}
 		this.textUseProducePoint.text = this.mbrUseProducePoint.ToString();
-		bool flag = this.mbrAddLevelNum >= this.mbrLevelUpperBound;
+		bool bAtUpperBound = this.mbrAddLevelNum >= this.mbrLevelUpperBound;
 		bool bEnabled = this.IsLowerBound();
-		bool flag2 = this.mbrAddLevelNum > this.mbrLevelUpperBound;
-		this.SetButtonEnabled(this.buttonLevelUp, !flag);
+		bool bOverUpperBound = this.mbrAddLevelNum > this.mbrLevelUpperBound;
+		this.SetButtonEnabled(this.buttonLevelUp, !bAtUpperBound);
 		this.SetButtonEnabled(this.buttonLevelDown, !bEnabled);
-		this.SetButtonEnabled(this.buttonLessonStart, !bEnabled && !flag2);
+		this.SetButtonEnabled(this.buttonLessonStart, !bEnabled && !bOverUpperBound);
 	}
 
 	private void CheckButtonHold()

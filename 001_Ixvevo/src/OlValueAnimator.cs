@@ -45,18 +45,18 @@ public class OlValueAnimator
 		if (m_bBeginAnim)
 		{
 			m_fTimeNow += Time.deltaTime;
-			bool flag = false;
+			bool bReachedEnd = false;
 			// Clamps to the duration so the last frame lands exactly on the destination before the
 			// end callback runs.
 			if (m_fTimeNow >= m_fDuration)
 			{
 				m_fTimeNow = m_fDuration;
-				flag = true;
+				bReachedEnd = true;
 			}
-			float num = TweenEase(m_fTimeNow, m_fDuration, m_fEaseVal, m_eEaseType);
+			float fEased = TweenEase(m_fTimeNow, m_fDuration, m_fEaseVal, m_eEaseType);
 			Vector4 vector = m_vDstVec - m_vSrcVec;
-			m_vResultVec = m_vSrcVec + num * vector;
-			if (flag)
+			m_vResultVec = m_vSrcVec + fEased * vector;
+			if (bReachedEnd)
 			{
 				EndAnim();
 			}
@@ -71,22 +71,22 @@ public class OlValueAnimator
 		}
 		// Exponents below 1 are raised to 1 (linear). For example, EASE_OUT with 4 at half time
 		// gives 1 - 0.5^4 = 0.9375.
-		float num = Mathf.Max(1f, fEase);
-		float num2 = Mathf.Min(fTimeNow, fTimeDuration);
+		float fExponent = Mathf.Max(1f, fEase);
+		float fTime = Mathf.Min(fTimeNow, fTimeDuration);
 		if (eType == eEASETYPE.EASE_IN)
 		{
-			return Mathf.Pow(num2 / fTimeDuration, num);
+			return Mathf.Pow(fTime / fTimeDuration, fExponent);
 		}
 		if (eType == eEASETYPE.LINEAR)
 		{
-			return num2 / fTimeDuration;
+			return fTime / fTimeDuration;
 		}
 		if (eType == eEASETYPE.EASE_IN_OUT)
 		{
-			float t = num2 / fTimeDuration;
-			return (t < 0.5f) ? 0.5f * Mathf.Pow(2f * t, num) : 1f - 0.5f * Mathf.Pow(2f - 2f * t, num);
+			float t = fTime / fTimeDuration;
+			return (t < 0.5f) ? 0.5f * Mathf.Pow(2f * t, fExponent) : 1f - 0.5f * Mathf.Pow(2f - 2f * t, fExponent);
 		}
-		return 1f - Mathf.Pow(1f - num2 / fTimeDuration, num);
+		return 1f - Mathf.Pow(1f - fTime / fTimeDuration, fExponent);
 	}
 
 	private void EndAnim()
