@@ -16,40 +16,39 @@ public partial class HpDef
 
 	public static string ConvertCharagekiTypeToString(HpDef.eCHARAGEKI eCharageki)
 	{
-		HpDef.eCHARAGEKI eCHARAGEKI = eCharageki;
-		if (eCHARAGEKI == HpDef.eCHARAGEKI.MAIN_QUEST_BEFORE)
+		if (eCharageki == HpDef.eCHARAGEKI.MAIN_QUEST_BEFORE)
 		{
 			return "Drama::Main::Quest::Before";
 		}
-		if (eCHARAGEKI == HpDef.eCHARAGEKI.MAIN_QUEST_AFTER)
+		if (eCharageki == HpDef.eCHARAGEKI.MAIN_QUEST_AFTER)
 		{
 			return "Drama::Main::Quest::After";
 		}
-		if (eCHARAGEKI == HpDef.eCHARAGEKI.MARATHON_QUEST_BEFORE)
+		if (eCharageki == HpDef.eCHARAGEKI.MARATHON_QUEST_BEFORE)
 		{
 			return "Drama::Marathon::Quest::Before";
 		}
-		if (eCHARAGEKI == HpDef.eCHARAGEKI.MARATHON_QUEST_AFTER)
+		if (eCharageki == HpDef.eCHARAGEKI.MARATHON_QUEST_AFTER)
 		{
 			return "Drama::Marathon::Quest::After";
 		}
-		if (eCHARAGEKI == HpDef.eCHARAGEKI.CYCLE_QUEST_BEFORE)
+		if (eCharageki == HpDef.eCHARAGEKI.CYCLE_QUEST_BEFORE)
 		{
 			return "Drama::Cycle::Quest::Before";
 		}
-		if (eCHARAGEKI == HpDef.eCHARAGEKI.CYCLE_QUEST_AFTER)
+		if (eCharageki == HpDef.eCHARAGEKI.CYCLE_QUEST_AFTER)
 		{
 			return "Drama::Cycle::Quest::After";
 		}
-		if (eCHARAGEKI == HpDef.eCHARAGEKI.LOGIN_EVENT)
+		if (eCharageki == HpDef.eCHARAGEKI.LOGIN_EVENT)
 		{
 			return "Drama::LoginEvent";
 		}
-		if (eCHARAGEKI == HpDef.eCHARAGEKI.ITEM_EVENT)
+		if (eCharageki == HpDef.eCHARAGEKI.ITEM_EVENT)
 		{
 			return "Drama::ItemEvent";
 		}
-		if (eCHARAGEKI == HpDef.eCHARAGEKI.NORMAL_DRAMA)
+		if (eCharageki == HpDef.eCHARAGEKI.NORMAL_DRAMA)
 		{
 			return "Drama::NormalEvent";
 		}
@@ -58,28 +57,27 @@ public partial class HpDef
 
 	public static string ConvertCharagekiEventTypeToString(HpDef.eCHARAGEKI_EVENT eEvent)
 	{
-		HpDef.eCHARAGEKI_EVENT eCHARAGEKI_EVENT = eEvent;
-		if (eCHARAGEKI_EVENT == HpDef.eCHARAGEKI_EVENT.MAIN_QUEST)
+		if (eEvent == HpDef.eCHARAGEKI_EVENT.MAIN_QUEST)
 		{
 			return "Main::Quest";
 		}
-		if (eCHARAGEKI_EVENT == HpDef.eCHARAGEKI_EVENT.MARATHON_QUEST)
+		if (eEvent == HpDef.eCHARAGEKI_EVENT.MARATHON_QUEST)
 		{
 			return "Marathon::Quest";
 		}
-		if (eCHARAGEKI_EVENT == HpDef.eCHARAGEKI_EVENT.CYCLE_QUEST)
+		if (eEvent == HpDef.eCHARAGEKI_EVENT.CYCLE_QUEST)
 		{
 			return "Cycle::Quest";
 		}
-		if (eCHARAGEKI_EVENT == HpDef.eCHARAGEKI_EVENT.CHARACTER_TRUST)
+		if (eEvent == HpDef.eCHARAGEKI_EVENT.CHARACTER_TRUST)
 		{
 			return "Character::Trust::Event::Drama";
 		}
-		if (eCHARAGEKI_EVENT == HpDef.eCHARAGEKI_EVENT.LOGIN_EVENT)
+		if (eEvent == HpDef.eCHARAGEKI_EVENT.LOGIN_EVENT)
 		{
 			return "LoginDramaEvent";
 		}
-		if (eCHARAGEKI_EVENT == HpDef.eCHARAGEKI_EVENT.ITEM_EVENT)
+		if (eEvent == HpDef.eCHARAGEKI_EVENT.ITEM_EVENT)
 		{
 			return "ItemDramaEvent";
 		}
