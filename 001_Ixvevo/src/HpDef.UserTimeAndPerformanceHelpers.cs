@@ -688,7 +688,7 @@ public partial class HpDef
 		//指定が無かったら補正なし
 		if( sEventId <= 0 )   
         {
-			return 1.0f;                                      
+			return c_BASE_SPECIAL_EFFECT_COEFFICIENT;                                      
 		}
 
 		if(eLive == HpDef.eLIVE_TYPE.MARATHON_EVENT)
@@ -696,7 +696,7 @@ public partial class HpDef
             // マラソン特別枠取得、UP率添付.
 			int nOverLimit =  GetMarathonSpecialEffectPercent(pUsercard, sEventId);	
 			// The master value is a percent; 20 gives a coefficient of 1.2.
-			return 1 + ( nOverLimit / 100.0f );
+			return c_BASE_SPECIAL_EFFECT_COEFFICIENT + ( nOverLimit / c_BASE_MARATHON_SPECIAL_PERCENT );
 		}
 		else if( eLive == HpDef.eLIVE_TYPE.CYCLE_EVENT )
 		{
@@ -705,23 +705,23 @@ public partial class HpDef
 			if( pActiveEvent == null )
 			{
 				// 万が一開催していないイベントでライブを設定したとき
-				return 1.0f;
+				return c_BASE_SPECIAL_EFFECT_COEFFICIENT;
 			}
 			// The bonus applies only when the running event is a cycle event and is the one the
 			// live was started for.
 			if( (pActiveEvent.GetEventType() != eEVENT_TYPE.CYCLE) || ( !pActiveEvent.IsEqualId( sEventId ) ) )
 			{
 				//開催中のイベントがサイクルイベントじゃなかったら補正なし
-				return 1;
+				return c_BASE_SPECIAL_EFFECT_COEFFICIENT;
 			}
 			// サイクルイベントの特別補正度を取得
 			int nSpecialEffect = pActiveEvent.GetEventSpecial( pUsercard );	// 特別枠取得、UP率添付.
 			// The special value is a percent added on top of 1; 30 gives 1.3.
-			return 1 + ( nSpecialEffect / 100.0f );
+			return c_BASE_SPECIAL_EFFECT_COEFFICIENT + ( nSpecialEffect / c_BASE_CYCLE_SPECIAL_PERCENT );
 		}
 
 		//マラソン、サイクル以外のイベント、通常ライブ以外だったら補正なし
-        return 1.0f;        
+        return c_BASE_SPECIAL_EFFECT_COEFFICIENT;        
     }
     
     private static List<HpUserCard> FilterPerfEffectTargetCard( int sTargetType, HpUserCard pPerfUserCard, HpUserCard[] pUserCards )
