@@ -193,17 +193,17 @@ public class HpUIAudioPlayer : MonoBehaviour
 		/// <summary>
 		/// BGM音量
 		/// </summary>
-		public float bgmVolume = 0.7f;
+		public float bgmVolume = HpDef.c_DEFAULT_BGM_VOLUME;
 
 		/// <summary>
 		/// SE音量
 		/// </summary>
-		public float seVolume = 0.7f;
+		public float seVolume = HpDef.c_DEFAULT_SE_VOLUME;
 
 		/// <summary>
 		/// ボイス音量
 		/// </summary>
-		public float voiceVolume = 0.7f;
+		public float voiceVolume = HpDef.c_DEFAULT_VOICE_VOLUME;
 
 		/// <summary>
 		/// 一括設定
