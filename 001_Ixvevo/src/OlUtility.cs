@@ -185,29 +185,29 @@ public class OlUtility
 		//
 		if( typeof( System.Collections.IList ).IsAssignableFrom( original.GetType() ) )
 		{
-			System.Collections.IList list1 = (System.Collections.IList)original;
-			System.Collections.IList list2 = (System.Collections.IList)comparedToObject;
+			System.Collections.IList orig_list = (System.Collections.IList)original;
+			System.Collections.IList comp_list = (System.Collections.IList)comparedToObject;
 
-			if( list1.Count != list2.Count )
+			if( orig_list.Count != comp_list.Count )
 				return false;
 
 
-			bool flag = false;
+			bool is_equal = false;
 
-			for( int i = 0; i < list1.Count; ++i )
+			for( int i = 0; i < orig_list.Count; ++i )
 			{
 				//	둘 다 널이면?
-				if( null == list1[ i ] && null == list2[ i ] )
+				if( null == orig_list[ i ] && null == comp_list[ i ] )
 					return false;
 
 				//	어느 한 쪽이 널이면?
-				if( null == list1[ i ] || null == list2[ i ] )
+				if( null == orig_list[ i ] || null == comp_list[ i ] )
 					return false;
 
 				//	자식 필드가 다르면?
-				flag = OlUtility.DeepCompare( list1[ i ], list2[ i ] );
+				is_equal = OlUtility.DeepCompare( orig_list[ i ], comp_list[ i ] );
 
-				if( flag == false )
+				if( is_equal == false )
 					return false;
 			}
 		}
@@ -244,29 +244,29 @@ public class OlUtility
 				//	자식 필드의 형식이 Array 인 경우..
 				if( typeof( System.Collections.IList ).IsAssignableFrom( orig_value.GetType() ) )
 				{
-					System.Collections.IList list1 = (System.Collections.IList)orig_value;
-					System.Collections.IList list2 = (System.Collections.IList)compared_value;
+					System.Collections.IList orig_list = (System.Collections.IList)orig_value;
+					System.Collections.IList comp_list = (System.Collections.IList)compared_value;
 
-					if( list1.Count != list2.Count )
+					if( orig_list.Count != comp_list.Count )
 						return false;
 
 
-					bool flag = false;
+					bool is_equal = false;
 
-					for( int i = 0; i < list1.Count; ++i )
+					for( int i = 0; i < orig_list.Count; ++i )
 					{
 						//	둘 다 널이면?
-						if( null == list1[ i ] && null == list2[ i ] )
+						if( null == orig_list[ i ] && null == comp_list[ i ] )
 							return false;
 
 						//	어느 한 쪽이 널이면?
-						if( null == list1[ i ] || null == list2[ i ] )
+						if( null == orig_list[ i ] || null == comp_list[ i ] )
 							return false;
 
 						//	자식 필드가 다르면?
-						flag = OlUtility.DeepCompare( list1[ i ], list2[ i ] );
+						is_equal = OlUtility.DeepCompare( orig_list[ i ], comp_list[ i ] );
 
-						if( flag == false )
+						if( is_equal == false )
 							return false;
 					}
 
