@@ -171,9 +171,9 @@ public class OlDef
 	/// </summary>
 	public static float DigitalizeTimeByFps(float fRawTime, float fFPS)
 	{
-		float num = fRawTime * fFPS;
-		int num2 = Mathf.RoundToInt(num);
-		return (float)num2 / fFPS;
+		float fRawFrames = fRawTime * fFPS;
+		int nFrames = Mathf.RoundToInt(fRawFrames);
+		return (float)nFrames / fFPS;
 	}
 
 	/// <summary>
@@ -413,21 +413,21 @@ public class OlDef
 	{
 		hex = hex.ToUpper();
 		int length = hex.Length;
-		double num = 0.0;
+		double result = 0.0;
 		for (int i = 0; i < length; i++)
 		{
-			byte b = (byte)hex[i];
-			if (b >= 48 && b <= 57)
+			byte digit = (byte)hex[i];
+			if (digit >= 48 && digit <= 57)
 			{
-				b -= 48;
+				digit -= 48;
 			}
-			else if (b >= 65 && b <= 70)
+			else if (digit >= 65 && digit <= 70)
 			{
-				b -= 55;
+				digit -= 55;
 			}
-			num += (double)(int)b * Math.Pow(16.0, length - i - 1);
+			result += (double)(int)digit * Math.Pow(16.0, length - i - 1);
 		}
-		return (int)num;
+		return (int)result;
 	}
 
 	/// <summary>
