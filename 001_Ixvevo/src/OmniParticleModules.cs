@@ -95,15 +95,15 @@ public class OmniParticleModules
 
 	private uint _URand(uint uRandomSeed)
 	{
-		uint num = uRandomSeed;
-		uint num2 = 0u;
+		uint uState = uRandomSeed;
+		uint uFeedbackBit = 0u;
 		// Feedback bit from bits 0, 2, 3 and 5. It is shifted into bit 15, so the state behaves as
 		// a 16-bit register.
-		num2 = ((num ^ (num >> 2) ^ (num >> 3) ^ (num >> 5)) & 1);
-		num = ((num >> 1) | (num2 << 15));
+		uFeedbackBit = ((uState ^ (uState >> 2) ^ (uState >> 3) ^ (uState >> 5)) & 1);
+		uState = ((uState >> 1) | (uFeedbackBit << 15));
 		// The doubled result stays far below uint.MaxValue, so the 0-1 value produced by
 		// _RandomSeedf stays small.
-		return num * 2;
+		return uState * 2;
 	}
 
 	private float _RandomSeedf(uint sRandomSeed, float fMin, float fMax)
