@@ -565,10 +565,10 @@ namespace Ixvevo
                 // typeWriter が有効なら入力待ちを追加する
                 if (doesTypeWriterOn)
                 {
-                    string tmp = "input (typeWriter=true)";
+                    string debugMsg = "input (typeWriter=true)";
                     // The input step is added after the textSet step, so it runs right after the
                     // text is shown.
-                    InternalAddCommand("input", null, tmp, string.Empty);
+                    InternalAddCommand("input", null, debugMsg, string.Empty);
                 }
 
             }
@@ -629,9 +629,9 @@ namespace Ixvevo
                 if ( voiceNameFinal != string.Empty )
                 {
                     string[] outputArgs = new string[] { "voice=" + voiceNameFinal, "loop=false", "useCsv=" + hasCSV.ToString() };
-					string tmp = "soundPlay(textSet " + ((hasCSV)?"csv":"voice" ) +")\n";
-					tmp += outputArgs [0] + ", "+ outputArgs[1] +", " +outputArgs[2];
-                    InternalAddCommand("soundPlay", outputArgs, tmp,warning);
+					string debugMsg = "soundPlay(textSet " + ((hasCSV)?"csv":"voice" ) +")\n";
+					debugMsg += outputArgs [0] + ", "+ outputArgs[1] +", " +outputArgs[2];
+                    InternalAddCommand("soundPlay", outputArgs, debugMsg,warning);
                 }
 
             }
