@@ -662,9 +662,9 @@ namespace Ixvevo
 				// se= が入っていれば、再生する
 				if(seName != string.Empty) {
 					string[] outputArgs = new string[] {"se=" + seName,"loop=false","useCsv=false" };
-					string tmp = "soundPlay(" + commandName +")\n";
-					tmp += outputArgs [0] + ", "+ outputArgs[1] +", " +outputArgs[2];
-					InternalAddCommand("soundPlay",outputArgs , tmp );
+					string debugMsg = "soundPlay(" + commandName +")\n";
+					debugMsg += outputArgs [0] + ", "+ outputArgs[1] +", " +outputArgs[2];
+					InternalAddCommand("soundPlay",outputArgs , debugMsg );
 				}
 			}
 		}
