@@ -1350,9 +1350,9 @@ public class HpUIAudioPlayer : MonoBehaviour
 		}
 
 		// それぞれ取得
-		float fBgm = HpLocalDataManager.Get<float>( "BGM_VOLUME", 0.7f, pType );
-		float fSe = HpLocalDataManager.Get<float>( "SE_VOLUME", 0.7f, pType );
-		float fVoice = HpLocalDataManager.Get<float>( "VOICE_VOLUME", 0.7f, pType );
+		float fBgm = HpLocalDataManager.Get<float>( "BGM_VOLUME", HpDef.c_DEFAULT_BGM_VOLUME, pType );
+		float fSe = HpLocalDataManager.Get<float>( "SE_VOLUME", HpDef.c_DEFAULT_SE_VOLUME, pType );
+		float fVoice = HpLocalDataManager.Get<float>( "VOICE_VOLUME", HpDef.c_DEFAULT_VOICE_VOLUME, pType );
 
 		// 値を入れる
 		pVolume.SetVolume( fBgm, fSe, fVoice );
