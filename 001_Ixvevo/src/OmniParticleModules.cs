@@ -113,10 +113,10 @@ public class OmniParticleModules
 		{
 			return fMin;
 		}
-		uint num = 4294967295u;
-		float num2 = (float)_URand(sRandomSeed) / (float)num;
-		float num3 = fMax - fMin;
-		return fMin + num3 * num2;
+		uint uRandMax = uint.MaxValue;
+		float fRate = (float)_URand(sRandomSeed) / (float)uRandMax;
+		float fRange = fMax - fMin;
+		return fMin + fRange * fRate;
 	}
 
 	private void _InitRandom()
