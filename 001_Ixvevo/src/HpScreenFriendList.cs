@@ -146,8 +146,6 @@ public class HpScreenFriendList : MonoBehaviour {
       foreach ( var master in pMasters.Values ) {
          master.UnloadSprite();
       }
-      // This clears the static tab and scroll state whenever the screen is destroyed.
-      ResetParameter();
    }
 
    /**

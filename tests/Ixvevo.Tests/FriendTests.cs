@@ -103,6 +103,9 @@ namespace Ixvevo.Tests
             TapInDialog("DialogMessageWindowSS/closeButton");
             TapWhenShown("HpUIScreenTitle(Clone)/buttonBack");
             WaitForScreen("ScreenFriendList");
+            WaitFor(() => Ui.InputOpen, "the list back");
+            Assert.NotNull(Ui.TryFind("itemParent/Requested(Clone)"));
+            TapWhenShown("tabFriend");
             ItemOf(secondName);
 
             var friends = Ids(ServerUser(), "Friends");
