@@ -610,9 +610,8 @@ public partial class HpDef
 
 	public static void SortTransformOrderByZPosLocal(List<Transform> pTransformToSort, bool bDescending)
 	{
-		// Exchange sort by local z. The pivot z is read once per outer pass and is not refreshed
-		// after a swap, so later comparisons in the pass still use the z of the element that
-		// started at slot i.
+		// Exchange sort by local z. The pivot z is taken again from the element swapped into slot
+		// i, so each pass leaves the smallest (descending) or largest z at slot i.
 		for (int i = 0; i < pTransformToSort.Count - 1; i++)
 		{
 			Vector3 localPosition = pTransformToSort[i].localPosition;
@@ -626,6 +625,7 @@ public partial class HpDef
 						Transform item = pTransformToSort[i];
 						pTransformToSort[i] = pTransformToSort[j];
 						pTransformToSort[j] = item;
+						localPosition = localPosition2;
 					}
 				}
 				else if (localPosition.z < localPosition2.z)
@@ -633,6 +633,7 @@ public partial class HpDef
 					Transform item2 = pTransformToSort[i];
 					pTransformToSort[i] = pTransformToSort[j];
 					pTransformToSort[j] = item2;
+					localPosition = localPosition2;
 				}
 			}
 		}

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Host;
 using UnityEngine;
 using UnityEngine.UI;
@@ -59,6 +60,32 @@ namespace Ixvevo.Tests
             Assert.Equal(OrDef.eTAP_INPUT_TYPE.END_FLICK_RIGHT, Next("release", out _));
             Engine.Step();
             Assert.Empty(input.Update(0, 4));
+        }
+    }
+
+    /// <summary>HpDef's sort of transforms by local z orders the list and the siblings with it.</summary>
+    public class SortByZTests : IDisposable
+    {
+        readonly TestFolder folder = new TestFolder();
+
+        public void Dispose() => folder.Dispose();
+
+        [Fact]
+        public void TransformsSortedByLocalZEndInZOrderAsSiblings()
+        {
+            var parent = new GameObject("parent").transform;
+            var list = new[] { 3f, 1f, 2f }.Select(z =>
+            {
+                var t = new GameObject("z" + z).transform;
+                t.SetParent(parent);
+                t.localPosition = new Vector3(0, 0, z);
+                return t;
+            }).ToList();
+            HpDef.SortTransformOrderByZPosLocal(list, true);
+            Assert.Equal(new[] { 1f, 2f, 3f }, list.Select(t => t.localPosition.z));
+            Assert.Equal(new[] { "z1", "z2", "z3" }, Enumerable.Range(0, 3).Select(i => parent.GetChild(i).name));
+            HpDef.SortTransformOrderByZPosLocal(list, false);
+            Assert.Equal(new[] { 3f, 2f, 1f }, list.Select(t => t.localPosition.z));
         }
     }
 }
