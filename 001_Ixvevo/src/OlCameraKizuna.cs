@@ -126,9 +126,7 @@ public class OlCameraKizuna
     public void Init_TypePos( Camera pCam, Vector3 vCamPos, Vector3 vCamRot )
     {
         m_pTheCamera = pCam;
-        // This also sets POS_TARGET, so ActualMainUpdate uses LookAt toward the cached target
-        // rather than the rotation set here.
-        m_eUpdateType = OlCameraCommon.eUPDATETYPE.POS_TARGET;
+        m_eUpdateType = OlCameraCommon.eUPDATETYPE.POS_ROTATION;
         m_bEnable = true;
 
         SetCameraPosition( vCamPos );

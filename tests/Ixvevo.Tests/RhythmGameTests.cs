@@ -158,5 +158,19 @@ namespace Ixvevo.Tests
             Assert.InRange(played - Model.lNowSample, -Frame, Frame);
             Assert.Empty(errors);
         }
+
+        /// <summary>The kizuna camera set by position and rotation puts the camera there, turned by that rotation, at its
+        /// PreCull.</summary>
+        [Fact]
+        public void TheKizunaCameraSetByPositionAndRotationTurnsTheCameraByThatRotation()
+        {
+            var camera = new GameObject("kizunaCamera").AddComponent<Camera>();
+            var kizuna = new OlCameraKizuna();
+            kizuna.Init_TypePos(camera, new Vector3(0f, 1f, -10f), new Vector3(0f, 90f, 0f));
+            kizuna.MainUpdate();
+            camera.GetComponent<OlCameraPreCull>().OnPreCull();
+            Assert.Equal(new Vector3(0f, 1f, -10f), camera.transform.position);
+            Assert.InRange((camera.transform.forward - Vector3.right).magnitude, 0f, 1e-4f);      // turned 90° to look along +x
+        }
     }
 }
