@@ -160,10 +160,8 @@ public class OlStageControllerBackscreen : OlStageControllerBase
 
                 if (pMats[lp2].shader.name != OlDef.s_SHADERNAME_BACKSCREEN)
                 {
-                    pMats[lp2].shader = Shader.Find(OlDef.s_SHADERNAME_BACKSCREEN);
-                    // Stores the shader just found, not the one it replaced, so the later reset
-                    // puts back the back-screen shader.
                     m_pResetShader = pMats[lp2].shader;
+                    pMats[lp2].shader = Shader.Find(OlDef.s_SHADERNAME_BACKSCREEN);
                 }
 
                 pMats[lp2].SetTexture("_MainTex", pTexMain);
@@ -232,8 +230,8 @@ public class OlStageControllerBackscreen : OlStageControllerBase
                 // 以下静的更新
                 if (pMats[lp2].shader.name != OlDef.s_SHADERNAME_BACKSCREEN)
                 {
-                    pMats[lp2].shader = Shader.Find(OlDef.s_SHADERNAME_BACKSCREEN);
                     m_pResetShader = pMats[lp2].shader;
+                    pMats[lp2].shader = Shader.Find(OlDef.s_SHADERNAME_BACKSCREEN);
                 }
 
                 if (bNoticeChanged)

@@ -172,5 +172,29 @@ namespace Ixvevo.Tests
             Assert.Equal(new Vector3(0f, 1f, -10f), camera.transform.position);
             Assert.InRange((camera.transform.forward - Vector3.right).magnitude, 0f, 1e-4f);      // turned 90° to look along +x
         }
+
+        /// <summary>A back screen given a material of another shader draws it with the back-screen shader, and the material
+        /// has its own shader again once the screen is destroyed (it is shared with the stage's other users): on a full
+        /// spec live and on a light one, which gives the shader from its render target camera.</summary>
+        [Fact]
+        public void ABackScreensMaterialHasItsOwnShaderAgainOnceTheScreenIsDestroyed()
+        {
+            void ScreenShows(OlCameraControllerRT camera)
+            {
+                var material = new Material(Shader.Find("Unlit/Texture"));
+                var screen = new GameObject("screen");
+                screen.AddComponent<MeshRenderer>().sharedMaterial = material;
+                screen.AddComponent<OlStageControllerBackscreen>().Init(screen, null, null, camera);
+                Assert.Equal(OlDef.s_SHADERNAME_BACKSCREEN, material.shader.name);
+                UnityEngine.Object.Destroy(screen);
+                Engine.Step();
+                Assert.Equal("Unlit/Texture", material.shader.name);
+            }
+            ScreenShows(null);
+            UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefab/OmniLive/OmniLiveRhythmPack"));
+            OmniLiveManager.StartLive(new OmniLiveInitParam(), OlDef.eSPEC_MODE.LOW_60);
+            ScreenShows(OmniLiveManager.I.cameraRenderTarget.GetComponent<OlCameraControllerRT>());
+            Assert.Empty(errors);
+        }
     }
 }
