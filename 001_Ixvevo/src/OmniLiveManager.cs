@@ -169,7 +169,7 @@ public class OmniLiveManager : MonoBehaviour
 			// Liveを終了させる状態を作る
 			if(m_fLiveTime >= m_fLiveDuration && GetPerformState() == OlDef.ePERFORMSTATE.DANCE)
 			{
-				m_eFlow = eFLOW.END;
+				m_eFlow = eFLOW.OUTRO_INIT;
 			}
 			_MainUpdate();
 		}
@@ -1563,7 +1563,7 @@ public class OmniLiveManager : MonoBehaviour
 	private bool _OutroUpdate()
 	{
 		// 終わるべき演出
-		if(m_pControlModels[m_sCharaIdPerforming] != null)
+		if(m_sCharaIdPerforming >= 0 && m_pControlModels[m_sCharaIdPerforming] != null)
 		{
 			// Expects the performing dancer to have an active cut during the outro.
 			OlPerformanceCut pCut = m_pControlModels[m_sCharaIdPerforming].GetActivePerformanceCut();

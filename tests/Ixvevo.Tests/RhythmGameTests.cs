@@ -159,6 +159,73 @@ namespace Ixvevo.Tests
             Assert.Empty(errors);
         }
 
+        /// <summary>An animation of the given length on an object holding the camera bone, as the live's camera and cut
+        /// prefabs carry.</summary>
+        static Animation Anim(string name, float length)
+        {
+            var clip = new AnimationClip { name = name };
+            clip.SetCurve("", typeof(Transform), "localPosition.x", new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(length, 1f)));
+            var go = new GameObject(name);
+            new GameObject(OlDef.s_CAMERABONENAME).transform.SetParent(go.transform, false);
+            var anim = go.AddComponent<Animation>();
+            anim.AddClip(clip, name);
+            anim.clip = clip;
+            return anim;
+        }
+
+        /// <summary>Starts the 3D show of a one-idol live whose camera dances 1 s: the idol, when there is one, dances
+        /// 1 s too and has the given outro cuts. Steps until the show ends; returns the frames it took and those the idol
+        /// spent in her outro.</summary>
+        (int frames, int outroFrames) PlayShow(bool idol, List<OlPerformanceCut> outros)
+        {
+            OmniLiveManager.StartLive(new OmniLiveInitParam
+            {
+                cameraPrefab = Anim("danceCamera", 1f),
+                charaPosList = { Vector3.zero }, charaPrefab = { idol ? new GameObject("idol", typeof(Animation)) : null },
+                charaHeightScale = { 1f }, charaSkeletonScale = { 1f },
+                charaMotion_DANCE = { idol ? Anim("dance", 1f).clip : null }, charaMotion_FACIAL = { null },
+                charaPerformance_OUTRO = new[] { outros }, charaPerformance_SKILL = new[] { new List<OlPerformanceCut>() },
+            }, OlDef.eSPEC_MODE.FULL_60);
+            int frames = 0, outroFrames = 0;
+            for (; frames < 300 && !OmniLiveManager.IsEnd(); frames++)
+            {
+                Engine.Step();
+                if (OmniLiveManager.GetPerformState() == OlDef.ePERFORMSTATE.OUTRO) outroFrames++;
+            }
+            Assert.Empty(errors);
+            Assert.True(OmniLiveManager.IsEnd(), "the show never ended");
+            return (frames, outroFrames);
+        }
+
+        /// <summary>Once the dance is over the idol's outro cut (0.5 s) plays, and the show ends after it.</summary>
+        [Fact]
+        public void TheLiveShowPlaysTheCentreIdolsOutroBeforeItEnds()
+        {
+            UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefab/OmniLive/OmniLiveRhythmPack"));
+            var outro = OlPerformanceCut.Create(new OlPerformanceCutParam
+            {
+                fDuration = 0.5f, pCamAnim = Anim("outroCamera", 0.5f),
+                pObjAnim = new List<Animation> { Anim("outroIdol", 0.5f) }, pObjSkeletonSize = new List<float> { 1f },
+            });
+            var (frames, outroFrames) = PlayShow(true, new List<OlPerformanceCut> { outro });
+            Assert.InRange(outroFrames, 28, 32);            // the cut's 0.5 s
+            Assert.InRange(frames, 88, 94);                 // the dance's 1 s, then the outro
+        }
+
+        /// <summary>A show with no outro to play, with no idol in the centre (as the Host's lives are) or an idol without an
+        /// outro cut, ends when its dance does.</summary>
+        [Fact]
+        public void ALiveShowWithNoOutroToPlayEndsAfterItsDance()
+        {
+            UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefab/OmniLive/OmniLiveRhythmPack"));
+            Assert.InRange(PlayShow(false, new List<OlPerformanceCut>()).frames, 58, 64);
+            UnityEngine.Object.DestroyImmediate(OmniLiveManager.I.gameObject);
+            UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefab/OmniLive/OmniLiveRhythmPack"));
+            var (frames, outroFrames) = PlayShow(true, new List<OlPerformanceCut>());
+            Assert.InRange(frames, 58, 64);
+            Assert.Equal(0, outroFrames);
+        }
+
         /// <summary>The kizuna camera set by position and rotation puts the camera there, turned by that rotation, at its
         /// PreCull.</summary>
         [Fact]
