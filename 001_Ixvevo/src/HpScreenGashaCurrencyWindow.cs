@@ -28,9 +28,9 @@ public class HpScreenGashaCurrencyWindow : MonoBehaviour
 		if (isPaidOnly)
 		{
 			gemPaidText.gameObject.SetActive(false);
-			// In paid-only mode, the free-text field shows the quantity fetched with the free gem
-			// id and the paid text is hidden.
-			gemFreeText.text = HpScreenGasha.I.GetOwnedCurrencyQuantity(HpScreenGashaCurrencyData.eCURRENCY_TYPE.TYPE_POINT, (int)HpResponseUserDataPointData.eID.FREE_GEM).ToString();
+			// In paid-only mode, the free-text field shows the paid gem quantity and the paid text
+			// is hidden.
+			gemFreeText.text = HpScreenGasha.I.GetOwnedCurrencyQuantity(HpScreenGashaCurrencyData.eCURRENCY_TYPE.TYPE_POINT, (int)HpResponseUserDataPointData.eID.PAID_GEM).ToString();
 		}
 		else
 		{

@@ -65,5 +65,21 @@ namespace Ixvevo.Tests
                 "DialogLimitBreakResult/closeBtn", "DialogGashaReview/buttonClose", "LimitBreakEffect(Clone)/nextProcessButton",
                 "ScreenGashaResult/header/HpUIScreenTitle(Clone)/buttonBack");
         }
+
+        /// <summary>A paid-only gem course's currency window shows the paid stones the user holds, not the free ones.</summary>
+        [Fact]
+        public void PaidOnlyCurrencyWindowShowsThePaidStones()
+        {
+            ToMyPage();
+            var user = ServerUser();
+            TapWhenShown("btnMenuGASHA");
+            WaitForScreen("ScreenGasha");
+            WaitFor(() => Ui.TryFind("Item-0/courseButtonParent/GashaCourseButtonM(Clone)/thisButton") != null && Ui.InputOpen, "gasha list");
+            var window = Ui.Find("Item-0/courseButtonParent").transform.parent.GetComponentInChildren<HpScreenGashaCurrencyWindow>();
+            Assert.Equal(user.GetProperty("FreeStone").GetInt32().ToString(), window.gemFreeText.text);
+            window.SetCurrencyAsGem(true);
+            Assert.Equal(user.GetProperty("PaidStone").GetInt32().ToString(), window.gemFreeText.text);
+            Assert.NotEqual(user.GetProperty("PaidStone").GetInt32(), user.GetProperty("FreeStone").GetInt32());
+        }
     }
 }
