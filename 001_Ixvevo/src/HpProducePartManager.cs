@@ -189,8 +189,8 @@ public class HpProducePartManager {
 	}
 
 	/// <summary>
-	/// Returns the new total for the item, or 0 when no category holds that item id; in that case
-	/// nothing is added.
+	/// Returns the new total for the item; an item id that no category holds goes into the
+	/// catch-all category.
 	/// </summary>
 	public int AddItem( HpUserItem pItem ) {
 		foreach ( var tmpCategory in mbrGotItemCategoryList ) {
@@ -200,7 +200,7 @@ public class HpProducePartManager {
 				return tmpUserItem.GetQuantity();
 			}
 		}
-		return 0;
+		return mbrNilItemCategory.categoryItems.IncreaseItem( pItem.id, pItem.itemId, pItem.GetQuantity(), pItem.endAt );
 	}
 
 	/// <summary>

@@ -58,6 +58,28 @@ namespace Ixvevo.Tests
             Assert.Equal(ap - 5, ServerUser().GetProperty("Ap").GetInt32());
         }
 
+        /// <summary>An item a quest session gets whose id no category holds is kept in the catch-all category, and
+        /// added again to the total there.</summary>
+        [Fact]
+        public void AnItemOfNoCategoryIsKeptInTheCatchAllCategory()
+        {
+            ToMyPage();
+            HpProducePartManager.StartProduceMain(0, 1, new System.Collections.Generic.List<int>());
+            try
+            {
+                var session = HpProducePartManager.CurrentQuest();
+                Assert.Equal(2, session.AddItem(new HpUserItem(0, 1001, 2, 0)));
+                Assert.Equal(5, session.AddItem(new HpUserItem(0, 1001, 3, 0)));
+                var category = Assert.Single(session.ClonedGotItemCategoryList());
+                Assert.Equal(HpItemCategory.c_NIL_CATEGORY_NAME, category.name);
+                Assert.Equal(5, category.categoryItems.GetItemQuantity(1001));
+            }
+            finally
+            {
+                HpProducePartManager.EndProduce();
+            }
+        }
+
         static void Touch()
         {
             Input.SetMouse(new Vector3(10, 10, 0), 0, true);
