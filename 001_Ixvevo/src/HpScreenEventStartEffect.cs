@@ -224,11 +224,11 @@ public class HpScreenEventStartEffect : MonoBehaviour {
     void CreateAnimation( int sIndex ) {
         var rewardCards = s_EVENT_PROMOTIONS[sIndex].cards;
         // Prefab arrays are indexed by count minus one, so 3 cards pick element 2; a promotion
-        // with no cards, or no pickup cards below, gives index -1.
+        // with no cards gives index -1, one with no pickup cards below takes the first prefab.
         int rewardCardCount = rewardCards.Length - 1;
         mbrChangeCardAnim = HpDef.Create<HpScreenEventStartEffectChangeCard>( changeCardAnimPrefabs[rewardCardCount], effectParent, true );
         
-        int pickupCardCount = rewardCards.Count( pCard => pCard.isPickup ) - 1;
+        int pickupCardCount = Mathf.Max( rewardCards.Count( pCard => pCard.isPickup ) - 1, 0 );
         mbrRewardCardAnim = HpDef.Create<HpScreenEventStartEffectRewardCard>( rewardCardAnimPrefabs[pickupCardCount], effectParent, false );
         
         mbrTitleAnim = HpDef.Create<HpScreenEventStartEffectTitle>( titleAnimPrefab, effectParent, true );

@@ -200,6 +200,28 @@ namespace Ixvevo.Tests
         }
 
         /// <summary>The top's ranking button lists the user with his points and rank among all who entered.</summary>
+        /// <summary>A start promotion whose cards include no pickup card plays its effect, and its skip goes on to My Page.</summary>
+        [Fact]
+        public void AStartPromotionWithNoPickupCardIsSkippedOnToMyPage()
+        {
+            ToMyPage();
+            var promotion = new HpResponseEventPromotion
+            {
+                id = 99, logoImagePath = "Event/Marathon/01/logo.png", backgroundImagePath = "Event/Marathon/01/top.png",
+                summaryImagePath = "Event/Marathon/01/story.png", appealImagePath = "Event/Marathon/01/episode.png",
+                cards = new[] { new HpResponseEventPromotionCard { id = 102, priority = 1, isPickup = false } },
+            };
+            HpScreenEventStartEffect.SetInputParameter(new System.Collections.Generic.List<HpResponseEventPromotion> { promotion }, eEVENT_TYPE.MARATHON);
+            HpUIManager.ReqScreen(HpDef.eSCREENPATHTYPE.MARATHON_START_PROMOTION);
+            WaitForScreen("ScreenEventStartEffect");
+            WaitFor(() =>
+            {
+                if (Time.frameCount % 10 == 0 && Host.Ui.InputOpen && Host.Ui.TryFind("ScreenEventStartEffect/skipBtn") != null)
+                    Host.Ui.Tap("ScreenEventStartEffect/skipBtn");
+                return HpUIManager.GetCurrentScreen()?.name == "ScreenMyPage" && Host.Ui.InputOpen;
+            }, "My Page after the promotion");
+        }
+
         static void AssertRankingShowsTheUser()
         {
             var (all, mine) = EventPoints();
