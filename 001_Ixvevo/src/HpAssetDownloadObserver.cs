@@ -91,7 +91,7 @@ public class HpAssetDownloadObserver
     /// <summary>
     /// これまでにダウンロードを完了したアセットの数.
     /// </summary>
-    public int GetAllAssetNumToDownload()
+    public int GetDownloadedAssetNum()
     {
         return HpAssetDownloadManager.GetDownloadedNum() + mbrDownloadedNum;
     }
@@ -99,7 +99,7 @@ public class HpAssetDownloadObserver
 	/// <summary>
     /// これからダウンロードされるアセットの数.
     /// </summary>
-    public int GetDownloadedAssetNum()
+    public int GetAllAssetNumToDownload()
     {
         return HpAssetDownloadManager.GetAllAssetNumToDownload() + mbrDownloadedNum;
     }

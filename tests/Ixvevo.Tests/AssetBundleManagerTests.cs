@@ -63,6 +63,24 @@ namespace Ixvevo.Tests
         }
 
         [Fact]
+        public void TheDownloadScreensObserverCountsTheQueuedAssetsAsTheTotalAndNoneAsDone()
+        {
+            // The download manager keeps the first instance that wakes; the one before this test is put back afterwards.
+            var instance = typeof(HpAssetDownloadManager).GetField("I", BindingFlags.Static | BindingFlags.NonPublic);
+            var before = instance.GetValue(null);
+            instance.SetValue(null, null);
+            try
+            {
+                new GameObject("AssetDownload").AddComponent<HpAssetDownloadManager>();
+                var observer = new HpAssetDownloadObserver(new[] { "Sprite/a.png", "Sprite/b.png", "Sprite/c.png" },
+                    new string[0], new string[0], () => { });
+
+                Assert.Equal((3, 0), (observer.GetAllAssetNumToDownload(), observer.GetDownloadedAssetNum()));
+            }
+            finally { instance.SetValue(null, before); }
+        }
+
+        [Fact]
         public void ReleaseUnloadsTheBundleAndTheDependencyItHeld()
         {
             StartManager();
