@@ -108,8 +108,11 @@ public class HpAssetBundleSystemWrapper
     {
         List<Action<AssetHandle>> callbackList = s_RequestedCallbacks[handle.AssetBundlePath];
 
-        // Count is read once, so callbacks added to this list during the loop are not run, and the
-        // entry is then removed with them in it.
+        // Removed before the callbacks run, so a LoadAsync for the same path from inside a callback
+        // starts a new load of its own.
+        s_RequestedCallbacks.Remove(handle.AssetBundlePath);
+
+        // Count is read once; the list is no longer in the dictionary, so nothing is added to it.
         int count = callbackList.Count;
 
         //全てのコールバックを実行
@@ -117,10 +120,6 @@ public class HpAssetBundleSystemWrapper
         {
             callbackList[i](handle);
         }
-
-        // Removed after the callbacks run, so a LoadAsync for the same path from inside a callback
-        // is queued rather than starting a new load.
-        s_RequestedCallbacks.Remove(handle.AssetBundlePath);
 	}
 
 	//AssetBundleリトライ用にエラーハンドリング

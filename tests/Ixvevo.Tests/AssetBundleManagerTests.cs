@@ -63,6 +63,22 @@ namespace Ixvevo.Tests
         }
 
         [Fact]
+        public void TheWrapperLoadsABundleAgainWhenItsCompletionCallbackAsksForIt()
+        {
+            StartManager();
+            AssetHandle first = null, second = null;
+            HpAssetBundleSystemWrapper.LoadAsync("chara/idol", h =>
+            {
+                first = h;
+                HpAssetBundleSystemWrapper.LoadAsync("chara/idol", h2 => second = h2);
+            });
+
+            Assert.True(Engine.RunUntil(() => second != null, 600));
+            Assert.Same(first, second);
+            Assert.Equal("Hinata", second.Get<TextAsset>("profile").text);
+        }
+
+        [Fact]
         public void TheDownloadScreensObserverCountsTheQueuedAssetsAsTheTotalAndNoneAsDone()
         {
             // The download manager keeps the first instance that wakes; the one before this test is put back afterwards.
