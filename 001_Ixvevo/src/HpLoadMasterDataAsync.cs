@@ -61,7 +61,7 @@ public class HpLoadMasterDataAsync : MonoBehaviour
     {
         if (I != null)
         {
-            // Returns the live queue, not a copy. It is still null before Start has run.
+            // Returns the live queue, not a copy.
             return I.mbrLoadingProgressList;
         }
         return null;
@@ -70,16 +70,12 @@ public class HpLoadMasterDataAsync : MonoBehaviour
     void Awake()
     {
         I = this;
+        this.mbrLoadingProgressList = new List<HpLoadingProgress>();
     }
 
     void OnDestroy()
     {
         I = null;
-    }
-
-    void Start()
-    {
-        this.mbrLoadingProgressList = new List<HpLoadingProgress>();
     }
 
     void Update()

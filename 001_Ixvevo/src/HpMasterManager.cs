@@ -68,6 +68,7 @@ public class HpMasterManager : MonoBehaviour {
 	public void Awake()
 	{
 		I = this;
+		Initialize();
 	}
 	
 	public void OnDestroy()
@@ -75,11 +76,6 @@ public class HpMasterManager : MonoBehaviour {
 		I = null;
 	}
 
-	// Use this for initialization
-	public void Start () {
-		Initialize();
-	}
-	
 	// Update is called once per frame
 	public void Update () {
 	}

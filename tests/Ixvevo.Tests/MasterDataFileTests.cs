@@ -62,6 +62,21 @@ namespace Ixvevo.Tests
         }
 
         [Fact]
+        public void AnAsyncLoadAskedBeforeTheManagersHaveStartedIsDecoded()
+        {
+            WriteCharacters();
+            // Managers that have woken but not yet started, as when another component's Start runs first.
+            var late = new GameObject("LateManagers");
+            late.AddComponent<HpMasterManager>();
+            late.AddComponent<HpLoadMasterDataAsync>();
+            Dictionary<int, HpMasterCharacter> loaded = null;
+            HpMasterManager.GetMasterDataAsync<HpMasterCharacter>(d => loaded = d);
+
+            Assert.True(Engine.RunUntil(() => loaded != null, 60));
+            Assert.Equal("Mio", loaded[7].name);
+        }
+
+        [Fact]
         public void ADamagedFileIsLoggedOrThrownAndTheTableStaysUnloaded()
         {
             WriteCharacters();
