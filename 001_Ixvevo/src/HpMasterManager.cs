@@ -78,6 +78,7 @@ public class HpMasterManager : MonoBehaviour {
 
 	// Update is called once per frame
 	public void Update () {
+		ProcessDownloadMasterData();
 	}
 
 	/// <summary>
