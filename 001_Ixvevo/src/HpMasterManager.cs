@@ -228,8 +228,8 @@ public class HpMasterManager : MonoBehaviour {
 		// Converts separators to forward slashes, the form used when building paths elsewhere in
 		// this class.
 		pFullPath = pFullPath.Replace ("\\","/");
-		string fileName = string.Empty;
-		HpDef.eMASTERTABLE key = mbrDictMaster[fileName];
+		string fileName = Path.GetFileNameWithoutExtension(pFullPath);
+		HpDef.eMASTERTABLE key = HpDef.s_MASTER_TABLENAME.First(pKV => pKV.Value == fileName).Key;
 
 		// DB更新
 		UpdateMasterDataSingle(key);

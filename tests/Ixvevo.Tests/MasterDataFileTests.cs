@@ -77,6 +77,19 @@ namespace Ixvevo.Tests
         }
 
         [Fact]
+        public void ALocalReloadParsesTheTablesFileAndReturnsToIdle()
+        {
+            WriteCharacters();
+            HpMasterManager.RequestLoadMasterData(new List<HpDef.eMASTERTABLE> { HpDef.eMASTERTABLE.CHARACTER });
+            Assert.False(HpMasterManager.IsStateIdle());
+
+            Assert.True(Engine.RunUntil(HpMasterManager.IsStateIdle, 60));
+            // The table is held in memory: it reads the same with its file gone.
+            File.Delete(file);
+            Assert.Equal("ひなた", HpMasterManager.GetMasterData<HpMasterCharacter>()[3].name);
+        }
+
+        [Fact]
         public void ADamagedFileIsLoggedOrThrownAndTheTableStaysUnloaded()
         {
             WriteCharacters();
