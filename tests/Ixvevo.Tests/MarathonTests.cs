@@ -199,7 +199,6 @@ namespace Ixvevo.Tests
             WaitForScreen("ScreenMarathonEventStage");
         }
 
-        /// <summary>The top's ranking button lists the user with his points and rank among all who entered.</summary>
         /// <summary>A start promotion whose cards include no pickup card plays its effect, and its skip goes on to My Page.</summary>
         [Fact]
         public void AStartPromotionWithNoPickupCardIsSkippedOnToMyPage()
@@ -222,6 +221,7 @@ namespace Ixvevo.Tests
             }, "My Page after the promotion");
         }
 
+        /// <summary>The top's ranking button lists the user with his points and rank among all who entered.</summary>
         static void AssertRankingShowsTheUser()
         {
             var (all, mine) = EventPoints();
