@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// 楽曲取得要求API.
 /// </summary>
-[SerializeField]
+[System.Serializable]
 public class HpRequestSongAll : HpRequestGeneric
 {
 	/// <summary>

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// チュートリアルスペシャルレッスンリクエスト.
 /// </summary>
-[SerializeField]
+[System.Serializable]
 public class HpRequestTutorialDoSpLesson
 {
 	//カードID.

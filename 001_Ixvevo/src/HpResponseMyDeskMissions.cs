@@ -2,7 +2,7 @@
 
 using UnityEngine;
 
-[SerializeField]
+[System.Serializable]
 public class HpResponseMyDeskMissions {
 	/// <summary>
 	/// The latest start time of each mission category.
