@@ -14,6 +14,7 @@ namespace Ixvevo.Tests
         readonly string oldResources = Resources.RootPath;
         int ends;
         readonly List<string> errors = new List<string>();
+        readonly List<ExternalData> assets = new List<ExternalData>();
 
         public CharagekiTests()
         {
@@ -39,7 +40,11 @@ namespace Ixvevo.Tests
         /// <summary>Sets the callbacks as the game's screen does and starts the script at "start".</summary>
         void Start(params string[] lines)
         {
-            CharagekiManager.OnBeforeCharagekiStart(() => CharagekiManager.VariableSetValue("_SELECTION", -1, true));
+            CharagekiManager.OnBeforeCharagekiStart(() =>
+            {
+                assets.ForEach(CharagekiManager.RegisterExternalData);
+                CharagekiManager.VariableSetValue("_SELECTION", -1, true);
+            });
             CharagekiManager.OnCharagekiEnd(() => ends++);
             CharagekiManager.OnCharagekiError(errors.Add);
             CharagekiManager.StartCharagekiPrefab(Encoding.UTF8.GetBytes(string.Join("\n", lines)), "", "start", 0,
@@ -95,6 +100,20 @@ namespace Ixvevo.Tests
             Assert.Equal(new[] { "Met", "Bye" }, Backlog());
             Assert.Equal(1, ends);
             Assert.Empty(errors);
+        }
+
+        [Fact]
+        public void AScriptIncludedInsideAnIfBranchIsParsedAndItsLabelReached()
+        {
+            assets.Add(ExternalData.CreateBinary("sub.txt", Encoding.UTF8.GetBytes("label: hello\n'From sub\nreturn")));
+            Start("label: start", "var int a = 1", "if a == 1", "include \"sub.txt\", as sub", "endif",
+                "gosub sub::hello", "'Back", "exit");
+            Tap();
+            Tap();
+
+            Assert.Empty(errors);
+            Assert.Equal(new[] { "From sub", "Back" }, Backlog());
+            Assert.Equal(1, ends);
         }
 
         [Fact]

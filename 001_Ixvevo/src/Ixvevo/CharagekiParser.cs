@@ -140,10 +140,10 @@ namespace Ixvevo
 
 		private Dictionary<Vector2, string> scriptHeader = new Dictionary<Vector2, string>();
 
-        private int InternalParseScript( TextReader script ,int startId , string labelHeader = "")
+        private int InternalParseScript( TextReader script ,int startId , string labelHeader = "", List<string> includedTextList = null, List<string> includedTextHeaderList = null)
 		{
-            List<string> includedTextList = new List<string>( 32 );
-            List<string> includedTextHeaderList = new List<string>(32);
+            includedTextList = includedTextList ?? new List<string>( 32 );
+            includedTextHeaderList = includedTextHeaderList ?? new List<string>(32);
             int beginCount = programList.Count;
 
 			string line;
@@ -172,7 +172,7 @@ namespace Ixvevo
 						RelationSetter setter = AddRelativeJumpEIf (conditionString ,labelHeader);
 						// The branch body is parsed recursively and its step count becomes the
 						// jump distance taken when the condition is false.
-						setter (InternalParseScript (script,startId, labelHeader ));				// Spersクロージャにすれ違って、
+						setter (InternalParseScript (script,startId, labelHeader, includedTextList, includedTextHeaderList ));				// Spersクロージャにすれ違って、
 						break;
 					}
 					case "elif":  {
@@ -181,7 +181,7 @@ namespace Ixvevo
 						// 条件式を読む
 						string conditionString = match.Groups [2].Value;
 						RelationSetter setter = AddRelativeJumpEIf (conditionString ,labelHeader);
-						setter(InternalParseScript (script, startId, labelHeader ));				// Spersクロージャにすれ違って、
+						setter(InternalParseScript (script, startId, labelHeader, includedTextList, includedTextHeaderList ));				// Spersクロージャにすれ違って、
 						// The jump added at the start of elif skips the rest of the chain once an
 						// earlier branch has run; its distance covers everything parsed after it.
 						setter0 (programList.Count - start - beginCount);
@@ -192,7 +192,7 @@ namespace Ixvevo
 					case "else": {
 						RelationSetter settter = AddRelativeJump ();
 						int start = programList.Count - beginCount;
-						settter (InternalParseScript (script, startId, labelHeader));		// Spersクロージャにすれ違って、
+						settter (InternalParseScript (script, startId, labelHeader, includedTextList, includedTextHeaderList));		// Spersクロージャにすれ違って、
 						return start;		// inode の始点をかえす
 					}
 					case "endif": {
