@@ -301,7 +301,7 @@ public class HpMasterManager : MonoBehaviour {
 		else if(eMasterType == HpDef.eMASTERTABLE.MARATHON_SPECIAL_CARDS)										{ mbrMasterTables[(int)eMasterType] = ParseMasterData<HpMasterMarathonSpecialCards>(eMasterType); }
 		else if(eMasterType == HpDef.eMASTERTABLE.MARATHON_SPECIAL_CARD_LIMIT_BREAKING)							{ mbrMasterTables[(int)eMasterType] = ParseMasterData<HpMasterMarathonSpecialCardLimitBreaking>(eMasterType); }
 		else if(eMasterType == HpDef.eMASTERTABLE.MARATHON_PERFORMANCE_COEFFICIENTS)							{ mbrMasterTables[(int)eMasterType] = ParseMasterData<HpMasterMarathonPerformanceCoefficients>(eMasterType); }
-		else if(eMasterType == HpDef.eMASTERTABLE.MARATHON_LEVELS)												{ mbrMasterTables[(int)eMasterType] = ParseMasterData<HpMasterLevel>(eMasterType); }
+		else if(eMasterType == HpDef.eMASTERTABLE.MARATHON_LEVELS)												{ mbrMasterTables[(int)eMasterType] = ParseMasterData<HpMasterMarathonLevel>(eMasterType); }
 		else if(eMasterType == HpDef.eMASTERTABLE.MARATHON_BOOSTS)												{ mbrMasterTables[(int)eMasterType] = ParseMasterData<HpMasterMarathonBoosts>(eMasterType); }
 		else if(eMasterType == HpDef.eMASTERTABLE.MARATHON_QUESTS)												{ mbrMasterTables[(int)eMasterType] = ParseMasterData<HpMasterMarathonQuest>(eMasterType); }
 		else if(eMasterType == HpDef.eMASTERTABLE.MEMORIAL_CARD)												{ mbrMasterTables[(int)eMasterType] = ParseMasterData<HpMasterMemorialCard>(eMasterType); }

@@ -90,6 +90,22 @@ namespace Ixvevo.Tests
         }
 
         [Fact]
+        public void ReloadedTablesReadThroughTheirGetters()
+        {
+            void Write(string table, string row) => File.WriteAllBytes(HpDef.s_PATH_MASTERDATA + "/" + table + HpMasterBin.cEXTENSION_FORMAT,
+                MasterDataEncoder.Encode(new Dictionary<long, string> { [2] = row }, Password));
+            Write("marathon_levels", "{\"setId\":1,\"level\":2,\"exp\":150}");
+            Write("memorial_cards", "{\"categoryId\":4,\"title\":\"Live\"}");
+            HpMasterManager.RequestLoadMasterData(new List<HpDef.eMASTERTABLE> { HpDef.eMASTERTABLE.MARATHON_LEVELS, HpDef.eMASTERTABLE.MEMORIAL_CARD });
+
+            Assert.True(Engine.RunUntil(HpMasterManager.IsStateIdle, 60));
+            var level = HpMasterManager.GetMasterMarathonLevels()[2];
+            Assert.Equal((1, 2, 150), (level.setId, level.level, level.exp));
+            var card = HpMasterManager.GetMasterData<HpMasterMemorialCard>()[2];
+            Assert.Equal((4, "Live"), (card.categoryId, card.title));
+        }
+
+        [Fact]
         public void ADamagedFileIsLoggedOrThrownAndTheTableStaysUnloaded()
         {
             WriteCharacters();
