@@ -178,6 +178,9 @@ public class HpMasterManager : MonoBehaviour {
 	/// </summary>
 	void cbOnDownloadEnd(byte[] pData)
 	{
+		// A download that ends after InternalForceStopSyncMaster belongs to no batch and is dropped.
+		if(string.IsNullOrEmpty(mbrCurrentDL))	return;
+
 		// SaveFile
 		string filePath = HpDef.s_PATH_MASTERDATA + "/" + mbrCurrentDL;
 		// Files whose resolved path falls outside the master data folder are not written. The
