@@ -232,10 +232,12 @@ public class HpMasterManager : MonoBehaviour {
 		// this class.
 		pFullPath = pFullPath.Replace ("\\","/");
 		string fileName = Path.GetFileNameWithoutExtension(pFullPath);
-		HpDef.eMASTERTABLE key = HpDef.s_MASTER_TABLENAME.First(pKV => pKV.Value == fileName).Key;
-
-		// DB更新
-		UpdateMasterDataSingle(key);
+		// A file of a table this manager holds no slot for matches no name and is passed over.
+		foreach(var kvPair in HpDef.s_MASTER_TABLENAME.Where(pKV => pKV.Value == fileName))
+		{
+			// DB更新
+			UpdateMasterDataSingle(kvPair.Key);
+		}
 
 	}
 

@@ -90,6 +90,19 @@ namespace Ixvevo.Tests
         }
 
         [Fact]
+        public void AReloadPassesOverAMasterFileOfNoTable()
+        {
+            WriteCharacters();
+            // A master the manager holds no table for, downloaded into the same folder.
+            File.Copy(file, HpDef.s_PATH_MASTERDATA + "/gashas" + HpMasterBin.cEXTENSION_FORMAT);
+            HpMasterManager.RequestLoadMasterData(new List<HpDef.eMASTERTABLE> { HpDef.eMASTERTABLE.CHARACTER });
+
+            Assert.True(Engine.RunUntil(HpMasterManager.IsStateIdle, 60));
+            File.Delete(file);
+            Assert.Equal("Mio", HpMasterManager.GetMasterData<HpMasterCharacter>()[7].name);
+        }
+
+        [Fact]
         public void ReloadedTablesReadThroughTheirGetters()
         {
             void Write(string table, string row) => File.WriteAllBytes(HpDef.s_PATH_MASTERDATA + "/" + table + HpMasterBin.cEXTENSION_FORMAT,
