@@ -85,6 +85,10 @@ public class HpAssetClient
 	/// </summary>
 	public void Unload()
 	{
+		// A load still pending unloads its bundle as soon as it completes instead of calling back.
+		if(mbrAssetRequest != null)
+			mbrCbOnRequestEnd = (client) => Unload();
+
 		if(mbrTheAssetBundle != null)
 		{
 			_Destroy();

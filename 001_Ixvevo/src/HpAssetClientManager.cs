@@ -107,11 +107,11 @@ public class HpAssetClientManager : MonoBehaviour {
         {
             for (int loop = 0; loop < I.mbrAssetList.Count; ++loop)
             {
-                // Pending asynchronous requests are dropped from the list without being awaited.
+                // A pending asynchronous request stays listed and is unloaded when its load completes.
                 I.mbrAssetList[loop].Unload();
             }
 
-            I.mbrAssetList.Clear();
+            I.mbrAssetList.RemoveAll(asset => asset.IsEmpty());
         }
     }
 

@@ -97,6 +97,24 @@ namespace Ixvevo.Tests
         }
 
         [Fact]
+        public void AScreenChangeUnloadsABundleWhoseClientWasStillLoading()
+        {
+            new GameObject("AssetClient").AddComponent<HpAssetClientManager>();
+            folder.WriteBundle(Path.Combine(Path.GetRelativePath(folder.Root, Application.persistentDataPath), "illust"), ("pose.txt", "waving"));
+            folder.WriteBundle("holder", ("holder.asset", "type HpCharagekiDependencyHolder\n"
+                + "array HpCharagekiDependencyHolder.mbrCharagekiAssetsInfo 1\nfield HpCharagekiDependencyHolder.mbrCharagekiAssetsInfo[0].mbrAssetObject = @pose.txt\n"));
+            HpAssetClientManager.LoadAssetClientAsync<HpAssetClientChara>("illust", client => { });
+            HpAssetClientManager.DestroyRegisteredAssets();
+            Engine.Step(2);
+
+            // The holder's reference finds the pose only while the illust bundle is still loaded.
+            var holder = HpAssetBundle.LoadAssetBundle(Path.Combine(folder.Root, "holder"));
+            var pose = holder.LoadAsset<HpCharagekiDependencyHolder>("holder").GetDependencyAssetInfo()[0].GetAssetObject();
+            holder.Unload(true);
+            Assert.Null(pose as TextAsset);
+        }
+
+        [Fact]
         public void ReleaseUnloadsTheBundleAndTheDependencyItHeld()
         {
             StartManager();
