@@ -64,6 +64,12 @@ public class HpAssetDownloadObserver
                     cbOnOutAssetDownload);
             }
         }
+
+        // With nothing to download no callback ever arrives, so the download finishes here.
+        if (mbrAllDownloadNum == 0)
+        {
+            FinishAllDownload();
+        }
     }
 
     /// <summary>

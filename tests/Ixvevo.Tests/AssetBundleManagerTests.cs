@@ -97,6 +97,16 @@ namespace Ixvevo.Tests
         }
 
         [Fact]
+        public void TheDownloadScreensObserverFinishesWhenNothingIsToBeDownloaded()
+        {
+            bool finished = false;
+            new HpAssetDownloadObserver(new string[0], new string[0], new string[0], () => finished = true);
+            Engine.Step(2);
+
+            Assert.True(finished);
+        }
+
+        [Fact]
         public void AScreenChangeUnloadsABundleWhoseClientWasStillLoading()
         {
             new GameObject("AssetClient").AddComponent<HpAssetClientManager>();
