@@ -68,6 +68,24 @@ public class OlUtility
 				}
 			}
 		}
+
+		//
+		FieldInfo[]		fieldInfo		= srcType.GetFields( BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public );
+
+		foreach( FieldInfo field in fieldInfo )
+		{
+			if( true == field.FieldType.IsValueType || true == field.FieldType.IsEnum || true == field.FieldType.Equals(typeof(System.String)))
+				field.SetValue( pTarget, field.GetValue( pSource ) );
+			else
+			{
+				object objFieldValue = field.GetValue( pSource );
+
+				if( objFieldValue == null )
+					field.SetValue( pTarget, null );
+				else
+					field.SetValue( pTarget, OlUtility.DeepClone( objFieldValue ) );
+			}
+		}
 	}
 
 	// 깊은 복사가 필요한 객체를 복제한다.
@@ -77,6 +95,21 @@ public class OlUtility
 
 		//	깊은 복사가 필요한 점
 		object pTarget = null;
+
+		if( true == pType.IsArray )
+		{
+			System.Array	pArray	= (System.Array)( (System.Array)pSource ).Clone();
+
+			for( int i = 0; i < pArray.Length; ++i )
+			{
+				object objElementValue = pArray.GetValue( i );
+
+				if( null != objElementValue && false == objElementValue.GetType().IsValueType && false == objElementValue.GetType().Equals(typeof(System.String)))
+					pArray.SetValue( OlUtility.DeepClone( objElementValue ), i );
+			}
+
+			return pArray;
+		}
 
 		if( pType.BaseType == typeof( ScriptableObject ) )
 			pTarget = ScriptableObject.CreateInstance( pType );
@@ -102,6 +135,24 @@ public class OlUtility
 					else
 						prop.SetValue( pTarget, OlUtility.DeepClone( objPropertyValue ), null );
 				}
+			}
+		}
+
+		//
+		FieldInfo[]		fieldInfo		= pType.GetFields( BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public );
+
+		foreach( FieldInfo field in fieldInfo )
+		{
+			if( true == field.FieldType.IsValueType || true == field.FieldType.IsEnum || true == field.FieldType.Equals(typeof(System.String)))
+				field.SetValue( pTarget, field.GetValue( pSource ) );
+			else
+			{
+				object objFieldValue = field.GetValue( pSource );
+
+				if( objFieldValue == null )
+					field.SetValue( pTarget, null );
+				else
+					field.SetValue( pTarget, OlUtility.DeepClone( objFieldValue ) );
 			}
 		}
 

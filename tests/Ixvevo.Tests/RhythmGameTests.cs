@@ -263,5 +263,21 @@ namespace Ixvevo.Tests
             ScreenShows(OmniLiveManager.I.cameraRenderTarget.GetComponent<OlCameraControllerRT>());
             Assert.Empty(errors);
         }
+
+        /// <summary>A timeline script cloned or copied deep keeps its keyframes, each a copy of its own.</summary>
+        [Fact]
+        public void ADeepClonedOrCopiedTimelineScriptKeepsItsKeyframesAsCopiesOfItsOwn()
+        {
+            var script = ScriptableObject.CreateInstance<OlTimelineScript>();
+            script.pKeyframes.Add(new OlKeyframe(30, 60) { pCommandText = "shutter" });
+            var copy = ScriptableObject.CreateInstance<OlTimelineScript>();
+            OlUtility.DeepCopy(script, copy);
+            foreach (var clone in new[] { (OlTimelineScript)OlUtility.DeepClone(script), copy })
+            {
+                Assert.Equal("shutter", Assert.Single(clone.pKeyframes).pCommandText);
+                Assert.Equal(30, clone.pKeyframes[0].sFrame);
+                Assert.NotSame(script.pKeyframes[0], clone.pKeyframes[0]);
+            }
+        }
     }
 }
