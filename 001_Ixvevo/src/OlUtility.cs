@@ -288,7 +288,7 @@ public class OlUtility
 				//
 				//	값의 값이 다르면?
 				if( fInfo.Name != "_version" )
-					if( orig_value.GetType().BaseType == typeof( System.ValueType ) && false == orig_value.ToString().Equals( compared_value.ToString() ) )
+					if( ( orig_value.GetType().BaseType == typeof( System.ValueType ) || orig_value is string ) && false == orig_value.ToString().Equals( compared_value.ToString() ) )
 						return false;
 
 

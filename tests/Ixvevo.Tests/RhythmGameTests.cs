@@ -279,5 +279,13 @@ namespace Ixvevo.Tests
                 Assert.NotSame(script.pKeyframes[0], clone.pKeyframes[0]);
             }
         }
+
+        /// <summary>Two keyframes whose command texts differ compare unequal, though the texts are as long and begin alike.</summary>
+        [Fact]
+        public void KeyframesWithOtherCommandTextsCompareUnequal()
+        {
+            Assert.False(OlUtility.DeepCompare(new OlKeyframe(30, 60) { pCommandText = "shutter 1" },
+                                               new OlKeyframe(30, 60) { pCommandText = "shutter 2" }));
+        }
     }
 }
