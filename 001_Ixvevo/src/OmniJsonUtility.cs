@@ -231,9 +231,9 @@ public class OmniJsonUtility
         }
         else
         {
-            // Numbers and booleans are written as their ToString text, so the JSON holds strings,
-            // e.g. 5 becomes "5" and true becomes "True".
-            return pInSrc.ToString();
+            // Numbers and booleans are written as JSON numbers and booleans, and an enum as its
+            // number, so each reads back into its field.
+            return pInSrc is Enum ? Convert.ToInt64(pInSrc) : pInSrc;
         }
     }
 
@@ -252,9 +252,8 @@ public class OmniJsonUtility
             }
             else if (list[i] is ValueType || list[i] is string)
             {
-                // List elements follow the same rule: primitives are written as strings and nulls
-                // as empty strings.
-                subarr.Add(list[i].ToString());
+                // List elements follow the same rule as fields; nulls are written as empty strings.
+                subarr.Add(_SerializeField(list[i]));
             }
             else
             {

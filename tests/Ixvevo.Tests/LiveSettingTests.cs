@@ -28,5 +28,16 @@ namespace Ixvevo.Tests
             WaitFor(() => Ui.TryFind("DialogLiveSetting/buttonGotoPracticeLive") != null, "the live settings again");
             Assert.Null(OmniRhythmManager.I);
         }
+
+        /// <summary>Live settings written to JSON and read back come back as they were: the effect switch, the timing and
+        /// the note sound.</summary>
+        [Fact]
+        public void LiveSettingsWrittenToJsonReadBackAsTheyWere()
+        {
+            var chosen = new HpLocalDataLiveSetting { isEffectEnabled = false, noteLatency = -120, noteSoundType = OrDef.eNOTE_SOUND_TYPE.SOUND_B };
+            var read = new HpLocalDataLiveSetting();
+            OmniJsonUtility.FromJson(OmniJsonUtility.ToJson(chosen), read);
+            Assert.Equal((false, -120, OrDef.eNOTE_SOUND_TYPE.SOUND_B), (read.isEffectEnabled, read.noteLatency, read.noteSoundType));
+        }
     }
 }
