@@ -70,7 +70,13 @@ public class OlUtility
 		}
 
 		//
-		FieldInfo[]		fieldInfo		= srcType.GetFields( BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public );
+		_DeepCopyFields( srcType, pSource, pTarget );
+	}
+
+	// Copies each field deep, in the form DeepCopy and DeepClone copy their properties.
+	private static void		_DeepCopyFields( Type pType, object pSource, object pTarget )
+	{
+		FieldInfo[]		fieldInfo		= pType.GetFields( BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public );
 
 		foreach( FieldInfo field in fieldInfo )
 		{
@@ -139,22 +145,7 @@ public class OlUtility
 		}
 
 		//
-		FieldInfo[]		fieldInfo		= pType.GetFields( BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public );
-
-		foreach( FieldInfo field in fieldInfo )
-		{
-			if( true == field.FieldType.IsValueType || true == field.FieldType.IsEnum || true == field.FieldType.Equals(typeof(System.String)))
-				field.SetValue( pTarget, field.GetValue( pSource ) );
-			else
-			{
-				object objFieldValue = field.GetValue( pSource );
-
-				if( objFieldValue == null )
-					field.SetValue( pTarget, null );
-				else
-					field.SetValue( pTarget, OlUtility.DeepClone( objFieldValue ) );
-			}
-		}
+		_DeepCopyFields( pType, pSource, pTarget );
 
 		return pTarget;
 	}
